@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Real Farm Sim/DataDifficultyModel", fileName = "New DataDifficultyModel")]
+public class DataDifficultyModel : BaseDataSheetModel<DataDifficulty>
+{
+
+}

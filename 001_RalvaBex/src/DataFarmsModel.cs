@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Real Farm Sim/DataFarmsModel", fileName = "New DataFarmsModel")]
+public class DataFarmsModel : BaseDataSheetModel<DataFarms>
+{
+
+}

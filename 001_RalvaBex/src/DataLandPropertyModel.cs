@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Real Farm Sim/DataLandPropertyModel", fileName = "New DataLandPropertyModel")]
+public class DataLandPropertyModel : BaseDataSheetModel<DataLandProperty>
+{
+
+}

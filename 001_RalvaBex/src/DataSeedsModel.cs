@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Real Farm Sim/DataSeedsModel", fileName = "New DataSeedsModel")]
+public class DataSeedsModel : BaseDataSheetModel<DataSeeds>
+{
+
+}

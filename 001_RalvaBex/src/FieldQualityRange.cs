@@ -1,0 +1,9 @@
+/// <summary>
+/// Values rise from 0 to 2, from Low to High.
+/// </summary>
+public enum FieldQualityRange
+{
+	Low,
+	Medium,
+	High
+}

@@ -1,0 +1,29 @@
+using TMPro;
+using UnityEngine;
+using VehicleComponents.UI.Pause;
+
+/// <summary>
+/// Left enabled or disabled by WeatherForecast and has no behaviour yet.
+/// </summary>
+public class ThunderSystem : MonoBehaviour
+{
+    #region Unity
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+
+    #endregion Unity
+
+    #region Public
+
+    #endregion Public
+
+    #region Private
+
+    #endregion Private
+}

@@ -1,0 +1,14 @@
+using System;
+using EnhancedUI;
+using EnhancedUI.EnhancedScroller;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using I2.Loc;
+using Random = System.Random;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class VehicleSelectViewCell : MonoBehaviour {
+}
