@@ -161,7 +161,7 @@ namespace UnityEngine
 				if (!moved)
 				{
 					c.Stack.Pop();
-					if (c.Stack.Count == 0) { c.Done = true; return; }
+					if (c.Stack.Count == 0) { Finish(c); return; }
 					continue;
 				}
 				object y = top.Current;
@@ -172,6 +172,13 @@ namespace UnityEngine
 				if (y is WaitForSeconds ws) c.WaitUntilTime = Time.time + ws.Seconds;
 				return;
 			}
+		}
+
+		static void Finish(Coroutine c)
+		{
+			c.Done = true;
+			foreach (Coroutine w in s_Coroutines.ToArray())
+				if (!w.Done && w.Wait == c && !w.Owner.IsDead) Step(w);
 		}
 
 		internal static void AddOperation(AsyncOperation op)
