@@ -22,8 +22,6 @@ namespace UnityEngine
 			get { return (Keyframe[])m_Keys.Clone(); }
 			set { m_Keys = (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
 		}
-		public int length => m_Keys.Length;
-		public Keyframe this[int i] => m_Keys[i];
 
 		public float Evaluate(float t)
 		{
