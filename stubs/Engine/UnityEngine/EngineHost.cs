@@ -47,7 +47,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			for (int pass = 0; pass < 3 && s_GameObjects.Count > 0; pass++)
+				foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			s_GameObjects.Clear(); s_Behaviours.Clear(); s_Orders.Clear(); s_Coroutines.Clear();
 			s_PendingDestroy.Clear(); s_Operations.Clear();
 			SceneManagement.SceneManager.ResetState();
