@@ -28,6 +28,7 @@ namespace UnityEngine
 		public static string ToJson(object obj, bool prettyPrint)
 		{
 			if (obj == null) return "";
+			FieldResolver.t_Depth = 0;
 			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
 		}
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -74,12 +75,33 @@ namespace UnityEngine
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = true;
 				p.Writable = true;
+				if (!p.PropertyType.IsValueType && !typeof(Object).IsAssignableFrom(p.PropertyType)) p.ValueProvider = new Defaulting(p.ValueProvider, p.PropertyType);
 				return p;
+			}
+
+			// The engine never writes null: a missing string, array, list or nested object is written empty.
+			[ThreadStatic] internal static int t_Depth;
+			sealed class Defaulting : IValueProvider
+			{
+				readonly IValueProvider m_Inner;
+				readonly Type m_Type;
+				public Defaulting(IValueProvider inner, Type type) { m_Inner = inner; m_Type = type; }
+				public void SetValue(object target, object value) => m_Inner.SetValue(target, value);
+				public object GetValue(object target)
+				{
+					object v = m_Inner.GetValue(target);
+					if (v != null) return v;
+					if (m_Type == typeof(string)) return "";
+					if (m_Type.IsArray) return Array.CreateInstance(m_Type.GetElementType(), 0);
+					return t_Depth < 8 ? Activator.CreateInstance(m_Type, true) : null;
+				}
 			}
 
 			protected override JsonObjectContract CreateObjectContract(Type objectType)
 			{
 				JsonObjectContract c = base.CreateObjectContract(objectType);
+				c.OnSerializingCallbacks.Add((o, ctx) => t_Depth++);
+				c.OnSerializedCallbacks.Add((o, ctx) => t_Depth--);
 				if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
 				{
 					c.OnSerializingCallbacks.Add((o, ctx) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
