@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Object: identity, the engine's fake null after destruction, Destroy, Instantiate, Find.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -64,10 +65,13 @@ namespace UnityEngine
 		}
 	}
 
-	// Instantiate's copier: the GameObject hierarchy with its components, fields shallow-copied, serializable
-	// containers copied, and references into the cloned hierarchy pointed at the clones.
+	// Instantiate's copier. Engine stand-in objects are copied field by field; the game's objects are made anew
+	// (field initialisers run) and get the fields the engine serializes: public or [SerializeField], with arrays,
+	// lists and [Serializable] classes copied deeply. References into the cloned hierarchy point at the clones.
 	static class Cloner
 	{
+		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
 		public static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos = null, Quaternion? rot = null)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -75,18 +79,17 @@ namespace UnityEngine
 			GameObject src = original is Component oc ? oc.gameObject : original as GameObject;
 			if (src == null)
 			{
-				var copy = (Object)original.CloneRaw();
-				copy.ResetIdentity();
+				Object copy = Make(original);
 				copy.name = original.name + "(Clone)";
 				map[original] = copy;
-				Remap(copy, map, 0);
+				Fill(original, copy, map);
 				if (copy is ScriptableObject so) { EngineHost.Send(so, "Awake"); EngineHost.Send(so, "OnEnable"); }
 				return copy;
 			}
-			var comps = new List<Component>();
-			GameObject root = CopyTree(src, map, comps);
+			GameObject root = CopyTree(src, map);
 			root.name = src.name + "(Clone)";
-			foreach (Component c in comps) Remap(c, map, 0);
+			foreach (var pair in new List<KeyValuePair<object, object>>(map))
+				if (pair.Key is Component c) Fill(c, (Component)pair.Value, map);
 			Transform t = root.transform;
 			if (parent != null)
 			{
@@ -98,45 +101,69 @@ namespace UnityEngine
 			return (Object)map[original];
 		}
 
-		static GameObject CopyTree(GameObject src, Dictionary<object, object> map, List<Component> comps)
+		static bool IsEngine(Type t) => t.Assembly == typeof(Object).Assembly;
+
+		static Object Make(Object original)
+		{
+			Object copy;
+			if (IsEngine(original.GetType())) { copy = (Object)original.CloneRaw(); copy.ResetIdentity(); }
+			else copy = (Object)New(original.GetType());
+			if (copy is MonoBehaviour mb) mb.SetState(false, false, false);
+			if (copy is Behaviour b) b.enabled = ((Behaviour)original).enabled;
+			return copy;
+		}
+
+		static object New(Type t) => t.GetConstructor(Fields & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null
+			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
+		static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
 		{
 			var go = new GameObject(src.name, src.transform);
 			map[src] = go;
 			go.tag = src.tag;
 			go.layer = src.layer;
 			map[src.transform] = go.transform;
-			comps.Add(go.transform);
 			foreach (Component c in src.GetComponents<Component>())
 			{
 				if (c is Transform) continue;
-				var copy = (Component)c.CloneRaw();
-				copy.ResetIdentity();
-				if (copy is MonoBehaviour mb) mb.SetState(false, false, false);
+				var copy = (Component)Make(c);
 				go.Attach(copy);
 				map[c] = copy;
-				comps.Add(copy);
 			}
 			for (int i = 0; i < src.transform.childCount; i++)
 			{
-				GameObject child = CopyTree(src.transform.GetChild(i).gameObject, map, comps);
+				GameObject child = CopyTree(src.transform.GetChild(i).gameObject, map);
 				child.transform.SetParent(go.transform, false);
 				child.SetActive(src.transform.GetChild(i).gameObject.activeSelf);
 			}
 			return go;
 		}
 
-		static readonly HashSet<Type> s_Bases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(ScriptableObject), typeof(object) };
+		static readonly HashSet<Type> s_Bases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(ScriptableObject), typeof(object), typeof(ValueType) };
 
-		static void Remap(object target, Dictionary<object, object> map, int depth)
+		// Engine objects: every field already copied, containers and references fixed up. Game objects: serialized fields.
+		static void Fill(object from, object to, Dictionary<object, object> map, int depth = 0)
 		{
-			for (Type t = target.GetType(); t != null && !s_Bases.Contains(t); t = t.BaseType)
-				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+			bool engine = IsEngine(to.GetType());
+			for (Type t = to.GetType(); t != null && !s_Bases.Contains(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields))
 				{
-					object v = f.GetValue(target);
-					if (v == null || f.FieldType.IsPrimitive) continue;
-					object nv = Copy(v, map, depth);
-					if (!ReferenceEquals(nv, v)) f.SetValue(target, nv);
+					if (!engine && !Serialized(f)) continue;
+					object v = f.GetValue(from);
+					object nv = v == null || f.FieldType.IsPrimitive ? v : Copy(v, map, depth);
+					if (!engine || !ReferenceEquals(nv, v)) f.SetValue(to, nv);
 				}
+		}
+
+		static bool Serialized(FieldInfo f) => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly
+			&& !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType);
+
+		static bool Serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			return !t.IsAbstract && !t.IsInterface && t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		static object Copy(object v, Dictionary<object, object> map, int depth)
@@ -158,10 +185,10 @@ namespace UnityEngine
 				foreach (object e in src) nl.Add(e == null ? null : Copy(e, map, depth + 1));
 				return nl;
 			}
-			if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly)
+			if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly)
 			{
-				object c = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(v, null);
-				Remap(c, map, depth + 1);
+				object c = IsEngine(t) ? typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null) : New(t);
+				Fill(v, c, map, depth + 1);
 				return c;
 			}
 			return v;
