@@ -11,7 +11,6 @@ namespace UnityEngine
 		bool m_ActiveSelf = true;
 		string m_Scene;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
 		public GameObject(string name, params Type[] components)
 		{

@@ -41,19 +41,13 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.MoveToDontDestroy(target);
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, false, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, false, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object FindObjectOfType(Type type)
+		static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in EngineHost.AllGameObjects())
 				if (go.activeInHierarchy)

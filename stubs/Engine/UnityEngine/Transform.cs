@@ -47,9 +47,9 @@ namespace UnityEngine
 			set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+		internal Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 
@@ -63,10 +63,6 @@ namespace UnityEngine
 		}
 		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
@@ -78,7 +74,7 @@ namespace UnityEngine
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+			position += relativeTo == Space.World ? translation : rotation * translation;
 		}
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
@@ -123,7 +119,6 @@ namespace UnityEngine
 			for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
 			return false;
 		}
-		public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null) return;
