@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.AudioSource, AudioListener and UnityEngine.Audio.AudioMixer: stores values, plays nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public float volume { get; set; } = 1f;
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+	}
+
+	public class AudioListener : Behaviour { }
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> values = new Dictionary<string, float>();
+		public bool SetFloat(string name, float value) { values[name] = value; return true; }
+	}
+}
