@@ -16,10 +16,10 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly List<string> layers = new List<string>();
-		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
+		OwnDictionary<string, float> floats;
+		OwnDictionary<string, bool> bools;
+		List<string> layers = new List<string>();
+		OwnDictionary<int, AnimatorStateInfo> states;
 
 		public static int StringToHash(string name)
 		{
@@ -31,9 +31,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void SetFloat(string name, float value) { floats.Of(this)[name] = value; }
+		public float GetFloat(string name) { return floats.Of(this).TryGetValue(name, out float v) ? v : 0f; }
+		public void SetBool(string name, bool value) { bools.Of(this)[name] = value; }
 
 		// There is no controller: a layer exists once its name is asked for.
 		public int GetLayerIndex(string layerName)
@@ -47,14 +47,14 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			int key = layer < 0 ? 0 : layer;
-			states.TryGetValue(key, out AnimatorStateInfo s);
+			states.Of(this).TryGetValue(key, out AnimatorStateInfo s);
 			s.shortNameHash = stateNameHash;
 			if (!float.IsNegativeInfinity(normalizedTime)) s.normalizedTime = normalizedTime;
-			states[key] = s;
+			states.Of(this)[key] = s;
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return states.TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : default(AnimatorStateInfo);
+			return states.Of(this).TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : default(AnimatorStateInfo);
 		}
 		public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
 

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.AudioSource, AudioListener and UnityEngine.Audio.AudioMixer: stores values, plays nothing.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -17,7 +15,7 @@ namespace UnityEngine.Audio
 {
 	public class AudioMixer : Object
 	{
-		readonly Dictionary<string, float> values = new Dictionary<string, float>();
-		public bool SetFloat(string name, float value) { values[name] = value; return true; }
+		OwnDictionary<string, float> values;
+		public bool SetFloat(string name, float value) { values.Of(this)[name] = value; return true; }
 	}
 }

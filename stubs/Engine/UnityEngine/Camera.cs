@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Camera: stores its settings; main is the first live enabled camera tagged MainCamera.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,16 +8,15 @@ namespace UnityEngine
 		public delegate void CameraCallback(Camera cam);
 		public static CameraCallback onPreCull;
 
-		static readonly List<Camera> cameras = new List<Camera>();
-
-		public Camera() { cameras.Add(this); }
-
 		public static Camera main
 		{
 			get
 			{
-				cameras.RemoveAll(c => c == null);
-				return cameras.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera");
+				foreach (GameObject go in EngineHost.AllGameObjects())
+					if (go != null && go.activeInHierarchy && go.tag == "MainCamera")
+						foreach (Camera c in go.GetComponents<Camera>())
+							if (c.enabled) return c;
+				return null;
 			}
 		}
 
@@ -42,7 +40,7 @@ namespace UnityEngine
 			if (orthographic) { sx = p.x / (orthographicSize * aspect); sy = p.y / orthographicSize; }
 			else
 			{
-				float f = 1f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+				float f = 1f / (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 				sx = p.x * f / (aspect * p.z);
 				sy = p.y * f / p.z;
 			}

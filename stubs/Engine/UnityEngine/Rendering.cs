@@ -21,14 +21,14 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> values = new Dictionary<string, object>();
-		readonly HashSet<string> keywords = new HashSet<string>();
-		public void SetFloat(string name, float value) { values[name] = value; }
-		public void SetColor(string name, Color value) { values[name] = value; }
-		public void SetTexture(string name, Texture value) { values[name] = value; }
-		public void SetTextureScale(string name, Vector2 value) { values[name + "_ST"] = value; }
-		public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+		OwnDictionary<string, object> values;
+		OwnDictionary<string, bool> keywords;
+		public void SetFloat(string name, float value) { values.Of(this)[name] = value; }
+		public void SetColor(string name, Color value) { values.Of(this)[name] = value; }
+		public void SetTexture(string name, Texture value) { values.Of(this)[name] = value; }
+		public void SetTextureScale(string name, Vector2 value) { values.Of(this)[name + "_ST"] = value; }
+		public void EnableKeyword(string keyword) { keywords.Of(this)[keyword] = true; }
+		public void DisableKeyword(string keyword) { keywords.Of(this).Remove(keyword); }
 	}
 
 	public class Shader : Object
@@ -77,7 +77,7 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 		public int mipmapCount { get; private set; }
 
-		public Texture2D() : this(0, 0) { }
+		public Texture2D() : this(0, 0, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear = false)
 		{
 			this.width = width;
@@ -112,14 +112,14 @@ namespace UnityEngine
 
 	public class Texture2DArray : Texture
 	{
-		readonly Dictionary<(int, int), Color[]> pixels = new Dictionary<(int, int), Color[]>();
+		OwnDictionary<(int, int), Color[]> pixels;
 		public Texture2DArray(int width, int height, int depth, TextureFormat textureFormat, bool mipChain, bool linear = false)
 		{
 			this.width = width;
 			this.height = height;
 		}
 
-		public void SetPixels(Color[] colors, int arrayElement, int miplevel = 0) { pixels[(arrayElement, miplevel)] = (Color[])colors.Clone(); }
+		public void SetPixels(Color[] colors, int arrayElement, int miplevel = 0) { pixels.Of(this)[(arrayElement, miplevel)] = (Color[])colors.Clone(); }
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 	}
 

@@ -114,7 +114,7 @@ namespace UnityEngine.UI
 		public float value { get { return current; } set { Set(value); } }
 		public float normalizedValue
 		{
-			get { return Mathf.Approximately(min, max) ? 0f : (current - min) / (max - min); }
+			get { return min == max ? 0f : (current - min) / (max - min); }
 			set { Set(min + (max - min) * Mathf.Clamp01(value)); }
 		}
 
