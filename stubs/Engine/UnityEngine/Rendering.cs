@@ -13,7 +13,25 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public Material[] sharedMaterials { get; set; } = new Material[0];
-		public Material material { get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; } set { sharedMaterials = new[] { value }; } }
+		Material instance;
+		int instanceOwner;
+
+		// Like the engine, reading material first gives this renderer its own copy of the shared one.
+		public Material material
+		{
+			get
+			{
+				if (sharedMaterials.Length == 0 || sharedMaterials[0] == null) return null;
+				if (instanceOwner != GetInstanceID() || !ReferenceEquals(instance, sharedMaterials[0]))
+				{
+					instance = Instantiate(sharedMaterials[0]);
+					instanceOwner = GetInstanceID();
+					sharedMaterials[0] = instance;
+				}
+				return instance;
+			}
+			set { sharedMaterials = new[] { value }; }
+		}
 		public Bounds bounds { get; set; }
 	}
 
@@ -21,12 +39,13 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		OwnDictionary<string, object> values;
+		OwnDictionary<int, object> values;
 		OwnDictionary<string, bool> keywords;
-		public void SetFloat(string name, float value) { values.Of(this)[name] = value; }
-		public void SetColor(string name, Color value) { values.Of(this)[name] = value; }
-		public void SetTexture(string name, Texture value) { values.Of(this)[name] = value; }
-		public void SetTextureScale(string name, Vector2 value) { values.Of(this)[name + "_ST"] = value; }
+		public void SetFloat(string name, float value) { values.Of(this)[Shader.PropertyToID(name)] = value; }
+		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
+		public void SetColor(int nameID, Color value) { values.Of(this)[nameID] = value; }
+		public void SetTexture(string name, Texture value) { values.Of(this)[Shader.PropertyToID(name)] = value; }
+		public void SetTextureScale(string name, Vector2 value) { values.Of(this)[Shader.PropertyToID(name + "_ST")] = value; }
 		public void EnableKeyword(string keyword) { keywords.Of(this)[keyword] = true; }
 		public void DisableKeyword(string keyword) { keywords.Of(this).Remove(keyword); }
 	}
