@@ -10,11 +10,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 		public static float GetAxisRaw(string axisName) { return 0f; }
 	}
 }

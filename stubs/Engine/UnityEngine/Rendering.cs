@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4 }
 	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
 	public class Renderer : Component
@@ -54,26 +54,22 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 		static readonly Dictionary<int, object> globals = new Dictionary<int, object>();
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static int PropertyToID(string name)
 		{
 			if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
 			return id;
 		}
 		public static void SetGlobalFloat(int id, float value) { globals[id] = value; }
-		public static void SetGlobalFloat(string name, float value) { globals[PropertyToID(name)] = value; }
-		public static void SetGlobalInt(int id, int value) { globals[id] = value; }
 		public static void SetGlobalInt(string name, int value) { globals[PropertyToID(name)] = value; }
 		public static void SetGlobalVector(int id, Vector4 value) { globals[id] = value; }
-		public static void SetGlobalVector(string name, Vector4 value) { globals[PropertyToID(name)] = value; }
 		public static void SetGlobalTexture(int id, Texture value) { globals[id] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { globals[PropertyToID(name)] = value; }
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 		public TextureWrapMode wrapModeU { get; set; }
@@ -89,7 +85,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Keeps its raw bytes (4 a pixel for RGBA32/ARGB32, 3 for RGB24, 1 for Alpha8) at mip 0.
+	// Keeps its raw bytes, 4 a pixel (RGBA32), at mip 0; the smaller mips read blank.
 	public class Texture2D : Texture
 	{
 		byte[] raw;
@@ -103,10 +99,8 @@ namespace UnityEngine
 			this.height = height;
 			format = textureFormat;
 			mipmapCount = MipCount(width, height, mipChain);
-			raw = new byte[width * height * Bpp];
+			raw = new byte[width * height * 4];
 		}
-
-		int Bpp { get { return format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGB24 ? 3 : 4; } }
 
 		public byte[] GetRawTextureData() { return (byte[])raw.Clone(); }
 		public void LoadRawTextureData(byte[] data) { raw = (byte[])data.Clone(); }
@@ -116,15 +110,9 @@ namespace UnityEngine
 		{
 			int w = Math.Max(1, width >> miplevel), h = Math.Max(1, height >> miplevel);
 			Color[] colors = new Color[w * h];
-			if (miplevel != 0) return colors;
-			int bpp = Bpp;
-			for (int i = 0; i < colors.Length; i++)
-			{
-				int o = i * bpp;
-				if (bpp == 1) colors[i] = new Color(1f, 1f, 1f, raw[o] / 255f);
-				else if (format == TextureFormat.ARGB32) colors[i] = new Color(raw[o + 1] / 255f, raw[o + 2] / 255f, raw[o + 3] / 255f, raw[o] / 255f);
-				else colors[i] = new Color(raw[o] / 255f, raw[o + 1] / 255f, raw[o + 2] / 255f, bpp == 4 ? raw[o + 3] / 255f : 1f);
-			}
+			if (miplevel != 0 || raw.Length < colors.Length * 4) return colors;
+			for (int i = 0, o = 0; i < colors.Length; i++, o += 4)
+				colors[i] = new Color(raw[o] / 255f, raw[o + 1] / 255f, raw[o + 2] / 255f, raw[o + 3] / 255f);
 			return colors;
 		}
 	}
