@@ -1,0 +1,65 @@
+// Stand-in for Rewired.ReInput: a fixed set of players, a keyboard as the only controller, and connect/disconnect events that tests raise.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Rewired
+{
+	public static class ReInput
+	{
+		public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
+		public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
+
+		public static readonly ControllerHelper controllers = new ControllerHelper();
+		public static readonly PlayerHelper players = new PlayerHelper();
+
+		/// <summary>Stand-in only: raises ControllerConnectedEvent.</summary>
+		public static void RaiseControllerConnected(ControllerType type, int id)
+		{
+			if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(id, type));
+		}
+
+		/// <summary>Stand-in only: raises ControllerDisconnectedEvent.</summary>
+		public static void RaiseControllerDisconnected(ControllerType type, int id)
+		{
+			if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(id, type));
+		}
+
+		public sealed class PlayerHelper
+		{
+			private readonly List<Player> all = Enumerable.Range(0, 4).Select(i => new Player(i)).ToList();
+
+			public IList<Player> Players { get { return all; } }
+			public int playerCount { get { return all.Count; } }
+
+			public Player GetPlayer(int playerId)
+			{
+				return playerId >= 0 && playerId < all.Count ? all[playerId] : null;
+			}
+		}
+
+		public sealed class ControllerHelper
+		{
+			internal readonly Keyboard keyboard = new Keyboard();
+			private readonly List<Joystick> joysticks = new List<Joystick>();
+
+			public IList<Joystick> Joysticks { get { return joysticks; } }
+			public int joystickCount { get { return joysticks.Count; } }
+
+			public Joystick GetJoystick(int joystickId)
+			{
+				return null;
+			}
+
+			public Controller GetController(ControllerType controllerType, int controllerId)
+			{
+				return controllerType == ControllerType.Keyboard && controllerId == keyboard.id ? keyboard : null;
+			}
+
+			public Controller GetLastActiveController(ControllerType controllerType)
+			{
+				return controllerType == ControllerType.Keyboard ? keyboard : null;
+			}
+		}
+	}
+}
