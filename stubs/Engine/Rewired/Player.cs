@@ -12,7 +12,7 @@ namespace Rewired
 		private class State
 		{
 			public float value, before;
-			public int frame = -1;
+			public int frame = -1, shortPressFrame = -1;
 			public float pressTime, releaseTime;
 		}
 
@@ -53,7 +53,11 @@ namespace Rewired
 			}
 			if ((a.value != 0f) != (value != 0f))
 			{
-				if (value != 0f) a.pressTime = Time.unscaledTime;
+				if (value != 0f)
+				{
+					a.pressTime = Time.unscaledTime;
+					a.shortPressFrame = -1;
+				}
 				else a.releaseTime = Time.unscaledTime;
 			}
 			a.value = value;
@@ -104,8 +108,9 @@ namespace Rewired
 			State a = Get(actionName);
 			if (a == null || a.value == 0f)
 				return false;
-			float held = Time.unscaledTime - a.pressTime;
-			return held >= ShortPressTime && held - Time.unscaledDeltaTime < ShortPressTime;
+			if (a.shortPressFrame == -1 && Time.unscaledTime - a.pressTime >= ShortPressTime)
+				a.shortPressFrame = InputFrame;
+			return a.shortPressFrame == InputFrame;
 		}
 
 		/// <summary>True in the frame a button is released after being held at least ShortPressTime.</summary>

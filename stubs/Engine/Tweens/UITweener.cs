@@ -1,4 +1,4 @@
-// Stand-in for the NGUI-style UITweener: an enabled tween moves tweenFactor over duration (unscaled time) after delay, then disables itself and raises onFinished. It animates no value.
+// Stand-in for the NGUI-style UITweener: an enabled tween moves tweenFactor over duration (unscaled time) after the delay given to Play, then disables itself and raises onFinished. It animates no value.
 using AnimationOrTween;
 using UnityEngine;
 
@@ -9,14 +9,12 @@ public class UITweener : MonoBehaviour
 	public float tweenFactor;
 	public UITweenerEvent onFinished = new UITweenerEvent();
 
-	private float delayLeft = -1f;
+	private float delayLeft;
 
 	public Direction direction { get; private set; } = Direction.Forward;
 
 	private void Update()
 	{
-		if (delayLeft < 0f)
-			delayLeft = delay;
 		if (delayLeft > 0f)
 		{
 			delayLeft -= Time.unscaledDeltaTime;
@@ -26,7 +24,6 @@ public class UITweener : MonoBehaviour
 		tweenFactor = Mathf.Clamp01(tweenFactor + (int)direction * step);
 		if (tweenFactor == (direction == Direction.Forward ? 1f : 0f))
 		{
-			delayLeft = -1f;
 			enabled = false;
 			onFinished.Invoke(this);
 		}
@@ -35,6 +32,7 @@ public class UITweener : MonoBehaviour
 	public void Play(bool forward)
 	{
 		direction = forward ? Direction.Forward : Direction.Reverse;
+		delayLeft = delay;
 		enabled = true;
 	}
 
@@ -46,7 +44,7 @@ public class UITweener : MonoBehaviour
 	public void ResetToBeginning()
 	{
 		tweenFactor = direction == Direction.Forward ? 0f : 1f;
-		delayLeft = -1f;
+		delayLeft = delay;
 	}
 
 	/// <summary>There is no value to sample, so this resets like ResetToBeginning either way.</summary>
