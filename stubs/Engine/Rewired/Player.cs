@@ -31,9 +31,6 @@ namespace Rewired
 				controllers.AddController(ReInput.controllers.keyboard, false);
 		}
 
-		// A value set now is the value of the frame that runs next (or of the current one when set inside it).
-		private static int InputFrame { get { return Time.frameCount; } }
-
 		/// <summary>Stand-in only: presses or releases the button of an action.</summary>
 		public void SetButton(string actionName, bool down)
 		{
@@ -46,10 +43,11 @@ namespace Rewired
 			State a;
 			if (!actions.TryGetValue(actionName, out a))
 				actions[actionName] = a = new State();
-			if (a.frame != InputFrame)
+			// Input changes between frames: a value set now is first seen as an edge by the frame that runs next.
+			if (a.frame != Time.frameCount + 1)
 			{
 				a.before = a.value;
-				a.frame = InputFrame;
+				a.frame = Time.frameCount + 1;
 			}
 			if ((a.value != 0f) != (value != 0f))
 			{
@@ -93,13 +91,13 @@ namespace Rewired
 		public bool GetButtonDown(string actionName)
 		{
 			State a = Get(actionName);
-			return a != null && a.frame == InputFrame && a.value != 0f && a.before == 0f;
+			return a != null && a.frame == Time.frameCount && a.value != 0f && a.before == 0f;
 		}
 
 		public bool GetButtonUp(string actionName)
 		{
 			State a = Get(actionName);
-			return a != null && a.frame == InputFrame && a.value == 0f && a.before != 0f;
+			return a != null && a.frame == Time.frameCount && a.value == 0f && a.before != 0f;
 		}
 
 		/// <summary>True in the one frame in which a held button reaches ShortPressTime.</summary>
@@ -109,8 +107,8 @@ namespace Rewired
 			if (a == null || a.value == 0f)
 				return false;
 			if (a.shortPressFrame == -1 && Time.unscaledTime - a.pressTime >= ShortPressTime)
-				a.shortPressFrame = InputFrame;
-			return a.shortPressFrame == InputFrame;
+				a.shortPressFrame = Time.frameCount;
+			return a.shortPressFrame == Time.frameCount;
 		}
 
 		/// <summary>True in the frame a button is released after being held at least ShortPressTime.</summary>
