@@ -19,13 +19,11 @@ namespace Rewired
 		private readonly Dictionary<string, State> actions = new Dictionary<string, State>();
 
 		public int id { get; private set; }
-		public string name { get; private set; }
 		public readonly ControllerHelper controllers;
 
 		internal Player(int id)
 		{
 			this.id = id;
-			name = "Player" + id;
 			controllers = new ControllerHelper();
 			if (id == 0)
 				controllers.AddController(ReInput.controllers.keyboard, false);
