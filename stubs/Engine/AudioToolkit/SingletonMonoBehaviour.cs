@@ -1,4 +1,4 @@
-// Stand-in for the audio toolkit's SingletonMonoBehaviour<T>: Instance is the first component of T that woke.
+// Stand-in for the audio toolkit's SingletonMonoBehaviour<T>: Instance is the first component of T that woke, else any live one.
 using UnityEngine;
 
 public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
@@ -7,7 +7,12 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 
 	public static T Instance
 	{
-		get { return s_instance; }
+		get
+		{
+			if (s_instance == null)
+				s_instance = FindObjectOfType<T>();
+			return s_instance;
+		}
 	}
 
 	protected virtual void Awake()
