@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TS_Framework.Attachments;
 using UnityEngine;
 
 /// <summary>

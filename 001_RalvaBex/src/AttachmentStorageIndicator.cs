@@ -1,8 +1,5 @@
 using System;
 using TMPro;
-using TSLibrary;
-using TSPackage;
-using TSScripts;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -100,7 +100,7 @@ public class CustomExtendedView : ExtendedViewBase
     {
         // Outside a vehicle the first-person path runs too, not only in the FirstPerson camera
         // mode.
-        if (!this.PlayerGroup.IsPlayerInVehicle || this.PlayerGroup.vehicleCamera.CurrentMode == global::VehicleCamera.Mode.FirstPerson) {
+        if (!this.PlayerGroup.IsPlayerInVehicle || this.PlayerGroup.vehicleCamera.CurrentMode == global::Mode.FirstPerson) {
             this.HandleFirstPersonView();
         }
         else

@@ -1,4 +1,3 @@
-using RealMethods;
 using ZENTAVIO;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Opencoding.CommandHandlerSystem;
-using TheFarmingSimulator2022;	
 using FENRIREX;
 using ZENTAVIO;
 using UnityEngine;

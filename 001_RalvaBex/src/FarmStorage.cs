@@ -1,4 +1,3 @@
-using TheFarmingSimulator2022;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils.Collections;
 
 [RequireComponent(typeof(Collider))]
 public class FarmlandLineBrush : MonoBehaviour

@@ -6,22 +6,27 @@ using UnityEngine;
 /// </summary>
 public enum FieldCropType :byte
 {
-    None,
-    // Growing crops
-    Wheat,
-    Barley,
-    Rye,
-    Canola,
-    Maize,
-    // Meadow state
-    Grass,
-    GrassMowed,
-    Hay
+    None = 0x00,
+
+    [Identifier("SEED_WHEAT")]
+    Wheat = 0x01,
+    [Identifier("SEED_BARLEY")]
+    Barley = 0x02,
+    [Identifier("SEED_RYE")]
+    Rye = 0x03,
+    [Identifier("SEED_CANOLA")]
+    Canola = 0x04,
+    [Identifier("SEED_CORN")]
+    Maize = 0x05,
+    [Identifier("SEED_GRASS")]
+    Grass = 0x06,
+    GrassMowed = 0x07,
+    Hay = 0x08
 };
 
 public static class FieldCropTypeExtensions
 {
-    public static FieldCropType FromString(string identifier)
+    public static FieldCropType FromString(this string identifier)
     {
         if (identifier == "CROP_WHEAT") return FieldCropType.Wheat;
         if (identifier == "CROP_BARLEY") return FieldCropType.Barley;

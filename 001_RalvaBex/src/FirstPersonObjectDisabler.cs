@@ -46,7 +46,7 @@ public class FirstPersonObjectDisabler : MonoBehaviour
         CheckEnableDisable();
     }
 
-    void OnCameraModeChanged(VehicleCamera.Mode cameraMode)
+    void OnCameraModeChanged(Mode cameraMode)
     {
         CheckEnableDisable();
     }
@@ -78,7 +78,7 @@ public class FirstPersonObjectDisabler : MonoBehaviour
             return false;
         }
 
-        if (this.PlayerGroup.vehicleCamera.CurrentMode == VehicleCamera.Mode.FirstPerson) 
+        if (this.PlayerGroup.vehicleCamera.CurrentMode == Mode.FirstPerson) 
         {
             return false;
         }

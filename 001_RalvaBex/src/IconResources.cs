@@ -1,4 +1,3 @@
-using TSPackage;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameWorld.WorldState;
-using GameWorld.WorldState.Types;
-using SwitchToScene;
 using FENRIREX;
 using TSInput;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RFSUtil;
 using UnityEngine;
 
 using AttachmentState = BaseAction.State;

@@ -1,7 +1,6 @@
 using EnhancedUI.EnhancedScroller;
 using System;
 using TMPro;
-using TSData;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

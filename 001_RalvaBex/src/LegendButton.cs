@@ -1,5 +1,4 @@
 using System;
-using GameWorld.WorldState.Events;
 using TMPro;
 using FENRIREX;
 using TSInput;

@@ -1,4 +1,3 @@
-using RFSUtil;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TheFarmingSimulator2022;
 using UnityEngine;
 
 [Serializable]

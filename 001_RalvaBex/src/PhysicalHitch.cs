@@ -877,7 +877,7 @@ public class PhysicalHitch : MonoBehaviour
 
 		// Finalise connection
 		Connector = target; // Store a reference to the attachment we are connect to
-		RFSUtil.RFSUtil.AudioPlay(audioIDOnAttach, transform); // Make a sound!
+		RFSUtil.AudioPlay(audioIDOnAttach, transform); // Make a sound!
 
 		target.Link(this); // Call connection on the attachment script
 
@@ -897,7 +897,7 @@ public class PhysicalHitch : MonoBehaviour
 		linkJoint = null;
 		Connector = null; // We should have no references attached to this hitch
 
-		RFSUtil.RFSUtil.AudioPlay(audioIDOnDetach, transform); // Play a different sound!
+		RFSUtil.AudioPlay(audioIDOnDetach, transform); // Play a different sound!
 
 		target.UnLink(this);
 		OnUnlinked?.Invoke(this, target);

@@ -3,8 +3,6 @@ using Rewired;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TS.Scripts.Store.Content.FarmStorages;
-using ZENTAVIO.ISO11783;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TS.GUI;
 
 /// <summary>
 /// Tracks the single interactable that the vehicle's trigger last entered and passes input to it

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameSettingUI;
 /// <summary>
 /// Very temporary script to reset player or vehicles when they fall off the map.
 /// </summary>

@@ -235,7 +235,7 @@ public class SaveGameDataManager : SingleSceneSingleton<SaveGameDataManager>
         tablesDataListCache.Clear();
     }
 
-    public void SaveData(Action<bool> doneCallback)
+    public void SaveData(Action<bool> doneCallback = null)
     {
         StartCoroutine(SaveDataProccess(false, doneCallback));
     }

@@ -100,7 +100,7 @@ public class SaveLandTerrainDataHandler : ISaveGameDataHandler
                     break;
                 }
 
-                FarmlandTile tile = row.Tiles[t];
+                Farmland tile = row.Tiles[t];
 
                 if (tile == null)
                 {
@@ -147,7 +147,7 @@ public class SaveLandTerrainDataHandler : ISaveGameDataHandler
 
             for (int t = 0; t < row.Tiles.Length; t++)
             {
-                FarmlandTile tile = row.Tiles[t];
+                Farmland tile = row.Tiles[t];
 
                 if (tile == null)
                 {

@@ -5,6 +5,7 @@ using FENRIREX;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using LinqExtensions;
 
 /// <summary>
 /// Shop detail screen for one vehicle or attachment: builds paint, engine and front-loader options,

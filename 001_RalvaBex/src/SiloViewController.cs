@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using FENRIREX;
-using FENRIREX.GroupNavigationController.States;
 using Rewired;
+using LinqExtensions;
 
 /// <summary>
 /// Transfer dialog that moves an amount of one supply type from one farm storage to another.

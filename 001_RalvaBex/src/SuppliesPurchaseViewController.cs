@@ -5,6 +5,7 @@ using TSInput;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using IdentifierExtensions;
 
 /// <summary>
 /// Purchase screen for one supplies type. SetData must run before the view is shown, because the

@@ -1,6 +1,5 @@
 using System.Collections;
 
-using RenbeRix;
 using UnityEngine;
 
 /// <summary>

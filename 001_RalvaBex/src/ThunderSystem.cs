@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using VehicleComponents.UI.Pause;
 
 /// <summary>
 /// Left enabled or disabled by WeatherForecast and has no behaviour yet.

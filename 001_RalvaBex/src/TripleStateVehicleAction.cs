@@ -1,6 +1,5 @@
 using System;
 
-using RenbeRix;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VehicleComponents.Movement;
 
 /// <summary>
 /// Starts and stops groups of particle systems on a vehicle based on speed, harvesting state and

@@ -4,7 +4,6 @@ using EnhancedUI.EnhancedScroller;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 using Random = System.Random;
 
 /// <summary>

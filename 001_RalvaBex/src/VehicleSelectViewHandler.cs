@@ -5,7 +5,6 @@ using EnhancedUI.EnhancedScroller;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 using Random = System.Random;
 
 public class VehicleSelectViewHandler : MonoBehaviour {

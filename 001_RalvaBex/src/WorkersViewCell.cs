@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using I2.Loc;
 
 /// <summary>
 /// Worker view cell.

@@ -29,7 +29,7 @@ public class ZENTAVIOManager : MonoBehaviour
         // Scene completion waits for this callback; if the callback never runs, the loop below
         // keeps scene initialization waiting forever.
         PSI.CreateServiceAsync<ZENTAVIO.Steam.SteamPlatformService, ZENTAVIOSettings>(
-            DebugLogLevels.ALL,
+            DebugLogLevels.All,
             (platform)=>
             {
                 waitForPSIInit = false;

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using FENRIREX;
-using TSPackage;
-using TSScripts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Opencoding.CommandHandlers;
 
 /// <summary>
 /// Static helpers for random points inside an axis-aligned box and for drawing its outline in the

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using static FENRIREX.TSPlayTween;
 
 namespace FENRIREX
 {

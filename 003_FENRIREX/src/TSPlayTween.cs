@@ -32,7 +32,7 @@ namespace FENRIREX
             OnDrop,
         }
 
-        private enum ResetOnPlay : int
+        public enum ResetOnPlay : int
         {
             ContinueFromCurrent,
             RestartTween,
