@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class PCUtil
+{
+    public static void QuitApplication()
+    {
+        Application.Quit();
+    }
+}

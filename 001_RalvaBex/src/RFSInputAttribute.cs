@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks string fields that hold Rewired action names.
+/// </summary>
+public class RFSInputAttribute : PropertyAttribute
+{
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct ValueRange
+{
+    public float minValue;
+    public float maxValue;
+}
