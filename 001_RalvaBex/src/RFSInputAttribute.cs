@@ -1,8 +1,8 @@
-using UnityEngine;
+using System;
 
 /// <summary>
 /// Marks string fields that hold Rewired action names.
 /// </summary>
-public class RFSInputAttribute : PropertyAttribute
+public class RFSInputAttribute : Attribute
 {
 }

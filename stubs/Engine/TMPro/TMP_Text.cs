@@ -17,6 +17,7 @@ namespace TMPro
 		public virtual string text { get; set; } = "";
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
 		public bool isRightToLeftText { get; set; }
+		public UnityEngine.Material fontSharedMaterial { get; set; }
 		public void SetText(string sourceText) { text = sourceText; }
 	}
 
