@@ -1,0 +1,96 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Runs one switch from a scene group to another; ActiveLoader is the switch running, null when none.
+/// </summary>
+public class SceneGroupLoader
+{
+    public static SceneGroupLoader ActiveLoader { get; private set; }
+
+    public static event Action ClearLoadedCacheDataEvent;
+
+    /// <summary>
+    /// Each listener must call the callback it is given before the switch goes on.
+    /// </summary>
+    public static event Action<SceneGroupTemplate, Action> SwitchRaiseLoadSaveEvent;
+
+    private readonly SceneGroupTemplate from;
+    private readonly SceneGroupTemplate to;
+    private MonoBehaviour host;
+    private Coroutine routine;
+
+    public SceneGroupLoader(SceneGroupTemplate from, SceneGroupTemplate to)
+    {
+        this.from = from;
+        this.to = to;
+    }
+
+    public void Run(MonoBehaviour host)
+    {
+        if (ActiveLoader != null)
+        {
+            ActiveLoader.host.StopCoroutine(ActiveLoader.routine);
+        }
+        ActiveLoader = this;
+        this.host = host;
+        routine = host.StartCoroutine(Switch());
+    }
+
+    private IEnumerator Switch()
+    {
+        Debug.Log("SceneGroupLoader: switching to " + to.ActiveScene);
+        TSSceneManager.RaiseSwitchStarted(to);
+        ClearLoadedCacheDataEvent?.Invoke();
+        if (SwitchRaiseLoadSaveEvent != null)
+        {
+            Delegate[] listeners = SwitchRaiseLoadSaveEvent.GetInvocationList();
+            int waiting = listeners.Length;
+            foreach (Action<SceneGroupTemplate, Action> listener in listeners)
+            {
+                listener(to, () => waiting--);
+            }
+            while (waiting > 0)
+            {
+                yield return null;
+            }
+        }
+
+        if (from != null)
+        {
+            foreach (string scene in from.Scenes)
+            {
+                if (SceneManager.GetSceneByName(scene).isLoaded)
+                {
+                    yield return Wait(SceneManager.UnloadSceneAsync(scene));
+                }
+            }
+        }
+        foreach (string scene in to.Scenes)
+        {
+            yield return Wait(SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive));
+        }
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName(to.ActiveScene));
+        TSSceneManager.DidLoadFromOtherScene = true;
+
+        // One frame lets the new scenes' Start methods register what they wait for.
+        yield return null;
+        while (!SceneInitializer.AllCompleted)
+        {
+            yield return null;
+        }
+        ActiveLoader = null;
+        Debug.Log("SceneGroupLoader: switched to " + to.ActiveScene);
+        TSSceneManager.RaiseSwitchCompleted(to);
+    }
+
+    private static IEnumerator Wait(AsyncOperation operation)
+    {
+        while (!operation.isDone)
+        {
+            yield return null;
+        }
+    }
+}
