@@ -8,7 +8,15 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class SceneGroupLoader
 {
-    public static SceneGroupLoader ActiveLoader { get; private set; }
+    private static SceneGroupLoader activeLoader;
+
+    /// <summary>
+    /// A switch ends with the scene manager that runs it.
+    /// </summary>
+    public static SceneGroupLoader ActiveLoader
+    {
+        get { return activeLoader != null && activeLoader.host != null ? activeLoader : null; }
+    }
 
     public static event Action ClearLoadedCacheDataEvent;
 
@@ -34,8 +42,8 @@ public class SceneGroupLoader
         {
             ActiveLoader.host.StopCoroutine(ActiveLoader.routine);
         }
-        ActiveLoader = this;
         this.host = host;
+        activeLoader = this;
         routine = host.StartCoroutine(Switch());
     }
 
@@ -81,7 +89,7 @@ public class SceneGroupLoader
         {
             yield return null;
         }
-        ActiveLoader = null;
+        activeLoader = null;
         Debug.Log("SceneGroupLoader: switched to " + to.ActiveScene);
         TSSceneManager.RaiseSwitchCompleted(to);
     }

@@ -17,6 +17,7 @@ public class TSSceneManager : SingleSceneSingleton<TSSceneManager>
     protected override void Awake()
     {
         SetInstance(this);
+        DidLoadFromOtherScene = false;
     }
 
     public static void LoadScene(string sceneName, bool async, LoadSceneMode mode)
