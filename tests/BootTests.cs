@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+    private static bool Started()
+    {
+        return SceneGroupLoader.ActiveLoader == null && Object.FindObjectOfType<SceneInitializer>() != null && SceneInitializer.AllCompleted;
+    }
+
+    [Fact]
+    public void MainMenuBootsWithTheManagersScene()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        Assert.True(TSSceneManager.Exists);
+        Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
+        Assert.False(RFSSceneUtil.IsInGame());
+        Assert.Null(Object.FindObjectOfType<OverallManagersSceneCreator>());
+    }
+
+    [Fact]
+    public void GameSceneBootsDirectly()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, Started));
+        Assert.True(RFSSceneUtil.IsInGame());
+        Assert.False(TSSceneManager.DidLoadFromOtherScene);
+    }
+
+    [Fact]
+    public void SwitchToGameAndBackRaisesTheEventsInOrder()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        List<string> events = new List<string>();
+        System.Action<SceneGroupTemplate> started = t => events.Add("started " + t.ActiveScene);
+        System.Action<SceneGroupTemplate> completed = t => events.Add("completed " + t.ActiveScene);
+        System.Action clear = () => events.Add("clear");
+        System.Action<SceneGroupTemplate, System.Action> loadSave = (t, callback) => { events.Add("load-save " + t.ActiveScene); callback(); };
+        TSSceneManager.OnSwitchStarted += started;
+        TSSceneManager.OnSwitchCompleted += completed;
+        SceneGroupLoader.ClearLoadedCacheDataEvent += clear;
+        SceneGroupLoader.SwitchRaiseLoadSaveEvent += loadSave;
+        try
+        {
+            TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+            Assert.NotNull(SceneGroupLoader.ActiveLoader);
+            Assert.True(Boot.Frames(600, () => events.Count == 4));
+            Assert.True(RFSSceneUtil.IsInGame());
+            Assert.True(TSSceneManager.DidLoadFromOtherScene);
+            TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, null);
+            Assert.True(Boot.Frames(600, () => events.Count == 8));
+        }
+        finally
+        {
+            TSSceneManager.OnSwitchStarted -= started;
+            TSSceneManager.OnSwitchCompleted -= completed;
+            SceneGroupLoader.ClearLoadedCacheDataEvent -= clear;
+            SceneGroupLoader.SwitchRaiseLoadSaveEvent -= loadSave;
+        }
+        Assert.Equal(new[] { "started GameScene", "clear", "load-save GameScene", "completed GameScene",
+            "started MainMenu", "clear", "load-save MainMenu", "completed MainMenu" }, events);
+        Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
+    }
+}
