@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Storage conversion row: a vehicle turns one PROD_ storage type into another at a ratio.
+/// </summary>
+[System.Serializable]
+[CreateAssetMenu(menuName = "Real Farm Sim/DataStorageConversion", fileName = "New DataStorageConversion")]
+public class DataStorageConversion : BaseDataSheetHandle
+{
+    public string vehicle;
+    public string fromStorageType;
+    public string toStorageType;
+    public double ratio;
+}
