@@ -60,7 +60,8 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type) => CreateInstance(type, null);
 		internal static ScriptableObject CreateInstance(Type type, Action<ScriptableObject> fill)
 		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			var so = (ScriptableObject)(type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
 			so.name = "";
 			fill?.Invoke(so);
 			EngineHost.Send(so, "Awake");

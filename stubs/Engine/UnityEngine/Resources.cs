@@ -49,7 +49,7 @@ namespace UnityEngine
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && file.EndsWith(".json"))
 			{
 				string json = File.ReadAllText(file);
-				return ScriptableObject.CreateInstance(type, so => JsonUtility.FromJsonOverwrite(json, so));
+				return ScriptableObject.CreateInstance(type, so => JsonUtility.FromJsonOverwriteAsset(json, so));
 			}
 			if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(File.ReadAllBytes(file));
 			return null;
