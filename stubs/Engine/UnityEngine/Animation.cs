@@ -79,5 +79,7 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip { get; set; }
+		public bool Play() { return true; }
+		public void Stop() { }
 	}
 }

@@ -141,5 +141,7 @@ namespace UnityEngine.UI
 		public Scrollbar verticalScrollbar { get; set; }
 		public float verticalNormalizedPosition { get; set; }
 		public float horizontalNormalizedPosition { get; set; }
+		public virtual void OnBeginDrag(PointerEventData eventData) { }
+		public virtual void OnEndDrag(PointerEventData eventData) { }
 	}
 }
