@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using FENRIREX;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 32 and 34: views pushed and popped on navigation controllers, and popups by priority.
+/// </summary>
+public class ViewTests
+{
+    /// <summary>
+    /// Records its life-cycle calls as "name.Call".
+    /// </summary>
+    private class LoggingView : TSViewController
+    {
+        public List<string> log;
+        public override void ViewWillAppear(bool animated) { log.Add(name + ".WillAppear"); }
+        public override void ViewDidAppear(bool animated) { log.Add(name + ".DidAppear"); }
+        public override void ViewWillDisappear(bool animated) { log.Add(name + ".WillDisappear"); }
+        public override void ViewDidDisappear(bool animated) { log.Add(name + ".DidDisappear"); }
+        public override void OnViewEnabled() { log.Add(name + ".Enabled"); }
+        public override void OnViewDisabled() { log.Add(name + ".Disabled"); }
+    }
+
+    private static LoggingView View(string name, List<string> log)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        LoggingView view = go.AddComponent<LoggingView>();
+        view.log = log;
+        return view;
+    }
+
+    /// <summary>
+    /// A navigation controller with a root view controller that pushes next first.
+    /// </summary>
+    private static T Navigation<T>(string name, TSViewController next, out RootViewController root) where T : TSNavigationController
+    {
+        root = new GameObject(name + " root").AddComponent<RootViewController>();
+        SceneBuilders.Set(root, "defaultNextViewController", next);
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        T navigation = go.AddComponent<T>();
+        SceneBuilders.Set<TSNavigationController>(navigation, "rootViewController", root);
+        return navigation;
+    }
+
+    private static void Transition()
+    {
+        Boot.Frames(30);
+    }
+
+    [Fact]
+    public void PushAndPopCallTheLifeCycleInOrder()
+    {
+        Boot.Reset();
+        List<string> log = new List<string>();
+        LoggingView hud = View("Hud", log);
+        LoggingView board = View("Board", log);
+        TSNavigationController navigation = Navigation<TSNavigationController>("Nav", hud, out RootViewController root);
+        navigation.gameObject.SetActive(true);
+
+        root.PushNextViewController();
+        Assert.True(navigation.IsInTransition);
+        Transition();
+        Assert.Equal(new[] { "Hud.WillAppear", "Hud.Enabled", "Hud.DidAppear" }, log);
+
+        log.Clear();
+        navigation.PushViewController(board, true);
+        Assert.Equal(new[] { "Hud.WillDisappear", "Board.WillAppear", "Board.Enabled" }, log);
+        Assert.True(navigation.IsInTransition);
+        Transition();
+        Assert.Equal(new[] { "Hud.WillDisappear", "Board.WillAppear", "Board.Enabled", "Hud.DidDisappear", "Hud.Disabled", "Board.DidAppear" }, log);
+        Assert.False(navigation.IsInTransition);
+        Assert.False(hud.gameObject.activeSelf);
+        Assert.Equal(2, navigation.NavigationStackCount);
+        Assert.Same(board, navigation.TopViewController);
+
+        log.Clear();
+        board.Back();
+        Transition();
+        Assert.Equal(new[] { "Board.WillDisappear", "Hud.WillAppear", "Hud.Enabled", "Board.DidDisappear", "Board.Disabled", "Hud.DidAppear" }, log);
+        Assert.False(board.gameObject.activeSelf);
+        Assert.Same(hud, navigation.TopViewController);
+
+        // Emptying the stack shows the root, which pushes its next view again when told to.
+        log.Clear();
+        root.pushAutomaticallyOnDidAppear = true;
+        root.SetViewControllerToPush(board);
+        navigation.PopToRootViewController(true);
+        Transition();
+        Transition();
+        Assert.Equal(new[] { "Hud.WillDisappear", "Hud.DidDisappear", "Hud.Disabled", "Board.WillAppear", "Board.Enabled", "Board.DidAppear" }, log);
+        Assert.Same(board, navigation.TopViewController);
+    }
+
+    [Fact]
+    public void PauseMenuStacksAboveTheGameAndPopsItself()
+    {
+        Boot.Reset();
+        List<string> log = new List<string>();
+        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
+        PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", View("Pause", log), out _);
+        game.gameObject.SetActive(true);
+        gameRoot.PushNextViewController();
+        Transition();
+
+        pause.ShowPauseMenu();
+        game.PushNavigationController(pause);
+        Assert.True(pause.IsShowing);
+        Assert.True(game.IsInTransition);
+        Transition();
+        Assert.Equal(2, game.NavigationStackCount);
+        Assert.Equal("Pause", game.TopViewController.name);
+
+        log.Clear();
+        pause.HidePauseMenu();
+        Transition();
+        Assert.Equal(new[] { "Pause.WillDisappear", "Pause.DidDisappear", "Pause.Disabled" }, log);
+        Assert.False(pause.IsShowing);
+        Assert.False(pause.gameObject.activeSelf);
+        Assert.Equal(1, game.NavigationStackCount);
+        Assert.Equal("Hud", game.TopViewController.name);
+    }
+
+    /// <summary>
+    /// The popup view of the scenes: a handler driving a standard view with a title text.
+    /// </summary>
+    private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)
+    {
+        GameObject viewObject = new GameObject("Popup view");
+        viewObject.SetActive(false);
+        TSPopupStandardView view = viewObject.AddComponent<TSPopupStandardView>();
+        title = viewObject.AddComponent<TextMeshProUGUI>();
+        SceneBuilders.Set(view, "titleTXT", title);
+        TSStandardPopupViewHandler handler = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
+        SceneBuilders.Set(handler, "view", view);
+        return handler;
+    }
+
+    [Fact]
+    public void HigherPopupShowsFirstAndItsButtonRunsItsAction()
+    {
+        Boot.Reset();
+        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        List<string> pressed = new List<string>();
+
+        TSPopup.PushSingleButtonMessage(TSPopupPriority.Low, "low", "", "ok", () => pressed.Add("low"));
+        TSPopup.PushDoubleButtonsMessage(TSPopupPriority.HIGH, "high", "", "yes", "no", () => pressed.Add("high yes"), () => pressed.Add("high no"));
+        Transition();
+        Assert.True(TSPopup.IsShowingPopup());
+        Assert.True(title.gameObject.activeSelf);
+        Assert.Equal("high", title.text);
+
+        handler.ButtonPressed(1);
+        Assert.Equal(new[] { "high no" }, pressed);
+        Assert.Equal("low", title.text);
+
+        handler.ButtonPressed(0);
+        Transition();
+        Assert.Equal(new[] { "high no", "low" }, pressed);
+        Assert.False(TSPopup.IsShowingPopup());
+        Assert.False(title.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NamesOfOneLevelReplaceEachOther()
+    {
+        Boot.Reset();
+        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+
+        TSPopup.PushSingleButtonMessage(TSPopupPriority.Normal, "normal", "", "ok", null);
+        TSPopup.PushSingleButtonMessage(TSPopupPriority.COMMON, "common", "", "ok", null);
+        Assert.Equal("common", title.text);
+
+        handler.ButtonPressed(0);
+        Transition();
+        Assert.False(TSPopup.IsShowingPopup());
+    }
+}
