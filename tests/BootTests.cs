@@ -12,8 +12,12 @@ public class BootTests
     [Fact]
     public void MainMenuBootsWithTheManagersScene()
     {
-        Assert.True(Boot.Scene("MainMenu", 600, Started));
-        Assert.True(TSSceneManager.Exists);
+        Boot.Reset();
+        System.IO.StringWriter log = Boot.Log();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Assert.True(Boot.Frames(600, Started));
+        Assert.Contains("TSLocalization started", log.ToString());
+        Assert.True(TSSceneManager.Exists && GameSettingsManager.Exists && TSLocalization.Exists && TSInput.TSInputManager.Exists && MenuGUIManager.Exists);
         Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
         Assert.False(RFSSceneUtil.IsInGame());
         Assert.Null(Object.FindObjectOfType<OverallManagersSceneCreator>());

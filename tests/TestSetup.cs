@@ -10,17 +10,33 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class Boot
 {
+    private static readonly TextWriter output = Console.Out;
+    private static readonly TextWriter error = Console.Error;
+
     /// <summary>
     /// Resets the engine and points persistentDataPath at a new temporary folder, which it returns.
     /// </summary>
     public static string Reset()
     {
+        Console.SetOut(output);
+        Console.SetError(error);
         EngineHost.Reset();
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
         SceneBuilders.Register();
         return folder;
+    }
+
+    /// <summary>
+    /// From now until the next Reset, the log (standard output and error) goes to the returned writer.
+    /// </summary>
+    public static StringWriter Log()
+    {
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Console.SetError(log);
+        return log;
     }
 
     /// <summary>
