@@ -47,7 +47,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			for (int pass = 0; pass < 3 && s_GameObjects.Count > 0; pass++)
+				foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			s_GameObjects.Clear(); s_Behaviours.Clear(); s_Orders.Clear(); s_Coroutines.Clear();
 			s_PendingDestroy.Clear(); s_Operations.Clear();
 			SceneManagement.SceneManager.ResetState();
@@ -161,7 +162,7 @@ namespace UnityEngine
 				if (!moved)
 				{
 					c.Stack.Pop();
-					if (c.Stack.Count == 0) { c.Done = true; return; }
+					if (c.Stack.Count == 0) { Finish(c); return; }
 					continue;
 				}
 				object y = top.Current;
@@ -172,6 +173,13 @@ namespace UnityEngine
 				if (y is WaitForSeconds ws) c.WaitUntilTime = Time.time + ws.Seconds;
 				return;
 			}
+		}
+
+		static void Finish(Coroutine c)
+		{
+			c.Done = true;
+			foreach (Coroutine w in s_Coroutines.ToArray())
+				if (!w.Done && w.Wait == c && !w.Owner.IsDead) Step(w);
 		}
 
 		internal static void AddOperation(AsyncOperation op)
