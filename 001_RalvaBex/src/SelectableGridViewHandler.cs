@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TSInput;
+using FENRIREX;
 
 /// <summary>
 /// A grid with one cell per item of its data set and one highlighted (selected) cell. The UI

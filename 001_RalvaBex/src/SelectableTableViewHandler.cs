@@ -1,6 +1,7 @@
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using TSInput;
+using FENRIREX;
 
 /// <summary>
 /// A scroller table with one selected row: the primary player's up and down (left and right on a
