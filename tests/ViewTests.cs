@@ -95,13 +95,32 @@ public class ViewTests
         Assert.Same(board, navigation.TopViewController);
     }
 
+    /// <summary>
+    /// An effects group of one tween lasting seconds.
+    /// </summary>
+    private static TSEffectsGroup Effect(float seconds)
+    {
+        GameObject go = new GameObject("Effect");
+        UITweener tweener = go.AddComponent<UITweener>();
+        tweener.duration = seconds;
+        tweener.enabled = false;
+        TSTweenFab fab = go.AddComponent<TSTweenFab>();
+        fab.tweeners = new List<TSTweenFab.TweenObject> { new TSTweenFab.TweenObject(tweener) };
+        TSEffectsGroup effect = go.AddComponent<TSEffectsGroup>();
+        effect.definition = ScriptableObject.CreateInstance<TSEffectsGroupDefinition>();
+        effect.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = AnimationOrTween.Direction.Forward });
+        return effect;
+    }
+
     [Fact]
-    public void PauseMenuStacksAboveTheGameAndPopsItself()
+    public void PauseMenuStacksAboveTheGameAndPopsItselfAfterItsOutEffect()
     {
         Boot.Reset();
         List<string> log = new List<string>();
         TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
         PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", View("Pause", log), out _);
+        TSEffectsGroup outEffect = Effect(1f);
+        SceneBuilders.Set(pause, "outEffect", outEffect);
         game.gameObject.SetActive(true);
         gameRoot.PushNextViewController();
         Transition();
@@ -114,9 +133,14 @@ public class ViewTests
         Assert.Equal(2, game.NavigationStackCount);
         Assert.Equal("Pause", game.TopViewController.name);
 
+        // The menu stays until its one-second out effect has played.
         log.Clear();
         pause.HidePauseMenu();
-        Transition();
+        Boot.Frames(50);
+        Assert.True(outEffect.IsPlaying);
+        Assert.True(pause.IsShowing);
+        Boot.Frames(20);
+        Assert.False(outEffect.IsPlaying);
         Assert.Equal(new[] { "Pause.WillDisappear", "Pause.DidDisappear", "Pause.Disabled" }, log);
         Assert.False(pause.IsShowing);
         Assert.False(pause.gameObject.activeSelf);
@@ -176,6 +200,33 @@ public class ViewTests
 
         handler.ButtonPressed(0);
         Transition();
+        Assert.False(TSPopup.IsShowingPopup());
+    }
+
+    /// <summary>
+    /// GameSceneStarter's free-mode offer (main.cs stays out of the build until JobsManager and
+    /// PlaySettingsManager build): its keys are translated, and yes runs the tutorial action.
+    /// </summary>
+    [Fact]
+    public void TutorialOfferIsTranslatedAndYesStartsTheTutorial()
+    {
+        Boot.Reset();
+        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        GameObject languages = new GameObject("TSLocalization");
+        languages.SetActive(false);
+        TSLocalization localization = languages.AddComponent<TSLocalization>();
+        SceneBuilders.Set(localization, "sceneInitializer", languages.AddComponent<SceneInitializer>());
+        SceneBuilders.Set(localization, "settings", SceneBuilders.Asset<LocalizationSettings>("Localization/LocalizationSettings"));
+        languages.SetActive(true);
+        Boot.Frames(2);
+        List<string> started = new List<string>();
+
+        TSPopup.PushDoubleButtonsMessageLocalized(TSPopupPriority.Low, "tutorial_freemode_play_title", "tutorial_freemode_play_description",
+            "tutorial_freemode_play_yes", "tutorial_freemode_play_no", () => started.Add("tutorial"), () => started.Add("skipped"));
+        Assert.Equal("Tutorial", title.text);
+
+        handler.ButtonPressed(0);
+        Assert.Equal(new[] { "tutorial" }, started);
         Assert.False(TSPopup.IsShowingPopup());
     }
 }
