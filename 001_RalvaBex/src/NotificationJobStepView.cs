@@ -196,8 +196,8 @@ public class NotificationJobStepView : MonoBehaviour
             {
                 LegendButton instance = Instantiate(this.prefabLegendButton, this.legendButtonContainer);
                 var settings = new ButtonLegendSettings(0, RFSInput.ActiontoIconTable[action],
-                    xbox: true, keyboard: true, playstation: true, isMouseInput: false);
-                instance.Set(action, settings, null);
+                    true, true, true, false);
+                instance.Set(action, settings, null, false);
                 this.legendButtonInstances.Add(instance);
             }
         }
