@@ -21,6 +21,10 @@ namespace ZENTAVIO
 		/// <summary>
 		/// The user or entry for the user was not yet created.
 		/// </summary>
-		PlayerNotFound
+		PlayerNotFound,
+		/// <summary>
+		/// The request failed before the leaderboard was asked.
+		/// </summary>
+		Exception
 	}
 }

@@ -57,7 +57,7 @@ namespace ZENTAVIO.Steam
             string mainPlayerId = PSI.InternalInstance.PlayerProfile.GetMainPlayerIdentifier();
             // Global request for the main player; only the local player's entry from the result is
             // used for the merge.
-            BaseLeaderboardFilter filter = new BaseLeaderboardFilter(LeaderboardFilterType.AllTime, 0u, 1u);
+            BaseLeaderboardFilter filter = new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0u, 1u);
             foreach (var leaderboard in this.Leaderboards)
             {
                 // The counter is incremented after the request is issued. Steam results arrive
@@ -80,7 +80,7 @@ namespace ZENTAVIO.Steam
 
         private void OnMergeScore(string leaderboardIdentifier, BaseLeaderboardFilter filter, LeaderboardScoreResult result, List<Leaderboard.Entry> scores)
         {
-            if(result != LeaderboardScoreResult.OK)
+            if(result != LeaderboardScoreResult.Success)
             {
                 leaderboardDownloadCounter--;
                 return;
@@ -142,10 +142,10 @@ namespace ZENTAVIO.Steam
             {
                 switch (filter.leaderboardType)
                 {
-                    case LeaderboardFilterType.AllTime:
+                    case LeaderboardFilterType.Global:
                         ret = TryGetScores(leaderboardIdentifier, Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, callback);
                         break;
-                    case LeaderboardFilterType.Nearby:
+                    case LeaderboardFilterType.GlobalAroundUser:
                         ret = TryGetScores(leaderboardIdentifier, Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, callback);
                         break;
                     case LeaderboardFilterType.Friends:
@@ -153,14 +153,14 @@ namespace ZENTAVIO.Steam
                         break;
                     // Answered from cached Steam entries without a new Steam request. The score
                     // and rank are -1 until this player appears in a downloaded page.
-                    case LeaderboardFilterType.Me:
+                    case LeaderboardFilterType.UserOnly:
                         int mePlayerScore = this.GetScore(leaderboardIdentifier);
                         int localGlobalRank = this.GetGlobalRank(leaderboardIdentifier);
                         List<Leaderboard.Entry> values = new List<Leaderboard.Entry>();
                         values.Add(new Leaderboard.Entry(leaderboardIdentifier, PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), mePlayerScore, localGlobalRank));
                         if(callback != null)
                         {
-                            callback(leaderboardIdentifier, filter, LeaderboardScoreResult.OK, values);
+                            callback(leaderboardIdentifier, filter, LeaderboardScoreResult.Success, values);
                         }
                         return true;
                     default:
@@ -203,11 +203,11 @@ namespace ZENTAVIO.Steam
         {
             switch (filterType)
             {
-                case LeaderboardFilterType.Me:
+                case LeaderboardFilterType.UserOnly:
                     return Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestUsers;
-                case LeaderboardFilterType.AllTime:
+                case LeaderboardFilterType.Global:
                     return Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal;
-                case LeaderboardFilterType.Nearby:
+                case LeaderboardFilterType.GlobalAroundUser:
                     return Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser;
                 case LeaderboardFilterType.Friends:
                     return Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends;
@@ -221,15 +221,15 @@ namespace ZENTAVIO.Steam
             switch (steamType)
             {
                 case Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestUsers:
-                    return LeaderboardFilterType.Me;
+                    return LeaderboardFilterType.UserOnly;
                 case Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal:
-                    return LeaderboardFilterType.AllTime;
+                    return LeaderboardFilterType.Global;
                 case Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser:
-                    return LeaderboardFilterType.Nearby;
+                    return LeaderboardFilterType.GlobalAroundUser;
                 case Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends:
                     return LeaderboardFilterType.Friends;
                 default:
-                    return LeaderboardFilterType.AllTime;
+                    return LeaderboardFilterType.Global;
             }
         }
 
@@ -444,7 +444,7 @@ namespace ZENTAVIO.Steam
                         }
 
                         // Execute callback
-                        this.OnLeaderboardsDownloaded(this.leaderboard.LeaderboardIdentifier, filter, LeaderboardScoreResult.OK, entries);
+                        this.OnLeaderboardsDownloaded(this.leaderboard.LeaderboardIdentifier, filter, LeaderboardScoreResult.Success, entries);
                         this.OnLeaderboardsDownloaded = null;
                     }
                     this.leaderboard.downloaders.Remove(this);
