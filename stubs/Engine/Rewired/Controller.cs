@@ -37,8 +37,9 @@ namespace Rewired
 
 	public sealed class Joystick : ControllerWithAxes
 	{
-		private Joystick()
+		internal Joystick(int id)
 		{
+			this.id = id;
 			type = ControllerType.Joystick;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Rewired.ReInput: a fixed set of players, a keyboard as the only controller, and connect/disconnect events that tests raise.
+// Stand-in for Rewired.ReInput: a fixed set of players, a keyboard, and joysticks that tests connect and disconnect (raising the events).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +13,17 @@ namespace Rewired
 		public static readonly ControllerHelper controllers = new ControllerHelper();
 		public static readonly PlayerHelper players = new PlayerHelper();
 
-		/// <summary>Stand-in only: raises ControllerConnectedEvent.</summary>
+		/// <summary>Stand-in only: raises ControllerConnectedEvent; a joystick is added to the controllers first.</summary>
 		public static void RaiseControllerConnected(ControllerType type, int id)
 		{
+			if (type == ControllerType.Joystick && controllers.GetJoystick(id) == null) controllers.joysticks.Add(new Joystick(id));
 			if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(id, type));
 		}
 
-		/// <summary>Stand-in only: raises ControllerDisconnectedEvent.</summary>
+		/// <summary>Stand-in only: raises ControllerDisconnectedEvent; a joystick is removed from the controllers first.</summary>
 		public static void RaiseControllerDisconnected(ControllerType type, int id)
 		{
+			if (type == ControllerType.Joystick) controllers.joysticks.Remove(controllers.GetJoystick(id));
 			if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(id, type));
 		}
 
@@ -41,23 +43,26 @@ namespace Rewired
 		public sealed class ControllerHelper
 		{
 			internal readonly Keyboard keyboard = new Keyboard();
-			private readonly List<Joystick> joysticks = new List<Joystick>();
+			internal readonly List<Joystick> joysticks = new List<Joystick>();
 
 			public IList<Joystick> Joysticks { get { return joysticks; } }
 			public int joystickCount { get { return joysticks.Count; } }
 
 			public Joystick GetJoystick(int joystickId)
 			{
-				return null;
+				return joysticks.Find(j => j.id == joystickId);
 			}
 
 			public Controller GetController(ControllerType controllerType, int controllerId)
 			{
+				if (controllerType == ControllerType.Joystick) return GetJoystick(controllerId);
 				return controllerType == ControllerType.Keyboard && controllerId == keyboard.id ? keyboard : null;
 			}
 
+			// The last connected joystick counts as the last active one.
 			public Controller GetLastActiveController(ControllerType controllerType)
 			{
+				if (controllerType == ControllerType.Joystick) return joysticks.Count > 0 ? joysticks[joysticks.Count - 1] : null;
 				return controllerType == ControllerType.Keyboard ? keyboard : null;
 			}
 		}
