@@ -87,7 +87,7 @@ namespace ZENTAVIO
 			} catch (System.Exception ex) {
 				ZENTAVIO.PSIDebug.LogException (ex);
 				if(onFinishedSaving!=null)
-					onFinishedSaving(true);
+					onFinishedSaving(false);
 			}
 
 			yield break;

@@ -77,9 +77,8 @@ namespace ZENTAVIO.Steam
 
         public override bool TryGetAchievementCompleted(string playerIdentifier, string achievementIdentifier, out bool completed)
         {
-            // When this check returns true, the method reports "not found" without asking the base
-            // or Steam, which is the opposite branch from CompleteAchievement.
-            if (PSI.InternalInstance.CheckPlayerIdentifierRegistration(playerIdentifier))
+            // An unregistered player gets "not found" without asking the base or Steam.
+            if (!PSI.InternalInstance.CheckPlayerIdentifierRegistration(playerIdentifier))
             {
                 completed = false;
                 return false;

@@ -127,9 +127,9 @@ namespace ZENTAVIO.Steam
 
         public override bool TryGetScores(string playerIdentifier, string leaderboardIdentifier, BaseLeaderboardFilter filter, BaseLeaderboardsProvider.ScoresResult callback)
         {
-            // When this check returns true, the request fails with an Exception result and an
-            // empty list, and Steam is not asked.
-            if (PSI.InternalInstance.CheckPlayerIdentifierRegistration(playerIdentifier))
+            // An unregistered player gets an Exception result and an empty list, and Steam is not
+            // asked.
+            if (!PSI.InternalInstance.CheckPlayerIdentifierRegistration(playerIdentifier))
             {
                 if (callback != null)
                 {

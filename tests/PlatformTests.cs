@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FENRIREX;
+using Rewired;
+using TMPro;
+using TSInput;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using ZENTAVIO;
+using ZENTAVIO.Steam;
+
+public class PlatformTests
+{
+    private static bool Ready()
+    {
+        return PSI.Instance != null && SceneInitializer.AllCompleted;
+    }
+
+    /// <summary>
+    /// The next start of the game: a clean engine over the same save folder.
+    /// </summary>
+    private static void Restart()
+    {
+        string folder = Application.persistentDataPath;
+        Boot.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        SceneManager.LoadScene("MainMenu");
+        Assert.True(Boot.Frames(600, Ready));
+    }
+
+    private static string MainPlayer
+    {
+        get { return PSI.Instance.PlayerProfile.GetMainPlayerIdentifier(); }
+    }
+
+    [Fact]
+    public void PlatformServiceIsReadyOnStartUp()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        Assert.IsType<SteamPlatformService>(PSI.Instance.PlatformService);
+        Assert.IsType<SteamAchievementsProvider>(PSI.Instance.Achievements);
+        Assert.IsType<SteamLeaderboardsProvider>(PSI.Instance.Leaderboards);
+        Assert.True(PSI.Instance.Lobby is SteamLobbyProvider);
+        Assert.NotNull(PSI.Instance.GetComponent<SteamCallbackHandler>());
+        Assert.Equal(15, PSI.Instance.Achievements.Achievements.Count);
+    }
+
+    [Fact]
+    public void CompletedAchievementIsWrittenAndReadBackOnTheNextStart()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        Assert.True(PSI.Instance.Achievements.CompleteBooleanAchievement(MainPlayer, "learn_basics"));
+        string file = Path.Combine(Application.persistentDataPath, "gamedata_" + MainPlayer + ".dat");
+        Assert.True(Boot.Frames(10, () => File.Exists(file)));
+
+        Restart();
+        PlatformServiceData data = null;
+        PSI.Instance.PlatformService.GetPlatformServiceDataProvider().GetDataAsync(MainPlayer, d => data = d);
+        Assert.True(Boot.Frames(2, () => data != null));
+        Assert.Equal("learn_basics", Assert.Single(data.completedAchievements).achievementIdentifier);
+        bool completed;
+        Assert.True(PSI.Instance.Achievements.TryGetAchievementCompleted(MainPlayer, "learn_basics", out completed));
+        Assert.True(completed);
+    }
+
+    [Fact]
+    public void AchievementProgressIsReportedForTheRegisteredPlayer()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        BaseAchievementsProvider achievements = PSI.Instance.Achievements;
+        achievements.CompleteBooleanAchievement(MainPlayer, "own_fields_1");
+        Assert.Equal(1f, achievements.GetCalculatedProgress(achievements.Achievements.Find(a => a.identifier == "own_fields_1"), MainPlayer));
+        Assert.Equal(0f, achievements.GetCalculatedProgress(achievements.Achievements.Find(a => a.identifier == "own_money_2"), MainPlayer));
+    }
+
+    [Fact]
+    public void SubmittedScoreComesBackFromSteam()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        PSI.Instance.Leaderboards.SubmitScore(MainPlayer, "farm_money", 42);
+        Boot.Frames(2);
+        LeaderboardScoreResult result = LeaderboardScoreResult.LeaderboardNotFound;
+        List<Leaderboard.Entry> scores = null;
+        PSI.Instance.Leaderboards.TryGetScores(MainPlayer, "farm_money", new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0, 1), (id, filter, r, s) => { result = r; scores = s; });
+        Assert.True(Boot.Frames(10, () => scores != null));
+        Assert.Equal(LeaderboardScoreResult.Success, result);
+        Assert.Equal(42, Assert.Single(scores).score);
+    }
+
+    [Fact]
+    public void FailedDataFileWriteIsReported()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "gamedata_7.dat"));
+        BasePlatformServiceDataProvider files = PSI.Instance.PlatformService.GetPlatformServiceDataProvider();
+        files.GetDataAsync("7", d => { });
+        bool? saved = null;
+        files.SaveDataAsync("7", ok => saved = ok);
+        Assert.True(Boot.Frames(2, () => saved.HasValue));
+        Assert.False(saved.Value);
+    }
+
+    [Fact]
+    public void UnpluggedControllerRaisesItsPopupUntilPluggedBackIn()
+    {
+        ReInput.RaiseControllerConnected(ControllerType.Joystick, 3);
+        try
+        {
+            Assert.True(Boot.Scene("MainMenu", 600, Ready));
+            GameObject viewObject = new GameObject("Popup view");
+            viewObject.SetActive(false);
+            TSPopupStandardView view = viewObject.AddComponent<TSPopupStandardView>();
+            SceneBuilders.Set(view, "titleTXT", viewObject.AddComponent<TextMeshProUGUI>());
+            SceneBuilders.Set(new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>(), "view", view);
+            Assert.True(TSInputManager.Instance.IsPrimaryUsingController());
+
+            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
+            Assert.True(TSPopup.IsShowingPopup());
+            Assert.False(TSInputManager.Instance.IsPrimaryUsingController());
+            ReInput.RaiseControllerConnected(ControllerType.Joystick, 3);
+            Assert.False(TSPopup.IsShowingPopup());
+            Assert.True(TSInputManager.Instance.IsPrimaryUsingController());
+        }
+        finally
+        {
+            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
+        }
+    }
+}
