@@ -54,6 +54,9 @@ public class PlatformTests
         Assert.True(PSI.Instance.Achievements.CompleteBooleanAchievement(MainPlayer, "learn_basics"));
         string file = Path.Combine(Application.persistentDataPath, "gamedata_" + MainPlayer + ".dat");
         Assert.True(Boot.Frames(10, () => File.Exists(file)));
+        bool onSteam;
+        Steamworks.SteamUserStats.GetAchievement("learn_basics", out onSteam);
+        Assert.True(onSteam);
 
         Restart();
         PlatformServiceData data = null;
