@@ -38,7 +38,11 @@ public class PlatformTests
     [Fact]
     public void PlatformServiceIsReadyOnStartUp()
     {
-        Assert.True(Boot.Scene("MainMenu", 600, Ready));
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        SceneManager.LoadScene("MainMenu");
+        Assert.True(Boot.Frames(600, Ready));
+        Assert.Contains("ZENTAVIOManager::Done", log.ToString());
         Assert.IsType<SteamPlatformService>(PSI.Instance.PlatformService);
         Assert.IsType<SteamAchievementsProvider>(PSI.Instance.Achievements);
         Assert.IsType<SteamLeaderboardsProvider>(PSI.Instance.Leaderboards);

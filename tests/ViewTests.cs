@@ -216,7 +216,7 @@ public class ViewTests
         languages.SetActive(false);
         TSLocalization localization = languages.AddComponent<TSLocalization>();
         SceneBuilders.Set(localization, "sceneInitializer", languages.AddComponent<SceneInitializer>());
-        SceneBuilders.Set(localization, "settings", SceneBuilders.Asset<LocalizationSettings>("Localization/LocalizationSettings"));
+        SceneBuilders.Set(localization, "settings", Resources.Load<LocalizationSettings>("Localization/LocalizationSettings"));
         languages.SetActive(true);
         Boot.Frames(2);
         List<string> started = new List<string>();
