@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Shared start for tests: a clean engine, a fresh save folder, and scenes through the player's builders.
+/// </summary>
+public static class Boot
+{
+    private static readonly TextWriter output = Console.Out;
+    private static readonly TextWriter error = Console.Error;
+
+    /// <summary>
+    /// Resets the engine and points persistentDataPath at a new temporary folder, which it returns.
+    /// </summary>
+    public static string Reset()
+    {
+        Console.SetOut(output);
+        Console.SetError(error);
+        EngineHost.Reset();
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        SceneBuilders.Register();
+        return folder;
+    }
+
+    /// <summary>
+    /// From now until the next Reset, the log (standard output and error) goes to the returned writer.
+    /// </summary>
+    public static StringWriter Log()
+    {
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Console.SetError(log);
+        return log;
+    }
+
+    /// <summary>
+    /// Resets, loads the scene and runs frames until the condition holds (or all frames without one).
+    /// </summary>
+    public static bool Scene(string name, int frames = 300, Func<bool> until = null)
+    {
+        Reset();
+        SceneManager.LoadScene(name);
+        return Frames(frames, until);
+    }
+
+    /// <summary>
+    /// Runs up to frames frames, stopping early once until holds; true when it held (or none was given).
+    /// </summary>
+    public static bool Frames(int frames, Func<bool> until = null)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Frame();
+            if (until != null && until())
+            {
+                return true;
+            }
+        }
+        return until == null;
+    }
+}
