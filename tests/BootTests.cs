@@ -65,4 +65,52 @@ public class BootTests
             "started MainMenu", "clear", "load-save MainMenu", "completed MainMenu" }, events);
         Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
     }
+
+    [Fact]
+    public void SwitchWaitsForEveryStartUpWait()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        SceneInitializer initializer = new GameObject("Test").AddComponent<SceneInitializer>();
+        Object.DontDestroyOnLoad(initializer.gameObject);
+        initializer.WaitForCompletion("Test");
+        bool completed = false;
+        System.Action<SceneGroupTemplate> onCompleted = t => completed = true;
+        TSSceneManager.OnSwitchCompleted += onCompleted;
+        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+        Assert.False(Boot.Frames(120, () => completed));
+        Assert.True(RFSSceneUtil.IsInGame());
+        initializer.Complete("Test");
+        Assert.True(Boot.Frames(2, () => completed));
+        TSSceneManager.OnSwitchCompleted -= onCompleted;
+        Assert.Null(SceneGroupLoader.ActiveLoader);
+    }
+
+    [Fact]
+    public void SwitchStartedWhileOneWaitsReplacesIt()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        List<string> events = new List<string>();
+        System.Action<SceneGroupTemplate> completed = t => events.Add("completed " + t.ActiveScene);
+        System.Action<SceneGroupTemplate, System.Action> loadSave = (t, callback) =>
+        {
+            events.Add("load-save " + t.ActiveScene);
+            if (t == RFSSceneUtil.Instance.Game)
+            {
+                TSSceneManager.SwitchToTemplate(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Instance.MainMenu);
+            }
+            else
+            {
+                callback();
+            }
+        };
+        TSSceneManager.OnSwitchCompleted += completed;
+        SceneGroupLoader.SwitchRaiseLoadSaveEvent += loadSave;
+        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+        Boot.Frames(120);
+        TSSceneManager.OnSwitchCompleted -= completed;
+        SceneGroupLoader.SwitchRaiseLoadSaveEvent -= loadSave;
+        Assert.Equal(new[] { "load-save GameScene", "load-save MainMenu", "completed MainMenu" }, events);
+        Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("GameScene").isLoaded);
+        Assert.Null(SceneGroupLoader.ActiveLoader);
+    }
 }
