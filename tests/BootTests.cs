@@ -50,6 +50,7 @@ public class BootTests
             Assert.NotNull(SceneGroupLoader.ActiveLoader);
             Assert.True(Boot.Frames(600, () => events.Count == 4));
             Assert.True(RFSSceneUtil.IsInGame());
+            Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.True(TSSceneManager.DidLoadFromOtherScene);
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, null);
             Assert.True(Boot.Frames(600, () => events.Count == 8));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -76,12 +77,21 @@ public class SceneGroupLoader
                 }
             }
         }
+        // The flag and the active scene are set before the new scenes' Start methods run.
+        TSSceneManager.DidLoadFromOtherScene = true;
+        UnityAction<Scene, LoadSceneMode> activate = (scene, mode) =>
+        {
+            if (scene.name == to.ActiveScene)
+            {
+                SceneManager.SetActiveScene(scene);
+            }
+        };
+        SceneManager.sceneLoaded += activate;
         foreach (string scene in to.Scenes)
         {
             yield return Wait(SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive));
         }
-        SceneManager.SetActiveScene(SceneManager.GetSceneByName(to.ActiveScene));
-        TSSceneManager.DidLoadFromOtherScene = true;
+        SceneManager.sceneLoaded -= activate;
 
         // One frame lets the new scenes' Start methods register what they wait for.
         yield return null;
