@@ -29,7 +29,7 @@ public class SceneGroupLoader
     private readonly SceneGroupTemplate from;
     private readonly SceneGroupTemplate to;
     private MonoBehaviour host;
-    private Coroutine routine;
+    private IEnumerator routine;
 
     public SceneGroupLoader(SceneGroupTemplate from, SceneGroupTemplate to)
     {
@@ -45,7 +45,8 @@ public class SceneGroupLoader
         }
         this.host = host;
         activeLoader = this;
-        routine = host.StartCoroutine(Switch());
+        routine = Switch();
+        host.StartCoroutine(routine);
     }
 
     private IEnumerator Switch()
