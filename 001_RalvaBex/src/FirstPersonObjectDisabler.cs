@@ -103,7 +103,7 @@ public class FirstPersonObjectDisabler : MonoBehaviour
         PlayerGroup.onPlayerExitVehicle -= OnExitVehicle;        
     }
 
-    static PlayerGroup PlayerGroup {
+    PlayerGroup PlayerGroup {
         get
         {
             return PlayerGroupManager.PlayerGroup;

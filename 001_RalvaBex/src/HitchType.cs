@@ -8,5 +8,5 @@ public enum HitchType
 	ThreePoint,
 	ThreePointSmall,
 	ThreePointHarvester,
-	FrontLoader
+	FrontLoader, ThreePointHitchCategory1
 }

@@ -85,8 +85,8 @@ public class InsideZoneAttachmentAction : BaseVehicleAttachmentAction
 			return;
 		}
 
-		float availableHay = owner.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay);
-		float availableFood = owner.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Food);
+		float availableHay = (float)owner.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay);
+		float availableFood = (float)owner.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Food);
 
 		float hayForAnimals = 0;
 		float foodForAnimals = 0;

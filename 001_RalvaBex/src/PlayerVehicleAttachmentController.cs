@@ -296,7 +296,7 @@ public class AttachmentAction {
 
     private Action<Action> onExecute;
 
-    public AttachmentAction(string identifier, Action<Action> onExecute, string inputKey, bool controlWheelActiveState) {
+    public AttachmentAction(string identifier, Action<Action> onExecute, string inputKey, bool controlWheelActiveState = false) {
         this.actionIdentifier = identifier;
         this.onExecute = onExecute;
         this.inputKey = inputKey;

@@ -92,7 +92,7 @@ public class PlayerVehicleInteractor : MonoBehaviour
                 currentSelectedObject.EnteringEventVehicle();
                 if (!currentSelectedObject.suppressInteractableMessage)
                 {
-                    if (SingleSceneSingleton<InGameGUIManager>.Exists && PlayerGroup.PlayerVehicle != null && gameObject.IsChildOf(PlayerGroup.PlayerVehicle.transform))
+                    if (SingleSceneSingleton<InGameGUIManager>.Exists && PlayerGroup.PlayerVehicle != null && transform.IsChildOf(PlayerGroup.PlayerVehicle.transform))
                     {
                         InGameGUIManager.ShowInteractableMessage(currentSelectedObject.descriptionKey, GetInteractionActionKey());
                     }

@@ -16,7 +16,7 @@ public class StorageAmountValuePicker : ValuePicker
         // The stored amount is truncated and the free space is rounded up. Example: 12.7 stored
         // and 3.2 free gives a maximum of min(12, 4) = 4.
         int fromStorageLiters = (int)fromStorage.GetStorageLiter(type);
-        int toStorage_RemainingLiters = Mathf.CeilToInt(toStorage.GetStorageLitersRemaining());
+        int toStorage_RemainingLiters = Mathf.CeilToInt((float)toStorage.GetStorageLitersRemaining());
         int maxValue = fromStorageLiters;
         if (maxValue > toStorage_RemainingLiters)
         {
