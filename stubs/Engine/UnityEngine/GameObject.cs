@@ -80,16 +80,20 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		static readonly HashSet<Type> requiring = new HashSet<Type>();
 		public Component AddComponent(Type type)
 		{
 			if (typeof(Transform).IsAssignableFrom(type)) return EnsureTransform(type);
+			// A requirement already being added further out (components requiring each other) is skipped.
+			requiring.Add(type);
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null)
+					if (req != null && !requiring.Contains(req) && GetComponent(req) == null)
 					{
 						if (typeof(Transform).IsAssignableFrom(req)) EnsureTransform(req);
 						else if (!req.IsAbstract && !req.IsInterface) AddComponent(req);
 					}
+			requiring.Remove(type);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			return c;

@@ -1,0 +1,121 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Equipment, the player, the map and jobs on a small level each test builds as a level scene
+/// holds them: the game's managers over the data sheet and the save system, a player, a shop yard
+/// with one spawn point, and equipment prefabs.
+/// </summary>
+public class EquipmentJobTests
+{
+    private static GameObject root;
+    private static SceneInitializer initializer;
+
+    private static T Child<T>(string name = null, GameObject parent = null) where T : Component
+    {
+        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
+        gameObject.transform.SetParent((parent ?? root).transform);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static T Manager<T>() where T : Component
+    {
+        return SceneBuilders.Set(Child<T>(), "sceneInitializer", initializer);
+    }
+
+    /// <summary>
+    /// Builds and wakes the level and runs frames until every manager has loaded its data.
+    /// </summary>
+    private static StringWriter Level()
+    {
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        root = new GameObject("Level");
+        root.SetActive(false);
+        Child<TSSceneManager>();
+        Child<TSInput.TSInputManager>();
+        Child<SaveGameDataManager>();
+        initializer = Child<SceneInitializer>();
+        Manager<PlaySettingsManager>();
+        Manager<TimeManager>();
+        Manager<PlayerEconomyManager>();
+        Manager<EquipmentManager>();
+        Manager<PlayerGroupManager>();
+        Child<MapManager>();
+
+        EquipmentSpawnPointManager spawnPoints = Child<EquipmentSpawnPointManager>();
+        spawnPoints.shopSpawnPoints = Child<EquipmentSpawnPointHolder>("Shop yard");
+        EquipmentSpawnPoint point = Child<EquipmentSpawnPoint>("Spot", spawnPoints.shopSpawnPoints.gameObject);
+        point.gameObject.AddComponent<BoxCollider>();
+        point.transform.position = new Vector3(50f, 0f, 50f);
+
+        PlayerGroup player = Child<PlayerGroup>("Player");
+        player.playerMovement = Child<PlayerMovement>("Body", player.gameObject);
+        player.playerMovement.gameObject.AddComponent<CharacterController>();
+        player.playerStamina = Child<PlayerStamina>("Stamina", player.gameObject);
+
+        root.SetActive(true);
+        Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
+        return log;
+    }
+
+    private static PlayerVehicle VehiclePrefab(string identifier)
+    {
+        PlayerVehicle vehicle = SceneBuilders.Prefab<PlayerVehicle>(identifier);
+        vehicle.typeIdentifier = identifier;
+        vehicle.wheels = new WheelController[0];
+        vehicle.vehicleRB = Child<Rigidbody>("Vehicle RB", vehicle.gameObject);
+        SceneBuilders.Set(vehicle, "centerOfMass", vehicle.vehicleRB.transform);
+        SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
+        EquipmentManager.Instance.loadedVehiclePrefabs.Add(vehicle);
+        return vehicle;
+    }
+
+    private static Transform ShopSpot => EquipmentSpawnPointManager.Instance.GetShopSpawnPointHolder().GetEmptySpawnPoint().transform;
+
+    private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
+
+    [Fact]
+    public void BuyRentAndSellEquipment()
+    {
+        StringWriter log = Level();
+        VehiclePrefab("VEH_Tractor_S");
+        VehiclePrefab("VEH_Tractor_L");
+        int start = Money;
+
+        // Bought as the shop does: paid, then made at a free spot of the yard.
+        PlayerEconomyManager.Instance.PerformPurchase(45000, PlayerTransactionType.NewEquipment);
+        PlayerVehicle bought = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
+        PlayerVehicle rented = EquipmentManager.Instance.RentVehicle("VEH_Tractor_L", ShopSpot, false);
+        Boot.Frames(2);
+        Assert.Equal(new Vector3(50f, 0.2f, 50f), bought.transform.position);
+        Assert.True(bought.PlayerVehicleData.hasFrontLoader);
+        Assert.Equal(200, bought.PlayerVehicleData.currentFuel);
+        Assert.True(rented.PlayerVehicleData.isRented);
+        Assert.Equal(start - 45000 - 300, Money);
+        Assert.Equal(2, EquipmentManager.Instance.GetPlayerOwnedVehicles().Count);
+        Assert.Same(bought, EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
+
+        // A new vehicle sells at the first depreciation band; rented ones go back for nothing.
+        int price = EquipmentManager.Instance.GetEquipmentSellPrice(bought);
+        Assert.Equal(Mathf.FloorToInt(DataSheet.EquipmentDepreciationModel.GetByHours(0).selling * 45000), price);
+        Assert.Equal(0, EquipmentManager.Instance.GetEquipmentSellPrice(rented));
+
+        // Refused while a worker uses it.
+        bought.PlayerVehicleData.isInUseByWorker = true;
+        Assert.False(EquipmentManager.Instance.SellEquipment(bought));
+        bought.PlayerVehicleData.isInUseByWorker = false;
+        Assert.True(EquipmentManager.Instance.SellEquipment(bought));
+        Assert.Equal(start - 45000 - 300 + price, Money);
+        Assert.Null(EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
+        Assert.Single(EquipmentManager.Instance.GetCellData());
+
+        // No money, no rent; no prefab, no vehicle.
+        PlayerEconomyManager.Instance.PerformPurchase(Money, PlayerTransactionType.Other);
+        Assert.Null(EquipmentManager.Instance.RentVehicle("VEH_Tractor_S", ShopSpot, false));
+        Assert.False(EquipmentManager.Instance.CheckIfVehicleIdCanBeSpawned("VEH_Harvester"));
+        // The bare prefab lacks lights and wheels, which its own scripts complain about.
+        Assert.DoesNotContain("at EquipmentManager", log.ToString());
+    }
+}
