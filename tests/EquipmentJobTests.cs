@@ -54,6 +54,9 @@ public class EquipmentJobTests
         player.playerMovement = Child<PlayerMovement>("Body", player.gameObject);
         player.playerMovement.gameObject.AddComponent<CharacterController>();
         player.playerStamina = Child<PlayerStamina>("Stamina", player.gameObject);
+        player.currentCamera = Child<Camera>("Camera", player.gameObject);
+        player.playerCamera = Child<PlayerCamera>("Head", player.playerMovement.gameObject);
+        Child<POIStamina>("Bed").transform.position = new Vector3(10f, 0f, 10f);
 
         root.SetActive(true);
         Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
@@ -117,5 +120,39 @@ public class EquipmentJobTests
         Assert.False(EquipmentManager.Instance.CheckIfVehicleIdCanBeSpawned("VEH_Harvester"));
         // The bare prefab lacks lights and wheels, which its own scripts complain about.
         Assert.DoesNotContain("at EquipmentManager", log.ToString());
+    }
+
+    [Fact]
+    public void StaminaRunsOutAndTheSleepFillsItAgain()
+    {
+        StringWriter log = Level();
+        PlayerGroup player = PlayerGroupManager.PlayerGroup;
+        PlayerStamina stamina = player.playerStamina;
+        System.DateTime before = TimeManager.Instance.DateTime;
+
+        // Paused (a tutorial): no depletion.
+        stamina.PauseStaminaDepletion();
+        float paused = stamina.GetCurrentStaminaPercentage();
+        Boot.Frames(60);
+        Assert.Equal(paused, stamina.GetCurrentStaminaPercentage());
+
+        // A full bar lasts the difficulty's depletion time (Normal: 900 s, run here 60 times faster).
+        stamina.ResumeStaminaDepletion();
+        Time.timeScale = 60f;
+        Boot.Frames(450);
+        Assert.InRange(stamina.GetCurrentStaminaPercentage(), 0.45f, 0.55f);
+
+        // Empty: the player passes out and wakes at the bed, the clock on by the sleep time.
+        Assert.True(Boot.Frames(600, () => stamina.GetCurrentStaminaPercentage() < 0.01f));
+        Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
+        Time.timeScale = 1f;
+        Assert.Equal(new Vector3(10f, 0f, 10f), player.playerMovement.transform.position);
+        Assert.True((TimeManager.Instance.DateTime - before).TotalHours >= stamina.fullRecoverSleepTime);
+
+        // A sleep at the bed (after its popup) fills it too.
+        player.PlayerData.currentStaminaAmount = 100f;
+        stamina.SetSleeping(true, false);
+        Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
+        Assert.DoesNotContain("at PlayerStamina", log.ToString());
     }
 }
