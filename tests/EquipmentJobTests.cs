@@ -1,4 +1,7 @@
 using System.IO;
+using FENRIREX;
+using TMPro;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -154,5 +157,60 @@ public class EquipmentJobTests
         stamina.SetSleeping(true, false);
         Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
         Assert.DoesNotContain("at PlayerStamina", log.ToString());
+    }
+
+    private static T Rect<T>(string name, GameObject parent, Vector2 size) where T : Component
+    {
+        GameObject gameObject = new GameObject(name);
+        gameObject.AddComponent<RectTransform>().sizeDelta = size;
+        gameObject.transform.SetParent(parent.transform);
+        return typeof(T) == typeof(RectTransform) ? gameObject.GetComponent<T>() : gameObject.AddComponent<T>();
+    }
+
+    [Fact]
+    public void PlaceAndRemoveAMapWaypoint()
+    {
+        StringWriter log = Level();
+        // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
+        // icons made from a prefab, and the popup view.
+        MapIcon icon = SceneBuilders.Prefab<MapIcon>();
+        icon.gameObject.AddComponent<RectTransform>();
+        SceneBuilders.Set(icon, "rectTransform", icon.GetComponent<RectTransform>());
+        SceneBuilders.Set(icon, "image", Rect<Image>("Image", icon.gameObject, Vector2.one));
+        SceneBuilders.Set(MapManager.Instance, "menuMapIconPrefab", icon);
+        GameObject viewObject = new GameObject("Map view");
+        viewObject.SetActive(false);
+        MapViewController view = viewObject.AddComponent<MapViewController>();
+        ManualDragScrollRect scroll = Rect<ManualDragScrollRect>("Scroll", viewObject, new Vector2(1000f, 1000f));
+        scroll.content = Rect<RectTransform>("Content", scroll.gameObject, new Vector2(2000f, 2000f));
+        SceneBuilders.Set(view, "scrollRect", scroll);
+        SceneBuilders.Set(view, "viewport", scroll.GetComponent<RectTransform>());
+        SceneBuilders.Set(view, "cursor", Rect<RectTransform>("Cursor", viewObject, new Vector2(50f, 50f)));
+        SceneBuilders.Set(view, "mapMarkersContainer", scroll.content);
+        SceneBuilders.Set(view, "mapFieldStatsViewController", Rect<MapFieldStatsViewController>("Stats", viewObject, Vector2.one));
+        SceneBuilders.Set(view, "textMarkerTitle", Rect<TextMeshProUGUI>("Title", viewObject, Vector2.one));
+        viewObject.SetActive(true);
+        TSStandardPopupViewHandler popups = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
+        SceneBuilders.Set(popups, "view", new GameObject("Popup view").AddComponent<TSPopupStandardView>());
+        Boot.Frames(2);
+
+        // Placed where the cursor is (the map's middle), one at a time.
+        view.PlaceWayPoint();
+        view.PlaceWayPoint();
+        Boot.Frames(2);
+        MapManager.MapMarkerEntry waypoint = MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint");
+        Assert.Single(MapManager.Instance.mapMarkers.FindAll(i => i.owner.MarkerType == "map_waypoint"));
+        Assert.Equal(Vector3.zero, waypoint.owner.transform.position);
+        Assert.Same(scroll.content, waypoint.menuMapIcon.transform.parent);
+        Assert.Equal(Vector2.zero, waypoint.menuMapIcon.RectTransform.anchoredPosition);
+
+        // Removed once the popup is confirmed; the icon goes with it.
+        view.RemoveWayPoint();
+        Assert.True(TSPopup.IsShowingPopup());
+        popups.ButtonPressed(0);
+        Boot.Frames(2);
+        Assert.Null(MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint"));
+        Assert.True(waypoint.menuMapIcon == null);
+        Assert.DoesNotContain("at Map", log.ToString());
     }
 }
