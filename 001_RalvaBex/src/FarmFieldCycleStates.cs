@@ -298,7 +298,7 @@ public class FarmFieldCycleStates : MonoBehaviour
         // Waits the harvested-stage duration, not a clear-specific one.
         yield return new WaitForTimeOrStatePause(this, dataFieldCycle.HarvestedStageSeconds);
         //Start the Plowed state again
-        currentState = StartCoroutine(PlowState(false));
+        currentState = StartCoroutine(PlowState(true));
     }
 
 
@@ -315,8 +315,7 @@ public class FarmFieldCycleStates : MonoBehaviour
         UnityEngine.Debug.LogFormat("{0} has been Harvested", farmField.FieldNameKey);
 
         yield return new WaitForTimeOrStatePause(this, dataFieldCycle.HarvestedStageSeconds);
-        // Setup is skipped, so soil and crop data stay as harvested through the following states.
-        currentState = StartCoroutine(PlowState(false));
+        currentState = StartCoroutine(PlowState(true));
     }
 
     private IEnumerator PlowState(bool performCycleSetup)
@@ -336,7 +335,7 @@ public class FarmFieldCycleStates : MonoBehaviour
         UnityEngine.Debug.LogFormat("{0} has been Plowed", farmField.FieldNameKey);
 
         yield return new WaitForTimeOrStatePause(this, dataFieldCycle.PlowedStageSeconds);
-        currentState = StartCoroutine(CultivateState(false));
+        currentState = StartCoroutine(CultivateState(true));
     }
 
     private IEnumerator CultivateState(bool performCycleSetup)
@@ -360,8 +359,7 @@ public class FarmFieldCycleStates : MonoBehaviour
         UnityEngine.Debug.LogFormat("{0} has been Cultivated", farmField.FieldNameKey);
 
         yield return new WaitForTimeOrStatePause(this, dataFieldCycle.CultivatedStageSeconds);
-        // The growth state is entered without setup, so it only waits on the crop sown here.
-        currentState = StartCoroutine(GrowthState(farmField.fieldData.cycleCropType, FieldCropGrowthStage.Sown, false));
+        currentState = StartCoroutine(GrowthState(farmField.fieldData.cycleCropType, FieldCropGrowthStage.Sown, true));
     }
 
     private IEnumerator GrowthState(FieldCropType cropType, FieldCropGrowthStage cropGrowthStage, bool performCycleSetup)
@@ -412,7 +410,7 @@ public class FarmFieldCycleStates : MonoBehaviour
         harvestableDuration *= harvestableDurationSwitchTimePrecentage;
 
         yield return new WaitForTimeOrStatePause(this, harvestableDuration);
-        currentState = StartCoroutine(HarvestState(false));
+        currentState = StartCoroutine(HarvestState(true));
     }
 
     /// <summary>
