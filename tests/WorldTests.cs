@@ -27,19 +27,40 @@ public class WorldTests
     }
 
     /// <summary>
+    /// The managers that outlive the game scene: data sheet, save system, platform service, play
+    /// settings and the general console commands.
+    /// </summary>
+    private static void Managers()
+    {
+        root = new GameObject("Managers");
+        root.SetActive(false);
+        Child<TSSceneManager>();
+        SceneInitializer initializer = Child<SceneInitializer>();
+        Manager<SaveGameDataManager>(initializer);
+        Manager<ZENTAVIOManager>(initializer);
+        Manager<SaveFileInformationManager>(initializer);
+        Manager<PlaySettingsManager>(initializer);
+        Child<ConsoleCommandsGeneral>();
+        root.SetActive(true);
+        Assert.True(Boot.Frames(120, () => SceneInitializer.AllCompleted));
+    }
+
+    /// <summary>
     /// Builds and wakes the level, paints the field's index into the tile and runs frames until the
     /// field has its data.
     /// </summary>
-    private static FarmField Level(string fieldIdentifier, bool cycle)
+    private static FarmField Level(string fieldIdentifier, bool cycle, bool economy = false, bool load = false)
     {
-        Boot.Reset();
+        if (!load)
+        {
+            Boot.Reset();
+            Managers();
+        }
         root = new GameObject("Level");
         root.SetActive(false);
-        Child<TSSceneManager>();
-        Child<SaveGameDataManager>();
         SceneInitializer initializer = Child<SceneInitializer>();
-        Manager<PlaySettingsManager>(initializer);
         Manager<TimeManager>(initializer);
+        Manager<FarmOwnersManager>(initializer);
 
         Terrain terrain = Child<Terrain>("Farmland");
         terrain.terrainData = new TerrainData();
@@ -87,6 +108,14 @@ public class WorldTests
         farmland.FarmFields.Add(field);
         FarmGroupsManager farmGroups = Manager<FarmGroupsManager>(initializer);
         farmGroups.farmGroups.Add(Child<FarmGroup>());
+        if (economy)
+        {
+            Manager<PlayerGroupManager>(initializer);
+            Child<PlayerGroup>().playerMovement = Child<PlayerMovement>();
+            Manager<PlayerEconomyManager>(initializer);
+            Manager<EconomyManager>(initializer);
+            Child<ConsoleCommandsIngame>();
+        }
         root.SetActive(true);
 
         farmland.MeshGlobal(polygon.Mesh, polygon.transform.localToWorldMatrix, Matrix4x4.identity, new RalvaBex.Swatch(field.fieldIndex), Farmland.DrawMode.FieldIndex, Farmland.MatrixMode.None);
@@ -217,5 +246,37 @@ public class WorldTests
 
         Assert.True(field.SetFieldOwnershipToPlayer());
         Assert.True(field.IsFieldOwnedByPlayer);
+    }
+
+    [Fact]
+    public void MoneyLoanMarketAndClockRunFromTheConsole()
+    {
+        Level("Field_3", false, true);
+        PlayerEconomyData money = PlayerEconomyManager.Instance.data;
+        int start = money.GetMoneyAmount();
+        int loan = money.loan;
+        Assert.True(loan >= 1000);
+        Run("AddMoney 5000");
+        Run("PayOfDebt 1000");
+        Assert.Equal(start + 4000, money.GetMoneyAmount());
+        Assert.Equal(loan - 1000, money.loan);
+
+        ProductInstance wheat = EconomyManager.Instance.tradingPosts.Find(t => t.data.identifier == "TP_GrainMill").productInstances.Find(p => p.data.identifier == "PROD_WHEAT");
+        int usage = wheat.capacityUsage;
+        Run("Sell TP_GrainMill PROD_WHEAT 1000");
+        Assert.True(money.GetMoneyAmount() > start + 4000);
+        Assert.True(wheat.capacityUsage > usage);
+
+        // Thirty game hours: the interest is charged hourly and the market trades.
+        int beforeHours = money.GetMoneyAmount();
+        int price = wheat.currentPrice;
+        usage = wheat.capacityUsage;
+        System.DateTime clock = TimeManager.Instance.DateTime;
+        Run("Time_SkipHours 30");
+        Boot.Frames(2);
+        Assert.True(TimeManager.Instance.DateTime >= clock.AddHours(30));
+        Assert.Equal(30, money.transactions.FindAll(t => t.type == PlayerTransactionType.LoanInterest).Count);
+        Assert.True(money.GetMoneyAmount() < beforeHours);
+        Assert.True(wheat.currentPrice != price || wheat.capacityUsage != usage);
     }
 }
