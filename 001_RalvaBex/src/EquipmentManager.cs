@@ -369,6 +369,11 @@ public class EquipmentManager : SingleSceneSingleton<EquipmentManager>
 
     //-------------------------------------------------------------------------------------Getters
 
+    public WaitUntil WaitDataIsLoaded()
+    {
+        return dataHandler.WaitDataIsLoaded();
+    }
+
     public List<PlayerVehicle> GetPlayerOwnedVehicles()
     {
         return vehicles.FindAll(i => i.PlayerVehicleData.isPlayerOwned);

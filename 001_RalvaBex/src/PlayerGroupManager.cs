@@ -39,8 +39,6 @@ public class PlayerGroupManager : SingleSceneSingleton<PlayerGroupManager>
             PlayerGroup = Instantiate(playerGroupPrefab, GetPlayerSpawnPoint(), Quaternion.identity);
         }
 
-        // The saved vehicle is looked up by guid, so the equipment must be there first.
-        yield return SingleSceneSingleton<EquipmentManager>.WaitForLoaded();
         yield return PlaySettingsManager.WaitForLoaded();
         while (PlaySettingsManager.CurrentDifficultyData == null)
         {
@@ -89,7 +87,20 @@ public class PlayerGroupManager : SingleSceneSingleton<PlayerGroupManager>
         PlayerGroup.playerMovement.transform.position = data.lastLocation;
         PlayerGroup.playerMovement.transform.rotation = data.lastRotation;
 
-        PlayerVehicle vehicle = string.IsNullOrEmpty(data.vehicleGUID) ? null : SingleSceneSingleton<EquipmentManager>.Instance.GetVehicleByGuid(data.vehicleGUID);
+        if (!string.IsNullOrEmpty(data.vehicleGUID))
+        {
+            StartCoroutine(EnterSavedVehicle(data.vehicleGUID));
+        }
+    }
+
+    /// <summary>
+    /// The saved vehicle is looked up by guid once the equipment has loaded.
+    /// </summary>
+    private IEnumerator EnterSavedVehicle(string guid)
+    {
+        yield return SingleSceneSingleton<EquipmentManager>.WaitForLoaded();
+        yield return SingleSceneSingleton<EquipmentManager>.Instance.WaitDataIsLoaded();
+        PlayerVehicle vehicle = SingleSceneSingleton<EquipmentManager>.Instance.GetVehicleByGuid(guid);
         if (vehicle != null)
         {
             PlayerGroup.EnterVehicle(vehicle);
