@@ -1,5 +1,6 @@
 using System.IO;
 using FENRIREX;
+using Rewired;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
@@ -30,7 +31,7 @@ public class EquipmentJobTests
     /// <summary>
     /// Builds and wakes the level and runs frames until every manager has loaded its data.
     /// </summary>
-    private static StringWriter Level()
+    private static StringWriter Level(bool jobs = false)
     {
         Boot.Reset();
         StringWriter log = Boot.Log();
@@ -61,9 +62,85 @@ public class EquipmentJobTests
         player.playerCamera = Child<PlayerCamera>("Head", player.playerMovement.gameObject);
         Child<POIStamina>("Bed").transform.position = new Vector3(10f, 0f, 10f);
 
+        if (jobs)
+        {
+            JobsLevel(player);
+        }
+
         root.SetActive(true);
+        if (jobs)
+        {
+            Farmland tile = FarmlandManager.Instance.FarmlandRows[0].Tiles[0];
+            FarmField field = FarmlandManager.Instance.FarmFields[0];
+            Polygon polygon = field.GetComponentInChildren<Polygon>();
+            FarmlandManager.Instance.MeshGlobal(polygon.Mesh, polygon.transform.localToWorldMatrix, Matrix4x4.identity, new RalvaBex.Swatch(field.fieldIndex), Farmland.DrawMode.FieldIndex, Farmland.MatrixMode.None);
+            SceneBuilders.Set(field, "dataPointCount", FarmlandManager.Instance.CalulateHowManyTerrainPixelsAreInTheFields());
+        }
         Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
         return log;
+    }
+
+    /// <summary>
+    /// What jobs need: the platform service and the owners, a terrain tile with Field_3 (20 m square
+    /// at 70,70, worked by its owner's cycle), Farm_1 (a 40 m square around the origin with its
+    /// marker and spawn rows), the job designs of the data files and the in-game console.
+    /// </summary>
+    private static void JobsLevel(PlayerGroup player)
+    {
+        Manager<ZENTAVIOManager>();
+        Manager<FarmOwnersManager>();
+        Child<ConsoleCommandsIngame>();
+        player.vehicleCamera = Child<VehicleCamera>("Vehicle camera", player.gameObject);
+        player.vehicleCamera.owner = player;
+        SceneBuilders.Set(player.vehicleCamera, "rotationPoint", Child<Transform>("Rotation point", player.vehicleCamera.gameObject));
+
+        Terrain terrain = Child<Terrain>("Farmland");
+        terrain.terrainData = new TerrainData();
+        Farmland tile = terrain.gameObject.AddComponent<Farmland>();
+        tile.CropChunkRows = new Farmland.CropChunkList[4];
+        for (int m = 0; m < 4; m++)
+        {
+            tile.CropChunkRows[m] = new Farmland.CropChunkList { Chunks = new CropChunk[4] };
+            for (int n = 0; n < 4; n++)
+            {
+                CropChunk chunk = Child<CropChunk>("CropChunk", tile.gameObject);
+                chunk.transform.localPosition = new Vector3(n * CropChunk.CHUNK_SIZE, 0f, m * CropChunk.CHUNK_SIZE);
+                chunk.gameObject.AddComponent<MeshFilter>();
+                chunk.gameObject.AddComponent<MeshRenderer>();
+                tile.CropChunkRows[m].Chunks[n] = chunk;
+            }
+        }
+        GameObject outline = new GameObject("Polygon");
+        outline.SetActive(false);
+        outline.transform.position = new Vector3(70f, 0f, 70f);
+        foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f), new Vector3(20f, 0f, 0f) })
+        {
+            Child<PolygonVertex>("Vertex", outline).transform.localPosition = corner;
+        }
+        outline.AddComponent<MeshFilter>();
+        outline.AddComponent<Polygon>();
+        outline.SetActive(true);
+        FarmField field = Child<FarmField>("Field_3");
+        field.fieldIdentifier = "Field_3";
+        field.mapMarker = Child<MapMarker>("Field marker", field.gameObject);
+        field.gameObject.AddComponent<FarmFieldCycleStates>();
+        outline.transform.SetParent(field.transform);
+        FarmlandManager farmland = Manager<FarmlandManager>();
+        farmland.FarmlandRows = new[] { new FarmlandRow { Tiles = new[] { tile } } };
+        farmland.FarmFields.Add(field);
+
+        FarmGroup farm = Child<FarmGroup>("Farm_1");
+        BoxCollider area = Child<BoxCollider>("Area", farm.gameObject);
+        area.size = new Vector3(40f, 10f, 40f);
+        farm.farmColliderArea = area;
+        farm.farmMarker = Child<MapMarker>("Farm marker", farm.gameObject);
+        farm.vehicleSpawnPointsHolder = Child<EquipmentSpawnPointHolder>("Vehicle row", farm.gameObject);
+        Child<EquipmentSpawnPoint>("Spot", farm.vehicleSpawnPointsHolder.gameObject).gameObject.AddComponent<BoxCollider>();
+        farm.attachmentsSpawnPointsHolder = Child<EquipmentSpawnPointHolder>("Attachment row", farm.gameObject);
+        Child<EquipmentSpawnPoint>("Spot", farm.attachmentsSpawnPointsHolder.gameObject).gameObject.AddComponent<BoxCollider>();
+        Manager<FarmGroupsManager>().farmGroups.Add(farm);
+
+        Manager<JobsManager>().jobDesignCollection = Resources.Load<JobDesignCollection>("Jobs/JobDesignCollection");
     }
 
     private static PlayerVehicle VehiclePrefab(string identifier)
@@ -71,11 +148,25 @@ public class EquipmentJobTests
         PlayerVehicle vehicle = SceneBuilders.Prefab<PlayerVehicle>(identifier);
         vehicle.typeIdentifier = identifier;
         vehicle.wheels = new WheelController[0];
+        VehicleLights lights = vehicle.gameObject.AddComponent<VehicleLights>();
+        SceneBuilders.Set(lights, "headLights", new GameObject[0]);
+        SceneBuilders.Set(lights, "backLights", new GameObject[0]);
         vehicle.vehicleRB = Child<Rigidbody>("Vehicle RB", vehicle.gameObject);
         SceneBuilders.Set(vehicle, "centerOfMass", vehicle.vehicleRB.transform);
+        vehicle.cameraPivot = vehicle.vehicleRB.transform;
+        SceneBuilders.Set(vehicle, "IgnoreSleep", new System.Collections.Generic.List<Rigidbody>());
         SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
         EquipmentManager.Instance.loadedVehiclePrefabs.Add(vehicle);
         return vehicle;
+    }
+
+    private static VehicleAttachment AttachmentPrefab(string identifier)
+    {
+        VehicleAttachment attachment = SceneBuilders.Prefab<VehicleAttachment>(identifier);
+        attachment.AttachmentIdentifier = identifier;
+        attachment.Container = Child<Rigidbody>("Container", attachment.gameObject).transform;
+        EquipmentManager.Instance.loadedAttachmentPrefabs.Add(attachment);
+        return attachment;
     }
 
     private static Transform ShopSpot => EquipmentSpawnPointManager.Instance.GetShopSpawnPointHolder().GetEmptySpawnPoint().transform;
@@ -212,5 +303,45 @@ public class EquipmentJobTests
         Assert.Null(MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint"));
         Assert.True(waypoint.menuMapIcon == null);
         Assert.DoesNotContain("at Map", log.ToString());
+    }
+
+    private static void Run(string line)
+    {
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    private static string Step(JobHandler job)
+    {
+        return job.GetCurrentStepViewData() == null ? null : job.GetCurrentStepViewData().stepDescription;
+    }
+
+    [Fact]
+    public void TutorialRunsItsFirstSteps()
+    {
+        StringWriter log = Level(true);
+        VehiclePrefab("VEH_Tractor_S");
+        AttachmentPrefab("ATT_Cultivator");
+        PlayerGroup player = PlayerGroupManager.PlayerGroup;
+        player.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
+
+        JobsManager.Instance.StartTutorialJob();
+        Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
+        JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
+        Assert.Equal("tutorial_step_go_to_farm", Step(job));
+
+        // Walking north into the farm: the tractor and cultivator wait at its rows.
+        ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
+        Assert.True(Boot.Frames(600, () => Step(job) == "tutorial_step_get_in"));
+        ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
+        PlayerVehicle tractor = EquipmentManager.Instance.vehicles[0];
+        Assert.Equal("VEH_Tractor_S", tractor.typeIdentifier);
+        Assert.False(tractor.PlayerVehicleData.isPlayerOwned);
+        Assert.Equal("ATT_Cultivator", EquipmentManager.Instance.attachments[0].AttachmentIdentifier);
+        Assert.Contains(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
+
+        // Getting in: on to the field.
+        tractor.InteractableObject.InteractingEvent();
+        Assert.True(Boot.Frames(10, () => Step(job) == "job_step_goto_field"));
+        Assert.DoesNotContain("at JHS", log.ToString());
     }
 }
