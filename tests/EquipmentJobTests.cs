@@ -344,4 +344,52 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(10, () => Step(job) == "job_step_goto_field"));
         Assert.DoesNotContain("at JHS", log.ToString());
     }
+
+    [Fact]
+    public void BoardJobRunsAndCancelPunishes()
+    {
+        StringWriter log = Level(true);
+        foreach (DataVehicle vehicle in DataSheet.VehicleModel.data)
+        {
+            VehiclePrefab(vehicle.identifier);
+        }
+        foreach (DataAttachment attachment in DataSheet.AttachmentModel.data)
+        {
+            AttachmentPrefab(attachment.identifier);
+        }
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        GameObject boardObject = new GameObject("Job board");
+        boardObject.SetActive(false);
+        JobBoardHandler board = boardObject.AddComponent<JobBoardHandler>();
+        SceneBuilders.Set(board, "jobCollection", JobsManager.Instance.jobDesignCollection);
+        SceneBuilders.Set(board, "farmGroup", farm);
+        SceneBuilders.Set(board, "jobBoardInteractableObj", Child<InteractableObject>("Interact", boardObject));
+        SceneBuilders.Set(board, "mapMarker", Child<MapMarker>("Marker", boardObject));
+        boardObject.SetActive(true);
+        Boot.Frames(2);
+
+        // The board offers the owner's field jobs; accepting one spawns its equipment on the farm
+        // and sends the player to the field.
+        JobBoardViewData offers = board.GetJobsBoardViewData();
+        Assert.NotEmpty(offers.jobs);
+        board.AcceptAvailableJob(0);
+        JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
+        Assert.NotNull(job);
+        Assert.Equal("job_step_goto_field", Step(job));
+        Assert.Single(EquipmentManager.Instance.vehicles);
+        Assert.NotEmpty(EquipmentManager.Instance.attachments);
+        Assert.Contains(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
+
+        // Cancelled from the console: the equipment and marker go, the owner takes the penalty.
+        FarmOwner owner = FarmOwnersManager.Instance.GetFarmOwner(farm.OwnerId);
+        float reputation = owner.Reputation;
+        Run("CancelCurrentJob");
+        Boot.Frames(2);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Empty(EquipmentManager.Instance.vehicles);
+        Assert.Empty(EquipmentManager.Instance.attachments);
+        Assert.DoesNotContain(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
+        Assert.Equal(reputation - DataSheet.SettingsModel.GetById("job_failed_reputation").GetFloatValue(), owner.Reputation, 4);
+        Assert.DoesNotContain("at JHS", log.ToString());
+    }
 }
