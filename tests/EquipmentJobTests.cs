@@ -392,4 +392,58 @@ public class EquipmentJobTests
         Assert.Equal(reputation - DataSheet.SettingsModel.GetById("job_failed_reputation").GetFloatValue(), owner.Reputation, 4);
         Assert.DoesNotContain("at JHS", log.ToString());
     }
+
+    [Fact]
+    public void CareerRunsItsFirstSteps()
+    {
+        StringWriter log = Level(true);
+        VehiclePrefab("VEH_Tractor_S");
+        AttachmentPrefab("ATT_Cultivator");
+        PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
+        // The in-game GUI as far as the career needs it: the root navigation and the career popup.
+        GameObject guiObject = new GameObject("GUI");
+        guiObject.SetActive(false);
+        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
+        TSNavigationController navigation = Child<TSNavigationController>("Root navigation", guiObject);
+        SceneBuilders.Set(navigation, "rootViewController", Child<RootViewController>("Root view", guiObject));
+        CareerJobPopupViewController popup = Child<CareerJobPopupViewController>("Career popup", guiObject);
+        popup.gameObject.SetActive(false);
+        SceneBuilders.Set(popup, "okButton", Child<Button>("OK", popup.gameObject));
+        SceneBuilders.Set(popup, "titleText", Child<TextMeshProUGUI>("Title", popup.gameObject));
+        SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
+        SceneBuilders.Set(gui, "rootNavController", navigation);
+        SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
+        SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups", guiObject), "view", Child<TSPopupStandardView>("Popup view", guiObject));
+        guiObject.SetActive(true);
+        Boot.Frames(2);
+
+        // Farm_1 is the career's farm, the job cannot be cancelled, and mission 1 is announced.
+        JobsManager.Instance.StartCareerJob();
+        Assert.True(JobsManager.Instance.IsCareerJobActive);
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
+
+        // OK starts the tutorial alongside and asks the player to go to the farm.
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
+        Assert.Equal("career_mission_1_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+
+        // Arriving at the farm announces mission 2.
+        ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
+        Assert.True(Boot.Frames(600, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
+        ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
+
+        // Mission 5 waits until the player owns a tractor (a bought one, not a job's).
+        Run("JumpToCareerStep Mission5OwnTractor");
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+        EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, false, false, false, false);
+        Boot.Frames(5);
+        Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+        EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, false, true);
+        Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
+        Assert.DoesNotContain("at JHS", log.ToString());
+    }
 }
