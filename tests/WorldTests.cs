@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FENRIREX;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using Xunit;
@@ -28,7 +29,7 @@ public class WorldTests
 
     /// <summary>
     /// The managers that outlive the game scene: data sheet, save system, platform service, play
-    /// settings and the general console commands.
+    /// settings, popups and the general console commands.
     /// </summary>
     private static void Managers()
     {
@@ -41,6 +42,9 @@ public class WorldTests
         Manager<SaveFileInformationManager>(initializer);
         Manager<PlaySettingsManager>(initializer);
         Child<ConsoleCommandsGeneral>();
+        TSPopupStandardView popup = Child<TSPopupStandardView>();
+        SceneBuilders.Set(popup, "titleTXT", popup.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+        SceneBuilders.Set(Child<TSStandardPopupViewHandler>(), "view", popup);
         root.SetActive(true);
         Assert.True(Boot.Frames(120, () => SceneInitializer.AllCompleted));
     }
@@ -278,5 +282,65 @@ public class WorldTests
         Assert.Equal(30, money.transactions.FindAll(t => t.type == PlayerTransactionType.LoanInterest).Count);
         Assert.True(money.GetMoneyAmount() < beforeHours);
         Assert.True(wheat.currentPrice != price || wheat.capacityUsage != usage);
+    }
+
+    [Fact]
+    public void SaveAndLoadBringMoneyTimeMarketAndFieldsBack()
+    {
+        FarmField field = Level("Field_3", false, true);
+        Run("AddMoney 5000");
+        Run("Sell TP_GrainMill PROD_WHEAT 50000");
+        field.Plow();
+        field.Sow(FieldCropType.Wheat);
+        Run("Time_SkipHours 30");
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Run("Time_Progress false");
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        long ticks = TimeManager.Instance.DateTime.Ticks;
+        int usage = EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage;
+        uint crops = field.TotalCropsCount();
+        string save = System.IO.Path.Combine(Application.persistentDataPath, "save0.farm");
+        Run("SaveData");
+        Boot.Frames(1);
+        Assert.True(Boot.Frames(1000000, () => !SaveGameDataManager.Instance.IsSaving));
+        Assert.True(System.IO.File.Exists(save));
+
+        // A fresh start: the slot is read into the cache first, then the game level wakes over it.
+        string folder = Application.persistentDataPath;
+        UnityEngine.EngineHost.Reset();
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        SceneBuilders.Register();
+        Managers();
+        bool loaded = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(success => loaded = success);
+        Assert.True(Boot.Frames(1000000, () => loaded));
+        field = Level("Field_3", false, true, true);
+
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Assert.InRange(TimeManager.Instance.DateTime.Ticks, ticks, ticks + System.TimeSpan.TicksPerMinute);
+        // The market trades again from the first frame; a fresh market would start at 100000.
+        Assert.InRange(EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage, usage - 20000, usage + 20000);
+        Assert.True(usage > 140000);
+        Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.Equal(30d, field.fieldData.localTime);
+        Assert.Equal(crops, field.TotalCropsCount());
+        Assert.Equal(1f, field.PercentagePlowed, 1);
+    }
+
+    [Fact]
+    public void OwnersKeepTheirReputationAndComments()
+    {
+        Level("Field_3", false);
+        FarmOwner owner = FarmOwnersManager.Instance.GetFarmOwner("Owner_1");
+        Assert.False(owner.IsPlayer);
+        Assert.Equal("Owner_1", owner.IconFileName);
+        Assert.True(FarmOwnersManager.Instance.GetFarmOwner("Player_1").IsPlayer);
+        float reputation = owner.Reputation;
+        Run("FarmOwner_ReputationAdd Owner_1 0.1");
+        Assert.Equal(reputation + 0.1f, owner.Reputation, 3);
+        Run("FarmOwner_ReputationAdd Owner_1 5");
+        Assert.Equal(1f, owner.Reputation);
+        Assert.Contains(owner.GetRandomJobCompleteCommentKey(), DataSheet.FarmOwnersModel.GetJobCompleteCommentKeys("Owner_1"));
+        Assert.Contains(owner.GetRandomJobFailedCommentKey(), DataSheet.FarmOwnersModel.GetJobFailedCommentKeys("Owner_1"));
     }
 }
