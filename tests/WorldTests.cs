@@ -343,4 +343,67 @@ public class WorldTests
         Assert.Contains(owner.GetRandomJobCompleteCommentKey(), DataSheet.FarmOwnersModel.GetJobCompleteCommentKeys("Owner_1"));
         Assert.Contains(owner.GetRandomJobFailedCommentKey(), DataSheet.FarmOwnersModel.GetJobFailedCommentKeys("Owner_1"));
     }
+
+    [Fact]
+    public void BrushDraggedOverTheFieldPloughsAStrip()
+    {
+        FarmField field = Level("Field_3", false);
+        GameObject plough = new GameObject("Plough");
+        plough.SetActive(false);
+        plough.transform.position = new Vector3(80f, 0f, 68f);
+        FarmlandLineBrush brush = plough.AddComponent<FarmlandLineBrush>();
+        brush.Pivots = new FarmlandLineBrushPoint[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject pivot = new GameObject("Pivot");
+            pivot.transform.SetParent(plough.transform);
+            pivot.transform.localPosition = new Vector3(i == 0 ? -2f : 2f, 0f, 0f);
+            brush.Pivots[i] = pivot.AddComponent<FarmlandLineBrushPoint>();
+        }
+        brush.Swatch = new RalvaBex.Swatch(Farmland.TILE_TEXTURE_INDEX_PLOWED);
+        brush.DrawMode = Farmland.DrawMode.ProgressPlow;
+        plough.SetActive(true);
+
+        // The engine's physics would report the brush's trigger touching the farmland's collider.
+        Collider ground = FarmlandManager.Instance.FarmlandRows[0].Tiles[0].gameObject.AddComponent<Collider>();
+        ground.tag = "Farmland";
+        typeof(FarmlandLineBrush).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(brush, new object[] { ground });
+        Assert.True(brush.IsCollidingWithFarmland);
+
+        // Driven across the whole field: a 4 m strip of the 20 m field.
+        for (float z = 68f; z <= 92f; z += 0.5f)
+        {
+            plough.transform.position = new Vector3(80f, 0f, z);
+            Boot.Frames(1);
+        }
+        Assert.InRange(field.PercentagePlowed, 0.18f, 0.24f);
+        Assert.Equal(0f, field.PercentageCultivated);
+    }
+
+    [Fact]
+    public void FieldCommandsForceNpcFieldsAndWorkPlayerFields()
+    {
+        FarmField field = Level("Field_3", true, true);
+        Assert.Equal(FarmFieldCycleStatesTypes.Cultivate, field.fieldData.cycleStateType);
+        Run("SowField 3 Wheat Sown");
+        Boot.Frames(2);
+        Assert.Equal(FarmFieldCycleStatesTypes.Growth, field.fieldData.cycleStateType);
+        Assert.True(field.CropCount(FieldCropType.Wheat) > 1000);
+        Run("FieldPrintStats 3");
+
+        // Given to the player (whose farm it must join), the field leaves its cycle. The cycle tells
+        // a new sowing by its hour, so the second one comes an hour later.
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Run("Time_SkipHours 1");
+        Run("SowSetOwner 3 Barley Sown");
+        Boot.Frames(2);
+        Assert.True(field.IsFieldOwnedByPlayer);
+        Assert.False(field.IsFieldCycleIsRunning());
+        Assert.Equal(0u, field.CropCount(FieldCropType.Wheat));
+        Assert.True(field.CropCount(FieldCropType.Barley) > 1000);
+        Run("BarrenField 3");
+        Assert.Equal(0f, field.PercentagePlowed);
+        Run("PlowField 3");
+        Assert.Equal(1f, field.PercentagePlowed, 2);
+    }
 }
