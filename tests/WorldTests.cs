@@ -111,7 +111,14 @@ public class WorldTests
         farmland.FarmlandRows = new[] { new FarmlandRow { Tiles = new[] { tile } } };
         farmland.FarmFields.Add(field);
         FarmGroupsManager farmGroups = Manager<FarmGroupsManager>(initializer);
-        farmGroups.farmGroups.Add(Child<FarmGroup>());
+        FarmGroup farm = Child<FarmGroup>();
+        farmGroups.farmGroups.Add(farm);
+        GameObject penObject = new GameObject("Pen_Cows");
+        penObject.SetActive(false);
+        penObject.transform.SetParent(farm.transform);
+        PenObject pen = SceneBuilders.Set(penObject.AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
+        SceneBuilders.Set(pen, "mapMarker", penObject.AddComponent<MapMarker>());
+        penObject.SetActive(true);
         if (economy)
         {
             Manager<PlayerGroupManager>(initializer);
@@ -405,5 +412,27 @@ public class WorldTests
         Assert.Equal(0f, field.PercentagePlowed);
         Run("PlowField 3");
         Assert.Equal(1f, field.PercentagePlowed, 2);
+    }
+
+    [Fact]
+    public void FarmPenEatsHourlyAndPaysItsProduceDaily()
+    {
+        Level("Field_3", false, true);
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        PenObject pen = farm.GetPen("Pen_Cows");
+        PenData cows = farm.GetPenData("Pen_Cows");
+        Assert.Same(cows, pen.GetPenData());
+        Assert.Null(farm.GetPen("Pen_Pigs"));
+        pen.AddAnimalsToPen(10);
+        pen.AddFood(8000);
+        pen.AddWater(10000);
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+
+        // A cow eats 4 and drinks 5 an hour and leaves 2 of manure; a day's produce is paid at midnight.
+        Run("Time_SkipHours 24");
+        Assert.Equal(8000 - 4 * 10 * 24, cows.Food, 3);
+        Assert.Equal(10000 - 5 * 10 * 24, cows.Water, 3);
+        Assert.Equal(2 * 10 * 24, cows.Manure, 3);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
     }
 }
