@@ -242,6 +242,10 @@ public class WorldTests
         Assert.Same(farm, farms.GetPlayerFarmGroup());
         Assert.Equal(new List<FarmField> { field }, farm.GetFarmFields());
 
+        // The shop's supply categories name the supplies.
+        Assert.Equal(SuppliesType.Feed, IdentifierExtensions.EnumExtensions.ParseIdentifierEnum<SuppliesType>("SHP_Feed"));
+        Assert.NotNull(DataSheet.ShopCategoriesModel.GetById(IdentifierExtensions.EnumExtensions.GetIdentifier(SuppliesType.Insecticide)));
+
         // Supplies are a copy: a change counts once it is handed back.
         SuppliesData supplies = farm.GetSuppliesData();
         Assert.Equal(10000, supplies.maxSeeds);
