@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FENRIREX;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using Xunit;
@@ -28,7 +29,7 @@ public class WorldTests
 
     /// <summary>
     /// The managers that outlive the game scene: data sheet, save system, platform service, play
-    /// settings and the general console commands.
+    /// settings, popups and the general console commands.
     /// </summary>
     private static void Managers()
     {
@@ -41,6 +42,9 @@ public class WorldTests
         Manager<SaveFileInformationManager>(initializer);
         Manager<PlaySettingsManager>(initializer);
         Child<ConsoleCommandsGeneral>();
+        TSPopupStandardView popup = Child<TSPopupStandardView>();
+        SceneBuilders.Set(popup, "titleTXT", popup.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+        SceneBuilders.Set(Child<TSStandardPopupViewHandler>(), "view", popup);
         root.SetActive(true);
         Assert.True(Boot.Frames(120, () => SceneInitializer.AllCompleted));
     }
@@ -107,7 +111,14 @@ public class WorldTests
         farmland.FarmlandRows = new[] { new FarmlandRow { Tiles = new[] { tile } } };
         farmland.FarmFields.Add(field);
         FarmGroupsManager farmGroups = Manager<FarmGroupsManager>(initializer);
-        farmGroups.farmGroups.Add(Child<FarmGroup>());
+        FarmGroup farm = Child<FarmGroup>();
+        farmGroups.farmGroups.Add(farm);
+        GameObject penObject = new GameObject("Pen_Cows");
+        penObject.SetActive(false);
+        penObject.transform.SetParent(farm.transform);
+        PenObject pen = SceneBuilders.Set(penObject.AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
+        SceneBuilders.Set(pen, "mapMarker", penObject.AddComponent<MapMarker>());
+        penObject.SetActive(true);
         if (economy)
         {
             Manager<PlayerGroupManager>(initializer);
@@ -231,6 +242,10 @@ public class WorldTests
         Assert.Same(farm, farms.GetPlayerFarmGroup());
         Assert.Equal(new List<FarmField> { field }, farm.GetFarmFields());
 
+        // The shop's supply categories name the supplies.
+        Assert.Equal(SuppliesType.Feed, IdentifierExtensions.EnumExtensions.ParseIdentifierEnum<SuppliesType>("SHP_Feed"));
+        Assert.NotNull(DataSheet.ShopCategoriesModel.GetById(IdentifierExtensions.EnumExtensions.GetIdentifier(SuppliesType.Insecticide)));
+
         // Supplies are a copy: a change counts once it is handed back.
         SuppliesData supplies = farm.GetSuppliesData();
         Assert.Equal(10000, supplies.maxSeeds);
@@ -278,5 +293,150 @@ public class WorldTests
         Assert.Equal(30, money.transactions.FindAll(t => t.type == PlayerTransactionType.LoanInterest).Count);
         Assert.True(money.GetMoneyAmount() < beforeHours);
         Assert.True(wheat.currentPrice != price || wheat.capacityUsage != usage);
+    }
+
+    [Fact]
+    public void SaveAndLoadBringMoneyTimeMarketAndFieldsBack()
+    {
+        FarmField field = Level("Field_3", false, true);
+        Run("AddMoney 5000");
+        Run("Sell TP_GrainMill PROD_WHEAT 50000");
+        field.Plow();
+        field.Sow(FieldCropType.Wheat);
+        Run("Time_SkipHours 30");
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Run("Time_Progress false");
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        long ticks = TimeManager.Instance.DateTime.Ticks;
+        int usage = EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage;
+        uint crops = field.TotalCropsCount();
+        string save = System.IO.Path.Combine(Application.persistentDataPath, "save0.farm");
+        Run("SaveData");
+        Boot.Frames(1);
+        Assert.True(Boot.Frames(1000000, () => !SaveGameDataManager.Instance.IsSaving));
+        Assert.True(System.IO.File.Exists(save));
+
+        // A fresh start: the slot is read into the cache first, then the game level wakes over it.
+        string folder = Application.persistentDataPath;
+        UnityEngine.EngineHost.Reset();
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        SceneBuilders.Register();
+        Managers();
+        bool loaded = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(success => loaded = success);
+        Assert.True(Boot.Frames(1000000, () => loaded));
+        field = Level("Field_3", false, true, true);
+
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Assert.InRange(TimeManager.Instance.DateTime.Ticks, ticks, ticks + System.TimeSpan.TicksPerMinute);
+        // The market trades again from the first frame; a fresh market would start at 100000.
+        Assert.InRange(EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage, usage - 20000, usage + 20000);
+        Assert.True(usage > 140000);
+        Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.Equal(30d, field.fieldData.localTime);
+        Assert.Equal(crops, field.TotalCropsCount());
+        Assert.Equal(1f, field.PercentagePlowed, 1);
+    }
+
+    [Fact]
+    public void OwnersKeepTheirReputationAndComments()
+    {
+        Level("Field_3", false);
+        FarmOwner owner = FarmOwnersManager.Instance.GetFarmOwner("Owner_1");
+        Assert.False(owner.IsPlayer);
+        Assert.Equal("Owner_1", owner.IconFileName);
+        Assert.True(FarmOwnersManager.Instance.GetFarmOwner("Player_1").IsPlayer);
+        float reputation = owner.Reputation;
+        Run("FarmOwner_ReputationAdd Owner_1 0.1");
+        Assert.Equal(reputation + 0.1f, owner.Reputation, 3);
+        Run("FarmOwner_ReputationAdd Owner_1 5");
+        Assert.Equal(1f, owner.Reputation);
+        Assert.Contains(owner.GetRandomJobCompleteCommentKey(), DataSheet.FarmOwnersModel.GetJobCompleteCommentKeys("Owner_1"));
+        Assert.Contains(owner.GetRandomJobFailedCommentKey(), DataSheet.FarmOwnersModel.GetJobFailedCommentKeys("Owner_1"));
+    }
+
+    [Fact]
+    public void BrushDraggedOverTheFieldPloughsAStrip()
+    {
+        FarmField field = Level("Field_3", false);
+        GameObject plough = new GameObject("Plough");
+        plough.SetActive(false);
+        plough.transform.position = new Vector3(80f, 0f, 68f);
+        FarmlandLineBrush brush = plough.AddComponent<FarmlandLineBrush>();
+        brush.Pivots = new FarmlandLineBrushPoint[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject pivot = new GameObject("Pivot");
+            pivot.transform.SetParent(plough.transform);
+            pivot.transform.localPosition = new Vector3(i == 0 ? -2f : 2f, 0f, 0f);
+            brush.Pivots[i] = pivot.AddComponent<FarmlandLineBrushPoint>();
+        }
+        brush.Swatch = new RalvaBex.Swatch(Farmland.TILE_TEXTURE_INDEX_PLOWED);
+        brush.DrawMode = Farmland.DrawMode.ProgressPlow;
+        plough.SetActive(true);
+
+        // The engine's physics would report the brush's trigger touching the farmland's collider.
+        Collider ground = FarmlandManager.Instance.FarmlandRows[0].Tiles[0].gameObject.AddComponent<Collider>();
+        ground.tag = "Farmland";
+        typeof(FarmlandLineBrush).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(brush, new object[] { ground });
+        Assert.True(brush.IsCollidingWithFarmland);
+
+        // Driven across the whole field: a 4 m strip of the 20 m field.
+        for (float z = 68f; z <= 92f; z += 0.5f)
+        {
+            plough.transform.position = new Vector3(80f, 0f, z);
+            Boot.Frames(1);
+        }
+        Assert.InRange(field.PercentagePlowed, 0.18f, 0.24f);
+        Assert.Equal(0f, field.PercentageCultivated);
+    }
+
+    [Fact]
+    public void FieldCommandsForceNpcFieldsAndWorkPlayerFields()
+    {
+        FarmField field = Level("Field_3", true, true);
+        Assert.Equal(FarmFieldCycleStatesTypes.Cultivate, field.fieldData.cycleStateType);
+        Run("SowField 3 Wheat Sown");
+        Boot.Frames(2);
+        Assert.Equal(FarmFieldCycleStatesTypes.Growth, field.fieldData.cycleStateType);
+        Assert.True(field.CropCount(FieldCropType.Wheat) > 1000);
+        Run("FieldPrintStats 3");
+
+        // Given to the player (whose farm it must join), the field leaves its cycle. The cycle tells
+        // a new sowing by its hour, so the second one comes an hour later.
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Run("Time_SkipHours 1");
+        Run("SowSetOwner 3 Barley Sown");
+        Boot.Frames(2);
+        Assert.True(field.IsFieldOwnedByPlayer);
+        Assert.False(field.IsFieldCycleIsRunning());
+        Assert.Equal(0u, field.CropCount(FieldCropType.Wheat));
+        Assert.True(field.CropCount(FieldCropType.Barley) > 1000);
+        Run("BarrenField 3");
+        Assert.Equal(0f, field.PercentagePlowed);
+        Run("PlowField 3");
+        Assert.Equal(1f, field.PercentagePlowed, 2);
+    }
+
+    [Fact]
+    public void FarmPenEatsHourlyAndPaysItsProduceDaily()
+    {
+        Level("Field_3", false, true);
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        PenObject pen = farm.GetPen("Pen_Cows");
+        PenData cows = farm.GetPenData("Pen_Cows");
+        Assert.Same(cows, pen.GetPenData());
+        Assert.Null(farm.GetPen("Pen_Pigs"));
+        pen.AddAnimalsToPen(10);
+        pen.AddFood(8000);
+        pen.AddWater(10000);
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+
+        // A cow eats 4 and drinks 5 an hour and leaves 2 of manure; a day's produce is paid at midnight.
+        Run("Time_SkipHours 24");
+        Assert.Equal(8000 - 4 * 10 * 24, cows.Food, 3);
+        Assert.Equal(10000 - 5 * 10 * 24, cows.Water, 3);
+        Assert.Equal(2 * 10 * 24, cows.Manure, 3);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
     }
 }
