@@ -14,6 +14,9 @@ using Xunit;
 public class EquipmentJobTests
 {
     private static GameObject root;
+    private static EquipmentManager equipment;
+    private static TSStandardPopupViewHandler popups;
+    private static StringWriter levelLog;
     private static SceneInitializer initializer;
 
     private static T Child<T>(string name = null, GameObject parent = null) where T : Component
@@ -29,22 +32,47 @@ public class EquipmentJobTests
     }
 
     /// <summary>
-    /// Builds and wakes the level and runs frames until every manager has loaded its data.
+    /// The managers that outlive the level: data sheet, input, save system, platform service, play
+    /// settings, the general console commands and the popup view.
     /// </summary>
-    private static StringWriter Level(bool jobs = false)
+    private static void Managers()
     {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
-        root = new GameObject("Level");
+        root = new GameObject("Managers");
         root.SetActive(false);
         Child<TSSceneManager>();
         Child<TSInput.TSInputManager>();
-        Child<SaveGameDataManager>();
         initializer = Child<SceneInitializer>();
+        Manager<SaveGameDataManager>();
+        Manager<ZENTAVIOManager>();
+        Manager<SaveFileInformationManager>();
         Manager<PlaySettingsManager>();
+        Child<ConsoleCommandsGeneral>();
+        popups = SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups"), "view", Child<TSPopupStandardView>("Popup view"));
+        root.SetActive(true);
+    }
+
+    /// <summary>
+    /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
+    /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
+    /// </summary>
+    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] vehiclePrefabs)
+    {
+        if (!reload)
+        {
+            Boot.Reset();
+            levelLog = Boot.Log();
+            Managers();
+        }
+        root = new GameObject("Level");
+        root.SetActive(false);
+        initializer = Child<SceneInitializer>();
         Manager<TimeManager>();
         Manager<PlayerEconomyManager>();
-        Manager<EquipmentManager>();
+        equipment = Manager<EquipmentManager>();
+        foreach (string identifier in vehiclePrefabs)
+        {
+            VehiclePrefab(identifier);
+        }
         Manager<PlayerGroupManager>();
         Child<MapManager>();
 
@@ -77,7 +105,7 @@ public class EquipmentJobTests
             SceneBuilders.Set(field, "dataPointCount", FarmlandManager.Instance.CalulateHowManyTerrainPixelsAreInTheFields());
         }
         Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
-        return log;
+        return levelLog;
     }
 
     /// <summary>
@@ -87,7 +115,6 @@ public class EquipmentJobTests
     /// </summary>
     private static void JobsLevel(PlayerGroup player)
     {
-        Manager<ZENTAVIOManager>();
         Manager<FarmOwnersManager>();
         Child<ConsoleCommandsIngame>();
         player.vehicleCamera = Child<VehicleCamera>("Vehicle camera", player.gameObject);
@@ -156,7 +183,7 @@ public class EquipmentJobTests
         vehicle.cameraPivot = vehicle.vehicleRB.transform;
         SceneBuilders.Set(vehicle, "IgnoreSleep", new System.Collections.Generic.List<Rigidbody>());
         SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
-        EquipmentManager.Instance.loadedVehiclePrefabs.Add(vehicle);
+        equipment.loadedVehiclePrefabs.Add(vehicle);
         return vehicle;
     }
 
@@ -165,7 +192,7 @@ public class EquipmentJobTests
         VehicleAttachment attachment = SceneBuilders.Prefab<VehicleAttachment>(identifier);
         attachment.AttachmentIdentifier = identifier;
         attachment.Container = Child<Rigidbody>("Container", attachment.gameObject).transform;
-        EquipmentManager.Instance.loadedAttachmentPrefabs.Add(attachment);
+        equipment.loadedAttachmentPrefabs.Add(attachment);
         return attachment;
     }
 
@@ -263,7 +290,7 @@ public class EquipmentJobTests
     {
         StringWriter log = Level();
         // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
-        // icons made from a prefab, and the popup view.
+        // icons made from a prefab.
         MapIcon icon = SceneBuilders.Prefab<MapIcon>();
         icon.gameObject.AddComponent<RectTransform>();
         SceneBuilders.Set(icon, "rectTransform", icon.GetComponent<RectTransform>());
@@ -281,8 +308,6 @@ public class EquipmentJobTests
         SceneBuilders.Set(view, "mapFieldStatsViewController", Rect<MapFieldStatsViewController>("Stats", viewObject, Vector2.one));
         SceneBuilders.Set(view, "textMarkerTitle", Rect<TextMeshProUGUI>("Title", viewObject, Vector2.one));
         viewObject.SetActive(true);
-        TSStandardPopupViewHandler popups = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
-        SceneBuilders.Set(popups, "view", new GameObject("Popup view").AddComponent<TSPopupStandardView>());
         Boot.Frames(2);
 
         // Placed where the cursor is (the map's middle), one at a time.
@@ -413,7 +438,6 @@ public class EquipmentJobTests
         SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
         SceneBuilders.Set(gui, "rootNavController", navigation);
         SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
-        SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups", guiObject), "view", Child<TSPopupStandardView>("Popup view", guiObject));
         guiObject.SetActive(true);
         Boot.Frames(2);
 
@@ -445,5 +469,44 @@ public class EquipmentJobTests
         EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, false, true);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         Assert.DoesNotContain("at JHS", log.ToString());
+    }
+
+    /// <summary>
+    /// Frames until the condition holds, giving the save system's file threads real time.
+    /// </summary>
+    private static bool Wait(System.Func<bool> until)
+    {
+        return Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return until(); });
+    }
+
+    [Fact]
+    public void EquipmentAndPlayerComeBackFromASave()
+    {
+        StringWriter log = Level(false, false, "VEH_Tractor_S");
+        Run("CreateEmptySaveSlotFile");
+        Assert.True(Wait(() => log.ToString().Contains("Save slot data file has been created.")));
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
+        tractor.SetPaintColorUpgrade(Color.red);
+        string guid = tractor.GetGUID();
+        PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(5f, 0f, 7f);
+        PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
+
+        Run("SaveData");
+        Assert.True(Wait(() => log.ToString().Contains("Saving finished")));
+        Object.Destroy(root);
+        Boot.Frames(2);
+        Run("LoadSlotData 0");
+        Boot.Frames(60);
+
+        // The level wakes again with the saved tractor (a new object) and the player where he was.
+        Level(false, true, "VEH_Tractor_S");
+        PlayerVehicle loaded = EquipmentManager.Instance.GetVehicleByGuid(guid);
+        Assert.NotNull(loaded);
+        Assert.NotSame(tractor, loaded);
+        Assert.True(loaded.PlayerVehicleData.isPlayerOwned);
+        Assert.True(loaded.PlayerVehicleData.hasFrontLoader);
+        Assert.Equal(Color.red, loaded.GetPaintColor());
+        Assert.Equal(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position);
+        Assert.InRange(PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount, 290f, 300f);
     }
 }
