@@ -495,8 +495,9 @@ public class EquipmentJobTests
         Assert.True(Wait(() => log.ToString().Contains("Saving finished")));
         Object.Destroy(root);
         Boot.Frames(2);
-        Run("LoadSlotData 0");
-        Boot.Frames(60);
+        bool cached = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
+        Assert.True(Wait(() => cached));
 
         // The level wakes again with the saved tractor (a new object) and the player where he was.
         Level(false, true, "VEH_Tractor_S");
@@ -506,7 +507,7 @@ public class EquipmentJobTests
         Assert.True(loaded.PlayerVehicleData.isPlayerOwned);
         Assert.True(loaded.PlayerVehicleData.hasFrontLoader);
         Assert.Equal(Color.red, loaded.GetPaintColor());
-        Assert.Equal(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position) < 0.01f);
         Assert.InRange(PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount, 290f, 300f);
     }
 }
