@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FENRIREX;
 using Rewired;
 using TMPro;
@@ -200,6 +201,11 @@ public class EquipmentJobTests
 
     private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
 
+    private static int Paid(PlayerTransactionType type)
+    {
+        return PlayerEconomyManager.Instance.data.transactions.FindAll(i => i.type == type).ConvertAll(i => i.price).Sum();
+    }
+
     [Fact]
     public void BuyRentAndSellEquipment()
     {
@@ -220,6 +226,12 @@ public class EquipmentJobTests
         Assert.Equal(start - 45000 - 300, Money);
         Assert.Equal(2, EquipmentManager.Instance.GetPlayerOwnedVehicles().Count);
         Assert.Same(bought, EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
+
+        // Each game hour costs the rent of rented and the maintenance of owned equipment.
+        Run("Time_SkipHours 2");
+        Assert.Equal(-3 * 300, Paid(PlayerTransactionType.EquipmentRent));
+        Assert.Equal(-2 * DataSheet.VehicleModel.GetMaintenanceCost("VEH_Tractor_S", 2f), Paid(PlayerTransactionType.EquipmentMaintenance));
+        start = Money + 45000 + 300;
 
         // A new vehicle sells at the first depreciation band; rented ones go back for nothing.
         int price = EquipmentManager.Instance.GetEquipmentSellPrice(bought);
