@@ -16,8 +16,11 @@ public class BootTests
         System.IO.StringWriter log = Boot.Log();
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
         Assert.True(Boot.Frames(600, Started));
-        Assert.Contains("TSLocalization started", log.ToString());
-        Assert.True(TSSceneManager.Exists && GameSettingsManager.Exists && TSLocalization.Exists && TSInput.TSInputManager.Exists && MenuGUIManager.Exists);
+        foreach (string line in new[] { "ZENTAVIOManager::Done", "ZENTAVIOManager started", "SaveFileInformationManager started", "TSLocalization started" })
+        {
+            Assert.Contains(line, log.ToString());
+        }
+        Assert.True(TSSceneManager.Exists && SaveFileInformationManager.Exists && GameSettingsManager.Exists && TSLocalization.Exists && TSInput.TSInputManager.Exists && MenuGUIManager.Exists);
         Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
         Assert.False(RFSSceneUtil.IsInGame());
         Assert.Null(Object.FindObjectOfType<OverallManagersSceneCreator>());
