@@ -122,7 +122,14 @@ public class WorldTests
         if (economy)
         {
             Manager<PlayerGroupManager>(initializer);
-            Child<PlayerGroup>().playerMovement = Child<PlayerMovement>();
+            PlayerGroup player = Child<PlayerGroup>();
+            player.playerMovement = Child<PlayerMovement>();
+            player.currentCamera = Child<Camera>();
+            player.currentCamera.gameObject.AddComponent<TOD_Scattering>();
+            player.currentCamera.gameObject.AddComponent<TOD_Camera>();
+            Child<TOD_Sky>();
+            Manager<WeatherManager>(initializer);
+            Child<WeatherForecast>();
             Manager<PlayerEconomyManager>(initializer);
             Manager<EconomyManager>(initializer);
             Child<ConsoleCommandsIngame>();
@@ -296,7 +303,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void SaveAndLoadBringMoneyTimeMarketAndFieldsBack()
+    public void SaveAndLoadBringMoneyTimeMarketWeatherAndFieldsBack()
     {
         FarmField field = Level("Field_3", false, true);
         Run("AddMoney 5000");
@@ -304,12 +311,15 @@ public class WorldTests
         field.Plow();
         field.Sow(FieldCropType.Wheat);
         Run("Time_SkipHours 30");
+        Boot.Frames(1);
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         Run("Time_Progress false");
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
         long ticks = TimeManager.Instance.DateTime.Ticks;
         int usage = EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage;
         uint crops = field.TotalCropsCount();
+        Run("Weather_SetState WE_Storm true");
+        Assert.Equal("WE_Storm", WeatherManager.Instance.weatherForecast.currentWeatherState.identifier);
         string save = System.IO.Path.Combine(Application.persistentDataPath, "save0.farm");
         Run("SaveData");
         Boot.Frames(1);
@@ -333,6 +343,8 @@ public class WorldTests
         Assert.InRange(EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage, usage - 20000, usage + 20000);
         Assert.True(usage > 140000);
         Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading));
+        Assert.Equal("WE_Storm", WeatherManager.Instance.weatherForecast.currentWeatherState.identifier);
         Assert.Equal(30d, field.fieldData.localTime);
         Assert.Equal(crops, field.TotalCropsCount());
         Assert.Equal(1f, field.PercentagePlowed, 1);
