@@ -451,4 +451,34 @@ public class WorldTests
         Assert.Equal(2 * 10 * 24, cows.Manure, 3);
         Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
     }
+
+    [Fact]
+    public void WorldWithoutLevelContentStartsEmpty()
+    {
+        // As the game scene holds them: the managers with no farmland, fields or farms.
+        Boot.Reset();
+        Managers();
+        root = new GameObject("GameScene");
+        root.SetActive(false);
+        SceneInitializer initializer = Child<SceneInitializer>();
+        Manager<TimeManager>(initializer);
+        Manager<FarmlandManager>(initializer);
+        Manager<FarmGroupsManager>(initializer);
+        Child<ConsoleCommandsIngame>();
+        root.SetActive(true);
+        Assert.True(Boot.Frames(60, () => SceneInitializer.AllCompleted));
+
+        FarmlandManager farmland = FarmlandManager.Instance;
+        Assert.Empty(farmland.FarmFields);
+        Assert.Null(farmland.GetFieldByPosition(Vector3.zero));
+        Assert.Null(farmland.GetCurrentPlayerStandingOnFarmField());
+        Assert.Equal(0, farmland.SowCrop(Vector3.zero, FieldCropType.Wheat));
+        Assert.Empty(farmland.GetCropChunks(new Bounds(Vector3.zero, Vector3.one * 1000f)));
+        Assert.Equal(0f, farmland.GetHeightByPosition(Vector3.zero));
+        Run("AmountOfFieldPixels");
+        Run("TestFieldsSowingPerformance");
+        Run("Time_SkipHours 3");
+        Assert.False(FarmGroupsManager.Instance.DoesPlayerOwnAFarm());
+        Assert.Null(FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
+    }
 }
