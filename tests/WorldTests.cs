@@ -119,6 +119,7 @@ public class WorldTests
         PenObject pen = SceneBuilders.Set(penObject.AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
         SceneBuilders.Set(pen, "mapMarker", penObject.AddComponent<MapMarker>());
         penObject.SetActive(true);
+        Child<POIFuelStationPlayer>().transform.SetParent(farm.transform);
         if (economy)
         {
             Manager<PlayerGroupManager>(initializer);
@@ -480,5 +481,19 @@ public class WorldTests
         Run("Time_SkipHours 3");
         Assert.False(FarmGroupsManager.Instance.DoesPlayerOwnAFarm());
         Assert.Null(FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
+    }
+
+    [Fact]
+    public void FarmTankIsBoughtFullAtTheFarmStation()
+    {
+        Level("Field_3", false, true);
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        POIFuelStationPlayer station = farm.GetComponentInChildren<POIFuelStationPlayer>();
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        station.PerformActionHandler();
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() < money);
+        Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
+        station.PerformActionHandler();
+        Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
     }
 }

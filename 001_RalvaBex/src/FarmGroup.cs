@@ -29,7 +29,7 @@ public class FarmGroup : MonoBehaviour
 
     /// <summary>
     /// Takes the capacities from the farm sheet, so a changed sheet applies to saved farms too,
-    /// and sets up the pens with their saved data.
+    /// and sets up the pens and the farm's fuel and supplies points with the saved data.
     /// </summary>
     public void SetFarmGroupData(FarmGroupData data)
     {
@@ -47,6 +47,22 @@ public class FarmGroup : MonoBehaviour
         foreach (PenObject pen in pens)
         {
             pen.SetupPenData(DataSheet.PenModel.GetById(pen.PenIdentifier), GetPenData(pen.PenIdentifier));
+        }
+        foreach (POIFuelStationPlayer station in GetComponentsInChildren<POIFuelStationPlayer>(true))
+        {
+            station.SetupFarmData(data);
+        }
+        foreach (POIFuelTankPlayer tank in GetComponentsInChildren<POIFuelTankPlayer>(true))
+        {
+            tank.SetupFarmData(data);
+        }
+        foreach (POIFuelTankVehicle tank in GetComponentsInChildren<POIFuelTankVehicle>(true))
+        {
+            tank.SetupFarmData(data);
+        }
+        foreach (POIFarmSupplies supplies in GetComponentsInChildren<POIFarmSupplies>(true))
+        {
+            supplies.SetFarmData(data);
         }
     }
 
