@@ -25,16 +25,15 @@ public static class ColliderUtils
     public static bool CheckInside(this SphereCollider collider, Vector3 point)
     {
         // The test is done in the transform's local space, so scale is applied. The boundary
-        // counts as outside, and the sphere's center offset is ignored.
-        var pos = collider.transform.worldToLocalMatrix.MultiplyPoint3x4(point);
+        // counts as outside.
+        var pos = collider.transform.worldToLocalMatrix.MultiplyPoint3x4(point) - collider.center;
         return pos.sqrMagnitude < collider.radius * collider.radius;
     }
 
     public static bool CheckInside(this BoxCollider collider, Vector3 point)
     {
-        // Each half-extent is compared with the full size, so points up to twice the box's half
-        // size on each axis count as inside.
-        Vector3 pos = collider.transform.worldToLocalMatrix.MultiplyPoint3x4(point) - collider.center;
+        // The offset is doubled, so comparing it with the full size tests the half-extents.
+        Vector3 pos = (collider.transform.worldToLocalMatrix.MultiplyPoint3x4(point) - collider.center) * 2f;
 
         return !(pos.x < -collider.size.x ||
                 pos.x > collider.size.x ||

@@ -18,8 +18,6 @@ public class DataManager : Singleton<DataManager>
     {
         try
         {
-            // Reads from economy.dat, while saving writes to playerdata.dat, so a save is not
-            // picked up here on the next start.
             if (File.Exists(C_PLAYERDATA_PATH))
             {
                 var jsonString = File.ReadAllText(C_PLAYERDATA_PATH);
@@ -83,5 +81,5 @@ public class DataManager : Singleton<DataManager>
     private PlayerDataOld playerData;
 
     private static readonly string C_PLAYERDATA_PATH =
-        Application.persistentDataPath + "/economy.dat";
+        Application.persistentDataPath + "/playerdata.dat";
 }

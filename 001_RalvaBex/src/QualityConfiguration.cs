@@ -6,10 +6,6 @@ using UnityEngine;
 [System.Serializable]
 public struct QualityConfiguration
 {
-    /// <summary>
-    /// The numeric values of VSyncOption are what ToGameSettingObjects writes out for
-    /// "OP_video_vsync", so they must not be renumbered.
-    /// </summary>
     public enum VSyncOption
     {
         Disabled = 0,
@@ -165,9 +161,7 @@ public struct QualityConfiguration
     {
         System.Collections.Generic.List<GameSettingObject> returnData = new System.Collections.Generic.List<GameSettingObject>();
 
-        // Vsync is written as a number, for example "1" for EveryVBlank, while TryApplySetting
-        // reads this key as "on" or "off".
-        returnData.Add(new GameSettingObject("OP_video_vsync", ((int)vSyncCount).ToString()));
+        returnData.Add(new GameSettingObject("OP_video_vsync", BoolToOnOff(vSyncCount != VSyncOption.Disabled)));
         returnData.Add(new GameSettingObject("OP_video_lod", lodBias.ToString()));
         returnData.Add(new GameSettingObject("OP_video_hdr", BoolToOnOff(hdrCamera)));
         returnData.Add(new GameSettingObject("OP_video_txaa", BoolToOnOff(txaa)));
