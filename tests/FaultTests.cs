@@ -47,4 +47,36 @@ public class FaultTests
         Assert.True(sphere.CheckInside(new Vector3(5f, 0f, 0f)));
         Assert.False(sphere.CheckInside(Vector3.zero));
     }
+
+    private static T Manager<T>() where T : Component
+    {
+        return new GameObject(typeof(T).Name).AddComponent<T>();
+    }
+
+    [Fact]
+    public void MarketPricesTakeTheDifficultysDecreaseOnce()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
+        Manager<FarmGroupsManager>();
+        EconomyManager economy = Manager<EconomyManager>();
+        Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
+        float decrease = PlaySettingsManager.Instance.CurrentDifficultyData.marketPriceDecrease;
+        Assert.True(decrease > 0f);
+        foreach (TradingPostInstance post in economy.tradingPosts)
+        {
+            foreach (ProductInstance product in post.productInstances)
+            {
+                DataProduct row = DataSheet.ProductModel.data.Find(p => p.identifier == product.data.identifier);
+                Assert.Equal(Mathf.RoundToInt(row.maxLiterPrice * (1 - decrease)), product.data.maxLiterPrice);
+            }
+        }
+    }
+
+    [Fact]
+    public void HoursSinceADateCountTheMilliseconds()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
+        TimeManager time = TimeManager.Instance;
+        Assert.Equal(0.5 / 3600, time.GetHoursSinceDate(time.DateTime.AddMilliseconds(-500)), 6);
+    }
 }

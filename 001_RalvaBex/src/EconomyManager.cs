@@ -44,26 +44,24 @@ public class EconomyManager : SingleSceneSingleton<EconomyManager>
         // Wait for dependancies to load.
         yield return FarmGroupsManager.WaitForLoaded();
 
+        yield return PlaySettingsManager.WaitForLoaded();
+
+        // marketPriceDecrease is read from this below, so the difficulty data must exist first.
+        while (PlaySettingsManager.CurrentDifficultyData == null) { yield return null;}
+
+        marketPriceDecrease = PlaySettingsManager.CurrentDifficultyData.marketPriceDecrease;
+
         // Registered only after farm groups are loaded, since loading rebuilds posts from data
         // sheets.
         dataHandler.AddDataHandler();
 
         yield return dataHandler.WaitDataIsLoaded();
 
-        yield return PlaySettingsManager.WaitForLoaded();
-
-        // marketPriceDecrease is read from this below, so the difficulty data must exist first.
-        while (PlaySettingsManager.CurrentDifficultyData == null) { yield return null;}
-
         yield return TimeManager.WaitForLoaded();
 
         // Subscribed here rather than in Awake so a week event cannot fire before TimeManager is
         // ready.
         TimeManager.OnGameWeekEvent += GenerateSaleItem;
-
-        // This is set after the data handler has already loaded, so the Initialize run during load
-        // used the default value of zero for the price decrease.
-        marketPriceDecrease = PlaySettingsManager.CurrentDifficultyData.marketPriceDecrease;
 
         // Open the market if any trading post is open at start of the game.
         isOpened = !EveryTradingPostClosed();
@@ -200,7 +198,8 @@ public class EconomyManager : SingleSceneSingleton<EconomyManager>
 
             for (int j = 0; j < DataSheet.ProductModel.data.Count; j++)
             {
-                DataProduct product = DataSheet.ProductModel.data[j];
+                // A copy per post, so the sheet's row is not reduced again on each post and each load.
+            DataProduct product = Instantiate(DataSheet.ProductModel.data[j]);
                 // Check if product is available at trading post.
                 bool isAvailable = DataSheet.SellLocationModel.IsProductAvailableAtTradingPost(product.identifier, currentPost.identifier);
 
@@ -212,8 +211,6 @@ public class EconomyManager : SingleSceneSingleton<EconomyManager>
                     product.defaultLiterPrice = Mathf.RoundToInt(product.defaultLiterPrice * (1 - marketPriceDecrease));
                     product.minLiterPrice = Mathf.RoundToInt(product.minLiterPrice * (1 - marketPriceDecrease));
                     product.maxLiterPrice = Mathf.RoundToInt(product.maxLiterPrice * (1 - marketPriceDecrease));
-                    // The same DataProduct object is modified in place, so a product sold at
-                    // several posts is reduced once per post, and each post overwrites capacity.
                     product.capacity = sellLocationData.capacity;
                     product.capacityUsage = sellLocationData.startAmount;
                     productsAtTradingPost.Add(product);

@@ -278,19 +278,12 @@ public class TimeManager : SingleSceneSingleton<TimeManager>
         lastDayNumber = dateTime.Day;
     }
 
-    /// <summary>
-    /// Only whole seconds count; milliseconds of the span are dropped.
-    /// </summary>
     public float GetHoursSinceDate(System.DateTime lastTime)
     {
         System.DateTime now = DateTime;
         TimeSpan elapsed = now - lastTime;
 
-        float daysInHours = elapsed.Days * 24f;
-        float minutesInHours = elapsed.Minutes / 60f;
-        float secondsInHours = elapsed.Seconds / 60f / 60f;
-
-        return daysInHours + elapsed.Hours + minutesInHours + secondsInHours;
+        return (float)elapsed.TotalHours;
     }
 
     public string DayOfWeekToKey(DayOfWeek day)
