@@ -79,4 +79,33 @@ public class FaultTests
         TimeManager time = TimeManager.Instance;
         Assert.Equal(0.5 / 3600, time.GetHoursSinceDate(time.DateTime.AddMilliseconds(-500)), 6);
     }
+
+    /// <summary>
+    /// The standard popup view with its title text, under a popup view handler.
+    /// </summary>
+    private static TMPro.TextMeshProUGUI PopupTitle()
+    {
+        GameObject viewObject = new GameObject("Popup view");
+        viewObject.SetActive(false);
+        FENRIREX.TSPopupStandardView view = viewObject.AddComponent<FENRIREX.TSPopupStandardView>();
+        TMPro.TextMeshProUGUI title = viewObject.AddComponent<TMPro.TextMeshProUGUI>();
+        SceneBuilders.Set(view, "titleTXT", title);
+        SceneBuilders.Set(new GameObject("Popups").AddComponent<FENRIREX.TSStandardPopupViewHandler>(), "view", view);
+        return title;
+    }
+
+    [Fact]
+    public void FailedDeleteShowsTheDeleteTitle()
+    {
+        string folder = Boot.Reset();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Assert.True(Boot.Frames(600, () => SaveGameDataManager.Exists && SceneInitializer.AllCompleted));
+        TMPro.TextMeshProUGUI title = PopupTitle();
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "save1.farm"));
+        bool? deleted = null;
+        SaveGameDataManager.Instance.DeleteSaveData(1, ok => deleted = ok);
+        Boot.Frames(2);
+        Assert.False(deleted);
+        Assert.Equal(TSLocalization.GetTranslation("file_delete_title"), title.text);
+    }
 }

@@ -266,7 +266,7 @@ public class SaveGameDataManager : SingleSceneSingleton<SaveGameDataManager>
               } else {
 
                   textKey = GUIUtil.GetPlatformLocalizationKey(deleteFileErrorPopupDefualtKey, deleteFileErrorPopupXboxKey, deleteFileErrorPopupPSKey);
-                  TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.Minimum, savingPopupTitleKey, textKey, null);
+                  TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.Minimum, deleteFileTitleKey, textKey, null);
               }
 
               if (doneCallback != null)
@@ -282,7 +282,7 @@ public class SaveGameDataManager : SingleSceneSingleton<SaveGameDataManager>
              if (deleteSuccess == false)
              {
                  textKey = GUIUtil.GetPlatformLocalizationKey(deleteFileErrorPopupDefualtKey, deleteFileErrorPopupXboxKey, deleteFileErrorPopupPSKey);
-                 TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.Minimum, savingPopupTitleKey, textKey, null);
+                 TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.Minimum, deleteFileTitleKey, textKey, null);
 
                  if (doneCallback != null)
                  {
