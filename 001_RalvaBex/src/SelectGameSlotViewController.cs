@@ -92,6 +92,12 @@ public class SelectGameSlotViewController : FENRIREX.TSViewController
         // the difficulty screen overwrites DefaultSelected.
         firstDefaultSelected = DefaultSelected;
     }
+    public override void ViewWillAppear(bool animated)
+    {
+        base.ViewWillAppear(animated);
+        GetSaveSlotsInformation();
+        SetupSlotButtons();
+    }
     public override void ViewWillDisappear(bool animated)
     {
         base.ViewWillDisappear(animated);
