@@ -119,10 +119,18 @@ public class WorldTests
         PenObject pen = SceneBuilders.Set(penObject.AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
         SceneBuilders.Set(pen, "mapMarker", penObject.AddComponent<MapMarker>());
         penObject.SetActive(true);
+        Child<POIFuelStationPlayer>().transform.SetParent(farm.transform);
         if (economy)
         {
             Manager<PlayerGroupManager>(initializer);
-            Child<PlayerGroup>().playerMovement = Child<PlayerMovement>();
+            PlayerGroup player = Child<PlayerGroup>();
+            player.playerMovement = Child<PlayerMovement>();
+            player.currentCamera = Child<Camera>();
+            player.currentCamera.gameObject.AddComponent<TOD_Scattering>();
+            player.currentCamera.gameObject.AddComponent<TOD_Camera>();
+            Child<TOD_Sky>();
+            Manager<WeatherManager>(initializer);
+            Child<WeatherForecast>();
             Manager<PlayerEconomyManager>(initializer);
             Manager<EconomyManager>(initializer);
             Child<ConsoleCommandsIngame>();
@@ -296,7 +304,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void SaveAndLoadBringMoneyTimeMarketAndFieldsBack()
+    public void SaveAndLoadBringMoneyTimeMarketWeatherAndFieldsBack()
     {
         FarmField field = Level("Field_3", false, true);
         Run("AddMoney 5000");
@@ -304,12 +312,15 @@ public class WorldTests
         field.Plow();
         field.Sow(FieldCropType.Wheat);
         Run("Time_SkipHours 30");
+        Boot.Frames(1);
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         Run("Time_Progress false");
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
         long ticks = TimeManager.Instance.DateTime.Ticks;
         int usage = EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage;
         uint crops = field.TotalCropsCount();
+        Run("Weather_SetState WE_Storm true");
+        Assert.Equal("WE_Storm", WeatherManager.Instance.weatherForecast.currentWeatherState.identifier);
         string save = System.IO.Path.Combine(Application.persistentDataPath, "save0.farm");
         Run("SaveData");
         Boot.Frames(1);
@@ -333,6 +344,8 @@ public class WorldTests
         Assert.InRange(EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage, usage - 20000, usage + 20000);
         Assert.True(usage > 140000);
         Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading));
+        Assert.Equal("WE_Storm", WeatherManager.Instance.weatherForecast.currentWeatherState.identifier);
         Assert.Equal(30d, field.fieldData.localTime);
         Assert.Equal(crops, field.TotalCropsCount());
         Assert.Equal(1f, field.PercentagePlowed, 1);
@@ -438,5 +451,49 @@ public class WorldTests
         Assert.Equal(10000 - 5 * 10 * 24, cows.Water, 3);
         Assert.Equal(2 * 10 * 24, cows.Manure, 3);
         Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
+    }
+
+    [Fact]
+    public void WorldWithoutLevelContentStartsEmpty()
+    {
+        // As the game scene holds them: the managers with no farmland, fields or farms.
+        Boot.Reset();
+        Managers();
+        root = new GameObject("GameScene");
+        root.SetActive(false);
+        SceneInitializer initializer = Child<SceneInitializer>();
+        Manager<TimeManager>(initializer);
+        Manager<FarmlandManager>(initializer);
+        Manager<FarmGroupsManager>(initializer);
+        Child<ConsoleCommandsIngame>();
+        root.SetActive(true);
+        Assert.True(Boot.Frames(60, () => SceneInitializer.AllCompleted));
+
+        FarmlandManager farmland = FarmlandManager.Instance;
+        Assert.Empty(farmland.FarmFields);
+        Assert.Null(farmland.GetFieldByPosition(Vector3.zero));
+        Assert.Null(farmland.GetCurrentPlayerStandingOnFarmField());
+        Assert.Equal(0, farmland.SowCrop(Vector3.zero, FieldCropType.Wheat));
+        Assert.Empty(farmland.GetCropChunks(new Bounds(Vector3.zero, Vector3.one * 1000f)));
+        Assert.Equal(0f, farmland.GetHeightByPosition(Vector3.zero));
+        Run("AmountOfFieldPixels");
+        Run("TestFieldsSowingPerformance");
+        Run("Time_SkipHours 3");
+        Assert.False(FarmGroupsManager.Instance.DoesPlayerOwnAFarm());
+        Assert.Null(FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
+    }
+
+    [Fact]
+    public void FarmTankIsBoughtFullAtTheFarmStation()
+    {
+        Level("Field_3", false, true);
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        POIFuelStationPlayer station = farm.GetComponentInChildren<POIFuelStationPlayer>();
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        station.PerformActionHandler();
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() < money);
+        Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
+        station.PerformActionHandler();
+        Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
     }
 }
