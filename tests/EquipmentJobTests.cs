@@ -430,6 +430,18 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at JHS", log.ToString());
     }
 
+    /// <summary>
+    /// Confirms the career popup with the submit action once it shows.
+    /// </summary>
+    private static void PressOk(TSNavigationController navigation, CareerJobPopupViewController popup)
+    {
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup && !navigation.IsInTransition));
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        Boot.Frames(1);
+    }
+
     [Fact]
     public void CareerRunsItsFirstSteps()
     {
@@ -459,9 +471,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // OK starts the tutorial alongside and asks the player to go to the farm.
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        PressOk(navigation, popup);
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         Assert.Equal("career_mission_1_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
 
@@ -472,6 +482,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // Mission 5 waits until the player owns a tractor (a bought one, not a job's).
+        PressOk(navigation, popup);
         Run("JumpToCareerStep Mission5OwnTractor");
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
@@ -479,6 +490,13 @@ public class EquipmentJobTests
         Boot.Frames(5);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
         EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, false, true);
+        Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
+
+        // Mission 6 waits for a plough; a rented one counts.
+        PressOk(navigation, popup);
+        Assert.Equal("career_mission_6_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+        AttachmentPrefab("ATT_Plow");
+        EquipmentManager.Instance.RentAttachment("ATT_Plow", ShopSpot);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         Assert.DoesNotContain("at JHS", log.ToString());
     }
