@@ -56,7 +56,7 @@ public class EquipmentJobTests
     /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
     /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
     /// </summary>
-    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] vehiclePrefabs)
+    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
     {
         if (!reload)
         {
@@ -70,9 +70,12 @@ public class EquipmentJobTests
         Manager<TimeManager>();
         Manager<PlayerEconomyManager>();
         equipment = Manager<EquipmentManager>();
-        foreach (string identifier in vehiclePrefabs)
+        foreach (string identifier in prefabs)
         {
-            VehiclePrefab(identifier);
+            if (identifier.StartsWith("ATT_"))
+                AttachmentPrefab(identifier);
+            else
+                VehiclePrefab(identifier);
         }
         Manager<PlayerGroupManager>();
         Child<MapManager>();
@@ -512,12 +515,14 @@ public class EquipmentJobTests
     [Fact]
     public void EquipmentAndPlayerComeBackFromASave()
     {
-        StringWriter log = Level(false, false, "VEH_Tractor_S");
+        StringWriter log = Level(false, false, "VEH_Tractor_S", "ATT_Plow");
         Run("CreateEmptySaveSlotFile");
         Assert.True(Wait(() => log.ToString().Contains("Save slot data file has been created.")));
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
         tractor.SetPaintColorUpgrade(Color.red);
         string guid = tractor.GetGUID();
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(20f, 0f, 0f), Quaternion.identity, true, false, true);
+        plough.Container.localPosition = new Vector3(0f, 0f, 3f);
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(5f, 0f, 7f);
         PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
 
@@ -530,7 +535,7 @@ public class EquipmentJobTests
         Assert.True(Wait(() => cached));
 
         // The level wakes again with the saved tractor (a new object) and the player where he was.
-        Level(false, true, "VEH_Tractor_S");
+        Level(false, true, "VEH_Tractor_S", "ATT_Plow");
         PlayerVehicle loaded = EquipmentManager.Instance.GetVehicleByGuid(guid);
         Assert.NotNull(loaded);
         Assert.NotSame(tractor, loaded);
@@ -539,5 +544,7 @@ public class EquipmentJobTests
         Assert.Equal(Color.red, loaded.GetPaintColor());
         Assert.True(Vector3.Distance(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position) < 0.01f);
         Assert.InRange(PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount, 290f, 300f);
+        VehicleAttachment loadedPlough = EquipmentManager.Instance.GetAttachmentByGuid(plough.GetGUID());
+        Assert.Equal(new Vector3(20f, 0f, 3f), loadedPlough.Container.position);
     }
 }

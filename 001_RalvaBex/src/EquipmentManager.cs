@@ -76,8 +76,9 @@ public class EquipmentManager : SingleSceneSingleton<EquipmentManager>
         dataHandler.Data.vehicles = new List<PlayerVehicleData>();
         foreach (PlayerVehicle vehicle in vehicles)
         {
-            vehicle.PlayerVehicleData.SetLastLocation(vehicle.transform.position);
-            vehicle.PlayerVehicleData.SetLastRotation(vehicle.transform.rotation);
+            // The vehicle's body moves, not its root; it comes back with the root where the body was.
+            vehicle.PlayerVehicleData.SetLastLocation(vehicle.vehicleRB.transform.position);
+            vehicle.PlayerVehicleData.SetLastRotation(vehicle.vehicleRB.transform.rotation);
             dataHandler.Data.vehicles.Add(vehicle.PlayerVehicleData);
         }
 
@@ -228,6 +229,14 @@ public class EquipmentManager : SingleSceneSingleton<EquipmentManager>
         {
             attachment.playerAttachmentData = data;
             attachment.SetupData();
+            // Its bodies go back to where they were under the root.
+            Vector3[] locations = data.GetRigidBodyLocations();
+            Quaternion[] rotations = data.GetRigidBodyRotations();
+            for (int i = 0; i < Mathf.Min(locations.Length, attachment.Rigidbodies.Length); i++)
+            {
+                attachment.Rigidbodies[i].transform.localPosition = locations[i];
+                attachment.Rigidbodies[i].transform.localRotation = rotations[i];
+            }
         }
         attachments.Add(attachment);
         return attachment;
