@@ -368,11 +368,13 @@ public class EquipmentJobTests
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
         Assert.Equal("tutorial_step_go_to_farm", Step(job));
+        float stamina = player.playerStamina.GetCurrentStaminaPercentage();
 
-        // Walking north into the farm: the tractor and cultivator wait at its rows.
+        // Walking north into the farm (stamina paused): the tractor and cultivator wait at its rows.
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
         Assert.True(Boot.Frames(600, () => Step(job) == "tutorial_step_get_in"));
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
+        Assert.Equal(stamina, player.playerStamina.GetCurrentStaminaPercentage());
         PlayerVehicle tractor = EquipmentManager.Instance.vehicles[0];
         Assert.Equal("VEH_Tractor_S", tractor.typeIdentifier);
         Assert.False(tractor.PlayerVehicleData.isPlayerOwned);
