@@ -148,6 +148,35 @@ public class ViewTests
         Assert.Equal("Hud", game.TopViewController.name);
     }
 
+    [Fact]
+    public void CreditsPlayWhenShownAndBackPopsThemOnceTheTransitionIsOver()
+    {
+        Boot.Reset();
+        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
+        List<string> log = new List<string>();
+        TSNavigationController navigation = Navigation<TSNavigationController>("Menu", View("Main", log), out RootViewController root);
+        navigation.gameObject.SetActive(true);
+        root.PushNextViewController();
+        Transition();
+        GameObject creditsObject = new GameObject("Credits");
+        creditsObject.SetActive(false);
+        CreditsViewController credits = creditsObject.AddComponent<CreditsViewController>();
+        TSEffectsGroup flow = Effect(1f);
+        SceneBuilders.Set(credits, "creditsFlow", flow);
+        SceneBuilders.Set(credits, "legend", new GameObject("Legend").AddComponent<LegendButtonController>());
+
+        navigation.PushViewController(credits, true);
+        Assert.True(flow.IsPlaying);
+        credits.OnPressBack();
+        Transition();
+        Assert.Same(credits, navigation.TopViewController);
+
+        credits.OnPressBack();
+        Transition();
+        Assert.Equal("Main", navigation.TopViewController.name);
+        Assert.False(creditsObject.activeSelf);
+    }
+
     /// <summary>
     /// The popup view of the scenes: a handler driving a standard view with a title text.
     /// </summary>
