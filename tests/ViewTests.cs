@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using FENRIREX;
 using TMPro;
 using UnityEngine;
@@ -233,29 +234,41 @@ public class ViewTests
     }
 
     /// <summary>
-    /// GameSceneStarter's free-mode offer (main.cs stays out of the build until JobsManager and
-    /// PlaySettingsManager build): its keys are translated, and yes runs the tutorial action.
+    /// A new free game (job 4): a double press on the mode view's free button makes a new slot and
+    /// switches to the game; GameSceneStarter then offers the tutorial in a translated popup, and
+    /// yes asks the jobs manager for the tutorial (which this level-less scene cannot build; the
+    /// tutorial job itself is EquipmentJobTests').
     /// </summary>
     [Fact]
-    public void TutorialOfferIsTranslatedAndYesStartsTheTutorial()
+    public void NewFreeGameOffersTheTutorialAndYesStartsIt()
     {
-        Boot.Reset();
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        StringWriter log = Boot.Log();
         TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
-        GameObject languages = new GameObject("TSLocalization");
-        languages.SetActive(false);
-        TSLocalization localization = languages.AddComponent<TSLocalization>();
-        SceneBuilders.Set(localization, "sceneInitializer", languages.AddComponent<SceneInitializer>());
-        SceneBuilders.Set(localization, "settings", Resources.Load<LocalizationSettings>("Localization/LocalizationSettings"));
-        languages.SetActive(true);
-        Boot.Frames(2);
-        List<string> started = new List<string>();
+        GameObject starter = new GameObject("GameSceneStarter");
+        starter.AddComponent<GameSceneStarter>();
+        Object.DontDestroyOnLoad(starter);
+        Object.DontDestroyOnLoad(handler.gameObject);
+        Object.DontDestroyOnLoad(title.gameObject);
+        GameObject modeView = new GameObject("Mode view");
+        modeView.SetActive(false);
+        SelectGameModeViewController modes = modeView.AddComponent<SelectGameModeViewController>();
+        GameObject freeButton = new GameObject("Free");
+        SceneBuilders.Set(modes, "buttonObjects", new[] { new GameObject("Career"), freeButton });
+        modeView.SetActive(true);
 
-        TSPopup.PushDoubleButtonsMessageLocalized(TSPopupPriority.Low, "tutorial_freemode_play_title", "tutorial_freemode_play_description",
-            "tutorial_freemode_play_yes", "tutorial_freemode_play_no", () => started.Add("tutorial"), () => started.Add("skipped"));
-        Assert.Equal("Tutorial", title.text);
+        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
+        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
+        // The new slot is written on a file thread, which gets real time between frames.
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return title.text == "Tutorial"; }));
 
+        GameObject jobs = new GameObject("JobsManager");
+        jobs.SetActive(false);
+        SceneBuilders.Set(jobs.AddComponent<JobsManager>(), "sceneInitializer", jobs.AddComponent<SceneInitializer>());
+        jobs.SetActive(true);
         handler.ButtonPressed(0);
-        Assert.Equal(new[] { "tutorial" }, started);
+        Assert.Contains("STARTING FREE MODE TUTORIAL", log.ToString());
+        Assert.DoesNotContain("SKIPPING FREE MODE TUTORIAL", log.ToString());
         Assert.False(TSPopup.IsShowingPopup());
     }
 }
