@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using FENRIREX;
 using TMPro;
 using UnityEngine;
@@ -176,6 +177,59 @@ public class ViewTests
         Transition();
         Assert.Equal("Main", navigation.TopViewController.name);
         Assert.False(creditsObject.activeSelf);
+    }
+
+    /// <summary>
+    /// The in-game options: opened on a tab above the game's views, a tab change pops to the root
+    /// and pushes the new tab, and hiding pops the options away.
+    /// </summary>
+    [Fact]
+    public void OptionsTabsSwitchTheirViewsAndHidingPopsTheOptions()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
+        PopupView(out _);
+        List<string> log = new List<string>();
+        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
+        IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
+        GameObject tabs = new GameObject("Tabs");
+        tabs.SetActive(false);
+        TabBarMenuHandler tabBar = tabs.AddComponent<TabBarMenuHandler>();
+        SceneBuilders.Set(tabBar, "tabPrefab", SceneBuilders.Prefab<TabBarButton>());
+        tabs.SetActive(true);
+        SceneBuilders.Set(options, "tabBar", tabBar);
+        System.Collections.IList tabViews = (System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options);
+        foreach (string tab in new[] { "menu_button_map", "menu_button_vehicles" })
+        {
+            object tabView = System.Activator.CreateInstance(typeof(IngameOptionsNavigationController).GetNestedType("TabView", BindingFlags.NonPublic));
+            tabView.GetType().GetField("tabIdentifier").SetValue(tabView, tab);
+            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab, log));
+            tabViews.Add(tabView);
+        }
+        game.gameObject.SetActive(true);
+        gameRoot.PushNextViewController();
+        Transition();
+
+        options.ShowIngameOptions("menu_button_map");
+        game.PushNavigationController(options);
+        Transition();
+        Assert.Equal("menu_button_map", game.TopViewController.name);
+        Assert.Equal(2, game.NavigationStackCount);
+
+        log.Clear();
+        tabBar.Select("menu_button_vehicles");
+        Transition();
+        Transition();
+        Assert.Equal(new[] { "menu_button_map.WillDisappear", "menu_button_map.DidDisappear", "menu_button_map.Disabled",
+            "menu_button_vehicles.WillAppear", "menu_button_vehicles.Enabled", "menu_button_vehicles.DidAppear" }, log);
+        Assert.Equal("menu_button_vehicles", options.identifierOfLastTab);
+
+        options.HideIngameOptions();
+        Transition();
+        Assert.False(options.IsShowing);
+        Assert.False(options.gameObject.activeSelf);
+        Assert.Equal(1, game.NavigationStackCount);
+        Assert.Equal("Hud", game.TopViewController.name);
     }
 
     /// <summary>
