@@ -233,6 +233,55 @@ public class ViewTests
     }
 
     /// <summary>
+    /// The help table: holding the stick down moves the selection a row at a time, with a short
+    /// pause between rows, and stops at the last row; a clicked row is selected.
+    /// </summary>
+    [Fact]
+    public void TableSelectionFollowsTheStickWithACooldown()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        HelpTableViewCell cell = SceneBuilders.Prefab<HelpTableViewCell>();
+        SceneBuilders.Set(cell, "oddBackground", new GameObject("Odd"));
+        SceneBuilders.Set(cell, "evenBackground", new GameObject("Even"));
+        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect(0.1f));
+        GameObject tableObject = new GameObject("Table");
+        tableObject.SetActive(false);
+        HelpTableViewHandler table = tableObject.AddComponent<HelpTableViewHandler>();
+        SceneBuilders.Set<SelectableTableViewHandler>(table, "scroller", tableObject.AddComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>());
+        SceneBuilders.Set<SelectableTableViewHandler>(table, "cellPrefab", cell);
+        SceneBuilders.Set(table, "textPrefab", SceneBuilders.Prefab<TextMeshProUGUI>().gameObject);
+        SceneBuilders.Set(table, "componentParent", new GameObject("Help text").transform);
+        tableObject.SetActive(true);
+        Boot.Frames(1);
+        List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
+        foreach (string title in new[] { "help_a", "help_b", "help_c" })
+        {
+            DataHelpCategoryInformation row = ScriptableObject.CreateInstance<DataHelpCategoryInformation>();
+            row.categoryKey = "help_category";
+            row.titleKey = title;
+            SceneBuilders.Set(row, "descriptionKey", "help_text");
+            rows.Add(row);
+        }
+        table.SetHelpCategoryInfo(rows);
+        table.SetCategory("help_category");
+        Boot.Frames(30);
+        Assert.Equal(0, table.SelectedCell);
+
+        Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+        Boot.Frames(1);
+        Assert.Equal(1, table.SelectedCell);
+        Boot.Frames(10);
+        Assert.Equal(1, table.SelectedCell);
+        Boot.Frames(60);
+        Assert.Equal(2, table.SelectedCell);
+        Assert.Equal(1, table.PreviousCell);
+
+        Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", 0f);
+        table.OnSelectCellEvent(0);
+        Assert.Equal(0, table.SelectedCell);
+    }
+
+    /// <summary>
     /// The popup view of the scenes: a handler driving a standard view with a title text.
     /// </summary>
     private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)

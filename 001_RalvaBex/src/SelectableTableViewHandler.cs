@@ -40,14 +40,12 @@ public abstract class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrol
 
         float vertical = scroller.scrollDirection == EnhancedScroller.ScrollDirectionEnum.Horizontal ? player.GetAxis("UIHorizontal") : player.GetAxis("UIVertical");
 
-        // The 0.2 dead zone stops slight stick drift from moving the selection.
-        if (vertical > 0.2f)
+        // The 0.2 dead zone stops slight stick drift from moving the selection; it stops at the
+        // first and last rows.
+        int next = vertical > 0.2f ? SelectedCell - 1 : vertical < -0.2f ? SelectedCell + 1 : SelectedCell;
+        if (next != SelectedCell && next >= 0 && next < GetNumberOfCells(scroller))
         {
-            SelectCell(SelectedCell - 1, true, true);
-        }
-        else if (vertical < -0.2f)
-        {
-            SelectCell(SelectedCell + 1, true, true);
+            SelectCell(next, true, true);
         }
     }
 
