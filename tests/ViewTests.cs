@@ -282,6 +282,35 @@ public class ViewTests
     }
 
     /// <summary>
+    /// The livestock grid: one cell per pen kind of the data sheet, and the highlighted pen is sent
+    /// to its listeners, as the livestock view's stats follow it.
+    /// </summary>
+    [Fact]
+    public void LivestockGridSendsTheHighlightedPen()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        GameObject gridObject = new GameObject("Grid");
+        gridObject.SetActive(false);
+        LivestockViewHandler grid = gridObject.AddComponent<LivestockViewHandler>();
+        SceneBuilders.Set(grid, "cellPrefab", SceneBuilders.Prefab<LivestockViewCell>());
+        gridObject.SetActive(true);
+        Boot.Frames(1);
+        List<string> sent = new List<string>();
+        grid.OnSendMessage += (message, args) => sent.Add(message + " " + args);
+
+        grid.SetDataSet(DataSheet.PenModel.data);
+        grid.SelectCell(1, true);
+        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>().Length);
+        Assert.Equal("Pen_Cows", grid.GetSelectedCell().data.identifier);
+        Assert.Equal(new[] { "Category Selected Pen_Cows" }, sent);
+
+        grid.SetDataSet(DataSheet.PenModel.data.GetRange(0, 1));
+        Boot.Frames(1);
+        Assert.Equal(0, grid.SelectedCell);
+        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>());
+    }
+
+    /// <summary>
     /// The popup view of the scenes: a handler driving a standard view with a title text.
     /// </summary>
     private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)
