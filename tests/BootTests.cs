@@ -1,7 +1,11 @@
 using System.Collections.Generic;
+using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Jobs 1 and 2: the scenes boot through the player's builders; scene switches between the groups.
+/// </summary>
 public class BootTests
 {
     private static bool Started()
@@ -9,18 +13,43 @@ public class BootTests
         return SceneGroupLoader.ActiveLoader == null && Object.FindObjectOfType<SceneInitializer>() != null && SceneInitializer.AllCompleted;
     }
 
+    private static System.IO.StringWriter Boot(string scene)
+    {
+        global::Boot.Reset();
+        System.IO.StringWriter log = global::Boot.Log();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Assert.True(global::Boot.Frames(600, Started));
+        Assert.DoesNotContain("Exception", log.ToString());
+        return log;
+    }
+
+    private static void AssertStarted(System.IO.StringWriter log, params string[] ids)
+    {
+        foreach (string id in ids)
+        {
+            Assert.Contains(id + " started", log.ToString());
+        }
+    }
+
+    /// <summary>
+    /// The empty save slot 0 that a new game writes before switching to the game.
+    /// </summary>
+    private static void EmptySlot()
+    {
+        System.IO.StringWriter log = global::Boot.Log();
+        CommandHandlers.Execute("CreateEmptySaveSlotFile");
+        // The file is written on a worker thread, so this waits in frames as long as it takes.
+        Assert.True(global::Boot.Frames(1000000, () => log.ToString().Contains("Save slot data file has been created.")));
+    }
+
     [Fact]
     public void MainMenuBootsWithTheManagersScene()
     {
-        Boot.Reset();
-        System.IO.StringWriter log = Boot.Log();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-        Assert.True(Boot.Frames(600, Started));
-        foreach (string line in new[] { "ZENTAVIOManager::Done", "ZENTAVIOManager started", "SaveFileInformationManager started", "TSLocalization started" })
-        {
-            Assert.Contains(line, log.ToString());
-        }
-        Assert.True(TSSceneManager.Exists && SaveFileInformationManager.Exists && GameSettingsManager.Exists && TSLocalization.Exists && TSInput.TSInputManager.Exists && MenuGUIManager.Exists);
+        System.IO.StringWriter log = Boot("MainMenu");
+        Assert.Contains("ZENTAVIOManager::Done", log.ToString());
+        AssertStarted(log, "ZENTAVIOManager", "SaveFileInformationManager", "SaveGameDataManager", "PlaySettingsManager", "SettingManager", "TSLocalization");
+        Assert.True(TSSceneManager.Exists && QualityManager.Exists && AudioVolumeManager.Exists && TobiiSettingManager.Exists && GameSettingsManager.Exists
+            && TSInput.TSInputManager.Exists && MenuGUIManager.Exists);
         Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
         Assert.False(RFSSceneUtil.IsInGame());
         Assert.Null(Object.FindObjectOfType<OverallManagersSceneCreator>());
@@ -29,7 +58,10 @@ public class BootTests
     [Fact]
     public void GameSceneBootsDirectly()
     {
-        Assert.True(Boot.Scene("GameScene", 600, Started));
+        System.IO.StringWriter log = Boot("GameScene");
+        AssertStarted(log, "TimeManager", "PlayerEconomyManager", "EconomyManager", "JobsManager", "FarmWorkersManager", "FarmOwnersManager", "WeatherManager",
+            "MoveableObjectManager", "FarmlandManager", "FarmGroupsManager", "EquipmentManager", "PlayerGroupManager", "ZENTAVIOAchievementsManager");
+        Assert.True(InGameGUIManager.Exists && GameWorldManager.Exists && NotificationsManager.Exists && EquipmentSpawnPointManager.Exists && MapManager.Exists);
         Assert.True(RFSSceneUtil.IsInGame());
         Assert.False(TSSceneManager.DidLoadFromOtherScene);
     }
@@ -37,7 +69,8 @@ public class BootTests
     [Fact]
     public void SwitchToGameAndBackRaisesTheEventsInOrder()
     {
-        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        Boot("MainMenu");
+        EmptySlot();
         List<string> events = new List<string>();
         System.Action<SceneGroupTemplate> started = t => events.Add("started " + t.ActiveScene);
         System.Action<SceneGroupTemplate> completed = t => events.Add("completed " + t.ActiveScene);
@@ -51,12 +84,13 @@ public class BootTests
         {
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
             Assert.NotNull(SceneGroupLoader.ActiveLoader);
-            Assert.True(Boot.Frames(600, () => events.Count == 4));
+            Assert.True(global::Boot.Frames(1000000, () => events.Count == 4));
             Assert.True(RFSSceneUtil.IsInGame());
             Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.True(TSSceneManager.DidLoadFromOtherScene);
+            Assert.True(SceneInitializer.AllCompleted);
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, null);
-            Assert.True(Boot.Frames(600, () => events.Count == 8));
+            Assert.True(global::Boot.Frames(600, () => events.Count == 8));
         }
         finally
         {
@@ -68,52 +102,59 @@ public class BootTests
         Assert.Equal(new[] { "started GameScene", "clear", "load-save GameScene", "completed GameScene",
             "started MainMenu", "clear", "load-save MainMenu", "completed MainMenu" }, events);
         Assert.Same(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Current);
+        Assert.False(InGameGUIManager.Exists);
     }
 
     [Fact]
     public void SwitchWaitsForEveryStartUpWait()
     {
-        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        Boot("MainMenu");
+        EmptySlot();
         SceneInitializer initializer = new GameObject("Test").AddComponent<SceneInitializer>();
         Object.DontDestroyOnLoad(initializer.gameObject);
         initializer.WaitForCompletion("Test");
         bool completed = false;
         System.Action<SceneGroupTemplate> onCompleted = t => completed = true;
         TSSceneManager.OnSwitchCompleted += onCompleted;
-        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
-        Assert.False(Boot.Frames(120, () => completed));
-        Assert.True(RFSSceneUtil.IsInGame());
-        initializer.Complete("Test");
-        Assert.True(Boot.Frames(2, () => completed));
-        TSSceneManager.OnSwitchCompleted -= onCompleted;
+        try
+        {
+            TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+            Assert.True(global::Boot.Frames(1000000, () => RFSSceneUtil.IsInGame() && SceneInitializer.AllCompleted == false));
+            Assert.False(global::Boot.Frames(120, () => completed));
+            initializer.Complete("Test");
+            Assert.True(global::Boot.Frames(2, () => completed));
+        }
+        finally
+        {
+            TSSceneManager.OnSwitchCompleted -= onCompleted;
+        }
         Assert.Null(SceneGroupLoader.ActiveLoader);
     }
 
+    /// <summary>
+    /// The slot fails to load, so the world's loader never calls back and starts a switch to the menu
+    /// instead, which replaces the waiting one.
+    /// </summary>
     [Fact]
-    public void SwitchStartedWhileOneWaitsReplacesIt()
+    public void SwitchToTheGameWithoutASlotReturnsToTheMenu()
     {
-        Assert.True(Boot.Scene("MainMenu", 600, Started));
+        Boot("MainMenu");
         List<string> events = new List<string>();
+        System.Action<SceneGroupTemplate> started = t => events.Add("started " + t.ActiveScene);
         System.Action<SceneGroupTemplate> completed = t => events.Add("completed " + t.ActiveScene);
-        System.Action<SceneGroupTemplate, System.Action> loadSave = (t, callback) =>
-        {
-            events.Add("load-save " + t.ActiveScene);
-            if (t == RFSSceneUtil.Instance.Game)
-            {
-                TSSceneManager.SwitchToTemplate(RFSSceneUtil.Instance.MainMenu, RFSSceneUtil.Instance.MainMenu);
-            }
-            else
-            {
-                callback();
-            }
-        };
+        TSSceneManager.OnSwitchStarted += started;
         TSSceneManager.OnSwitchCompleted += completed;
-        SceneGroupLoader.SwitchRaiseLoadSaveEvent += loadSave;
-        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
-        Boot.Frames(120);
-        TSSceneManager.OnSwitchCompleted -= completed;
-        SceneGroupLoader.SwitchRaiseLoadSaveEvent -= loadSave;
-        Assert.Equal(new[] { "load-save GameScene", "load-save MainMenu", "completed MainMenu" }, events);
+        try
+        {
+            TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+            Assert.True(global::Boot.Frames(1000000, () => events.Count == 3));
+        }
+        finally
+        {
+            TSSceneManager.OnSwitchStarted -= started;
+            TSSceneManager.OnSwitchCompleted -= completed;
+        }
+        Assert.Equal(new[] { "started GameScene", "started MainMenu", "completed MainMenu" }, events);
         Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("GameScene").isLoaded);
         Assert.Null(SceneGroupLoader.ActiveLoader);
     }

@@ -57,8 +57,7 @@ public class FaultTests
     public void MarketPricesTakeTheDifficultysDecreaseOnce()
     {
         Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
-        Manager<FarmGroupsManager>();
-        EconomyManager economy = Manager<EconomyManager>();
+        EconomyManager economy = EconomyManager.Instance;
         Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
         float decrease = PlaySettingsManager.Instance.CurrentDifficultyData.marketPriceDecrease;
         Assert.True(decrease > 0f);
@@ -90,7 +89,7 @@ public class FaultTests
         FENRIREX.TSPopupStandardView view = viewObject.AddComponent<FENRIREX.TSPopupStandardView>();
         TMPro.TextMeshProUGUI title = viewObject.AddComponent<TMPro.TextMeshProUGUI>();
         SceneBuilders.Set(view, "titleTXT", title);
-        SceneBuilders.Set(new GameObject("Popups").AddComponent<FENRIREX.TSStandardPopupViewHandler>(), "view", view);
+        SceneBuilders.Set(Object.FindObjectOfType<FENRIREX.TSStandardPopupViewHandler>(), "view", view);
         return title;
     }
 
