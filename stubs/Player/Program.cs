@@ -32,12 +32,17 @@ public static class Program
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "MainMenu");
         Stopwatch clock = Stopwatch.StartNew();
         int framesLeft = FramesAfterInput;
+        bool started = false;
         for (long frame = 1; !EngineHost.QuitRequested; frame++)
         {
             bool ended = Volatile.Read(ref inputEnded);
-            if (lines.TryDequeue(out string command))
+            // Typed lines wait until the scenes have started up, as the console opens after loading.
+            if (!lines.IsEmpty)
             {
-                CommandHandlers.Execute(command);
+                if (started && lines.TryDequeue(out string command))
+                {
+                    CommandHandlers.Execute(command);
+                }
             }
             else if (ended && --framesLeft < 0)
             {
@@ -45,6 +50,7 @@ public static class Program
                 break;
             }
             EngineHost.Frame();
+            started = SceneInitializer.AllCompleted && SceneGroupLoader.ActiveLoader == null;
             int wait = (int)(frame * 1000 / 60 - clock.ElapsedMilliseconds);
             if (wait > 0)
             {
