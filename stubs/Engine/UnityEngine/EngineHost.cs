@@ -54,6 +54,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ResetState();
 			Resources.ClearCache();
 			Time.Reset();
+			Random.InitState(0);
 			QuitRequested = false;
 		}
 
