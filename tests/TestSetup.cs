@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -21,6 +22,12 @@ public static class Boot
         Console.SetOut(output);
         Console.SetError(error);
         EngineHost.Reset();
+        // The engine reloads scripts on each play; the platform service's static flags would
+        // otherwise outlive a test (Instance handed out before the new service has loaded).
+        foreach (string flag in new[] { "isInitialized", "isApplicationQuitting" })
+        {
+            typeof(ZENTAVIO.PSI).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
