@@ -31,7 +31,7 @@ public class EquipmentJobTests
     /// <summary>
     /// Builds and wakes the level and runs frames until every manager has loaded its data.
     /// </summary>
-    private static StringWriter Level(bool jobs = false)
+    internal static StringWriter Level(bool jobs = false)
     {
         Boot.Reset();
         StringWriter log = Boot.Log();

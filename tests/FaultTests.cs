@@ -150,4 +150,134 @@ public class FaultTests
         Boot.Frames(30);
         Assert.Same(difficulty, slots.NavigationController.TopViewController);
     }
+
+    private static T Step<T>(params (string field, object value)[] fields) where T : JobStepDesignData
+    {
+        T step = ScriptableObject.CreateInstance<T>();
+        foreach ((string field, object value) in fields)
+        {
+            SceneBuilders.Set(step, field, value);
+        }
+        return step;
+    }
+
+    /// <summary>
+    /// A field job for Farm_1 on the level's Field_3 with these design steps, checked and set up as
+    /// the job board does when it offers one.
+    /// </summary>
+    private static JobContainerData Offer(params JobStepDesignData[] steps)
+    {
+        JobDesignData design = ScriptableObject.CreateInstance<JobDesignData>();
+        design.identifier = "job_test";
+        design.stepsList = new List<JobStepDesignData>(steps);
+        JobContainerData job = new JobContainerData { JobDesignData = design, FarmGroup = FarmGroupsManager.Instance.GetFarmGroup("Farm_1"), TargetField = FarmlandManager.Instance.FarmFields[0] };
+        foreach (JobStepDesignData step in steps)
+        {
+            step.CanExecuteStep(job);
+        }
+        foreach (JobStepDesignData step in steps)
+        {
+            step.SetupJobData(job);
+        }
+        return job;
+    }
+
+    /// <summary>
+    /// The jobs level with the achievements manager, which a finished job reports to.
+    /// </summary>
+    private static void JobLevel()
+    {
+        EquipmentJobTests.Level(true);
+        Manager<ZENTAVIOAchievementsManager>();
+        Boot.Frames(2);
+    }
+
+    private static JobContainerData WateringOffer()
+    {
+        return Offer(Step<JDSSetJobType>(("selectedJobType", JobTypes.Watering)), Step<JDSJobFailed>(), Step<JDSFieldProgress>(), Step<JDSJobReward>());
+    }
+
+    private static void Run(string line)
+    {
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    private static FarmOwner Owner()
+    {
+        return FarmOwnersManager.Instance.GetFarmOwner(FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+    }
+
+    [Fact]
+    public void SprayingJobsSetTheirFieldUpToNeedSpraying()
+    {
+        JobLevel();
+        JobContainerData job = Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
+        Assert.True(job.targetJobTime > 0);
+        job = Offer(Step<JDSSetJobNotCancelable>(), Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
+        Assert.True(job.targetJobTime > 0);
+
+        // The career's step sets the field up when it runs; the job then waits for the spraying.
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        job = Offer(Step<JDSCareerFieldSetJobType>(("setJobFieldType", JobTypes.Spraying), ("fieldIndex", FarmlandManager.Instance.FarmFields[0].fieldIndex)),
+            Step<JDSFieldProgress>(), Step<JDSJobReward>());
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Run("FieldSetNoninfestedHigh 3");
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
+    }
+
+    [Fact]
+    public void FieldDoneBeforeItsJobStartsFailsTheJob()
+    {
+        JobLevel();
+        Run("FieldSetWaterLow 3");
+        JobContainerData job = WateringOffer();
+        Assert.True(job.moneyReward > 0);
+        Run("FieldSetWaterHigh 3");
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+    }
+
+    [Fact]
+    public void DoneJobRaisesTheOwnersReputationAndAFailedOneTakesThePenalty()
+    {
+        JobLevel();
+        FarmOwner owner = Owner();
+        float reputation = owner.Reputation;
+        Run("FieldSetWaterLow 3");
+        JobContainerData job = WateringOffer();
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Run("FieldSetWaterHigh 3");
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(reputation + job.reputationReward, owner.Reputation, 4);
+
+        // A penalty other than the reward, so that the two cannot stand for each other.
+        DataSettings penalty = DataSheet.SettingsModel.GetById("job_failed_reputation");
+        string value = penalty.value;
+        penalty.value = "0.1";
+        try
+        {
+            reputation = owner.Reputation;
+            Run("FieldSetWaterLow 3");
+            JobsManager.Instance.AddCurrentJob(WateringOffer());
+            Boot.Frames(10);
+            Run("CancelCurrentJob");
+            Boot.Frames(2);
+            Assert.Equal(reputation - 0.1f, owner.Reputation, 4);
+        }
+        finally
+        {
+            penalty.value = value;
+        }
+    }
 }

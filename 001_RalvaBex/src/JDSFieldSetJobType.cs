@@ -102,7 +102,7 @@ public class JDSFieldSetJobType : JobStepDesignData
 				break;
 
 			case JobTypes.Spraying:
-				jobContainerData.TargetField.SetNoninfestedHigh();
+				jobContainerData.TargetField.SetNoninfestedLow();
 				break;
 			}
 
@@ -161,7 +161,7 @@ public class JDSFieldSetJobType : JobStepDesignData
 				break;
 
 			case JobTypes.Spraying:
-				jobContainerData.TargetField.SetNoninfestedHigh();
+				jobContainerData.TargetField.SetNoninfestedLow();
 				break;
 			}
 	}

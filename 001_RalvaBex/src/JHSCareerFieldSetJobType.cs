@@ -70,7 +70,7 @@ public class JHSCareerFieldSetJobType : JobStepHandler
 				break;
 
 			case JobTypes.Spraying:
-				field.SetNoninfestedHigh();
+				field.SetNoninfestedLow();
 				break;
 			}
 

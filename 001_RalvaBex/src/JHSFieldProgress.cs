@@ -117,15 +117,6 @@ public class JHSFieldProgress : JobStepHandler
 				break;
 			}
 
-		// viewData is still null at this point, so this call returns false and the baseline is not
-		// judged yet.
-		if (CaculateProgressAndReturnDone(startingProgress))
-			{
-			jobHandler.StepFailed();
-			}
-
-		// The threshold is read only after the check above, so that check runs with a threshold of
-		// 0.
 		this.completionThreshold 			= completeThreshold.GetFloatValue();
 		this.maxCompletionTimePerHectare 	= maxOperationDurationPerHectare.GetFloatValue();
 
@@ -148,6 +139,12 @@ public class JHSFieldProgress : JobStepHandler
 		jobHandler.Cleaner.OnJobEndsEvents += RemoveMarker;
 
 		SetupViewData();
+
+		// A field that already meets the threshold fails the step.
+		if (CaculateProgressAndReturnDone(startingProgress))
+			{
+			jobHandler.StepFailed();
+			}
 		}
 
 	/// <summary>

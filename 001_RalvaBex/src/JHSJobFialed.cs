@@ -1,6 +1,6 @@
 /// <summary>
-/// This runs as a background step. It hooks Punish to the job-end event, and JHSJobReward stops it
-/// when the job succeeds.
+/// This runs as a background step. It hooks Punish to the job-end event, and JHSJobReward clears
+/// the penalty when the job succeeds.
 /// </summary>
 public class JHSJobFialed : JobStepHandler
 {
@@ -50,7 +50,7 @@ public class JHSJobFialed : JobStepHandler
         if(owner == null)
             return;
 
-        owner.Reputation -= jobData.reputationReward;
+        owner.Reputation -= jobData.reputationPenalty;
     }
 
     FarmOwnersManager FarmOwnersManager { get { return FarmOwnersManager.Instance; } }

@@ -24,9 +24,10 @@ public class JHSJobReward : JobStepHandler
             return;
         }
 
-        // The failure background step is stopped before paying, so that ending the job does not
-        // also run its Punish.
+        // The failure background step is stopped and the penalty cleared before paying, so that
+        // ending the job does not also run its Punish.
         jobHandler.StopBackgroundStepsWithType(typeof(JHSJobFialed));
+        jobData.reputationPenalty = 0;
 
         owner.Reputation += jobData.reputationReward;
 
