@@ -280,4 +280,52 @@ public class FaultTests
             penalty.value = value;
         }
     }
+
+    /// <summary>
+    /// Job 18: on a field, the field-information action opens its view; Cancel on the purchase
+    /// question keeps the field with its owner, OK buys it.
+    /// </summary>
+    [Fact]
+    public void FieldIsBoughtFromItsInformationView()
+    {
+        JobLevel();
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        GameObject settingsObject = new GameObject("SettingManager");
+        settingsObject.SetActive(false);
+        SceneBuilders.Set(settingsObject.AddComponent<SettingManager>(), "sceneInitializer", settingsObject.AddComponent<SceneInitializer>());
+        settingsObject.SetActive(true);
+        GameObject guiObject = new GameObject("GUI");
+        guiObject.SetActive(false);
+        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
+        FENRIREX.TSNavigationController navigation = guiObject.AddComponent<FENRIREX.TSNavigationController>();
+        SceneBuilders.Set(navigation, "rootViewController", new GameObject("Root view").AddComponent<RootViewController>());
+        GameObject viewObject = new GameObject("Field information");
+        viewObject.SetActive(false);
+        FieldInformationViewController view = viewObject.AddComponent<FieldInformationViewController>();
+        SceneBuilders.Set(gui, "rootNavController", navigation);
+        SceneBuilders.Set(gui, "fieldInformationViewController", view);
+        FENRIREX.TSStandardPopupViewHandler popups = new GameObject("Popups").AddComponent<FENRIREX.TSStandardPopupViewHandler>();
+        SceneBuilders.Set(popups, "view", new GameObject("Popup view").AddComponent<FENRIREX.TSPopupStandardView>());
+        guiObject.SetActive(true);
+        Boot.Frames(30);
+
+        FarmField field = FarmlandManager.Instance.FarmFields[0];
+        PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(80f, 0f, 80f);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GameFieldInformation", true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GameFieldInformation", false);
+        Boot.Frames(30);
+        Assert.Same(view, navigation.TopViewController);
+
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        view.BuyField();
+        popups.ButtonPressed(1);
+        Boot.Frames(30);
+        Assert.False(field.IsFieldOwnedByPlayer);
+        view.BuyField();
+        popups.ButtonPressed(0);
+        Boot.Frames(30);
+        Assert.True(field.IsFieldOwnedByPlayer);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() < money);
+    }
 }

@@ -114,18 +114,16 @@ public class FieldInformationViewController : TSViewController
 			return;
 		}
 
-		// Ownership is set to the player before the confirm popup, and the money is only taken in
-		// ConfirmPurchase.
+		TSPopup.PushOkAndCancelButtonsMessageLocalized(TSPopupPriority.HIGH, "farmfield_buy_confirm_title", "farmfield_buy_confirm_message", ConfirmPurchase);
+	}
+
+	private void ConfirmPurchase() {
 		bool succeedToSetFieldOwnership = currentFarmField.SetFieldOwnershipToPlayer();
 		if (!succeedToSetFieldOwnership){
 			TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.HIGH, "farm_cant_do_this_yet_title", "farm_cant_do_this_yet_message");
 			return;
 		}
 
-		TSPopup.PushOkAndCancelButtonsMessageLocalized(TSPopupPriority.HIGH, "farmfield_buy_confirm_title", "farmfield_buy_confirm_message", ConfirmPurchase);
-	}
-
-	private void ConfirmPurchase() {
 		PlayerEconomyManager.PerformPurchase(GetCurrentFieldPrice(), PlayerTransactionType.NewFields, false);
 		TSPopup.PushOkeButtonMessageLocalized(TSPopupPriority.HIGH, "farmfield_buy_success_title", "farmfield_buy_success_message");
 

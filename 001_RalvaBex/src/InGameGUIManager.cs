@@ -110,6 +110,10 @@ public class InGameGUIManager : SingleSceneSingleton<InGameGUIManager>
                 ShowOptionsMenu();
             }
         }
+
+        if (playerInput != null && playerInput.GetButtonDown("GameFieldInformation") && FarmlandManager.Instance.GetCurrentPlayerStandingOnFarmField() != null) {
+            ShowFieldInformation(FarmlandManager.Instance.GetCurrentPlayerStandingOnFarmField());
+        }
     }
 
 
