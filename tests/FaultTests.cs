@@ -328,4 +328,23 @@ public class FaultTests
         Assert.True(field.IsFieldOwnedByPlayer);
         Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() < money);
     }
+
+    [Fact]
+    public void AttachmentStopsTheLoopOfTheStateItLeaves()
+    {
+        Boot.Reset();
+        AudioController audio = new GameObject("Audio").AddComponent<AudioController>();
+        audio.audioIDs.AddRange(new[] { "idle", "work" });
+        DualStateAttachmentAction action = new GameObject("Sower").AddComponent<DualStateAttachmentAction>();
+        action.AudioIDOnIdle = "idle";
+        action.AudioIDOnActive = "work";
+        action.SetActionState();
+        action.CurrentState = BaseAction.State.Active;
+        action.SetActionState();
+        Assert.False(AudioController.IsPlaying("idle"));
+        Assert.True(AudioController.IsPlaying("work"));
+        action.CurrentState = BaseAction.State.Idle;
+        action.SetActionState();
+        Assert.False(AudioController.IsPlaying("work"));
+    }
 }

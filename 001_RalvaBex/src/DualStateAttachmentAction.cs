@@ -167,8 +167,8 @@ public class DualStateAttachmentAction : BaseVehicleAttachmentAction
             // backward.
             owner.Animator.SetFloat(Name, (CurrentState == State.Active) ? 1 : -1);
         }
-        SetStateAudio(activeIdleAudioObject, AudioIDOnIdle, CurrentState == State.Idle);
-        SetStateAudio(activeStateAudioObject, AudioIDOnActive, CurrentState == State.Active);
+        SetStateAudio(ref activeIdleAudioObject, AudioIDOnIdle, CurrentState == State.Idle);
+        SetStateAudio(ref activeStateAudioObject, AudioIDOnActive, CurrentState == State.Active);
         // Only a single-action component mirrors its state onto the control wheel.
         if (availableActions.Count == 1)
         {
@@ -233,10 +233,7 @@ public class DualStateAttachmentAction : BaseVehicleAttachmentAction
         }
     }
 
-    /// <summary>
-    /// audioObject is a by-value parameter, so the played object is not kept in the field.
-    /// </summary>
-    private void SetStateAudio(AudioObject audioObject, string audioID, bool state)
+    private void SetStateAudio(ref AudioObject audioObject, string audioID, bool state)
     {
         if (state)
         {
