@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FENRIREX;
 using Rewired;
 using TMPro;
@@ -14,6 +15,9 @@ using Xunit;
 public class EquipmentJobTests
 {
     private static GameObject root;
+    private static EquipmentManager equipment;
+    private static TSStandardPopupViewHandler popups;
+    private static StringWriter levelLog;
     private static SceneInitializer initializer;
 
     private static T Child<T>(string name = null, GameObject parent = null) where T : Component
@@ -29,22 +33,50 @@ public class EquipmentJobTests
     }
 
     /// <summary>
-    /// Builds and wakes the level and runs frames until every manager has loaded its data.
+    /// The managers that outlive the level: data sheet, input, save system, platform service, play
+    /// settings, the general console commands and the popup view.
     /// </summary>
-    internal static StringWriter Level(bool jobs = false)
+    private static void Managers()
     {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
-        root = new GameObject("Level");
+        root = new GameObject("Managers");
         root.SetActive(false);
         Child<TSSceneManager>();
         Child<TSInput.TSInputManager>();
-        Child<SaveGameDataManager>();
         initializer = Child<SceneInitializer>();
+        Manager<SaveGameDataManager>();
+        Manager<ZENTAVIOManager>();
+        Manager<SaveFileInformationManager>();
         Manager<PlaySettingsManager>();
+        Child<ConsoleCommandsGeneral>();
+        popups = SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups"), "view", Child<TSPopupStandardView>("Popup view"));
+        root.SetActive(true);
+    }
+
+    /// <summary>
+    /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
+    /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
+    /// </summary>
+    internal static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
+    {
+        if (!reload)
+        {
+            Boot.Reset();
+            levelLog = Boot.Log();
+            Managers();
+        }
+        root = new GameObject("Level");
+        root.SetActive(false);
+        initializer = Child<SceneInitializer>();
         Manager<TimeManager>();
         Manager<PlayerEconomyManager>();
-        Manager<EquipmentManager>();
+        equipment = Manager<EquipmentManager>();
+        foreach (string identifier in prefabs)
+        {
+            if (identifier.StartsWith("ATT_"))
+                AttachmentPrefab(identifier);
+            else
+                VehiclePrefab(identifier);
+        }
         Manager<PlayerGroupManager>();
         Child<MapManager>();
 
@@ -77,7 +109,7 @@ public class EquipmentJobTests
             SceneBuilders.Set(field, "dataPointCount", FarmlandManager.Instance.CalulateHowManyTerrainPixelsAreInTheFields());
         }
         Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
-        return log;
+        return levelLog;
     }
 
     /// <summary>
@@ -87,7 +119,6 @@ public class EquipmentJobTests
     /// </summary>
     private static void JobsLevel(PlayerGroup player)
     {
-        Manager<ZENTAVIOManager>();
         Manager<FarmOwnersManager>();
         Child<ConsoleCommandsIngame>();
         player.vehicleCamera = Child<VehicleCamera>("Vehicle camera", player.gameObject);
@@ -156,7 +187,7 @@ public class EquipmentJobTests
         vehicle.cameraPivot = vehicle.vehicleRB.transform;
         SceneBuilders.Set(vehicle, "IgnoreSleep", new System.Collections.Generic.List<Rigidbody>());
         SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
-        EquipmentManager.Instance.loadedVehiclePrefabs.Add(vehicle);
+        equipment.loadedVehiclePrefabs.Add(vehicle);
         return vehicle;
     }
 
@@ -165,13 +196,18 @@ public class EquipmentJobTests
         VehicleAttachment attachment = SceneBuilders.Prefab<VehicleAttachment>(identifier);
         attachment.AttachmentIdentifier = identifier;
         attachment.Container = Child<Rigidbody>("Container", attachment.gameObject).transform;
-        EquipmentManager.Instance.loadedAttachmentPrefabs.Add(attachment);
+        equipment.loadedAttachmentPrefabs.Add(attachment);
         return attachment;
     }
 
     private static Transform ShopSpot => EquipmentSpawnPointManager.Instance.GetShopSpawnPointHolder().GetEmptySpawnPoint().transform;
 
     private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
+
+    private static int Paid(PlayerTransactionType type)
+    {
+        return PlayerEconomyManager.Instance.data.transactions.FindAll(i => i.type == type).ConvertAll(i => i.price).Sum();
+    }
 
     [Fact]
     public void BuyRentAndSellEquipment()
@@ -193,6 +229,12 @@ public class EquipmentJobTests
         Assert.Equal(start - 45000 - 300, Money);
         Assert.Equal(2, EquipmentManager.Instance.GetPlayerOwnedVehicles().Count);
         Assert.Same(bought, EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
+
+        // Each game hour costs the rent of rented and the maintenance of owned equipment.
+        Run("Time_SkipHours 2");
+        Assert.Equal(-3 * 300, Paid(PlayerTransactionType.EquipmentRent));
+        Assert.Equal(-2 * DataSheet.VehicleModel.GetMaintenanceCost("VEH_Tractor_S", 2f), Paid(PlayerTransactionType.EquipmentMaintenance));
+        start = Money + 45000 + 300;
 
         // A new vehicle sells at the first depreciation band; rented ones go back for nothing.
         int price = EquipmentManager.Instance.GetEquipmentSellPrice(bought);
@@ -263,7 +305,7 @@ public class EquipmentJobTests
     {
         StringWriter log = Level();
         // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
-        // icons made from a prefab, and the popup view.
+        // icons made from a prefab.
         MapIcon icon = SceneBuilders.Prefab<MapIcon>();
         icon.gameObject.AddComponent<RectTransform>();
         SceneBuilders.Set(icon, "rectTransform", icon.GetComponent<RectTransform>());
@@ -281,8 +323,6 @@ public class EquipmentJobTests
         SceneBuilders.Set(view, "mapFieldStatsViewController", Rect<MapFieldStatsViewController>("Stats", viewObject, Vector2.one));
         SceneBuilders.Set(view, "textMarkerTitle", Rect<TextMeshProUGUI>("Title", viewObject, Vector2.one));
         viewObject.SetActive(true);
-        TSStandardPopupViewHandler popups = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
-        SceneBuilders.Set(popups, "view", new GameObject("Popup view").AddComponent<TSPopupStandardView>());
         Boot.Frames(2);
 
         // Placed where the cursor is (the map's middle), one at a time.
@@ -328,11 +368,13 @@ public class EquipmentJobTests
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
         Assert.Equal("tutorial_step_go_to_farm", Step(job));
+        float stamina = player.playerStamina.GetCurrentStaminaPercentage();
 
-        // Walking north into the farm: the tractor and cultivator wait at its rows.
+        // Walking north into the farm (stamina paused): the tractor and cultivator wait at its rows.
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
         Assert.True(Boot.Frames(600, () => Step(job) == "tutorial_step_get_in"));
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
+        Assert.Equal(stamina, player.playerStamina.GetCurrentStaminaPercentage());
         PlayerVehicle tractor = EquipmentManager.Instance.vehicles[0];
         Assert.Equal("VEH_Tractor_S", tractor.typeIdentifier);
         Assert.False(tractor.PlayerVehicleData.isPlayerOwned);
@@ -393,6 +435,18 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at JHS", log.ToString());
     }
 
+    /// <summary>
+    /// Confirms the career popup with the submit action once it shows.
+    /// </summary>
+    private static void PressOk(TSNavigationController navigation, CareerJobPopupViewController popup)
+    {
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup && !navigation.IsInTransition));
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        Boot.Frames(1);
+    }
+
     [Fact]
     public void CareerRunsItsFirstSteps()
     {
@@ -413,7 +467,6 @@ public class EquipmentJobTests
         SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
         SceneBuilders.Set(gui, "rootNavController", navigation);
         SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
-        SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups", guiObject), "view", Child<TSPopupStandardView>("Popup view", guiObject));
         guiObject.SetActive(true);
         Boot.Frames(2);
 
@@ -423,9 +476,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // OK starts the tutorial alongside and asks the player to go to the farm.
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        PressOk(navigation, popup);
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         Assert.Equal("career_mission_1_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
 
@@ -436,6 +487,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // Mission 5 waits until the player owns a tractor (a bought one, not a job's).
+        PressOk(navigation, popup);
         Run("JumpToCareerStep Mission5OwnTractor");
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
@@ -444,6 +496,57 @@ public class EquipmentJobTests
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
         EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, false, true);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
+
+        // Mission 6 waits for a plough; a rented one counts.
+        PressOk(navigation, popup);
+        Assert.Equal("career_mission_6_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+        AttachmentPrefab("ATT_Plow");
+        EquipmentManager.Instance.RentAttachment("ATT_Plow", ShopSpot);
+        Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         Assert.DoesNotContain("at JHS", log.ToString());
+    }
+
+    /// <summary>
+    /// Frames until the condition holds, giving the save system's file threads real time.
+    /// </summary>
+    private static bool Wait(System.Func<bool> until)
+    {
+        return Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return until(); });
+    }
+
+    [Fact]
+    public void EquipmentAndPlayerComeBackFromASave()
+    {
+        StringWriter log = Level(false, false, "VEH_Tractor_S", "ATT_Plow");
+        Run("CreateEmptySaveSlotFile");
+        Assert.True(Wait(() => log.ToString().Contains("Save slot data file has been created.")));
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
+        tractor.SetPaintColorUpgrade(Color.red);
+        string guid = tractor.GetGUID();
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(20f, 0f, 0f), Quaternion.identity, true, false, true);
+        plough.Container.localPosition = new Vector3(0f, 0f, 3f);
+        PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(5f, 0f, 7f);
+        PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
+
+        Run("SaveData");
+        Assert.True(Wait(() => log.ToString().Contains("Saving finished")));
+        Object.Destroy(root);
+        Boot.Frames(2);
+        bool cached = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
+        Assert.True(Wait(() => cached));
+
+        // The level wakes again with the saved tractor (a new object) and the player where he was.
+        Level(false, true, "VEH_Tractor_S", "ATT_Plow");
+        PlayerVehicle loaded = EquipmentManager.Instance.GetVehicleByGuid(guid);
+        Assert.NotNull(loaded);
+        Assert.NotSame(tractor, loaded);
+        Assert.True(loaded.PlayerVehicleData.isPlayerOwned);
+        Assert.True(loaded.PlayerVehicleData.hasFrontLoader);
+        Assert.Equal(Color.red, loaded.GetPaintColor());
+        Assert.True(Vector3.Distance(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position) < 0.01f);
+        Assert.InRange(PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount, 290f, 300f);
+        VehicleAttachment loadedPlough = EquipmentManager.Instance.GetAttachmentByGuid(plough.GetGUID());
+        Assert.Equal(new Vector3(20f, 0f, 3f), loadedPlough.Container.position);
     }
 }

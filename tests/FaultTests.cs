@@ -304,8 +304,7 @@ public class FaultTests
         FieldInformationViewController view = viewObject.AddComponent<FieldInformationViewController>();
         SceneBuilders.Set(gui, "rootNavController", navigation);
         SceneBuilders.Set(gui, "fieldInformationViewController", view);
-        FENRIREX.TSStandardPopupViewHandler popups = new GameObject("Popups").AddComponent<FENRIREX.TSStandardPopupViewHandler>();
-        SceneBuilders.Set(popups, "view", new GameObject("Popup view").AddComponent<FENRIREX.TSPopupStandardView>());
+        FENRIREX.TSPopupViewHandler popups = Object.FindObjectOfType<FENRIREX.TSPopupViewHandler>();
         guiObject.SetActive(true);
         Boot.Frames(30);
 
