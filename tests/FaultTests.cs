@@ -346,4 +346,36 @@ public class FaultTests
         action.SetActionState();
         Assert.False(AudioController.IsPlaying("work"));
     }
+
+    /// <summary>
+    /// The weather over the level: the sky, the player camera's scattering, the manager and the
+    /// forecast (each state it switches to goes into states), run until the forecast has its state.
+    /// </summary>
+    private static WeatherForecast Weather(List<string> states)
+    {
+        Camera camera = PlayerGroupManager.PlayerGroup.currentCamera;
+        camera.gameObject.AddComponent<TOD_Scattering>();
+        camera.gameObject.AddComponent<TOD_Camera>();
+        GameObject weather = new GameObject("Weather");
+        weather.SetActive(false);
+        weather.AddComponent<TOD_Sky>();
+        weather.AddComponent<WeatherManager>();
+        WeatherForecast forecast = weather.AddComponent<WeatherForecast>();
+        forecast.RainParticleSystem = weather.AddComponent<ParticleSystem>();
+        forecast.OnStateChanged += () => states.Add(forecast.currentWeatherState.identifier);
+        weather.SetActive(true);
+        Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading && states.Count > 0));
+        return forecast;
+    }
+
+    [Fact]
+    public void WeatherKeepsItsFirstStateForItsDuration()
+    {
+        EquipmentJobTests.Level();
+        List<string> states = new List<string>();
+        WeatherForecast forecast = Weather(states);
+        Boot.Frames(30);
+        Assert.Single(states);
+        Assert.True(forecast.currentStateDurationTime > 0f);
+    }
 }

@@ -193,7 +193,7 @@ public class WeatherForecast : MonoBehaviour
             SwitchToNextState(true);
         }
 
-        lastUpdateTime = sky.Cycle.DateTime;
+        lastUpdateTime = TimeManager.DateTime;
         isDay = sky.IsDay;
 
         // Update does nothing until canStart is set here, after setup finishes.
