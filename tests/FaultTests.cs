@@ -378,4 +378,31 @@ public class FaultTests
         Assert.Single(states);
         Assert.True(forecast.currentStateDurationTime > 0f);
     }
+
+    [Fact]
+    public void LoadedWeatherKeepsItsSavedDurations()
+    {
+        System.IO.StringWriter log = EquipmentJobTests.Level();
+        WeatherForecast forecast = Weather(new List<string>());
+        Run("CreateEmptySaveSlotFile");
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return log.ToString().Contains("Save slot data file has been created."); }));
+        Run("Time_SkipHours 0.1");
+        Boot.Frames(1);
+        float target = forecast.targetStateDuration;
+        float current = forecast.currentStateDurationTime;
+        Assert.True(current >= 0.1f);
+        Run("SaveData");
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return log.ToString().Contains("Saving finished"); }));
+
+        Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
+        Object.Destroy(forecast.gameObject);
+        Boot.Frames(2);
+        bool cached = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return cached; }));
+        EquipmentJobTests.Level(false, true);
+        forecast = Weather(new List<string>());
+        Assert.Equal(target, forecast.targetStateDuration);
+        Assert.InRange(forecast.currentStateDurationTime, current, current + 0.05f);
+    }
 }

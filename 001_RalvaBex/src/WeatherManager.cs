@@ -56,14 +56,14 @@ public class WeatherManager : SingleSceneSingleton<WeatherManager>
 		while (weatherForecast == null)
 			yield return null;
 
-		// Saved data is applied only once the forecast exists. The state is switched last, after
-		// durations, queue and pool are set.
-		weatherForecast.targetStateDuration = dataHandler.Data.targetStateDuration;
-		weatherForecast.currentStateDurationTime = dataHandler.Data.currentStateDurationTime;
+		// Saved data is applied only once the forecast exists. The durations are set after the
+		// switch, which draws new ones.
 		weatherForecast.forecast = new Queue<WeatherState>(dataHandler.Data.forecast);
 		weatherForecast.weatherStates = dataHandler.Data.pool;
 
 		weatherForecast.SwitchToState(dataHandler.Data.currentState, true);
+		weatherForecast.targetStateDuration = dataHandler.Data.targetStateDuration;
+		weatherForecast.currentStateDurationTime = dataHandler.Data.currentStateDurationTime;
 
 		isDoneLoading = true;
 	}
