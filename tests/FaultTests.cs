@@ -405,4 +405,22 @@ public class FaultTests
         Assert.Equal(target, forecast.targetStateDuration);
         Assert.InRange(forecast.currentStateDurationTime, current, current + 0.05f);
     }
+
+    [Fact]
+    public void PlayerStockFindsItsProducts()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
+        Manager<FarmGroupsManager>();
+        EconomyManager economy = Manager<EconomyManager>();
+        Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
+        TradingPostInstance post = economy.tradingPosts[0];
+        ProductInstance product = post.productInstances[0];
+        PlayerStock stock = new PlayerStock(100);
+        ProductInstance own = stock.GetProducts().Find(p => p.data.productName == product.data.productName);
+        stock.UpdateStock(product.data.productName, 50);
+        Assert.Equal(50, own.capacityUsage);
+        stock.SellProduct(product, 20, post);
+        Assert.Equal(30, own.capacityUsage);
+        Assert.Equal(20, product.capacityUsageIncrementor);
+    }
 }

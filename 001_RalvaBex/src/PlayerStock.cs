@@ -27,7 +27,7 @@ public class PlayerStock
 	{
 		for (int i = 0; i < stock.Count; i++)
 		{
-			if (stock[i].data.identifier == productId)
+			if (stock[i].data.productName == productId)
 			{
 				// Only the first entry with a matching identifier is updated; unknown ids are
 				// ignored.
@@ -41,7 +41,7 @@ public class PlayerStock
 	{
 		for (int i = 0; i < stock.Count; i++)
 		{
-			if (stock[i].data.identifier == product.data.identifier)
+			if (stock[i].data.productName == product.data.productName)
 			{
 				// Removes the sold amount from the player's stock, then queues the same amount on
 				// the trading post's incrementor, which feeds it into capacity usage in small
