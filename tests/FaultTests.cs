@@ -417,10 +417,11 @@ public class FaultTests
         ProductInstance product = post.productInstances[0];
         PlayerStock stock = new PlayerStock(100);
         ProductInstance own = stock.GetProducts().Find(p => p.data.productName == product.data.productName);
+        int incoming = product.capacityUsageIncrementor;
         stock.UpdateStock(product.data.productName, 50);
         Assert.Equal(50, own.capacityUsage);
         stock.SellProduct(product, 20, post);
         Assert.Equal(30, own.capacityUsage);
-        Assert.Equal(20, product.capacityUsageIncrementor);
+        Assert.Equal(incoming + 20, product.capacityUsageIncrementor);
     }
 }

@@ -29,8 +29,7 @@ public class PlayerStock
 		{
 			if (stock[i].data.productName == productId)
 			{
-				// Only the first entry with a matching identifier is updated; unknown ids are
-				// ignored.
+				// Only the first entry with a matching name is updated; unknown names are ignored.
 				stock[i].capacityUsage = newAmount;
 				break;
 			}
