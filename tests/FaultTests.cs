@@ -382,17 +382,19 @@ public class FaultTests
     [Fact]
     public void LoadedWeatherKeepsItsSavedDurations()
     {
-        System.IO.StringWriter log = EquipmentJobTests.Level();
+        EquipmentJobTests.Level();
         WeatherForecast forecast = Weather(new List<string>());
-        Run("CreateEmptySaveSlotFile");
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return log.ToString().Contains("Save slot data file has been created."); }));
+        bool? done = null;
+        SaveGameDataManager.Instance.CreateEmptySaveSlotFile(ok => done = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
         Run("Time_SkipHours 0.1");
         Boot.Frames(1);
         float target = forecast.targetStateDuration;
         float current = forecast.currentStateDurationTime;
         Assert.True(current >= 0.1f);
-        Run("SaveData");
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return log.ToString().Contains("Saving finished"); }));
+        done = null;
+        SaveGameDataManager.Instance.SaveData(ok => done = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
 
         Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
         Object.Destroy(forecast.gameObject);
