@@ -426,4 +426,25 @@ public class FaultTests
         Assert.Equal(30, own.capacityUsage);
         Assert.Equal(incoming + 20, product.capacityUsageIncrementor);
     }
+
+    /// <summary>
+    /// The hitch check stops at its stop step: later steps run on with the attachment unhitched.
+    /// </summary>
+    [Fact]
+    public void HitchCheckEndsAtItsStopStep()
+    {
+        EquipmentJobTests.Level(true, false, "VEH_Tractor_S", "ATT_Plow");
+        Manager<ZENTAVIOAchievementsManager>();
+        JobContainerData job = Offer(
+            Step<JDSSpawnEquipmentPreset>(("spawnVehicleIdentifier", "VEH_Tractor_S"), ("spawnAttachmentIdentifiers", new[] { "ATT_Plow" })),
+            Step<JDSKeepAttachmentHitched>(("failTimeSeconds", 0.1f)), Step<JDSKeepAttachmentHitchedStop>(),
+            Step<JDSPlayerMoney>(("requiredAmount", int.MaxValue), ("viewDesignData", new JobStepViewDesignData())));
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(2);
+        PlayerVehicle tractor = EquipmentManager.Instance.GetVehicleByGuid(job.spawnedVehicleGUID);
+        tractor.InteractableObject.InteractingEvent();
+        Boot.Frames(60);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
+    }
 }

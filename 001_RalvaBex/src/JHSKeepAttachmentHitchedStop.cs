@@ -8,7 +8,7 @@ public class JHSKeepAttachmentHitchedStop : JobStepHandler
 	{
 		// Ends every background step of the hitched-attachment type before this step reports done,
 		// so no such check keeps running into later steps.
-		jobHandler.StopBackgroundStepsWithType(typeof(JDSKeepAttachmentHitchedStop));
+		jobHandler.StopBackgroundStepsWithType(typeof(JHSKeepAttachmentHitched));
 		jobHandler.StepDone();
 	}
 }
