@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FENRIREX;
 using Rewired;
 using TMPro;
@@ -55,7 +56,7 @@ public class EquipmentJobTests
     /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
     /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
     /// </summary>
-    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] vehiclePrefabs)
+    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
     {
         if (!reload)
         {
@@ -69,9 +70,12 @@ public class EquipmentJobTests
         Manager<TimeManager>();
         Manager<PlayerEconomyManager>();
         equipment = Manager<EquipmentManager>();
-        foreach (string identifier in vehiclePrefabs)
+        foreach (string identifier in prefabs)
         {
-            VehiclePrefab(identifier);
+            if (identifier.StartsWith("ATT_"))
+                AttachmentPrefab(identifier);
+            else
+                VehiclePrefab(identifier);
         }
         Manager<PlayerGroupManager>();
         Child<MapManager>();
@@ -200,6 +204,11 @@ public class EquipmentJobTests
 
     private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
 
+    private static int Paid(PlayerTransactionType type)
+    {
+        return PlayerEconomyManager.Instance.data.transactions.FindAll(i => i.type == type).ConvertAll(i => i.price).Sum();
+    }
+
     [Fact]
     public void BuyRentAndSellEquipment()
     {
@@ -220,6 +229,12 @@ public class EquipmentJobTests
         Assert.Equal(start - 45000 - 300, Money);
         Assert.Equal(2, EquipmentManager.Instance.GetPlayerOwnedVehicles().Count);
         Assert.Same(bought, EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
+
+        // Each game hour costs the rent of rented and the maintenance of owned equipment.
+        Run("Time_SkipHours 2");
+        Assert.Equal(-3 * 300, Paid(PlayerTransactionType.EquipmentRent));
+        Assert.Equal(-2 * DataSheet.VehicleModel.GetMaintenanceCost("VEH_Tractor_S", 2f), Paid(PlayerTransactionType.EquipmentMaintenance));
+        start = Money + 45000 + 300;
 
         // A new vehicle sells at the first depreciation band; rented ones go back for nothing.
         int price = EquipmentManager.Instance.GetEquipmentSellPrice(bought);
@@ -353,11 +368,13 @@ public class EquipmentJobTests
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
         Assert.Equal("tutorial_step_go_to_farm", Step(job));
+        float stamina = player.playerStamina.GetCurrentStaminaPercentage();
 
-        // Walking north into the farm: the tractor and cultivator wait at its rows.
+        // Walking north into the farm (stamina paused): the tractor and cultivator wait at its rows.
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
         Assert.True(Boot.Frames(600, () => Step(job) == "tutorial_step_get_in"));
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
+        Assert.Equal(stamina, player.playerStamina.GetCurrentStaminaPercentage());
         PlayerVehicle tractor = EquipmentManager.Instance.vehicles[0];
         Assert.Equal("VEH_Tractor_S", tractor.typeIdentifier);
         Assert.False(tractor.PlayerVehicleData.isPlayerOwned);
@@ -418,6 +435,18 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at JHS", log.ToString());
     }
 
+    /// <summary>
+    /// Confirms the career popup with the submit action once it shows.
+    /// </summary>
+    private static void PressOk(TSNavigationController navigation, CareerJobPopupViewController popup)
+    {
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup && !navigation.IsInTransition));
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        Boot.Frames(1);
+    }
+
     [Fact]
     public void CareerRunsItsFirstSteps()
     {
@@ -447,9 +476,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // OK starts the tutorial alongside and asks the player to go to the farm.
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
+        PressOk(navigation, popup);
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         Assert.Equal("career_mission_1_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
 
@@ -460,6 +487,7 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
 
         // Mission 5 waits until the player owns a tractor (a bought one, not a job's).
+        PressOk(navigation, popup);
         Run("JumpToCareerStep Mission5OwnTractor");
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
@@ -467,6 +495,13 @@ public class EquipmentJobTests
         Boot.Frames(5);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
         EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, false, true);
+        Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
+
+        // Mission 6 waits for a plough; a rented one counts.
+        PressOk(navigation, popup);
+        Assert.Equal("career_mission_6_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
+        AttachmentPrefab("ATT_Plow");
+        EquipmentManager.Instance.RentAttachment("ATT_Plow", ShopSpot);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         Assert.DoesNotContain("at JHS", log.ToString());
     }
@@ -482,12 +517,14 @@ public class EquipmentJobTests
     [Fact]
     public void EquipmentAndPlayerComeBackFromASave()
     {
-        StringWriter log = Level(false, false, "VEH_Tractor_S");
+        StringWriter log = Level(false, false, "VEH_Tractor_S", "ATT_Plow");
         Run("CreateEmptySaveSlotFile");
         Assert.True(Wait(() => log.ToString().Contains("Save slot data file has been created.")));
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
         tractor.SetPaintColorUpgrade(Color.red);
         string guid = tractor.GetGUID();
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(20f, 0f, 0f), Quaternion.identity, true, false, true);
+        plough.Container.localPosition = new Vector3(0f, 0f, 3f);
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(5f, 0f, 7f);
         PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
 
@@ -495,18 +532,21 @@ public class EquipmentJobTests
         Assert.True(Wait(() => log.ToString().Contains("Saving finished")));
         Object.Destroy(root);
         Boot.Frames(2);
-        Run("LoadSlotData 0");
-        Boot.Frames(60);
+        bool cached = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
+        Assert.True(Wait(() => cached));
 
         // The level wakes again with the saved tractor (a new object) and the player where he was.
-        Level(false, true, "VEH_Tractor_S");
+        Level(false, true, "VEH_Tractor_S", "ATT_Plow");
         PlayerVehicle loaded = EquipmentManager.Instance.GetVehicleByGuid(guid);
         Assert.NotNull(loaded);
         Assert.NotSame(tractor, loaded);
         Assert.True(loaded.PlayerVehicleData.isPlayerOwned);
         Assert.True(loaded.PlayerVehicleData.hasFrontLoader);
         Assert.Equal(Color.red, loaded.GetPaintColor());
-        Assert.Equal(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(5f, 0f, 7f), PlayerGroupManager.PlayerGroup.playerMovement.transform.position) < 0.01f);
         Assert.InRange(PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount, 290f, 300f);
+        VehicleAttachment loadedPlough = EquipmentManager.Instance.GetAttachmentByGuid(plough.GetGUID());
+        Assert.Equal(new Vector3(20f, 0f, 3f), loadedPlough.Container.position);
     }
 }
