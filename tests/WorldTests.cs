@@ -28,14 +28,15 @@ public class WorldTests
     }
 
     /// <summary>
-    /// The managers that outlive the game scene: data sheet, save system, platform service, play
-    /// settings, popups and the general console commands.
+    /// The managers that outlive the game scene: data sheet, input, save system, platform service,
+    /// play settings, popups and the general console commands.
     /// </summary>
     private static void Managers()
     {
         root = new GameObject("Managers");
         root.SetActive(false);
         Child<TSSceneManager>();
+        Child<TSInput.TSInputManager>();
         SceneInitializer initializer = Child<SceneInitializer>();
         Manager<SaveGameDataManager>(initializer);
         Manager<ZENTAVIOManager>(initializer);
@@ -125,6 +126,7 @@ public class WorldTests
             Manager<PlayerGroupManager>(initializer);
             PlayerGroup player = Child<PlayerGroup>();
             player.playerMovement = Child<PlayerMovement>();
+            player.playerMovement.gameObject.AddComponent<CharacterController>();
             player.currentCamera = Child<Camera>();
             player.currentCamera.gameObject.AddComponent<TOD_Scattering>();
             player.currentCamera.gameObject.AddComponent<TOD_Camera>();
@@ -495,5 +497,83 @@ public class WorldTests
         Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
         station.PerformActionHandler();
         Assert.Single(PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost));
+    }
+
+    [Fact]
+    public void HarvesterReapsRipeCropsIntoItsTank()
+    {
+        // Wheat grown on a neighbour's field, which then becomes the player's, in dry weather.
+        FarmField field = Level("Field_3", false, true);
+        field.Sow(FieldCropType.Wheat);
+        Run("Time_SkipHours 60");
+        Boot.Frames(1);
+        Run("Weather_SetState WE_Clear true");
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Assert.True(field.SetFieldOwnershipToPlayer());
+
+        // The harvester's header is a crop interactor: a 4 m box under the attachment.
+        VehicleAttachment prefab = SceneBuilders.Prefab<VehicleAttachment>("ATT_Harvester");
+        prefab.AttachmentIdentifier = "ATT_Harvester";
+        GameObject container = new GameObject("Container");
+        container.transform.SetParent(prefab.transform);
+        prefab.Container = container.AddComponent<Rigidbody>().transform;
+        GameObject header = new GameObject("Header");
+        header.transform.SetParent(prefab.transform);
+        header.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+        header.AddComponent<CropInteractor>().Interaction = FieldCropInteraction.Reap;
+        EquipmentManager equipment = Manager<EquipmentManager>(Child<SceneInitializer>());
+        equipment.loadedAttachmentPrefabs.Add(prefab);
+        Boot.Frames(2);
+        uint wheat = field.CropCount(FieldCropType.Wheat);
+        VehicleAttachment harvester = equipment.CreateAttachment("ATT_Harvester", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
+        CropInteractor interactor = harvester.GetComponentInChildren<CropInteractor>();
+        Assert.Contains(interactor, harvester.cropInteractors);
+        int reaped = 0;
+        interactor.OnReapCropEvent += crop => reaped++;
+        Boot.Frames(2);
+
+        Assert.InRange(reaped, 30, 100);
+        Assert.Equal(wheat - (uint)reaped, field.CropCount(FieldCropType.Wheat));
+        Assert.Equal(reaped * FieldCropType.Wheat.GetFarmStorageInfo().Amount, harvester.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Wheat), 3);
+    }
+
+    [Fact]
+    public void HayBaleDroppedOnATrailerGoesIntoItsStorage()
+    {
+        Level("Field_3", false, true);
+        VehicleAttachment trailerPrefab = SceneBuilders.Prefab<VehicleAttachment>("ATT_Trailer");
+        trailerPrefab.AttachmentIdentifier = "ATT_Trailer";
+        GameObject container = new GameObject("Container");
+        container.transform.SetParent(trailerPrefab.transform);
+        trailerPrefab.Container = container.AddComponent<Rigidbody>().transform;
+        GameObject zoneObject = new GameObject("Bed");
+        zoneObject.transform.SetParent(trailerPrefab.transform);
+        zoneObject.AddComponent<TrailerInteractableZone>();
+        EquipmentManager equipment = Manager<EquipmentManager>(Child<SceneInitializer>());
+        equipment.loadedAttachmentPrefabs.Add(trailerPrefab);
+        MoveableObject balePrefab = SceneBuilders.Prefab<MoveableObject>("Haybale");
+        balePrefab.typeIdentifier = "mo_haybale";
+        balePrefab.gameObject.AddComponent<Rigidbody>();
+        balePrefab.gameObject.AddComponent<Bale>();
+        MoveableObjectManager moveables = Child<MoveableObjectManager>();
+        moveables.loadedPrefabs.Add(balePrefab);
+        Boot.Frames(2);
+
+        VehicleAttachment trailer = equipment.CreateAttachment("ATT_Trailer", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
+        TrailerInteractableZone zone = SceneBuilders.Set(trailer.GetComponentInChildren<TrailerInteractableZone>(), "connectedData", trailer);
+        Bale bale = moveables.CreateMoveableObject("mo_haybale", new Vector3(80f, 1f, 80f), Quaternion.identity).GetComponent<Bale>();
+        Assert.NotNull(bale.rigidbody);
+        bale.DropHaybaleOnTrailer(zone);
+        Boot.Frames(1);
+        Assert.True(bale == null);
+        Assert.Equal(Bale.HAY_LITERS, trailer.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay));
+
+        // A trailer without room for a whole bale leaves it lying.
+        trailer.playerAttachmentData.storage.AddStorageLiter(FarmStorageType.Hay, 10000);
+        bale = moveables.CreateMoveableObject("mo_haybale", new Vector3(80f, 1f, 80f), Quaternion.identity).GetComponent<Bale>();
+        bale.DropHaybaleOnTrailer(zone);
+        Boot.Frames(1);
+        Assert.False(bale == null);
+        Assert.Equal(13000d, trailer.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay));
     }
 }
