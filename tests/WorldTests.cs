@@ -6,8 +6,9 @@ using Xunit;
 
 /// <summary>
 /// The world's fields, farms and owners on a small level each test builds, as a level scene holds
-/// them: one terrain tile with its 4x4 crop chunks, a 20 m square field painted into it, and the
-/// farmland, farm, owner and time managers over the data sheet and the save system.
+/// them: one terrain tile with its 4x4 crop chunks, a 20 m square field painted into it, a farm with
+/// a cow pen and a fuel station, the farmland, farm, owner and time managers over the data sheet and
+/// the save system, and for the economy jobs the player, weather, economy and console commands.
 /// </summary>
 public class WorldTests
 {
