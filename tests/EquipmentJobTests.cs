@@ -56,7 +56,7 @@ public class EquipmentJobTests
     /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
     /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
     /// </summary>
-    private static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
+    internal static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
     {
         if (!reload)
         {

@@ -149,4 +149,301 @@ public class FaultTests
         Boot.Frames(30);
         Assert.Same(difficulty, slots.NavigationController.TopViewController);
     }
+
+    private static T Step<T>(params (string field, object value)[] fields) where T : JobStepDesignData
+    {
+        T step = ScriptableObject.CreateInstance<T>();
+        foreach ((string field, object value) in fields)
+        {
+            SceneBuilders.Set(step, field, value);
+        }
+        return step;
+    }
+
+    /// <summary>
+    /// A field job for Farm_1 on the level's Field_3 with these design steps, checked and set up as
+    /// the job board does when it offers one.
+    /// </summary>
+    private static JobContainerData Offer(params JobStepDesignData[] steps)
+    {
+        JobDesignData design = ScriptableObject.CreateInstance<JobDesignData>();
+        design.identifier = "job_test";
+        design.stepsList = new List<JobStepDesignData>(steps);
+        JobContainerData job = new JobContainerData { JobDesignData = design, FarmGroup = FarmGroupsManager.Instance.GetFarmGroup("Farm_1"), TargetField = FarmlandManager.Instance.FarmFields[0] };
+        foreach (JobStepDesignData step in steps)
+        {
+            step.CanExecuteStep(job);
+        }
+        foreach (JobStepDesignData step in steps)
+        {
+            step.SetupJobData(job);
+        }
+        return job;
+    }
+
+    /// <summary>
+    /// The jobs level with the achievements manager, which a finished job reports to.
+    /// </summary>
+    private static void JobLevel()
+    {
+        EquipmentJobTests.Level(true);
+        Manager<ZENTAVIOAchievementsManager>();
+        Boot.Frames(2);
+    }
+
+    private static JobContainerData WateringOffer()
+    {
+        return Offer(Step<JDSSetJobType>(("selectedJobType", JobTypes.Watering)), Step<JDSJobFailed>(), Step<JDSFieldProgress>(), Step<JDSJobReward>());
+    }
+
+    private static void Run(string line)
+    {
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    private static FarmOwner Owner()
+    {
+        return FarmOwnersManager.Instance.GetFarmOwner(FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+    }
+
+    [Fact]
+    public void SprayingJobsSetTheirFieldUpToNeedSpraying()
+    {
+        JobLevel();
+        JobContainerData job = Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
+        Assert.True(job.targetJobTime > 0);
+        job = Offer(Step<JDSSetJobNotCancelable>(), Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
+        Assert.True(job.targetJobTime > 0);
+
+        // The career's step sets the field up when it runs; the job then waits for the spraying.
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        job = Offer(Step<JDSCareerFieldSetJobType>(("setJobFieldType", JobTypes.Spraying), ("fieldIndex", FarmlandManager.Instance.FarmFields[0].fieldIndex)),
+            Step<JDSFieldProgress>(), Step<JDSJobReward>());
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Run("FieldSetNoninfestedHigh 3");
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
+    }
+
+    [Fact]
+    public void FieldDoneBeforeItsJobStartsFailsTheJob()
+    {
+        JobLevel();
+        Run("FieldSetWaterLow 3");
+        JobContainerData job = WateringOffer();
+        Assert.True(job.moneyReward > 0);
+        Run("FieldSetWaterHigh 3");
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+    }
+
+    [Fact]
+    public void DoneJobRaisesTheOwnersReputationAndAFailedOneTakesThePenalty()
+    {
+        JobLevel();
+        FarmOwner owner = Owner();
+        float reputation = owner.Reputation;
+        Run("FieldSetWaterLow 3");
+        JobContainerData job = WateringOffer();
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(10);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Run("FieldSetWaterHigh 3");
+        Boot.Frames(10);
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Equal(reputation + job.reputationReward, owner.Reputation, 4);
+
+        // A penalty other than the reward, so that the two cannot stand for each other.
+        DataSettings penalty = DataSheet.SettingsModel.GetById("job_failed_reputation");
+        string value = penalty.value;
+        penalty.value = "0.1";
+        try
+        {
+            reputation = owner.Reputation;
+            Run("FieldSetWaterLow 3");
+            JobsManager.Instance.AddCurrentJob(WateringOffer());
+            Boot.Frames(10);
+            Run("CancelCurrentJob");
+            Boot.Frames(2);
+            Assert.Equal(reputation - 0.1f, owner.Reputation, 4);
+        }
+        finally
+        {
+            penalty.value = value;
+        }
+    }
+
+    /// <summary>
+    /// Job 18: on a field, the field-information action opens its view; Cancel on the purchase
+    /// question keeps the field with its owner, OK buys it.
+    /// </summary>
+    [Fact]
+    public void FieldIsBoughtFromItsInformationView()
+    {
+        JobLevel();
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        GameObject settingsObject = new GameObject("SettingManager");
+        settingsObject.SetActive(false);
+        SceneBuilders.Set(settingsObject.AddComponent<SettingManager>(), "sceneInitializer", settingsObject.AddComponent<SceneInitializer>());
+        settingsObject.SetActive(true);
+        GameObject guiObject = new GameObject("GUI");
+        guiObject.SetActive(false);
+        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
+        FENRIREX.TSNavigationController navigation = guiObject.AddComponent<FENRIREX.TSNavigationController>();
+        SceneBuilders.Set(navigation, "rootViewController", new GameObject("Root view").AddComponent<RootViewController>());
+        GameObject viewObject = new GameObject("Field information");
+        viewObject.SetActive(false);
+        FieldInformationViewController view = viewObject.AddComponent<FieldInformationViewController>();
+        SceneBuilders.Set(gui, "rootNavController", navigation);
+        SceneBuilders.Set(gui, "fieldInformationViewController", view);
+        FENRIREX.TSPopupViewHandler popups = Object.FindObjectOfType<FENRIREX.TSPopupViewHandler>();
+        guiObject.SetActive(true);
+        Boot.Frames(30);
+
+        FarmField field = FarmlandManager.Instance.FarmFields[0];
+        PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(80f, 0f, 80f);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GameFieldInformation", true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GameFieldInformation", false);
+        Boot.Frames(30);
+        Assert.Same(view, navigation.TopViewController);
+
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        view.BuyField();
+        popups.ButtonPressed(1);
+        Boot.Frames(30);
+        Assert.False(field.IsFieldOwnedByPlayer);
+        view.BuyField();
+        popups.ButtonPressed(0);
+        Boot.Frames(30);
+        Assert.True(field.IsFieldOwnedByPlayer);
+        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() < money);
+    }
+
+    [Fact]
+    public void AttachmentStopsTheLoopOfTheStateItLeaves()
+    {
+        Boot.Reset();
+        AudioController audio = new GameObject("Audio").AddComponent<AudioController>();
+        audio.audioIDs.AddRange(new[] { "idle", "work" });
+        DualStateAttachmentAction action = new GameObject("Sower").AddComponent<DualStateAttachmentAction>();
+        action.AudioIDOnIdle = "idle";
+        action.AudioIDOnActive = "work";
+        action.SetActionState();
+        action.CurrentState = BaseAction.State.Active;
+        action.SetActionState();
+        Assert.False(AudioController.IsPlaying("idle"));
+        Assert.True(AudioController.IsPlaying("work"));
+        action.CurrentState = BaseAction.State.Idle;
+        action.SetActionState();
+        Assert.False(AudioController.IsPlaying("work"));
+    }
+
+    /// <summary>
+    /// The weather over the level: the sky, the player camera's scattering, the manager and the
+    /// forecast (each state it switches to goes into states), run until the forecast has its state.
+    /// </summary>
+    private static WeatherForecast Weather(List<string> states)
+    {
+        Camera camera = PlayerGroupManager.PlayerGroup.currentCamera;
+        camera.gameObject.AddComponent<TOD_Scattering>();
+        camera.gameObject.AddComponent<TOD_Camera>();
+        GameObject weather = new GameObject("Weather");
+        weather.SetActive(false);
+        weather.AddComponent<TOD_Sky>();
+        weather.AddComponent<WeatherManager>();
+        WeatherForecast forecast = weather.AddComponent<WeatherForecast>();
+        forecast.RainParticleSystem = weather.AddComponent<ParticleSystem>();
+        forecast.OnStateChanged += () => states.Add(forecast.currentWeatherState.identifier);
+        weather.SetActive(true);
+        Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading && states.Count > 0));
+        return forecast;
+    }
+
+    [Fact]
+    public void WeatherKeepsItsFirstStateForItsDuration()
+    {
+        EquipmentJobTests.Level();
+        List<string> states = new List<string>();
+        WeatherForecast forecast = Weather(states);
+        Boot.Frames(30);
+        Assert.Single(states);
+        Assert.True(forecast.currentStateDurationTime > 0f);
+    }
+
+    [Fact]
+    public void LoadedWeatherKeepsItsSavedDurations()
+    {
+        EquipmentJobTests.Level();
+        WeatherForecast forecast = Weather(new List<string>());
+        bool? done = null;
+        SaveGameDataManager.Instance.CreateEmptySaveSlotFile(ok => done = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+        Run("Time_SkipHours 0.1");
+        Boot.Frames(1);
+        float target = forecast.targetStateDuration;
+        float current = forecast.currentStateDurationTime;
+        Assert.True(current >= 0.1f);
+        done = null;
+        SaveGameDataManager.Instance.SaveData(ok => done = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+
+        Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
+        Object.Destroy(forecast.gameObject);
+        Boot.Frames(2);
+        bool cached = false;
+        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return cached; }));
+        EquipmentJobTests.Level(false, true);
+        forecast = Weather(new List<string>());
+        Assert.Equal(target, forecast.targetStateDuration);
+        Assert.InRange(forecast.currentStateDurationTime, current, current + 0.05f);
+    }
+
+    [Fact]
+    public void PlayerStockFindsItsProducts()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
+        Manager<FarmGroupsManager>();
+        EconomyManager economy = Manager<EconomyManager>();
+        Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
+        TradingPostInstance post = economy.tradingPosts[0];
+        ProductInstance product = post.productInstances[0];
+        PlayerStock stock = new PlayerStock(100);
+        ProductInstance own = stock.GetProducts().Find(p => p.data.productName == product.data.productName);
+        int incoming = product.capacityUsageIncrementor;
+        stock.UpdateStock(product.data.productName, 50);
+        Assert.Equal(50, own.capacityUsage);
+        stock.SellProduct(product, 20, post);
+        Assert.Equal(30, own.capacityUsage);
+        Assert.Equal(incoming + 20, product.capacityUsageIncrementor);
+    }
+
+    /// <summary>
+    /// The hitch check stops at its stop step: later steps run on with the attachment unhitched.
+    /// </summary>
+    [Fact]
+    public void HitchCheckEndsAtItsStopStep()
+    {
+        EquipmentJobTests.Level(true, false, "VEH_Tractor_S", "ATT_Plow");
+        Manager<ZENTAVIOAchievementsManager>();
+        JobContainerData job = Offer(
+            Step<JDSSpawnEquipmentPreset>(("spawnVehicleIdentifier", "VEH_Tractor_S"), ("spawnAttachmentIdentifiers", new[] { "ATT_Plow" })),
+            Step<JDSKeepAttachmentHitched>(("failTimeSeconds", 0.1f)), Step<JDSKeepAttachmentHitchedStop>(),
+            Step<JDSPlayerMoney>(("requiredAmount", int.MaxValue), ("viewDesignData", new JobStepViewDesignData())));
+        JobsManager.Instance.AddCurrentJob(job);
+        Boot.Frames(2);
+        PlayerVehicle tractor = EquipmentManager.Instance.GetVehicleByGuid(job.spawnedVehicleGUID);
+        tractor.InteractableObject.InteractingEvent();
+        Boot.Frames(60);
+        Assert.True(JobsManager.Instance.IsCurrentJobActive);
+        Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
+    }
 }

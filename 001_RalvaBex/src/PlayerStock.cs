@@ -27,10 +27,9 @@ public class PlayerStock
 	{
 		for (int i = 0; i < stock.Count; i++)
 		{
-			if (stock[i].data.identifier == productId)
+			if (stock[i].data.productName == productId)
 			{
-				// Only the first entry with a matching identifier is updated; unknown ids are
-				// ignored.
+				// Only the first entry with a matching name is updated; unknown names are ignored.
 				stock[i].capacityUsage = newAmount;
 				break;
 			}
@@ -41,7 +40,7 @@ public class PlayerStock
 	{
 		for (int i = 0; i < stock.Count; i++)
 		{
-			if (stock[i].data.identifier == product.data.identifier)
+			if (stock[i].data.productName == product.data.productName)
 			{
 				// Removes the sold amount from the player's stock, then queues the same amount on
 				// the trading post's incrementor, which feeds it into capacity usage in small
