@@ -1,0 +1,179 @@
+using System.IO;
+using System.Threading;
+using FENRIREX;
+using Opencoding.CommandHandlerSystem;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 3, 4, 5, 7 and 8 through the menu, popup and pause views of the player's builders: their
+/// buttons are pressed through their click listeners, twice at once where the view wants a double press.
+/// </summary>
+public class MenuTests
+{
+    /// <summary>
+    /// Runs frames (with time for the file threads) until a view of type T is on top and its transition is over.
+    /// </summary>
+    private static T Shown<T>() where T : TSViewController
+    {
+        Assert.True(Until(() =>
+        {
+            T view = Object.FindObjectOfType<T>();
+            return view != null && view.NavigationController.TopViewController == view && !view.NavigationController.IsInTransition;
+        }));
+        return Object.FindObjectOfType<T>();
+    }
+
+    private static bool Until(System.Func<bool> condition)
+    {
+        return Boot.Frames(3000, () => { Thread.Sleep(1); return condition(); });
+    }
+
+    private static void Press(Component view, string button, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            view.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+        }
+    }
+
+    private static void Press(Component view, int number, int times)
+    {
+        Press(view, view.name + " " + number, times);
+    }
+
+    private static void Input(string action)
+    {
+        ReInput.players.GetPlayer(0).SetButton(action, true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton(action, false);
+        Boot.Frames(1);
+    }
+
+    private static bool GameStarted()
+    {
+        return SceneGroupLoader.ActiveLoader == null && InGameGUIManager.Exists && InGameGUIManager.Instance.IsInitialized;
+    }
+
+    /// <summary>
+    /// The level's Farm_1, which the bare game scene lacks, given to the farms manager as the scene loads.
+    /// </summary>
+    private static void Farm(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == "GameScene")
+        {
+            FarmGroup farm = new GameObject("Farm_1").AddComponent<FarmGroup>();
+            farm.farmIdentifier = "Farm_1";
+            FarmGroupsManager.Instance.farmGroups.Add(farm);
+        }
+    }
+
+    /// <summary>
+    /// Play, the empty slot 0, normal difficulty and the mode, until the game scene has started.
+    /// </summary>
+    private static StringWriter NewGame(GamePlayModes mode)
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
+        StringWriter log = Boot.Log();
+        Press(Shown<MainMenuViewController>(), "Play");
+        Press(Shown<SelectGameSlotViewController>(), 0, 2);
+        Press(Shown<SelectDifficultyViewController>(), (int)DifficultyTypes.Normal, 2);
+        SceneManager.sceneLoaded += Farm;
+        try
+        {
+            Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
+            Assert.True(Until(GameStarted));
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= Farm;
+        }
+        return log;
+    }
+
+    [Fact]
+    public void NewCareerGameFromTheMenuStartsTheCareerJob()
+    {
+        NewGame(GamePlayModes.CareerMode);
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")));
+        Assert.Equal(GamePlayModes.CareerMode, PlaySettingsManager.Instance.CurrentPlayMode);
+        Assert.Equal(DifficultyTypes.Normal, PlaySettingsManager.Instance.CurrentDifficulty);
+        Shown<CareerJobPopupViewController>();
+        Assert.Equal("Owner_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.True(JobsManager.Instance.IsCareerJobActive);
+    }
+
+    /// <summary>
+    /// Yes asks the jobs manager for the tutorial, whose field steps need the level's fields that the
+    /// bare scene lacks (the tutorial itself runs in EquipmentJobTests' level).
+    /// </summary>
+    [Theory]
+    [InlineData(0, "STARTING FREE MODE TUTORIAL")]
+    [InlineData(1, "SKIPPING FREE MODE TUTORIAL")]
+    public void NewFreeGameOffersTheTutorial(int button, string logged)
+    {
+        StringWriter log = NewGame(GamePlayModes.FreeMode);
+        Assert.True(Boot.Frames(60, TSPopup.IsShowingPopup));
+        System.Exception error = Record.Exception(() => Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(button));
+        Assert.Contains(logged, log.ToString());
+        Assert.Equal(button == 0, error != null && error.StackTrace.Contains("JobsManager.StartTutorialJob"));
+        Assert.False(JobsManager.Instance.IsCareerJobActive);
+    }
+
+    /// <summary>
+    /// A slot made by the console shows as a career slot, the others as new games; an empty one goes on
+    /// to the difficulty view.
+    /// </summary>
+    [Fact]
+    public void SlotScreenListsTheSlotsOnAppear()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
+        StringWriter log = Boot.Log();
+        CommandHandlers.Execute("CreateEmptySaveSlotFile");
+        Assert.True(Until(() => log.ToString().Contains("Save slot data file has been created.")));
+        Press(Shown<MainMenuViewController>(), "Play");
+        SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
+        string[] texts = new string[3];
+        for (int i = 0; i < 3; i++)
+        {
+            texts[i] = slots.transform.Find(slots.name + " " + i).GetComponentInChildren<TextMeshProUGUI>().text;
+        }
+        string empty = TSLocalization.GetTranslation("common_newgame");
+        Assert.Equal(new[] { TSLocalization.GetTranslation("gamemode_button_career"), empty, empty }, texts);
+        Press(slots, 1, 2);
+        Shown<SelectDifficultyViewController>();
+    }
+
+    /// <summary>
+    /// The menu action pauses and resumes; the pause menu saves, and quits to the menu after a save.
+    /// </summary>
+    [Fact]
+    public void PauseMenuPausesSavesAndQuitsToTheMenu()
+    {
+        Assert.True(Boot.Scene("GameScene", 3000, GameStarted));
+        StringWriter log = Boot.Log();
+        Shown<HUDViewController>();
+        Input("UIMenu");
+        PauseMenuViewController pause = Shown<PauseMenuViewController>();
+        Assert.Equal(0f, Time.timeScale);
+        Input("UIMenu");
+        Assert.True(Boot.Frames(60, () => Object.FindObjectOfType<PauseMenuViewController>() == null));
+        Assert.Equal(1f, Time.timeScale);
+
+        Input("UIMenu");
+        pause = Shown<PauseMenuViewController>();
+        Press(pause, "Save");
+        Assert.True(Until(() => log.ToString().Contains("Saving finished")));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")));
+        Press(pause, "MainMenu");
+        Assert.True(TSPopup.IsShowingPopup());
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
+        Shown<MainMenuViewController>();
+        Assert.False(InGameGUIManager.Exists);
+        Assert.Equal(1f, Time.timeScale);
+    }
+}
