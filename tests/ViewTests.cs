@@ -188,7 +188,6 @@ public class ViewTests
     {
         Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
         new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        PopupView(out _);
         List<string> log = new List<string>();
         TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
         IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
@@ -367,26 +366,22 @@ public class ViewTests
 
     /// <summary>
     /// A new free game (job 4): a double press on the mode view's free button makes a new slot and
-    /// switches to the game; GameSceneStarter then offers the tutorial in a translated popup, and
-    /// yes asks the jobs manager for the tutorial (which this level-less scene cannot build; the
-    /// tutorial job itself is EquipmentJobTests').
+    /// switches to the game; the scene's GameSceneStarter then offers the tutorial in a translated
+    /// popup, and yes asks the jobs manager for the tutorial (these scenes have no level for its
+    /// fields, so it has no job designs here; the tutorial job itself is EquipmentJobTests').
     /// </summary>
     [Fact]
     public void NewFreeGameOffersTheTutorialAndYesStartsIt()
     {
         Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
         StringWriter log = Boot.Log();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
-        GameObject starter = new GameObject("GameSceneStarter");
-        starter.AddComponent<GameSceneStarter>();
-        Object.DontDestroyOnLoad(starter);
-        Object.DontDestroyOnLoad(handler.gameObject);
-        Object.DontDestroyOnLoad(title.gameObject);
+        TSStandardPopupViewHandler handler = Object.FindObjectOfType<TSStandardPopupViewHandler>();
+        TSPopupStandardView view = (TSPopupStandardView)typeof(TSStandardPopupViewHandler).GetField("view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
+        TextMeshProUGUI title = SceneBuilders.Set(view, "titleTXT", view.gameObject.AddComponent<TextMeshProUGUI>()).GetComponent<TextMeshProUGUI>();
         GameObject modeView = new GameObject("Mode view");
         modeView.SetActive(false);
         SelectGameModeViewController modes = modeView.AddComponent<SelectGameModeViewController>();
-        GameObject freeButton = new GameObject("Free");
-        SceneBuilders.Set(modes, "buttonObjects", new[] { new GameObject("Career"), freeButton });
+        SceneBuilders.Set(modes, "buttonObjects", new[] { new GameObject("Career"), new GameObject("Free") });
         modeView.SetActive(true);
 
         modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
@@ -394,10 +389,7 @@ public class ViewTests
         // The new slot is written on a file thread, which gets real time between frames.
         Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return title.text == "Tutorial"; }));
 
-        GameObject jobs = new GameObject("JobsManager");
-        jobs.SetActive(false);
-        SceneBuilders.Set(jobs.AddComponent<JobsManager>(), "sceneInitializer", jobs.AddComponent<SceneInitializer>());
-        jobs.SetActive(true);
+        JobsManager.Instance.jobDesignCollection = null;
         handler.ButtonPressed(0);
         Assert.Contains("STARTING FREE MODE TUTORIAL", log.ToString());
         Assert.DoesNotContain("SKIPPING FREE MODE TUTORIAL", log.ToString());
