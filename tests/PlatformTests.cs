@@ -73,6 +73,28 @@ public class PlatformTests
     }
 
     [Fact]
+    public void HundredthJobCompletesTheJobsAchievement()
+    {
+        Assert.True(Boot.Scene("GameScene", 600, Ready));
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("AchievementSetJobsCompletedTo99"));
+        // A one-step job (the tutorial's last step, stamina back on) ends as soon as it starts.
+        JobDesignData design = ScriptableObject.CreateInstance<JobDesignData>();
+        design.stepsList.Add(ScriptableObject.CreateInstance<JDSTrunOnStamina>());
+        JobsManager.Instance.AddCurrentJob(new JobContainerData { JobDesignData = design });
+        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+
+        bool completed;
+        Assert.True(PSI.Instance.Achievements.TryGetAchievementCompleted(MainPlayer, "complete_jobs_1", out completed));
+        Assert.True(completed);
+        Steamworks.SteamUserStats.GetAchievement("complete_jobs_1", out completed);
+        Assert.True(completed);
+        string file = Path.Combine(Application.persistentDataPath, "gamedata_" + MainPlayer + ".dat");
+        Assert.True(Boot.Frames(10, () => File.Exists(file)));
+        string json = System.Text.Encoding.UTF8.GetString(FilePlatformServiceDataProvider.Decrypt(File.ReadAllBytes(file), "YOUR_DATA_KEY"));
+        Assert.Contains(JsonUtility.FromJson<PlatformServiceData>(json).completedAchievements, a => a.achievementIdentifier == "complete_jobs_1");
+    }
+
+    [Fact]
     public void AchievementProgressIsReportedForTheRegisteredPlayer()
     {
         Assert.True(Boot.Scene("MainMenu", 600, Ready));
