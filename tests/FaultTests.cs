@@ -447,4 +447,16 @@ public class FaultTests
         Assert.True(JobsManager.Instance.IsCurrentJobActive);
         Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
     }
+
+    /// <summary>
+    /// A harvest job puts the owner's field into growth without a new sowing; the field's saved
+    /// cycle state says so, so a load resumes growth.
+    /// </summary>
+    [Fact]
+    public void FieldPutIntoGrowthRecordsItsCycleState()
+    {
+        JobLevel();
+        Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Harvesting), ("cropType", FieldCropType.Wheat)));
+        Assert.Equal(FarmFieldCycleStatesTypes.Growth, FarmlandManager.Instance.FarmFields[0].fieldData.cycleStateType);
+    }
 }

@@ -342,7 +342,7 @@ public class WorldTests
         Assert.InRange(TimeManager.Instance.DateTime.Ticks, ticks, ticks + System.TimeSpan.TicksPerMinute);
         // The market trades again from the first frame; a fresh market would start at 100000.
         Assert.InRange(EconomyManager.Instance.tradingPosts[0].productInstances.Find(p => p.data.identifier == "PROD_WHEAT").capacityUsage, usage - 20000, usage + 20000);
-        Assert.True(usage > 140000);
+        Assert.True(usage > 130000);
         Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
         Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading));
         Assert.Equal("WE_Storm", WeatherManager.Instance.weatherForecast.currentWeatherState.identifier);

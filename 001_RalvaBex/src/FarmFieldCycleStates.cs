@@ -365,13 +365,13 @@ public class FarmFieldCycleStates : MonoBehaviour
     private IEnumerator GrowthState(FieldCropType cropType, FieldCropGrowthStage cropGrowthStage, bool performCycleSetup)
     {
         int cropIndex = FieldCropTypeExtensions.GetFieldCropIndex(cropType);
+        farmField.fieldData.cycleStateType = FarmFieldCycleStatesTypes.Growth;
 
         // Setup only happens when a growth stage is given; otherwise the state just waits on the
         // current crop.
         if (performCycleSetup && cropGrowthStage != FieldCropGrowthStage.None)
         {
             farmField.Clear();
-            farmField.fieldData.cycleStateType = FarmFieldCycleStatesTypes.Growth;
 
             farmField.fieldData.PercentagePlowed = 1;
             farmField.fieldData.PercentageCultivated = 1;
