@@ -459,4 +459,30 @@ public class FaultTests
         Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Harvesting), ("cropType", FieldCropType.Wheat)));
         Assert.Equal(FarmFieldCycleStatesTypes.Growth, FarmlandManager.Instance.FarmFields[0].fieldData.cycleStateType);
     }
+
+    /// <summary>
+    /// Buying livestock: the picker offers no more animals than the money pays for.
+    /// </summary>
+    [Fact]
+    public void LivestockPickerOffersWhatTheMoneyPays()
+    {
+        JobLevel();
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        PenObject pen = SceneBuilders.Set(new GameObject("Pen_Cows").AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
+        SceneBuilders.Set(pen, "mapMarker", pen.gameObject.AddComponent<MapMarker>());
+        pen.SetupPenData(DataSheet.PenModel.GetById("Pen_Cows"), farm.GetPenData("Pen_Cows"));
+        pen.AddAnimalsToPen(10);
+        PlayerEconomyManager.Instance.PerformPurchase(PlayerEconomyManager.Instance.data.GetMoneyAmount() - 23000, PlayerTransactionType.Other, false);
+
+        GameObject viewObject = new GameObject("Livestock");
+        viewObject.SetActive(false);
+        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
+        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
+        SceneBuilders.Set(picker, "currentValueText", viewObject.AddComponent<TMPro.TextMeshProUGUI>());
+        SceneBuilders.Set(view, "picker", picker);
+        viewObject.SetActive(true);
+        view.SetData(pen, false);
+        int price = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
+        Assert.Equal(23000 / price, picker.maxValue);
+    }
 }

@@ -89,7 +89,7 @@ public class LivestockBuySellViewController : TSViewController
 		GUIUtil.SetText(textCost, "0");
 
 		// We should be able to fit at least this many animals with our money
-		int amountOfAnimalsWeCanBuy = SingleSceneSingleton<PlayerEconomyManager>.Instance.data.GetMoneyAmount() / pricePerAnimal + penData.CurrentAnimalCount;
+		int amountOfAnimalsWeCanBuy = SingleSceneSingleton<PlayerEconomyManager>.Instance.data.GetMoneyAmount() / pricePerAnimal;
 
 		// Though, maybe we cannot fit this many in the pen
 		int amountOfVacantSlots = penData.MaxAnimalCapacity - penData.CurrentAnimalCount;
