@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using FENRIREX;
 using TMPro;
 using UnityEngine;
@@ -178,6 +180,136 @@ public class ViewTests
     }
 
     /// <summary>
+    /// The in-game options: opened on a tab above the game's views, a tab change pops to the root
+    /// and pushes the new tab, and hiding pops the options away.
+    /// </summary>
+    [Fact]
+    public void OptionsTabsSwitchTheirViewsAndHidingPopsTheOptions()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
+        List<string> log = new List<string>();
+        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
+        IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
+        GameObject tabs = new GameObject("Tabs");
+        tabs.SetActive(false);
+        TabBarMenuHandler tabBar = tabs.AddComponent<TabBarMenuHandler>();
+        SceneBuilders.Set(tabBar, "tabPrefab", SceneBuilders.Prefab<TabBarButton>());
+        tabs.SetActive(true);
+        SceneBuilders.Set(options, "tabBar", tabBar);
+        System.Collections.IList tabViews = (System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options);
+        foreach (string tab in new[] { "menu_button_map", "menu_button_vehicles" })
+        {
+            object tabView = System.Activator.CreateInstance(typeof(IngameOptionsNavigationController).GetNestedType("TabView", BindingFlags.NonPublic));
+            tabView.GetType().GetField("tabIdentifier").SetValue(tabView, tab);
+            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab, log));
+            tabViews.Add(tabView);
+        }
+        game.gameObject.SetActive(true);
+        gameRoot.PushNextViewController();
+        Transition();
+
+        options.ShowIngameOptions("menu_button_map");
+        game.PushNavigationController(options);
+        Transition();
+        Assert.Equal("menu_button_map", game.TopViewController.name);
+        Assert.Equal(2, game.NavigationStackCount);
+
+        log.Clear();
+        tabBar.Select("menu_button_vehicles");
+        Transition();
+        Transition();
+        Assert.Equal(new[] { "menu_button_map.WillDisappear", "menu_button_map.DidDisappear", "menu_button_map.Disabled",
+            "menu_button_vehicles.WillAppear", "menu_button_vehicles.Enabled", "menu_button_vehicles.DidAppear" }, log);
+        Assert.Equal("menu_button_vehicles", options.identifierOfLastTab);
+
+        options.HideIngameOptions();
+        Transition();
+        Assert.False(options.IsShowing);
+        Assert.False(options.gameObject.activeSelf);
+        Assert.Equal(1, game.NavigationStackCount);
+        Assert.Equal("Hud", game.TopViewController.name);
+    }
+
+    /// <summary>
+    /// The help table: holding the stick down moves the selection a row at a time, with a short
+    /// pause between rows, and stops at the last row; a clicked row is selected.
+    /// </summary>
+    [Fact]
+    public void TableSelectionFollowsTheStickWithACooldown()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        HelpTableViewCell cell = SceneBuilders.Prefab<HelpTableViewCell>();
+        SceneBuilders.Set(cell, "oddBackground", new GameObject("Odd"));
+        SceneBuilders.Set(cell, "evenBackground", new GameObject("Even"));
+        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect(0.1f));
+        GameObject tableObject = new GameObject("Table");
+        tableObject.SetActive(false);
+        HelpTableViewHandler table = tableObject.AddComponent<HelpTableViewHandler>();
+        SceneBuilders.Set<SelectableTableViewHandler>(table, "scroller", tableObject.AddComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>());
+        SceneBuilders.Set<SelectableTableViewHandler>(table, "cellPrefab", cell);
+        SceneBuilders.Set(table, "textPrefab", SceneBuilders.Prefab<TextMeshProUGUI>().gameObject);
+        SceneBuilders.Set(table, "componentParent", new GameObject("Help text").transform);
+        tableObject.SetActive(true);
+        Boot.Frames(1);
+        List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
+        foreach (string title in new[] { "help_a", "help_b", "help_c" })
+        {
+            DataHelpCategoryInformation row = ScriptableObject.CreateInstance<DataHelpCategoryInformation>();
+            row.categoryKey = "help_category";
+            row.titleKey = title;
+            SceneBuilders.Set(row, "descriptionKey", "help_text");
+            rows.Add(row);
+        }
+        table.SetHelpCategoryInfo(rows);
+        table.SetCategory("help_category");
+        Boot.Frames(30);
+        Assert.Equal(0, table.SelectedCell);
+
+        Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+        Boot.Frames(1);
+        Assert.Equal(1, table.SelectedCell);
+        Boot.Frames(10);
+        Assert.Equal(1, table.SelectedCell);
+        Boot.Frames(60);
+        Assert.Equal(2, table.SelectedCell);
+        Assert.Equal(1, table.PreviousCell);
+
+        Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", 0f);
+        table.OnSelectCellEvent(0);
+        Assert.Equal(0, table.SelectedCell);
+    }
+
+    /// <summary>
+    /// The livestock grid: one cell per pen kind of the data sheet, and the highlighted pen is sent
+    /// to its listeners, as the livestock view's stats follow it.
+    /// </summary>
+    [Fact]
+    public void LivestockGridSendsTheHighlightedPen()
+    {
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        GameObject gridObject = new GameObject("Grid");
+        gridObject.SetActive(false);
+        LivestockViewHandler grid = gridObject.AddComponent<LivestockViewHandler>();
+        SceneBuilders.Set(grid, "cellPrefab", SceneBuilders.Prefab<LivestockViewCell>());
+        gridObject.SetActive(true);
+        Boot.Frames(1);
+        List<string> sent = new List<string>();
+        grid.OnSendMessage += (message, args) => sent.Add(message + " " + args);
+
+        grid.SetDataSet(DataSheet.PenModel.data);
+        grid.SelectCell(1, true);
+        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>().Length);
+        Assert.Equal("Pen_Cows", grid.GetSelectedCell().data.identifier);
+        Assert.Equal(new[] { "Category Selected Pen_Cows" }, sent);
+
+        grid.SetDataSet(DataSheet.PenModel.data.GetRange(0, 1));
+        Boot.Frames(1);
+        Assert.Equal(0, grid.SelectedCell);
+        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>());
+    }
+
+    /// <summary>
     /// The popup view of the scenes: a handler driving a standard view with a title text.
     /// </summary>
     private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)
@@ -233,29 +365,34 @@ public class ViewTests
     }
 
     /// <summary>
-    /// GameSceneStarter's free-mode offer (main.cs stays out of the build until JobsManager and
-    /// PlaySettingsManager build): its keys are translated, and yes runs the tutorial action.
+    /// A new free game (job 4): a double press on the mode view's free button makes a new slot and
+    /// switches to the game; the scene's GameSceneStarter then offers the tutorial in a translated
+    /// popup, and yes asks the jobs manager for the tutorial (these scenes have no level for its
+    /// fields, so it has no job designs here; the tutorial job itself is EquipmentJobTests').
     /// </summary>
     [Fact]
-    public void TutorialOfferIsTranslatedAndYesStartsTheTutorial()
+    public void NewFreeGameOffersTheTutorialAndYesStartsIt()
     {
-        Boot.Reset();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
-        GameObject languages = new GameObject("TSLocalization");
-        languages.SetActive(false);
-        TSLocalization localization = languages.AddComponent<TSLocalization>();
-        SceneBuilders.Set(localization, "sceneInitializer", languages.AddComponent<SceneInitializer>());
-        SceneBuilders.Set(localization, "settings", Resources.Load<LocalizationSettings>("Localization/LocalizationSettings"));
-        languages.SetActive(true);
-        Boot.Frames(2);
-        List<string> started = new List<string>();
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        StringWriter log = Boot.Log();
+        TSStandardPopupViewHandler handler = Object.FindObjectOfType<TSStandardPopupViewHandler>();
+        TSPopupStandardView view = (TSPopupStandardView)typeof(TSStandardPopupViewHandler).GetField("view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
+        TextMeshProUGUI title = SceneBuilders.Set(view, "titleTXT", view.gameObject.AddComponent<TextMeshProUGUI>()).GetComponent<TextMeshProUGUI>();
+        GameObject modeView = new GameObject("Mode view");
+        modeView.SetActive(false);
+        SelectGameModeViewController modes = modeView.AddComponent<SelectGameModeViewController>();
+        SceneBuilders.Set(modes, "buttonObjects", new[] { new GameObject("Career"), new GameObject("Free") });
+        modeView.SetActive(true);
 
-        TSPopup.PushDoubleButtonsMessageLocalized(TSPopupPriority.Low, "tutorial_freemode_play_title", "tutorial_freemode_play_description",
-            "tutorial_freemode_play_yes", "tutorial_freemode_play_no", () => started.Add("tutorial"), () => started.Add("skipped"));
-        Assert.Equal("Tutorial", title.text);
+        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
+        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
+        // The new slot is written on a file thread, which gets real time between frames.
+        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return title.text == "Tutorial"; }));
 
+        JobsManager.Instance.jobDesignCollection = null;
         handler.ButtonPressed(0);
-        Assert.Equal(new[] { "tutorial" }, started);
+        Assert.Contains("STARTING FREE MODE TUTORIAL", log.ToString());
+        Assert.DoesNotContain("SKIPPING FREE MODE TUTORIAL", log.ToString());
         Assert.False(TSPopup.IsShowingPopup());
     }
 }
