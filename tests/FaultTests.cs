@@ -411,8 +411,7 @@ public class FaultTests
     public void PlayerStockFindsItsProducts()
     {
         Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
-        Manager<FarmGroupsManager>();
-        EconomyManager economy = Manager<EconomyManager>();
+        EconomyManager economy = EconomyManager.Instance;
         Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
         TradingPostInstance post = economy.tradingPosts[0];
         ProductInstance product = post.productInstances[0];
