@@ -411,8 +411,7 @@ public class FaultTests
     public void PlayerStockFindsItsProducts()
     {
         Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
-        Manager<FarmGroupsManager>();
-        EconomyManager economy = Manager<EconomyManager>();
+        EconomyManager economy = EconomyManager.Instance;
         Assert.True(Boot.Frames(120, () => economy.tradingPosts.Count > 0));
         TradingPostInstance post = economy.tradingPosts[0];
         ProductInstance product = post.productInstances[0];
@@ -445,5 +444,43 @@ public class FaultTests
         Boot.Frames(60);
         Assert.True(JobsManager.Instance.IsCurrentJobActive);
         Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
+    }
+
+    /// <summary>
+    /// A harvest job puts the owner's field into growth without a new sowing; the field's saved
+    /// cycle state says so, so a load resumes growth.
+    /// </summary>
+    [Fact]
+    public void FieldPutIntoGrowthRecordsItsCycleState()
+    {
+        JobLevel();
+        Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Harvesting), ("cropType", FieldCropType.Wheat)));
+        Assert.Equal(FarmFieldCycleStatesTypes.Growth, FarmlandManager.Instance.FarmFields[0].fieldData.cycleStateType);
+    }
+
+    /// <summary>
+    /// Buying livestock: the picker offers no more animals than the money pays for.
+    /// </summary>
+    [Fact]
+    public void LivestockPickerOffersWhatTheMoneyPays()
+    {
+        JobLevel();
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        PenObject pen = SceneBuilders.Set(new GameObject("Pen_Cows").AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
+        SceneBuilders.Set(pen, "mapMarker", pen.gameObject.AddComponent<MapMarker>());
+        pen.SetupPenData(DataSheet.PenModel.GetById("Pen_Cows"), farm.GetPenData("Pen_Cows"));
+        pen.AddAnimalsToPen(10);
+        PlayerEconomyManager.Instance.PerformPurchase(PlayerEconomyManager.Instance.data.GetMoneyAmount() - 23000, PlayerTransactionType.Other, false);
+
+        GameObject viewObject = new GameObject("Livestock");
+        viewObject.SetActive(false);
+        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
+        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
+        SceneBuilders.Set(picker, "currentValueText", viewObject.AddComponent<TMPro.TextMeshProUGUI>());
+        SceneBuilders.Set(view, "picker", picker);
+        viewObject.SetActive(true);
+        view.SetData(pen, false);
+        int price = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
+        Assert.Equal(23000 / price, picker.maxValue);
     }
 }
