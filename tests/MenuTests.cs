@@ -132,9 +132,8 @@ public class MenuTests
     public void SlotScreenListsTheSlotsOnAppear()
     {
         Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
-        StringWriter log = Boot.Log();
         CommandHandlers.Execute("CreateEmptySaveSlotFile");
-        Assert.True(Until(() => log.ToString().Contains("Save slot data file has been created.")));
+        Assert.True(Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
         Press(Shown<MainMenuViewController>(), "Play");
         SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
         string[] texts = new string[3];
@@ -149,13 +148,13 @@ public class MenuTests
     }
 
     /// <summary>
-    /// The menu action pauses and resumes; the pause menu saves, and quits to the menu after a save.
+    /// The menu action pauses and resumes; the pause menu saves, and quits to the menu after a save;
+    /// the main menu quits the program.
     /// </summary>
     [Fact]
-    public void PauseMenuPausesSavesAndQuitsToTheMenu()
+    public void PauseMenuPausesSavesAndQuitsToTheMenuWhichQuits()
     {
         Assert.True(Boot.Scene("GameScene", 3000, GameStarted));
-        StringWriter log = Boot.Log();
         Shown<HUDViewController>();
         Input("UIMenu");
         PauseMenuViewController pause = Shown<PauseMenuViewController>();
@@ -167,13 +166,14 @@ public class MenuTests
         Input("UIMenu");
         pause = Shown<PauseMenuViewController>();
         Press(pause, "Save");
-        Assert.True(Until(() => log.ToString().Contains("Saving finished")));
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")));
+        Assert.True(Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")) && !SaveGameDataManager.Instance.IsSaving));
         Press(pause, "MainMenu");
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
-        Shown<MainMenuViewController>();
+        MainMenuViewController main = Shown<MainMenuViewController>();
         Assert.False(InGameGUIManager.Exists);
         Assert.Equal(1f, Time.timeScale);
+        Press(main, "Quit");
+        Assert.True(EngineHost.QuitRequested);
     }
 }
