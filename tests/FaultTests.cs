@@ -483,4 +483,37 @@ public class FaultTests
         int price = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
         Assert.Equal(23000 / price, picker.maxValue);
     }
+
+    /// <summary>
+    /// Job 27: driving the player's tractor with its plough on the player's field, the hire action
+    /// the prompt shows hires a worker for the field.
+    /// </summary>
+    [Fact]
+    public void HireActionHiresAWorkerForTheField()
+    {
+        EquipmentJobTests.Level(true, false, "VEH_Tractor_S", "ATT_Plow");
+        Manager<ZENTAVIOAchievementsManager>();
+        GameObject workersObject = new GameObject("FarmWorkersManager");
+        workersObject.SetActive(false);
+        SceneBuilders.Set(workersObject.AddComponent<FarmWorkersManager>(), "sceneInitializer", workersObject.AddComponent<SceneInitializer>());
+        workersObject.SetActive(true);
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        FarmField field = FarmlandManager.Instance.FarmFields[0];
+        Assert.True(field.SetFieldOwnershipToPlayer());
+        new GameObject("Connector").AddComponent<AttachmentConnector>().transform.SetParent(EquipmentManager.Instance.loadedAttachmentPrefabs[0].transform);
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, true);
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(80f, 0f, 75f), Quaternion.identity, true, false, true);
+        tractor.backAttachmentController = tractor.gameObject.AddComponent<PlayerVehicleAttachmentController>();
+        tractor.backAttachmentController.SetConnectedAttachment(plough);
+        tractor.InteractableObject.InteractingEvent();
+        Boot.Frames(30);
+        Assert.True(FarmWorkersManager.Instance.CanHireWorkerForCurrentField());
+
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GMHireWorker", true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GMHireWorker", false);
+        Assert.True(FarmWorkersManager.Instance.GetWorkerFieldProgression(field.fieldIdentifier) >= 0f);
+        Assert.Contains(PlayerEconomyManager.Instance.data.transactions, t => t.type == PlayerTransactionType.HiredWorkers);
+        Assert.Null(PlayerGroupManager.PlayerGroup.vehicle);
+    }
 }

@@ -98,6 +98,10 @@ public class FarmWorkersManager : SingleSceneSingleton<FarmWorkersManager>
         CheckFieldWorkerUpdate();
         UpdateCheckWorkers();
         UpdateHireNotifactionHandler();
+        if (CanHireWorkerForCurrentField() && SingleSceneSingleton<TSInput.TSInputManager>.Instance.GetPrimaryPlayer().GetButtonDown("GMHireWorker"))
+        {
+            HireWorkerForCurrentField();
+        }
     }
     
     /// <summary>
