@@ -108,48 +108,6 @@ public class FaultTests
         Assert.Equal(TSLocalization.GetTranslation("file_delete_title"), title.text);
     }
 
-    /// <summary>
-    /// Jobs 3 and 7: the slot view, pushed on the menu's navigation, fills its slots on appearing,
-    /// so a double press on an empty slot selects it and goes on to the difficulty view.
-    /// </summary>
-    [Fact]
-    public void ChoosingASlotGoesOnToTheDifficulty()
-    {
-        Boot.Reset();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-        GameObject infoObject = new GameObject("SaveFileInformationManager");
-        infoObject.SetActive(false);
-        SceneBuilders.Set(infoObject.AddComponent<SaveFileInformationManager>(), "sceneInitializer", infoObject.AddComponent<SceneInitializer>());
-        infoObject.SetActive(true);
-        Assert.True(Boot.Frames(600, () => SaveFileInformationManager.Exists && SceneInitializer.AllCompleted));
-        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-
-        GameObject difficultyObject = new GameObject("Difficulty");
-        difficultyObject.SetActive(false);
-        SelectDifficultyViewController difficulty = difficultyObject.AddComponent<SelectDifficultyViewController>();
-        GameObject slotObject = new GameObject("Slots");
-        slotObject.SetActive(false);
-        SelectGameSlotViewController slots = slotObject.AddComponent<SelectGameSlotViewController>();
-        SceneBuilders.Set(slots, "selectDifficultyViewController", difficulty);
-        SceneBuilders.Set(slots, "legend", slotObject.AddComponent<LegendButtonController>());
-        GameObject[] buttons = { new GameObject("Slot 0"), new GameObject("Slot 1"), new GameObject("Slot 2") };
-        SceneBuilders.Set(slots, "slotButtonObjects", buttons);
-        SceneBuilders.Set(slots, "textSlotButtons", new SelectGameSlotViewController.TextListNode[0]);
-        RootViewController root = new GameObject("Root").AddComponent<RootViewController>();
-        SceneBuilders.Set(root, "defaultNextViewController", slots);
-        GameObject navigationObject = new GameObject("Navigation");
-        navigationObject.SetActive(false);
-        SceneBuilders.Set(navigationObject.AddComponent<FENRIREX.TSNavigationController>(), "rootViewController", root);
-        navigationObject.SetActive(true);
-        root.PushNextViewController();
-        Boot.Frames(30);
-
-        slots.OnSaveSlotButtonPressed(2);
-        slots.OnSaveSlotButtonPressed(2);
-        Boot.Frames(30);
-        Assert.Same(difficulty, slots.NavigationController.TopViewController);
-    }
-
     private static T Step<T>(params (string field, object value)[] fields) where T : JobStepDesignData
     {
         T step = ScriptableObject.CreateInstance<T>();

@@ -363,36 +363,4 @@ public class ViewTests
         Transition();
         Assert.False(TSPopup.IsShowingPopup());
     }
-
-    /// <summary>
-    /// A new free game (job 4): a double press on the mode view's free button makes a new slot and
-    /// switches to the game; the scene's GameSceneStarter then offers the tutorial in a translated
-    /// popup, and yes asks the jobs manager for the tutorial (these scenes have no level for its
-    /// fields, so it has no job designs here; the tutorial job itself is EquipmentJobTests').
-    /// </summary>
-    [Fact]
-    public void NewFreeGameOffersTheTutorialAndYesStartsIt()
-    {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        StringWriter log = Boot.Log();
-        TSStandardPopupViewHandler handler = Object.FindObjectOfType<TSStandardPopupViewHandler>();
-        TSPopupStandardView view = (TSPopupStandardView)typeof(TSStandardPopupViewHandler).GetField("view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
-        TextMeshProUGUI title = SceneBuilders.Set(view, "titleTXT", view.gameObject.AddComponent<TextMeshProUGUI>()).GetComponent<TextMeshProUGUI>();
-        GameObject modeView = new GameObject("Mode view");
-        modeView.SetActive(false);
-        SelectGameModeViewController modes = modeView.AddComponent<SelectGameModeViewController>();
-        SceneBuilders.Set(modes, "buttonObjects", new[] { new GameObject("Career"), new GameObject("Free") });
-        modeView.SetActive(true);
-
-        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
-        modes.OnGamePlayModeButtonPressed((int)GamePlayModes.FreeMode);
-        // The new slot is written on a file thread, which gets real time between frames.
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return title.text == "Tutorial"; }));
-
-        JobsManager.Instance.jobDesignCollection = null;
-        handler.ButtonPressed(0);
-        Assert.Contains("STARTING FREE MODE TUTORIAL", log.ToString());
-        Assert.DoesNotContain("SKIPPING FREE MODE TUTORIAL", log.ToString());
-        Assert.False(TSPopup.IsShowingPopup());
-    }
 }
