@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FENRIREX;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 33 (notifications), 34 (HUD values), 35 (key navigation, legend icons) and 17 (livestock
+/// bought and sold through its view).
+/// </summary>
+public class NotificationTests
+{
+    private static bool GameScene()
+    {
+        return Boot.Scene("GameScene", 600, () => SceneInitializer.AllCompleted && NotificationsManager.Exists && PlayerGroupManager.PlayerGroup != null);
+    }
+
+    private static void Run(string line)
+    {
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    /// <summary>
+    /// Five notifications show at once, the sixth waits; when the first five time out the sixth
+    /// shows, and one without a time-out stays until hidden.
+    /// </summary>
+    [Fact]
+    public void SixthNotificationWaitsUntilTheFirstTimeOut()
+    {
+        Assert.True(GameScene());
+        List<Guid> shown = new List<Guid>(), hidden = new List<Guid>();
+        Action<NotificationInstanceData> onShow = n => shown.Add(n.InstanceID);
+        Action<Guid> onHide = hidden.Add;
+        NotificationsManager.OnShowNotificationEvent += onShow;
+        NotificationsManager.OnHideNotificationEvent += onHide;
+        try
+        {
+            Guid[] ids = Enumerable.Range(0, 6).Select(i => NotificationsManager.ShowNotification(new NotificationData { titleKey = "t" + i, timeoutAutomaticallyAfterSeconds = i < 5 ? 1f : 0f })).ToArray();
+            Assert.Equal(ids.Take(5), shown);
+            Boot.Frames(50);
+            Assert.Empty(hidden);
+            Boot.Frames(30);
+            Assert.Equal(ids, shown);
+            Assert.Equal(ids.Take(5).OrderBy(i => i), hidden.OrderBy(i => i));
+            Boot.Frames(120);
+            Assert.True(NotificationsManager.HideNotification(ids[5]));
+            Assert.False(NotificationsManager.HideNotification(ids[5]));
+        }
+        finally
+        {
+            NotificationsManager.OnShowNotificationEvent -= onShow;
+            NotificationsManager.OnHideNotificationEvent -= onHide;
+        }
+    }
+
+    /// <summary>
+    /// The storage-full notice shows at most once per its down time.
+    /// </summary>
+    [Fact]
+    public void CargoFullNoticeWaitsItsDownTime()
+    {
+        Assert.True(GameScene());
+        int frames = (int)(DataSheet.SettingsModel.GetById("notification_nostorage_downtime").GetFloatValue() * 60f) + 2;
+        Boot.Frames(frames);
+        int shown = 0;
+        Action<NotificationInstanceData> onShow = n => shown++;
+        NotificationsManager.OnShowNotificationEvent += onShow;
+        NotificationsManager.AttemptShowCargoFullNotification();
+        NotificationsManager.AttemptShowCargoFullNotification();
+        Assert.Equal(1, shown);
+        Boot.Frames(frames);
+        NotificationsManager.AttemptShowCargoFullNotification();
+        NotificationsManager.OnShowNotificationEvent -= onShow;
+        Assert.Equal(2, shown);
+    }
+
+    /// <summary>
+    /// The HUD's player info shows the economy's money and the clock's time as they change.
+    /// </summary>
+    [Fact]
+    public void HudShowsMoneyAndTimeAsTheyChange()
+    {
+        Assert.True(GameScene());
+        GameObject viewObject = new GameObject("Player info");
+        viewObject.SetActive(false);
+        HUDPlayerInfoView info = viewObject.AddComponent<HUDPlayerInfoView>();
+        TextMeshProUGUI time = SceneBuilders.Child<TextMeshProUGUI>(info, "Time"), money = SceneBuilders.Child<TextMeshProUGUI>(info, "Money");
+        SceneBuilders.Set(info, "textGameTime", time);
+        SceneBuilders.Set(info, "textPlayerCurrency", money);
+        SceneBuilders.Set(info, "progressBarStamina", SceneBuilders.Child<Image>(info, "Stamina"));
+        info.Show();
+        Boot.Frames(2);
+        Run("AddMoney 5000");
+        Run("Time_SkipHours 5");
+        Boot.Frames(2);
+        Assert.Equal(UnitsUtil.CurrencyToString(PlayerEconomyManager.Instance.data.GetMoneyAmount()), money.text);
+        Assert.Equal(TimeUtil.FormatTime(TimeManager.Instance.DateTime), time.text);
+    }
+
+    /// <summary>
+    /// A panel's starting element takes the selection when shown; a legend button shows as an icon
+    /// while a controller is in use, its action runs its callback, and it turns to a key once the
+    /// controller is unplugged.
+    /// </summary>
+    [Fact]
+    public void LegendFollowsTheControllerAndItsActionRunsTheCallback()
+    {
+        ReInput.RaiseControllerConnected(ControllerType.Joystick, 3);
+        try
+        {
+            Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+            GameObject panel = new GameObject("Panel");
+            panel.SetActive(false);
+            SceneBuilders.Set(panel.AddComponent<TSKeyNavigation>(), "startsSelected", true);
+            panel.SetActive(true);
+            Assert.Same(panel, EventSystem.current.currentSelectedGameObject);
+
+            LegendButton prefab = SceneBuilders.Prefab<LegendButton>();
+            GameObject icon = SceneBuilders.Child<Transform>(prefab, "Icon").gameObject, key = SceneBuilders.Child<Transform>(prefab, "Key").gameObject;
+            SceneBuilders.Set(SceneBuilders.Set(prefab, "objectController", icon), "objectButton", key);
+            LegendButtonController legend = SceneBuilders.Set(new GameObject("Legend").AddComponent<LegendButtonController>(), "legendButtonPrefab", prefab);
+            int backs = 0;
+            legend.AddStandardButton(StandardButtonType.Back, () => backs++);
+            Transform button = legend.GetComponentInChildren<LegendButton>().transform;
+            Assert.True(button.Find("Icon").gameObject.activeSelf);
+            Assert.False(button.Find("Key").gameObject.activeSelf);
+            ReInput.players.GetPlayer(0).SetButton("UIBack", true);
+            Boot.Frames(1);
+            ReInput.players.GetPlayer(0).SetButton("UIBack", false);
+            Assert.Equal(1, backs);
+
+            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
+            Boot.Frames(2);
+            Assert.False(button.Find("Icon").gameObject.activeSelf);
+            Assert.True(button.Find("Key").gameObject.activeSelf);
+        }
+        finally
+        {
+            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
+        }
+    }
+
+    /// <summary>
+    /// Livestock: the buy/sell view pays for the picked animals into the pen, sells them back at
+    /// the pen's health price, asks the options to save and closes.
+    /// </summary>
+    [Fact]
+    public void LivestockViewBuysAndSellsAnimals()
+    {
+        Assert.True(GameScene());
+        PensData pens = new PensData();
+        pens.SetDatasheetData();
+        PenData cows = pens.pensData.Find(p => p.identifier == "Pen_Cows");
+        PenObject pen = SceneBuilders.Set(new GameObject("Pen_Cows").AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
+        SceneBuilders.Set(pen, "mapMarker", pen.gameObject.AddComponent<MapMarker>());
+        pen.SetupPenData(DataSheet.PenModel.GetById("Pen_Cows"), cows);
+        GameObject viewObject = new GameObject("Livestock");
+        viewObject.SetActive(false);
+        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
+        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
+        SceneBuilders.Set(picker, "currentValueText", SceneBuilders.Child<TextMeshProUGUI>(view, "Amount"));
+        SceneBuilders.Set(view, "textCost", SceneBuilders.Child<TextMeshProUGUI>(view, "Cost"));
+        SceneBuilders.Set(view, "picker", picker);
+        TSNavigationController navigation = UnityEngine.Object.FindObjectOfType<HUDViewController>().NavigationController;
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        int buyPrice = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
+
+        navigation.PushViewController(view, true);
+        Boot.Frames(30);
+        view.SetData(pen, false);
+        picker.CurrentValue = 3;
+        view.OnPressBuyOrSell();
+        Boot.Frames(30);
+        Assert.Equal(3, cows.CurrentAnimalCount);
+        Assert.Equal(money - 3 * buyPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Assert.True(InGameGUIManager.Instance.GetIngameOptionsNavigationController().shouldSaveOnHide);
+        Assert.IsType<HUDViewController>(navigation.TopViewController);
+
+        navigation.PushViewController(view, true);
+        Boot.Frames(30);
+        view.SetData(pen, true);
+        int sellPrice = DataSheet.LivestockModel.GetSellPriceForAnimal("LS_Cow", cows.HealthPercentage);
+        picker.CurrentValue = 2;
+        view.OnPressBuyOrSell();
+        Assert.Equal(1, cows.CurrentAnimalCount);
+        Assert.Equal(money - 3 * buyPrice + 2 * sellPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+        Assert.Contains(PlayerEconomyManager.Instance.data.transactions, t => t.type == PlayerTransactionType.SoldLivestock);
+    }
+}
