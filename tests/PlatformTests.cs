@@ -21,7 +21,7 @@ public class PlatformTests
     /// <summary>
     /// The next start of the game: a clean engine over the same save folder.
     /// </summary>
-    private static void Restart()
+    internal static void Restart()
     {
         string folder = Application.persistentDataPath;
         Boot.Reset();
