@@ -55,7 +55,7 @@ public class WorldTests
     /// Builds and wakes the level, paints the field's index into the tile and runs frames until the
     /// field has its data.
     /// </summary>
-    private static FarmField Level(string fieldIdentifier, bool cycle, bool economy = false, bool load = false)
+    internal static FarmField Level(string fieldIdentifier, bool cycle, bool economy = false, bool load = false)
     {
         if (!load)
         {
@@ -146,7 +146,7 @@ public class WorldTests
         return field;
     }
 
-    private static void Run(string line)
+    internal static void Run(string line)
     {
         Assert.True(CommandHandlers.Execute(line));
     }

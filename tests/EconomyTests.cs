@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using FENRIREX;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Economy jobs on WorldTests' small level: the market's special deals and weekly sale item,
+/// supplies bought through the supplies view, silo transfers, storage conversions and the finances.
+/// </summary>
+public class EconomyTests
+{
+    [Fact]
+    public void SpecialDealOpensAndClosesAndAWeekPutsAnItemOnSale()
+    {
+        WorldTests.Level("Field_3", false, true);
+        System.IO.StringWriter log = Boot.Log();
+        EconomyManager economy = EconomyManager.Instance;
+        ProductInstance wheat = economy.tradingPosts.Find(t => t.data.identifier == "TP_GrainMill").productInstances.Find(p => p.data.identifier == "PROD_WHEAT");
+        // Stock below a fifth of capacity for six hours opens a deal at a price above the maximum.
+        wheat.capacityUsage = 0;
+        WorldTests.Run("Time_SkipHours 7");
+        Boot.Frames(1);
+        Assert.True(wheat.hasSpecialDeal);
+        Assert.InRange(wheat.currentPrice, wheat.data.maxLiterPrice, wheat.data.maxSalePrice);
+        Assert.Contains("Special Deal for: product_wheat at: tradingpost_grainmill", log.ToString());
+        // Twelve hours on (23:00), the deal has closed and the stock is refilled, which sets a low
+        // price; every post is closed for the night until the morning.
+        WorldTests.Run("Time_SkipHours 6");
+        Boot.Frames(1);
+        Assert.False(wheat.hasSpecialDeal);
+        Assert.True(wheat.capacityUsage >= wheat.capacity * 0.9f);
+        Assert.True(wheat.currentPrice < wheat.data.defaultLiterPrice);
+        Assert.False(economy.isOpened);
+        Assert.Contains("Market closed!", log.ToString());
+        WorldTests.Run("Time_SkipHours 7");
+        Boot.Frames(1);
+        Assert.True(economy.isOpened);
+        Assert.Contains("Market opened!", log.ToString());
+
+        // Each new week puts one shop item on sale.
+        int sales = log.ToString().Split(" for sale.").Length;
+        WorldTests.Run("Time_SkipHours 168");
+        Assert.Equal(sales + 1, log.ToString().Split(" for sale.").Length);
+        Assert.Contains(economy.saleItem + " for sale.", log.ToString());
+    }
+
+    private static T Widget<T>(Component view, string field, string name) where T : Component
+    {
+        T widget = SceneBuilders.Child<T>(view, name);
+        SceneBuilders.Set(view, field, widget);
+        return widget;
+    }
+
+    /// <summary>
+    /// A navigation controller whose root shows the view first; runs frames until it is shown.
+    /// </summary>
+    private static void Show(TSViewController view)
+    {
+        RootViewController root = new GameObject("Root").AddComponent<RootViewController>();
+        SceneBuilders.Set(root, "defaultNextViewController", view);
+        GameObject holder = new GameObject("Navigation");
+        holder.SetActive(false);
+        TSNavigationController navigation = holder.AddComponent<TSNavigationController>();
+        SceneBuilders.Set(navigation, "rootViewController", root);
+        holder.SetActive(true);
+        root.PushNextViewController();
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController == view && !navigation.IsInTransition));
+    }
+
+    [Fact]
+    public void SuppliesBoughtInTheShopFillTheFarmAndAreCharged()
+    {
+        WorldTests.Level("Field_3", false, true);
+        GameObject holder = new GameObject("Supplies");
+        holder.SetActive(false);
+        SuppliesPurchaseViewController supplies = holder.AddComponent<SuppliesPurchaseViewController>();
+        PurchaseAmountValuePicker picker = Widget<PurchaseAmountValuePicker>(supplies, "amountValuePicker", "Amount");
+        Widget<TMPro.TextMeshProUGUI>(picker, "currentValueText", "Value");
+        Widget<TMPro.TextMeshProUGUI>(picker, "storageAmountText", "Storage");
+        TMPro.TextMeshProUGUI cost = Widget<TMPro.TextMeshProUGUI>(supplies, "costText", "Cost");
+        Button buy = Widget<Button>(supplies, "buyButton", "Buy");
+        Widget<Button>(supplies, "cancelButton", "Cancel");
+
+        // Without a farm of their own the player cannot buy supplies.
+        Assert.False(supplies.SetData(SuppliesType.Seeds));
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        Assert.True(supplies.SetData(SuppliesType.Seeds));
+        Show(supplies);
+        PlayerEconomyData money = PlayerEconomyManager.Instance.data;
+        int start = money.GetMoneyAmount();
+        picker.CurrentValue = 1001;
+        Assert.Equal("901", cost.text);
+        buy.onClick.Invoke();
+        Assert.Equal(1001, FarmGroupsManager.Instance.GetPlayerFarmGroup().GetSuppliesData().seeds);
+        Assert.Equal(start - 901, money.GetMoneyAmount());
+        Assert.Equal(-901, money.transactions.FindLast(t => t.type == PlayerTransactionType.FarmingMaterials).price);
+    }
+}
