@@ -96,4 +96,53 @@ public class EconomyTests
         Assert.Equal(start - 901, money.GetMoneyAmount());
         Assert.Equal(-901, money.transactions.FindLast(t => t.type == PlayerTransactionType.FarmingMaterials).price);
     }
+
+    [Fact]
+    public void SiloViewMovesFarmSeedsIntoATrailer()
+    {
+        WorldTests.Level("Field_3", false, true);
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        FarmGroup farm = FarmGroupsManager.Instance.GetPlayerFarmGroup();
+        SuppliesData supplies = farm.GetSuppliesData();
+        supplies.seeds = 400;
+        farm.SetSuppliesData(supplies);
+        // The farm's seeds as the seed zone offers them, and a sower's tank with room for 300.
+        RestrictedFarmStorage seeds = new RestrictedFarmStorage();
+        seeds.SetRestriction(new List<FarmStorageType> { FarmStorageType.Seeds });
+        seeds.SetStorage(supplies.maxSeeds);
+        seeds.AddStorageLiter(FarmStorageType.Seeds, supplies.seeds);
+        FarmStorage sower = new FarmStorage();
+        sower.SetStorage(300);
+
+        GameObject holder = new GameObject("Silo");
+        holder.SetActive(false);
+        SiloViewController silo = holder.AddComponent<SiloViewController>();
+        Widget<TMPro.TextMeshProUGUI>(Widget<StorageTypeOptionsPicker>(silo, "storageTypePicker", "Type"), "selectedOptionText", "Text");
+        StorageAmountValuePicker amount = Widget<StorageAmountValuePicker>(silo, "storageAmountPicker", "Amount");
+        Widget<TMPro.TextMeshProUGUI>(amount, "currentValueText", "Value");
+        Widget<TMPro.TextMeshProUGUI>(amount, "storageAmountText", "Storage");
+        Button accept = Widget<Button>(silo, "acceptButton", "Accept");
+        Widget<Button>(silo, "declineButton", "Decline");
+        silo.SetRelatedStorages(seeds, sower);
+        Show(silo);
+
+        amount.CurrentValue = 1000;
+        Assert.Equal(300, amount.CurrentValue);
+        accept.onClick.Invoke();
+        Assert.Equal(300d, sower.GetStorageLiter(FarmStorageType.Seeds));
+        Assert.Equal(100d, seeds.GetStorageLiter(FarmStorageType.Seeds));
+        Assert.Equal(100, farm.GetSuppliesData().seeds);
+    }
+
+    [Fact]
+    public void HarvesterConvertsWheatIntoStraw()
+    {
+        Boot.Reset();
+        new GameObject("TSSceneManager").AddComponent<TSSceneManager>();
+        StorageConversionInfo_Equipment conversion = Assert.Single(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Harvester"));
+        Assert.Equal(FarmStorageType.Wheat, conversion.fromStorageType);
+        Assert.Equal(FarmStorageType.Straw, conversion.toStorageType);
+        Assert.Equal(0.3, conversion.ratio);
+        Assert.Empty(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Tractor_S"));
+    }
 }

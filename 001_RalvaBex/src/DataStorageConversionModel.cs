@@ -89,7 +89,7 @@ public class StorageConversionInfo_Equipment
         // This holds whatever the vehicle model returns for the identifier in the row.
         dataVehicle = DataSheet.VehicleModel.GetById(dataStorageConversion.vehicle);
         fromStorageType = dataStorageConversion.fromStorageType.ParseIdentifierEnum<FarmStorageType>();
-        toStorageType = dataStorageConversion.fromStorageType.ParseIdentifierEnum<FarmStorageType>();
+        toStorageType = dataStorageConversion.toStorageType.ParseIdentifierEnum<FarmStorageType>();
         ratio = dataStorageConversion.ratio;
     }
 }
