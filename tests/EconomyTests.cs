@@ -24,7 +24,7 @@ public class EconomyTests
         Assert.True(wheat.hasSpecialDeal);
         Assert.InRange(wheat.currentPrice, wheat.data.maxLiterPrice, wheat.data.maxSalePrice);
         Assert.Contains("Special Deal for: product_wheat at: tradingpost_grainmill", log.ToString());
-        // Twelve hours on (23:00), the deal has closed and the stock is refilled, which sets a low
+        // Past its twelve hours (23:00), the deal has closed and the stock is refilled, which sets a low
         // price; every post is closed for the night until the morning.
         WorldTests.Run("Time_SkipHours 6");
         Boot.Frames(1);
