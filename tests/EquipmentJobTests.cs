@@ -174,7 +174,7 @@ public class EquipmentJobTests
         Manager<JobsManager>().jobDesignCollection = Resources.Load<JobDesignCollection>("Jobs/JobDesignCollection");
     }
 
-    private static PlayerVehicle VehiclePrefab(string identifier)
+    internal static PlayerVehicle VehiclePrefab(string identifier)
     {
         PlayerVehicle vehicle = SceneBuilders.Prefab<PlayerVehicle>(identifier);
         vehicle.typeIdentifier = identifier;
@@ -187,16 +187,16 @@ public class EquipmentJobTests
         vehicle.cameraPivot = vehicle.vehicleRB.transform;
         SceneBuilders.Set(vehicle, "IgnoreSleep", new System.Collections.Generic.List<Rigidbody>());
         SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
-        equipment.loadedVehiclePrefabs.Add(vehicle);
+        (EquipmentManager.Exists ? EquipmentManager.Instance : equipment).loadedVehiclePrefabs.Add(vehicle);
         return vehicle;
     }
 
-    private static VehicleAttachment AttachmentPrefab(string identifier)
+    internal static VehicleAttachment AttachmentPrefab(string identifier)
     {
         VehicleAttachment attachment = SceneBuilders.Prefab<VehicleAttachment>(identifier);
         attachment.AttachmentIdentifier = identifier;
         attachment.Container = Child<Rigidbody>("Container", attachment.gameObject).transform;
-        equipment.loadedAttachmentPrefabs.Add(attachment);
+        (EquipmentManager.Exists ? EquipmentManager.Instance : equipment).loadedAttachmentPrefabs.Add(attachment);
         return attachment;
     }
 

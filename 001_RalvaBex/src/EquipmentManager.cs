@@ -365,10 +365,12 @@ public class EquipmentManager : SingleSceneSingleton<EquipmentManager>
             data.hasFrontLoader = true;
             data.frontloaderData = data.frontloaderData ?? new FrontLoaderData();
             frontLoader.frontLoaderData = data.frontloaderData;
+            vehicle.frontAttachmentController.AddFrontLoaderHitch(frontLoader.Hitch);
             vehicle.frontLoaderController = frontLoader;
         }
         else if (!attach && vehicle.frontLoaderController != null)
         {
+            vehicle.frontAttachmentController.RemoveFrontLoaderHitch(vehicle.frontLoaderController.Hitch);
             Destroy(vehicle.frontLoaderController.gameObject);
             vehicle.frontLoaderController = null;
             data.hasFrontLoader = false;

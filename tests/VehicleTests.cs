@@ -1,0 +1,291 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Vehicles, fuel and washing in the game scene (or the equipment tests' level where a field is
+/// needed), driven through the input the vehicle reads. Physics is plain: bodies do not move, so
+/// these check the game's rules (fuel per use, hitch states, dirt) rather than motion.
+/// </summary>
+public class VehicleTests
+{
+    private static Rewired.Player Input => ReInput.players.GetPlayer(0);
+
+    private static T Part<T>(Component owner, string name) where T : Component
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(owner.transform, false);
+        return part.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The small tractor's prefab as a level has it: a driven wheel, a back hitch, an interactor for
+    /// points of interest, a dirt handler and a front loader.
+    /// </summary>
+    private static void TractorPrefab()
+    {
+        PlayerVehicle prefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
+        Part<WheelCollider>(prefab, "Wheel").gameObject.AddComponent<WheelController>();
+        prefab.wheels = prefab.GetComponentsInChildren<WheelController>(true);
+        SceneBuilders.Set(prefab, "playerVehicleInteractor", Part<PlayerVehicleInteractor>(prefab, "Interactor"));
+        prefab.dirtHandler = SceneBuilders.Set(SceneBuilders.Set(prefab.gameObject.AddComponent<DirtHandler>(), "geometryDirtRenderers", new Renderer[0]), "wheelDirtRenderers", new Renderer[0]);
+        // The engine gives a prefab's serialized data object its defaults.
+        prefab.PlayerVehicleData = new PlayerVehicleData(string.Empty, "VEH_Tractor_S", false, false, false, null, 0, 0, 0, 0, System.DateTime.Now, Vector3.zero, Quaternion.identity, new FarmStorage());
+
+        PhysicalHitch hitch = Part<BoxCollider>(prefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
+        hitch.transform.localPosition = new Vector3(0f, 0.5f, -3f);
+        hitch.hitchType = HitchType.ThreePointHitchCategory1;
+        SceneBuilders.Set(hitch, "Rigidbody", prefab.vehicleRB);
+        SceneBuilders.Set(hitch, "JointTemplate", Part<FixedJoint>(prefab, "Joint template"));
+        prefab.backAttachmentController = prefab.gameObject.AddComponent<PlayerVehicleAttachmentController>();
+        SceneBuilders.Set(prefab.backAttachmentController, "attachmentDirection", AttachementDirectionType.Back);
+        SceneBuilders.Set(prefab.backAttachmentController, "hitches", new List<PhysicalHitch> { hitch });
+
+        FrontLoaderController loader = SceneBuilders.Prefab<FrontLoaderController>("Front loader");
+        loader.BaseRB = loader.gameObject.AddComponent<Rigidbody>();
+        loader.ArmRB = Part<Rigidbody>(loader, "Arm");
+        loader.ToolRB = Part<Rigidbody>(loader.ArmRB, "Tool");
+        loader.ArmJoint = loader.ArmRB.gameObject.AddComponent<HingeJoint>();
+        loader.ToolJoint = loader.ToolRB.gameObject.AddComponent<HingeJoint>();
+        loader.Hitch = Part<BoxCollider>(loader.ToolRB, "Hitch").gameObject.AddComponent<PhysicalHitch>();
+        Part<Animator>(loader, "Animator").gameObject.AddComponent<FrontLoaderAnimatorController>();
+        prefab.frontLoaderPrefab = loader;
+        prefab.frontAttachmentController = prefab.gameObject.AddComponent<PlayerVehicleAttachmentController>();
+        SceneBuilders.Set(prefab.frontAttachmentController, "attachmentDirection", AttachementDirectionType.Front);
+    }
+
+    /// <summary>
+    /// The game scene, once its start-up fade is over, with the player's small tractor at 20,0,20.
+    /// </summary>
+    private static PlayerVehicle Tractor(out StringWriter log)
+    {
+        Boot.Reset();
+        log = Boot.Log();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        TractorPrefab();
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
+        Boot.Frames(2);
+        return tractor;
+    }
+
+    private static void Hold(string action, int frames)
+    {
+        Input.SetButton(action, true);
+        Boot.Frames(frames);
+        Input.SetButton(action, false);
+        Boot.Frames(2);
+    }
+
+    private static void Run(string line)
+    {
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    [Fact]
+    public void TractorIsEnteredDrivenOnItsFuelAndLeft()
+    {
+        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerGroup player = PlayerGroupManager.PlayerGroup;
+        PlayerVehicleData data = tractor.PlayerVehicleData;
+        tractor.InteractableObject.InteractingEvent();
+        Assert.Same(tractor, player.vehicle);
+        Assert.False(tractor.InteractableObject.gameObject.activeSelf);
+
+        // Full gas at a standstill: full torque, and the sheet's fuel use (0.004 l/s) in two seconds
+        // less the throttle's ramp.
+        Input.SetAxis("VehicleGas", 1f);
+        Boot.Frames(120);
+        Assert.True(tractor.vehicleMovement.vehicleActionHandler.IsEngineOn);
+        Assert.Equal(1500f, tractor.wheels[0].MotorTorque, 0);
+        Assert.InRange(200f - data.currentFuel, 0.006f, 0.008f);
+        // Released: no torque, no fuel.
+        Input.SetAxis("VehicleGas", 0f);
+        Boot.Frames(2);
+        float fuel = data.currentFuel;
+        Boot.Frames(60);
+        Assert.Equal(0f, tractor.wheels[0].MotorTorque);
+        Assert.Equal(fuel, data.currentFuel);
+
+        // A held press of the in/out button: out beside the tractor, the engine off.
+        Hold("GMVerticalInOut", 20);
+        Assert.Null(player.vehicle);
+        Assert.True(tractor.InteractableObject.gameObject.activeSelf);
+        Assert.False(tractor.vehicleMovement.vehicleActionHandler.IsEngineOn);
+        Assert.Equal(tractor.vehicleRB.position + new Vector3(3f, 1f, 0f), player.playerMovement.transform.position);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    /// <summary>
+    /// A point of interest with its interactable, which the vehicle's interactor reaches as the
+    /// engine's physics would report its trigger entering.
+    /// </summary>
+    private static T Point<T>(PlayerVehicle reachedBy = null) where T : PointOfInterest
+    {
+        GameObject gameObject = new GameObject(typeof(T).Name);
+        gameObject.SetActive(false);
+        InteractableObject interactable = gameObject.AddComponent<InteractableObject>();
+        interactable.interactionType = InteractionTypes.PlayerAndVehicle;
+        T point = gameObject.AddComponent<T>();
+        point.interactableObject = interactable;
+        gameObject.SetActive(true);
+        Boot.Frames(1);
+        if (reachedBy != null)
+        {
+            Trigger(reachedBy.GetComponentInChildren<PlayerVehicleInteractor>(), gameObject.AddComponent<BoxCollider>());
+        }
+        return point;
+    }
+
+    private static void Trigger(Component receiver, Collider other)
+    {
+        receiver.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(receiver, new object[] { other });
+    }
+
+    private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
+
+    [Fact]
+    public void FuelStationFillsTheDrivenTractorWhileInteractIsHeldAndCharges()
+    {
+        PlayerVehicle tractor = Tractor(out StringWriter log);
+        tractor.PlayerVehicleData.currentFuel = 150f;
+        tractor.InteractableObject.InteractingEvent();
+        POIFuelStationVehicle station = Point<POIFuelStationVehicle>(tractor);
+        station.refuelingSpeed = 30;
+        station.fuelCostPerLiter = 2;
+        int money = Money;
+
+        // A second held: 30 l at 2 a litre, charged in whole units.
+        Hold("GMInteract", 60);
+        Assert.InRange(tractor.PlayerVehicleData.currentFuel, 179.4f, 180.6f);
+        Assert.InRange(money - Money, 59, 61);
+        Assert.Equal(money - Money, -PlayerEconomyManager.Instance.data.transactions.FindAll(t => t.type == PlayerTransactionType.FuelCost).ConvertAll(t => t.price).Sum());
+
+        // Held on past full: the tank stops at its size and the station tells so.
+        Hold("GMInteract", 180);
+        Assert.Equal(200f, tractor.PlayerVehicleData.currentFuel);
+        Assert.Contains("Fueltank is already full", log.ToString());
+    }
+
+    [Fact]
+    public void JerrycanFromTheFarmTankAndGasCanRefillAnEmptyTractor()
+    {
+        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerData player = PlayerGroupManager.PlayerGroup.PlayerData;
+        // The gas can is not for a tank with fuel in it.
+        Run("GasCan 20");
+        Assert.Contains("Gascan is not usable!", log.ToString());
+        tractor.PlayerVehicleData.currentFuel = 0f;
+        POIFuelTankPlayer tank = Point<POIFuelTankPlayer>();
+        FarmGroupData farm = new FarmGroupData { maxFuelCapacity = 1000f };
+        farm.Fuel = 500f;
+        tank.SetupFarmData(farm);
+
+        // The can is filled at the farm tank, and the empty tractor's prompt turns to refuelling.
+        tank.interactableObject.InteractingEvent();
+        Assert.Equal(20f, player.Fuel);
+        Assert.Equal(480f, farm.Fuel);
+        Boot.Frames(1);
+        Assert.Equal("action_fillfueltank_vehicle", tractor.InteractableObject.descriptionKey);
+        // Interacting pours the whole can in instead of getting in.
+        tractor.InteractableObject.InteractingEvent();
+        Assert.Null(PlayerGroupManager.PlayerGroup.vehicle);
+        Assert.Equal(20f, tractor.PlayerVehicleData.currentFuel);
+        Assert.Equal(0f, player.Fuel);
+
+        // The empty tank unlocked the gas can; once used, its 30 s cooldown runs.
+        Run("GasCan 15");
+        Assert.Equal(35f, tractor.PlayerVehicleData.currentFuel);
+        Boot.Frames(1);
+        Run("GasCan 15");
+        Assert.Equal(35f, tractor.PlayerVehicleData.currentFuel);
+    }
+
+    [Fact]
+    public void PloughIsHitchedAndUnhitchedFromTheSeat()
+    {
+        PlayerVehicle tractor = Tractor(out StringWriter log);
+        VehicleAttachment prefab = EquipmentJobTests.AttachmentPrefab("ATT_Plow");
+        AttachmentConnector connector = Part<BoxCollider>(prefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
+        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePointHitchCategory1);
+        connector.owner = prefab;
+        connector.tag = "Physical Attachment";
+        PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
+        tractor.InteractableObject.InteractingEvent();
+        Trigger(hitch, plough.Connector.GetComponent<Collider>());
+        Boot.Frames(2);
+
+        Hold("VehicleHitchBack", 1);
+        Boot.Frames(5);
+        Assert.Equal(HitchStatus.Linked, hitch.Status);
+        Assert.Equal(new List<VehicleAttachment> { plough }, tractor.GetConnectedAttachments());
+        Assert.Equal(tractor.GetGUID(), plough.playerAttachmentData.attachedToGUID);
+        Assert.Same(tractor.transform.root, plough.transform.parent);
+
+        Hold("VehicleHitchBack", 1);
+        Boot.Frames(5);
+        Assert.Equal(HitchStatus.Free, hitch.Status);
+        Assert.Empty(tractor.GetConnectedAttachments());
+        Assert.Equal(string.Empty, plough.playerAttachmentData.attachedToGUID);
+        Assert.Same(EquipmentManager.Instance.transform, plough.transform.parent);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void FrontLoaderIsMountedMovedAndRemoved()
+    {
+        PlayerVehicle tractor = Tractor(out StringWriter log);
+        tractor.InteractableObject.InteractingEvent();
+        Run("AttachFrontloader true");
+        Boot.Frames(2);
+        FrontLoaderController loader = tractor.frontLoaderController;
+        Assert.NotNull(loader);
+        Assert.True(tractor.PlayerVehicleData.hasFrontLoader);
+
+        // In control of the loader (nothing reads the advertised VehicleToggleFrontloader, so it is
+        // set here), the stick lifts the arm 45 degrees a second and the vehicle keeps the pose.
+        tractor.vehicleMovement.isControllingFrontloader = true;
+        Input.SetAxis("VehicleFrontLoaderY", 1f);
+        Boot.Frames(30);
+        Input.SetAxis("VehicleFrontLoaderY", 0f);
+        Assert.InRange(loader.ArmPose, 21f, 24f);
+        Assert.Equal(loader.ArmPose, tractor.PlayerVehicleData.frontloaderData.armPose);
+        Assert.DoesNotContain("Exception", log.ToString());
+
+        // Removed. (Run between frames, the command leaves the loader one fixed step without its
+        // data, which logs; the game's console runs inside a frame.)
+        Run("AttachFrontloader false");
+        Boot.Frames(2);
+        Assert.True(loader == null);
+        Assert.False(tractor.PlayerVehicleData.hasFrontLoader);
+    }
+
+    [Fact]
+    public void DirtBuildsUpOnAFieldAndTheWashClearsIt()
+    {
+        StringWriter log = EquipmentJobTests.Level(true);
+        TractorPrefab();
+        PlayerVehicle onField = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, false);
+        PlayerVehicle inYard = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, false);
+        Boot.Frames(2);
+
+        // From clean to fully dirty takes 8 hours, and only on a field.
+        Run("Time_SkipHours 2");
+        Assert.Equal(0.25f, onField.PlayerVehicleData.dirtinessPercentage, 3);
+        Assert.Equal(0f, inYard.PlayerVehicleData.dirtinessPercentage);
+
+        // Driven into the wash, which asks first.
+        onField.transform.position = new Vector3(20f, 0f, 40f);
+        onField.InteractableObject.InteractingEvent();
+        POIVehiclewash wash = Point<POIVehiclewash>();
+        wash.interactableObject.InteractingEventVehicle();
+        Assert.True(TSPopup.IsShowingPopup());
+        Object.FindObjectOfType<FENRIREX.TSStandardPopupViewHandler>().ButtonPressed(0);
+        Assert.Equal(0f, onField.PlayerVehicleData.dirtinessPercentage);
+        Assert.DoesNotContain("at DirtHandler", log.ToString());
+    }
+}
