@@ -27,6 +27,15 @@ namespace Rewired
 			if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(id, type));
 		}
 
+		// Stand-in only, called by EngineHost.Reset: forgets the listeners and action tables of the last run
+		// (a joystick stays plugged in until a test unplugs it).
+		internal static void Reset()
+		{
+			ControllerConnectedEvent = null;
+			ControllerDisconnectedEvent = null;
+			for (int i = 0; i < players.Players.Count; i++) players.Players[i] = new Player(i);
+		}
+
 		public sealed class PlayerHelper
 		{
 			private readonly List<Player> all = Enumerable.Range(0, 4).Select(i => new Player(i)).ToList();

@@ -55,6 +55,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Time.Reset();
 			Random.InitState(0);
+			Rewired.ReInput.Reset();
 			QuitRequested = false;
 		}
 
