@@ -6,7 +6,6 @@ using UnityEngine;
 /// capacity for it.
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataSellLocation", fileName = "New DataSellLocation")]
 public class DataSellLocation : BaseDataSheetHandle
 {
     public List<TradingPostSellLocation> tradingPostSellLocations = new List<TradingPostSellLocation>();

@@ -5,7 +5,6 @@ using UnityEngine;
 /// Settings row: one text value, read as text or as a number in the invariant culture.
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataSettings", fileName = "New DataSettings")]
 public class DataSettings : BaseDataSheetHandle
 {
     public string value;

@@ -4,7 +4,6 @@ using UnityEngine;
 /// Shop category row; shopType names the shop that lists it (Equipment, Livestock, Supplies).
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataShopCategories", fileName = "New DataShopCategories")]
 public class DataShopCategories : BaseDataSheetHandle
 {
     public string categoryKey;

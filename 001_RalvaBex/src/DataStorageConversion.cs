@@ -4,7 +4,6 @@ using UnityEngine;
 /// Storage conversion row: a vehicle turns one PROD_ storage type into another at a ratio.
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataStorageConversion", fileName = "New DataStorageConversion")]
 public class DataStorageConversion : BaseDataSheetHandle
 {
     public string vehicle;

@@ -5,7 +5,6 @@ using UnityEngine;
 /// Trading post row. Times are in game hours; opening and closing are "HH:MM" columns.
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataTradingPost", fileName = "New DataTradingPost")]
 public class DataTradingPost : BaseDataSheetHandle
 {
     public string detailsKey;

@@ -4,7 +4,6 @@ using UnityEngine;
 /// Transaction pool row: one "min-max" amount range per trading post, in trading post order.
 /// </summary>
 [System.Serializable]
-[CreateAssetMenu(menuName = "Real Farm Sim/DataTransactionPool", fileName = "New DataTransactionPool")]
 public class DataTransactionPool : BaseDataSheetHandle
 {
     public string[] transactionAmounts;
