@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) => LogException(exception);
 		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
 	}

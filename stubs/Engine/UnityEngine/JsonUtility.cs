@@ -43,11 +43,6 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			return JsonConvert.DeserializeObject(json, type, s_Settings);
 		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json)) return;
-			JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
-		}
 
 		// An asset file: a field holding ScriptableObjects (or a list of them) is given as nested objects, each a
 		// sub-asset made with CreateInstance; "$type" names the class where the field's type is abstract, "name" sets
