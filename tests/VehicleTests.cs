@@ -246,9 +246,12 @@ public class VehicleTests
         Assert.NotNull(loader);
         Assert.True(tractor.PlayerVehicleData.hasFrontLoader);
 
-        // In control of the loader (nothing reads the advertised VehicleToggleFrontloader, so it is
-        // set here), the stick lifts the arm 45 degrees a second and the vehicle keeps the pose.
-        tractor.vehicleMovement.isControllingFrontloader = true;
+        // The advertised toggle hands the stick to the loader, which lifts the arm 45 degrees a
+        // second; the vehicle keeps the pose.
+        Input.SetButton("VehicleToggleFrontloader", true);
+        Boot.Frames(1);
+        Input.SetButton("VehicleToggleFrontloader", false);
+        Assert.True(tractor.vehicleMovement.isControllingFrontloader);
         Input.SetAxis("VehicleFrontLoaderY", 1f);
         Boot.Frames(30);
         Input.SetAxis("VehicleFrontLoaderY", 0f);

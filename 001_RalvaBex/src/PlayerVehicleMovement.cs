@@ -540,6 +540,10 @@ public class PlayerVehicleMovement : MonoBehaviour
 		{
 			return;
 		}
+		if (this.PlayerInput.GetButtonDown("VehicleToggleFrontloader"))
+		{
+			this.isControllingFrontloader = !this.isControllingFrontloader;
+		}
 		if (this.isControllingFrontloader)
 		{
 			float axis = this.PlayerInput.GetAxis("VehicleFrontLoaderX");
