@@ -79,6 +79,7 @@ public class EquipmentJobTests
         }
         Manager<PlayerGroupManager>();
         Child<MapManager>();
+        Child<GameWorldManager>();
 
         EquipmentSpawnPointManager spawnPoints = Child<EquipmentSpawnPointManager>();
         spawnPoints.shopSpawnPoints = Child<EquipmentSpawnPointHolder>("Shop yard");
@@ -89,10 +90,13 @@ public class EquipmentJobTests
         PlayerGroup player = Child<PlayerGroup>("Player");
         player.playerMovement = Child<PlayerMovement>("Body", player.gameObject);
         player.playerMovement.gameObject.AddComponent<CharacterController>();
+        player.playerInputHandler = player.playerMovement.gameObject.AddComponent<PlayerInputHandler>();
         player.playerStamina = Child<PlayerStamina>("Stamina", player.gameObject);
         player.currentCamera = Child<Camera>("Camera", player.gameObject);
         player.playerCamera = Child<PlayerCamera>("Head", player.playerMovement.gameObject);
-        Child<POIStamina>("Bed").transform.position = new Vector3(10f, 0f, 10f);
+        POIStamina bed = Child<POIStamina>("Bed");
+        bed.transform.position = new Vector3(10f, 0f, 10f);
+        bed.interactableObject = Child<InteractableObject>("Interact", bed.gameObject);
 
         if (jobs)
         {
@@ -210,15 +214,14 @@ public class EquipmentJobTests
     }
 
     [Fact]
-    public void BuyRentAndSellEquipment()
+    public void RentAndSellEquipment()
     {
         StringWriter log = Level();
         VehiclePrefab("VEH_Tractor_S");
         VehiclePrefab("VEH_Tractor_L");
         int start = Money;
 
-        // Bought as the shop does: paid, then made at a free spot of the yard.
-        PlayerEconomyManager.Instance.PerformPurchase(45000, PlayerTransactionType.NewEquipment);
+        // A tractor the player owns, with a front loader, at a free spot of the yard; one rented.
         PlayerVehicle bought = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
         PlayerVehicle rented = EquipmentManager.Instance.RentVehicle("VEH_Tractor_L", ShopSpot, false);
         Boot.Frames(2);
@@ -226,7 +229,7 @@ public class EquipmentJobTests
         Assert.True(bought.PlayerVehicleData.hasFrontLoader);
         Assert.Equal(200, bought.PlayerVehicleData.currentFuel);
         Assert.True(rented.PlayerVehicleData.isRented);
-        Assert.Equal(start - 45000 - 300, Money);
+        Assert.Equal(start - 300, Money);
         Assert.Equal(2, EquipmentManager.Instance.GetPlayerOwnedVehicles().Count);
         Assert.Same(bought, EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
 
@@ -234,7 +237,7 @@ public class EquipmentJobTests
         Run("Time_SkipHours 2");
         Assert.Equal(-3 * 300, Paid(PlayerTransactionType.EquipmentRent));
         Assert.Equal(-2 * DataSheet.VehicleModel.GetMaintenanceCost("VEH_Tractor_S", 2f), Paid(PlayerTransactionType.EquipmentMaintenance));
-        start = Money + 45000 + 300;
+        start = Money + 300;
 
         // A new vehicle sells at the first depreciation band; rented ones go back for nothing.
         int price = EquipmentManager.Instance.GetEquipmentSellPrice(bought);
@@ -246,7 +249,7 @@ public class EquipmentJobTests
         Assert.False(EquipmentManager.Instance.SellEquipment(bought));
         bought.PlayerVehicleData.isInUseByWorker = false;
         Assert.True(EquipmentManager.Instance.SellEquipment(bought));
-        Assert.Equal(start - 45000 - 300 + price, Money);
+        Assert.Equal(start - 300 + price, Money);
         Assert.Null(EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
         Assert.Single(EquipmentManager.Instance.GetCellData());
 
@@ -258,13 +261,126 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at EquipmentManager", log.ToString());
     }
 
+    /// <summary>
+    /// Fills a view as its prefab holds it: each empty serialized widget field (texts, images,
+    /// buttons, replacers, containers) gets a child of that type, filled the same way.
+    /// </summary>
+    private static T Widgets<T>(T view) where T : Component
+    {
+        for (System.Type type = view.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                System.Type widget = field.FieldType;
+                if (field.GetValue(view) == null && (typeof(Graphic).IsAssignableFrom(widget) || typeof(Selectable).IsAssignableFrom(widget) || widget == typeof(Transform) || widget == typeof(GameObject) || widget.Name.StartsWith("Replacer")))
+                {
+                    Component part = Part(view, widget == typeof(GameObject) ? typeof(Transform) : widget, field.Name);
+                    field.SetValue(view, widget == typeof(GameObject) ? part.gameObject : part);
+                }
+            }
+        }
+        return view;
+    }
+
+    private static Component Part(Component view, System.Type widget, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.SetActive(false);
+        child.transform.SetParent(view.transform, false);
+        Component part = widget == typeof(Transform) ? child.transform : Widgets(child.AddComponent(widget));
+        child.SetActive(true);
+        return part;
+    }
+
+    private static T Part<T>(Component view, string name = null) where T : Component
+    {
+        return (T)Part(view, typeof(T), name ?? typeof(T).Name);
+    }
+
+    /// <summary>
+    /// Job 15 in the game scene: at the equipment shop the player picks the first category and its
+    /// first item, a paint that costs extra and the first engine upgrade, and buys it.
+    /// </summary>
+    [Fact]
+    public void ShopSellsATractorWithItsPaintAndEngineUpgrade()
+    {
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        VehiclePrefab("VEH_Tractor_S");
+        GameObject yard = new GameObject("Shop yard");
+        yard.SetActive(false);
+        Part<EquipmentSpawnPoint>(yard.transform).gameObject.AddComponent<BoxCollider>();
+        EquipmentSpawnPointManager.Instance.shopSpawnPoints = yard.AddComponent<EquipmentSpawnPointHolder>();
+        yard.SetActive(true);
+
+        // The shop's tab in the options menu: categories, their items and an item's upgrade view.
+        GameObject views = new GameObject("Shop views");
+        views.SetActive(false);
+        ShopItemUpgradeViewController upgrade = Part<ShopItemUpgradeViewController>(views.transform);
+        UpgradeSelectOptions colors = Part<UpgradeSelectOptions>(upgrade);
+        SceneBuilders.Set(colors, "colorOptionPrefab", Widgets(SceneBuilders.Prefab<ColorOption>()));
+        UpgradeSelectTab engine = Part<UpgradeSelectTab>(upgrade, "Engine");
+        SceneBuilders.Set(upgrade, "colorOptions", colors);
+        SceneBuilders.Set(upgrade, "engine", engine);
+        SceneBuilders.Set(upgrade, "frontloader", Part<UpgradeSelectTab>(upgrade, "Front loader"));
+        ShopCategoryItemsViewController items = Part<ShopCategoryItemsViewController>(views.transform);
+        ShopCategoryItemsGridViewHandler itemGrid = SceneBuilders.Set(Part<ShopCategoryItemsGridViewHandler>(items), "vehicleCapabilities", new System.Collections.Generic.List<VehicleCapabilityImage>());
+        SceneBuilders.Set(itemGrid, "cellPrefab", Widgets(SceneBuilders.Prefab<ShopCategoryItemsGridViewCell>()));
+        SceneBuilders.Set(items, "shopCategoryItemsViewHandler", itemGrid);
+        SceneBuilders.Set(items, "shopUpgradeViewController", upgrade);
+        SceneBuilders.Set(items, "legend", SceneBuilders.Set(Part<LegendButtonController>(items), "legendButtonPrefab", SceneBuilders.Prefab<LegendButton>()));
+        ShopCategoriesViewController categories = Part<ShopCategoriesViewController>(views.transform);
+        ShopCategoriesGridViewHandler categoryGrid = Part<ShopCategoriesGridViewHandler>(categories);
+        SceneBuilders.Set(categoryGrid, "cellPrefab", Widgets(SceneBuilders.Prefab<ShopCategoriesGridViewCell>()));
+        SceneBuilders.Set(categories, "shopCategoryViewHandler", categoryGrid);
+        SceneBuilders.Set(categories, "shopItemViewController", items);
+        foreach (Component view in new Component[] { upgrade, items, categories })
+        {
+            view.gameObject.SetActive(false);
+            view.transform.SetParent(null, false);
+        }
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
+        System.Type tabType = typeof(IngameOptionsNavigationController).GetNestedType("TabView", System.Reflection.BindingFlags.NonPublic);
+        object tab = System.Activator.CreateInstance(tabType);
+        tabType.GetField("tabIdentifier").SetValue(tab, "menu_button_shop");
+        tabType.GetField("viewController").SetValue(tab, categories);
+        ((System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options)).Add(tab);
+
+        GameObject shopObject = new GameObject("Shop");
+        shopObject.SetActive(false);
+        POIShop shop = SceneBuilders.Set(shopObject.AddComponent<POIShop>(), "shopCategory", "Equipment");
+        shop.interactableObject = shopObject.AddComponent<InteractableObject>();
+        shopObject.SetActive(true);
+        Boot.Frames(2);
+        int start = Money;
+
+        Boot.Interact(shop.interactableObject);
+        Assert.True(Boot.Frames(120, () => options.TopViewController == categories && !options.IsInTransition));
+        Press("UISubmit");
+        Assert.True(Boot.Frames(120, () => options.TopViewController == items && !options.IsInTransition));
+        Press("UISubmit");
+        Assert.True(Boot.Frames(120, () => options.TopViewController == upgrade && !options.IsInTransition));
+        colors.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
+        ((Button)typeof(OptionsPicker<PriceOption>).GetField("rightButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine)).onClick.Invoke();
+        upgrade.buyButton.onClick.Invoke();
+        Boot.Frames(2);
+
+        PlayerVehicle bought = EquipmentManager.Instance.GetPlayerOwnedVehicles().Single();
+        Assert.Equal("VEH_Tractor_S", bought.typeIdentifier);
+        Assert.Equal(start - 45000 - 1000 - 2000, Money);
+        Assert.Equal(DataSheet.VehicleModel.GetById("VEH_Tractor_S").GetPossibleColors()[1], bought.GetPaintColor());
+        Assert.Equal(150, bought.PlayerVehicleData.additionalHP);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
     [Fact]
     public void StaminaRunsOutAndTheSleepFillsItAgain()
     {
         StringWriter log = Level();
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         PlayerStamina stamina = player.playerStamina;
-        System.DateTime before = TimeManager.Instance.DateTime;
 
         // Paused (a tutorial): no depletion.
         stamina.PauseStaminaDepletion();
@@ -278,17 +394,20 @@ public class EquipmentJobTests
         Boot.Frames(450);
         Assert.InRange(stamina.GetCurrentStaminaPercentage(), 0.45f, 0.55f);
 
-        // Empty: the player passes out and wakes at the bed, the clock on by the sleep time.
+        // Empty: the player passes out and wakes at the bed.
         Assert.True(Boot.Frames(600, () => stamina.GetCurrentStaminaPercentage() < 0.01f));
         Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
         Time.timeScale = 1f;
         Assert.Equal(new Vector3(10f, 0f, 10f), player.playerMovement.transform.position);
-        Assert.True((TimeManager.Instance.DateTime - before).TotalHours >= stamina.fullRecoverSleepTime);
 
-        // A sleep at the bed (after its popup) fills it too.
+        // Walking to the bed and confirming its popup: a sleep fills it, the clock on by the sleep time.
         player.PlayerData.currentStaminaAmount = 100f;
-        stamina.SetSleeping(true, false);
+        System.DateTime before = TimeManager.Instance.DateTime;
+        Boot.Interact(Object.FindObjectOfType<POIStamina>().interactableObject);
+        Assert.True(TSPopup.IsShowingPopup());
+        popups.ButtonPressed(0);
         Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
+        Assert.InRange((TimeManager.Instance.DateTime - before).TotalHours, stamina.fullRecoverSleepTime, stamina.fullRecoverSleepTime + 0.5);
         Assert.DoesNotContain("at PlayerStamina", log.ToString());
     }
 
@@ -382,7 +501,7 @@ public class EquipmentJobTests
         Assert.Contains(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
 
         // Getting in: on to the field.
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Assert.True(Boot.Frames(10, () => Step(job) == "job_step_goto_field"));
         Assert.DoesNotContain("at JHS", log.ToString());
     }
@@ -405,16 +524,17 @@ public class EquipmentJobTests
         JobBoardHandler board = boardObject.AddComponent<JobBoardHandler>();
         SceneBuilders.Set(board, "jobCollection", JobsManager.Instance.jobDesignCollection);
         SceneBuilders.Set(board, "farmGroup", farm);
-        SceneBuilders.Set(board, "jobBoardInteractableObj", Child<InteractableObject>("Interact", boardObject));
+        InteractableObject interactable = Child<InteractableObject>("Interact", boardObject);
+        SceneBuilders.Set(board, "jobBoardInteractableObj", interactable);
         SceneBuilders.Set(board, "mapMarker", Child<MapMarker>("Marker", boardObject));
         boardObject.SetActive(true);
-        Boot.Frames(2);
+        TSNavigationController navigation = Gui(out CareerJobPopupViewController popup);
 
-        // The board offers the owner's field jobs; accepting one spawns its equipment on the farm
-        // and sends the player to the field.
-        JobBoardViewData offers = board.GetJobsBoardViewData();
-        Assert.NotEmpty(offers.jobs);
-        board.AcceptAvailableJob(0);
+        // At the board its view lists the owner's field jobs; accepting the first spawns its
+        // equipment on the farm and sends the player to the field.
+        Boot.Interact(interactable);
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController is JobsBoardViewController && !navigation.IsInTransition));
+        Press("UISubmit");
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
         Assert.NotNull(job);
         Assert.Equal("job_step_goto_field", Step(job));
@@ -435,16 +555,57 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at JHS", log.ToString());
     }
 
+    private static void Press(string action)
+    {
+        ReInput.players.GetPlayer(0).SetButton(action, true);
+        Boot.Frames(1);
+        ReInput.players.GetPlayer(0).SetButton(action, false);
+        Boot.Frames(1);
+    }
+
     /// <summary>
     /// Confirms the career popup with the submit action once it shows.
     /// </summary>
     private static void PressOk(TSNavigationController navigation, CareerJobPopupViewController popup)
     {
         Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup && !navigation.IsInTransition));
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
-        Boot.Frames(1);
+        Press("UISubmit");
+    }
+
+    /// <summary>
+    /// The in-game GUI as far as jobs need it: the root navigation, the career popup, the job
+    /// board's view, the interaction prompt, the fader and a closed options menu.
+    /// </summary>
+    internal static TSNavigationController Gui(out CareerJobPopupViewController popup)
+    {
+        GameObject guiObject = new GameObject("GUI");
+        guiObject.SetActive(false);
+        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
+        TSNavigationController navigation = Child<TSNavigationController>("Root navigation", guiObject);
+        SceneBuilders.Set(navigation, "rootViewController", Child<RootViewController>("Root view", guiObject));
+        popup = Child<CareerJobPopupViewController>("Career popup", guiObject);
+        popup.gameObject.SetActive(false);
+        SceneBuilders.Set(popup, "okButton", Child<Button>("OK", popup.gameObject));
+        SceneBuilders.Set(popup, "titleText", Child<TextMeshProUGUI>("Title", popup.gameObject));
+        SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
+        JobsBoardViewController board = Child<JobsBoardViewController>("Job board", guiObject);
+        board.gameObject.SetActive(false);
+        JobsBoardTableView table = Child<JobsBoardTableView>("Table", board.gameObject);
+        SceneBuilders.Set(table, "scroller", Child<EnhancedUI.EnhancedScroller.EnhancedScroller>("Scroller", table.gameObject));
+        SceneBuilders.Set(table, "cellPrefab", SceneBuilders.Prefab<JobsBoardTableCell>());
+        SceneBuilders.Set(board, "tableView", table);
+        InteractableNotificationViewController prompt = Child<InteractableNotificationViewController>("Prompt", guiObject);
+        prompt.gameObject.SetActive(false);
+        SceneBuilders.Set(prompt, "legendButton", Child<LegendButton>("Legend", prompt.gameObject));
+        SceneBuilders.Set(gui, "interactableNotificationViewController", prompt);
+        SceneBuilders.Set(gui, "optionsNavController", Child<IngameOptionsNavigationController>("Options", popup.gameObject));
+        SceneBuilders.Set(gui, "faderView", guiObject.AddComponent<FaderView>());
+        SceneBuilders.Set(gui, "rootNavController", navigation);
+        SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
+        SceneBuilders.Set(gui, "jobsBoardViewController", board);
+        guiObject.SetActive(true);
+        Boot.Frames(2);
+        return navigation;
     }
 
     [Fact]
@@ -454,21 +615,7 @@ public class EquipmentJobTests
         VehiclePrefab("VEH_Tractor_S");
         AttachmentPrefab("ATT_Cultivator");
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
-        // The in-game GUI as far as the career needs it: the root navigation and the career popup.
-        GameObject guiObject = new GameObject("GUI");
-        guiObject.SetActive(false);
-        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
-        TSNavigationController navigation = Child<TSNavigationController>("Root navigation", guiObject);
-        SceneBuilders.Set(navigation, "rootViewController", Child<RootViewController>("Root view", guiObject));
-        CareerJobPopupViewController popup = Child<CareerJobPopupViewController>("Career popup", guiObject);
-        popup.gameObject.SetActive(false);
-        SceneBuilders.Set(popup, "okButton", Child<Button>("OK", popup.gameObject));
-        SceneBuilders.Set(popup, "titleText", Child<TextMeshProUGUI>("Title", popup.gameObject));
-        SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
-        SceneBuilders.Set(gui, "rootNavController", navigation);
-        SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
-        guiObject.SetActive(true);
-        Boot.Frames(2);
+        TSNavigationController navigation = Gui(out CareerJobPopupViewController popup);
 
         // Farm_1 is the career's farm, the job cannot be cancelled, and mission 1 is announced.
         JobsManager.Instance.StartCareerJob();

@@ -251,18 +251,12 @@ public class FaultTests
         settingsObject.SetActive(false);
         SceneBuilders.Set(settingsObject.AddComponent<SettingManager>(), "sceneInitializer", settingsObject.AddComponent<SceneInitializer>());
         settingsObject.SetActive(true);
-        GameObject guiObject = new GameObject("GUI");
-        guiObject.SetActive(false);
-        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
-        FENRIREX.TSNavigationController navigation = guiObject.AddComponent<FENRIREX.TSNavigationController>();
-        SceneBuilders.Set(navigation, "rootViewController", new GameObject("Root view").AddComponent<RootViewController>());
+        FENRIREX.TSNavigationController navigation = EquipmentJobTests.Gui(out _);
         GameObject viewObject = new GameObject("Field information");
         viewObject.SetActive(false);
         FieldInformationViewController view = viewObject.AddComponent<FieldInformationViewController>();
-        SceneBuilders.Set(gui, "rootNavController", navigation);
-        SceneBuilders.Set(gui, "fieldInformationViewController", view);
+        SceneBuilders.Set(InGameGUIManager.Instance, "fieldInformationViewController", view);
         FENRIREX.TSPopupViewHandler popups = Object.FindObjectOfType<FENRIREX.TSPopupViewHandler>();
-        guiObject.SetActive(true);
         Boot.Frames(30);
 
         FarmField field = FarmlandManager.Instance.FarmFields[0];
@@ -398,7 +392,7 @@ public class FaultTests
         JobsManager.Instance.AddCurrentJob(job);
         Boot.Frames(2);
         PlayerVehicle tractor = EquipmentManager.Instance.GetVehicleByGuid(job.spawnedVehicleGUID);
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Boot.Frames(60);
         Assert.True(JobsManager.Instance.IsCurrentJobActive);
         Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
@@ -463,7 +457,7 @@ public class FaultTests
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(80f, 0f, 75f), Quaternion.identity, true, false, true);
         tractor.backAttachmentController = tractor.gameObject.AddComponent<PlayerVehicleAttachmentController>();
         tractor.backAttachmentController.SetConnectedAttachment(plough);
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Boot.Frames(30);
         Assert.True(FarmWorkersManager.Instance.CanHireWorkerForCurrentField());
 

@@ -40,10 +40,27 @@ public static class Boot
     /// </summary>
     public static StringWriter Log()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new LockedWriter();
         Console.SetOut(log);
         Console.SetError(log);
         return log;
+    }
+
+    /// <summary>
+    /// The player's body walks into the interactable's trigger (the engine's trigger call, standing in
+    /// for physics), then its action (GMInteract unless it names another) is pressed and released on
+    /// the primary player.
+    /// </summary>
+    public static void Interact(InteractableObject interactable)
+    {
+        PlayerInputHandler body = PlayerGroupManager.PlayerGroup.playerInputHandler;
+        Collider trigger = interactable.GetComponent<Collider>() ?? interactable.gameObject.AddComponent<BoxCollider>();
+        typeof(PlayerInputHandler).GetMethod("OnTriggerEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(body, new object[] { trigger });
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton(interactable.actionKey, true);
+        Frames(1);
+        input.SetButton(interactable.actionKey, false);
+        Frames(1);
     }
 
     /// <summary>
@@ -71,4 +88,15 @@ public static class Boot
         }
         return until == null;
     }
+}
+
+/// <summary>
+/// A log that the save threads may write while a test reads it.
+/// </summary>
+public class LockedWriter : StringWriter
+{
+    public override void Write(char value) { lock (this) base.Write(value); }
+    public override void Write(string value) { lock (this) base.Write(value); }
+    public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+    public override string ToString() { lock (this) return base.ToString(); }
 }

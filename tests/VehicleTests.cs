@@ -91,7 +91,7 @@ public class VehicleTests
         PlayerVehicle tractor = Tractor(out StringWriter log);
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         PlayerVehicleData data = tractor.PlayerVehicleData;
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Assert.Same(tractor, player.vehicle);
         Assert.False(tractor.InteractableObject.gameObject.activeSelf);
 
@@ -152,7 +152,7 @@ public class VehicleTests
     {
         PlayerVehicle tractor = Tractor(out StringWriter log);
         tractor.PlayerVehicleData.currentFuel = 150f;
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         POIFuelStationVehicle station = Point<POIFuelStationVehicle>(tractor);
         station.refuelingSpeed = 30;
         station.fuelCostPerLiter = 2;
@@ -185,13 +185,13 @@ public class VehicleTests
         tank.SetupFarmData(farm);
 
         // The can is filled at the farm tank, and the empty tractor's prompt turns to refuelling.
-        tank.interactableObject.InteractingEvent();
+        Boot.Interact(tank.interactableObject);
         Assert.Equal(20f, player.Fuel);
         Assert.Equal(480f, farm.Fuel);
         Boot.Frames(1);
         Assert.Equal("action_fillfueltank_vehicle", tractor.InteractableObject.descriptionKey);
         // Interacting pours the whole can in instead of getting in.
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Assert.Null(PlayerGroupManager.PlayerGroup.vehicle);
         Assert.Equal(20f, tractor.PlayerVehicleData.currentFuel);
         Assert.Equal(0f, player.Fuel);
@@ -215,7 +215,7 @@ public class VehicleTests
         connector.tag = "Physical Attachment";
         PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Trigger(hitch, plough.Connector.GetComponent<Collider>());
         Boot.Frames(2);
 
@@ -239,7 +239,7 @@ public class VehicleTests
     public void FrontLoaderIsMountedMovedAndRemoved()
     {
         PlayerVehicle tractor = Tractor(out StringWriter log);
-        tractor.InteractableObject.InteractingEvent();
+        Boot.Interact(tractor.InteractableObject);
         Run("AttachFrontloader true");
         Boot.Frames(2);
         FrontLoaderController loader = tractor.frontLoaderController;
@@ -283,7 +283,7 @@ public class VehicleTests
 
         // Driven into the wash, which asks first.
         onField.transform.position = new Vector3(20f, 0f, 40f);
-        onField.InteractableObject.InteractingEvent();
+        Boot.Interact(onField.InteractableObject);
         POIVehiclewash wash = Point<POIVehiclewash>();
         wash.interactableObject.InteractingEventVehicle();
         Assert.True(TSPopup.IsShowingPopup());
