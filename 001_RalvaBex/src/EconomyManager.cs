@@ -198,8 +198,9 @@ public class EconomyManager : SingleSceneSingleton<EconomyManager>
 
             for (int j = 0; j < DataSheet.ProductModel.data.Count; j++)
             {
-                // A copy per post, so the sheet's row is not reduced again on each post and each load.
-            DataProduct product = Instantiate(DataSheet.ProductModel.data[j]);
+                // A copy per post, so the sheet's row is not reduced again on each post and each
+                // load.
+                DataProduct product = Instantiate(DataSheet.ProductModel.data[j]);
                 // Check if product is available at trading post.
                 bool isAvailable = DataSheet.SellLocationModel.IsProductAvailableAtTradingPost(product.identifier, currentPost.identifier);
 

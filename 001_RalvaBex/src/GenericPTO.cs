@@ -1,5 +1,5 @@
 /// <summary>
-/// Power take-off helpers; VehicleAttachment imports it with using static and uses none of it.
+/// Power take-off helpers, imported by VehicleAttachment with using static.
 /// </summary>
 public static class GenericPTO
 {

@@ -11,7 +11,19 @@ public enum ZoneType:int
     Mine,
     Tractor,
     Cowshed,
-    Credits, WithdrawWater, WithdrawSlurry, WithdrawSilo, WithdrawSeed, WithdrawPesticide, WithdrawManure, WithdrawFood, WithdrawFertilizer, DepositTradingPost, DepositSilo, DepositAnimalPenWater, DepositAnimalPenFood
+    Credits,
+    WithdrawWater,
+    WithdrawSlurry,
+    WithdrawSilo,
+    WithdrawSeed,
+    WithdrawPesticide,
+    WithdrawManure,
+    WithdrawFood,
+    WithdrawFertilizer,
+    DepositTradingPost,
+    DepositSilo,
+    DepositAnimalPenWater,
+    DepositAnimalPenFood
 }
 
 public class InteractableZone : MonoBehaviour

@@ -17,7 +17,6 @@ public enum SaveGameDataTypes
     JobsManagerData = 10,
     MoveableObjectData = 11,
     AchievementData = 12,
-    // Saved by the managers that are not in the first commit.
     PlayerData = 13,
     EquipmentData = 14,
     FarmFieldData = 15,

@@ -4,20 +4,16 @@ using UnityEngine;
 /// The shop's categories grid; submit on the highlighted category sends "Category Selected" with
 /// the category's identifier.
 /// </summary>
-public class ShopCategoriesGridViewHandler : SelectableGridViewHandler<ShopCategoriesGridViewCell, DataShopCategories>
-{
+public class ShopCategoriesGridViewHandler : SelectableGridViewHandler<ShopCategoriesGridViewCell, DataShopCategories> {
     public const string MESSAGE_CATEGORY_SELECTED = "Category Selected";
 
-    private void Update()
-    {
+    private void Update() {
         // A submit meant for a popup must not also open a category.
-        if (TSPopup.IsShowingPopup())
-        {
+        if (TSPopup.IsShowingPopup()) {
             return;
         }
 
-        if (player.GetButtonDown("UISubmit") && GetSelectedCell() != null)
-        {
+        if (player.GetButtonDown("UISubmit") && GetSelectedCell() != null) {
             TriggerOnSendMessage(MESSAGE_CATEGORY_SELECTED, GetSelectedCell().data.identifier);
         }
     }

@@ -31,7 +31,7 @@ public static class TSNetwork
     }
 
     /// <summary>
-    /// This machine has no outside network, so the lookup reports no address (an empty string).
+    /// Reports no remote address: the callback gets an empty string.
     /// </summary>
     public static void GetRemoteIPAddress(Action<string> callback, bool forceRefresh)
     {

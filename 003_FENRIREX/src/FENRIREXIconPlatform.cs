@@ -42,8 +42,8 @@ namespace FENRIREX
 
         public static FENRIREXIconPlatformTypes GetCurrentRuntimePlatform(RuntimePlatform platform)
         {
-            // Console sets are picked from the controller in use (PCControllerHandler); every
-            // platform this build runs on starts with the keyboard set.
+            // Every platform starts with the keyboard set; PCControllerHandler switches to the
+            // set of the controller in use.
             return FENRIREXIconPlatformTypes.PC;
         }
 
