@@ -148,6 +148,45 @@ public class MenuTests
     }
 
     /// <summary>
+    /// Job 6 from the menu: the game quit to the menu (which saves it) goes on from its slot with its money.
+    /// </summary>
+    [Fact]
+    public void SavedGameIsContinuedFromItsSlot()
+    {
+        Assert.True(Boot.Scene("GameScene", 3000, GameStarted));
+        Shown<HUDViewController>();
+        Assert.True(CommandHandlers.Execute("AddMoney 12345"));
+        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
+        Input("UIMenu");
+        Press(Shown<PauseMenuViewController>(), "MainMenu");
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
+        Press(Shown<MainMenuViewController>(), "Play");
+        Press(Shown<SelectGameSlotViewController>(), 0, 2);
+        Assert.True(Until(GameStarted));
+        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
+    }
+
+    /// <summary>
+    /// Job 7 in the slot view: a filled slot's delete legend asks first, and OK deletes the slot.
+    /// </summary>
+    [Fact]
+    public void DeleteLegendDeletesAFilledSlotAfterItsQuestion()
+    {
+        Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
+        CommandHandlers.Execute("CreateEmptySaveSlotFile");
+        Assert.True(Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
+        Press(Shown<MainMenuViewController>(), "Play");
+        SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
+        Press(slots, 0, 1);
+        Input("UIDelete");
+        Assert.True(TSPopup.IsShowingPopup());
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
+        Assert.True(Until(() => SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")));
+        Assert.Equal(TSLocalization.GetTranslation("common_newgame"), slots.transform.Find(slots.name + " 0").GetComponentInChildren<TextMeshProUGUI>().text);
+    }
+
+    /// <summary>
     /// The menu action pauses and resumes; the pause menu saves, and quits to the menu after a save;
     /// the main menu quits the program.
     /// </summary>

@@ -75,7 +75,7 @@ public class SelectGameSlotViewController : FENRIREX.TSViewController
 
     private int currentSelectedSaveSlotnumber = 0;
 
-    private ButtonLegendSettings deleteButtonLegendSettings;
+    private ButtonLegendSettings deleteButtonLegendSettings = new ButtonLegendSettings(0, RFSInput.ActiontoIconTable[InputAction.UIDelete], true, true, true, true);
 
     [Serializable]
     public struct TextListNode
