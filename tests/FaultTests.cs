@@ -405,15 +405,18 @@ public class FaultTests
     }
 
     /// <summary>
-    /// A harvest job puts the owner's field into growth without a new sowing; the field's saved
-    /// cycle state says so, so a load resumes growth.
+    /// A harvest job puts the owner's field into growth with its crop sown; the field's saved cycle
+    /// state says so, so a load resumes growth.
     /// </summary>
     [Fact]
     public void FieldPutIntoGrowthRecordsItsCycleState()
     {
         JobLevel();
         Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Harvesting), ("cropType", FieldCropType.Wheat)));
-        Assert.Equal(FarmFieldCycleStatesTypes.Growth, FarmlandManager.Instance.FarmFields[0].fieldData.cycleStateType);
+        FarmField field = FarmlandManager.Instance.FarmFields[0];
+        Assert.Equal(FarmFieldCycleStatesTypes.Growth, field.fieldData.cycleStateType);
+        Assert.Equal(FieldCropType.Wheat, field.fieldData.cycleCropType);
+        Assert.Equal(FarmLandCropState.Sown, field.fieldData.cycleCropState);
     }
 
     /// <summary>

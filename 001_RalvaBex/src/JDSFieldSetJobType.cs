@@ -87,7 +87,7 @@ public class JDSFieldSetJobType : JobStepDesignData
 					}
 				// The field is moved straight to a harvestable crop. SetupFieldState instead sows
 				// the crop through the full reset chain.
-				jobContainerData.TargetField.SetFieldCycleState(FarmFieldCycleStatesTypes.Growth, cropType, FieldCropGrowthStage.Harvestable, false);
+				jobContainerData.TargetField.SetFieldCycleState(FarmFieldCycleStatesTypes.Growth, cropType, FieldCropGrowthStage.Harvestable, true);
 				jobContainerData.selectedCropType = cropType;
 				break;
 
