@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -417,6 +418,83 @@ public class FaultTests
         Assert.Equal(FarmFieldCycleStatesTypes.Growth, field.fieldData.cycleStateType);
         Assert.Equal(FieldCropType.Wheat, field.fieldData.cycleCropType);
         Assert.Equal(FarmLandCropState.Sown, field.fieldData.cycleCropState);
+    }
+
+    private static T Part<T>(Component owner, string name, Vector3 position = default) where T : Component
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(owner.transform, false);
+        part.transform.localPosition = position;
+        return part.AddComponent<T>();
+    }
+
+    private static void Press(string action)
+    {
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
+        Boot.Frames(60);
+    }
+
+    /// <summary>
+    /// Jobs 24 and 25: the plough's work action lowers the three-point lifter it is hitched to, and
+    /// raises it again. The lifter's 1 m arm is level at 0.5 m, so the heights 1 and 0 are 30 degrees
+    /// up and down.
+    /// </summary>
+    [Fact]
+    public void PloughActionLowersAndRaisesItsThreePointHitch()
+    {
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        PlayerVehicle tractorPrefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
+        PhysicalHitch hitch = Part<BoxCollider>(tractorPrefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
+        hitch.hitchType = HitchType.ThreePoint;
+        SceneBuilders.Set(hitch, "Rigidbody", tractorPrefab.vehicleRB);
+        SceneBuilders.Set(hitch, "JointTemplate", Part<FixedJoint>(tractorPrefab, "Joint template"));
+        ThreePointHitchController lifter = hitch.gameObject.AddComponent<ThreePointHitchController>();
+        lifter.Name = "Lifter";
+        lifter.Base = tractorPrefab.transform;
+        lifter.ArmJoint = Part<HingeJoint>(tractorPrefab, "Arm", new Vector3(0f, 0.5f, -2f));
+        lifter.LinkJoint = Part<HingeJoint>(tractorPrefab, "Link", new Vector3(0f, 0.5f, -3f));
+        lifter.Animator = Part<Animator>(tractorPrefab, "Lifter animator");
+        lifter.HeightTiltCurve = new AnimationCurve();
+        lifter.DegreesPerSecond = 90f;
+        SceneBuilders.Set(hitch, "ThreePointHitchController", lifter);
+        tractorPrefab.backAttachmentController = tractorPrefab.gameObject.AddComponent<PlayerVehicleAttachmentController>();
+        SceneBuilders.Set(tractorPrefab.backAttachmentController, "attachmentDirection", AttachementDirectionType.Back);
+        SceneBuilders.Set(tractorPrefab.backAttachmentController, "hitches", new List<PhysicalHitch> { hitch });
+
+        VehicleAttachment ploughPrefab = EquipmentJobTests.AttachmentPrefab("ATT_Plow");
+        AttachmentConnector connector = Part<BoxCollider>(ploughPrefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
+        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePoint);
+        connector.owner = ploughPrefab;
+        connector.tag = "Physical Attachment";
+        SceneBuilders.Set(ploughPrefab, "hitchPostLinkHeight", 1f);
+        DualStateAttachmentAction lowering = ploughPrefab.gameObject.AddComponent<DualStateAttachmentAction>();
+        lowering.IdleHitchHeight = 1f;
+        lowering.ActiveHitchHeight = 0f;
+        lowering.extraObjects = new GameObject[0];
+        SceneBuilders.Set(lowering, "extraParticleEmitters", new ParticleSystem[0]);
+        SceneBuilders.Set(ploughPrefab, "actions", new BaseVehicleAttachmentAction[] { lowering });
+
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, false);
+        hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
+        VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
+        HingeJoint arm = tractor.GetComponentInChildren<ThreePointHitchController>().ArmJoint;
+        tractor.InteractableObject.InteractingEvent();
+        // The hitch's trigger meets the plough's connector, as the engine's physics would report it.
+        typeof(PhysicalHitch).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(hitch, new object[] { plough.Connector.GetComponent<Collider>() });
+        Boot.Frames(2);
+        Press("VehicleHitchBack");
+        Assert.Equal(HitchStatus.Linked, hitch.Status);
+
+        Press("VehicleHitchBack_A0");
+        Assert.Equal(-30f, arm.limits.min, 1);
+        Press("VehicleHitchBack_A0");
+        Assert.Equal(30f, arm.limits.min, 1);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>

@@ -6,7 +6,8 @@ public enum HitchType
 	None,
 	TowBar,
 	ThreePoint,
+	ThreePointHitchCategory1 = ThreePoint,
 	ThreePointSmall,
 	ThreePointHarvester,
-	FrontLoader, ThreePointHitchCategory1
+	FrontLoader
 }
