@@ -66,6 +66,33 @@ public class SettingsTests
         }
     }
 
+    /// <summary>
+    /// The settings view's volume slider: from the stored 100, one step down (its left button) and
+    /// Apply give a master volume of 95.
+    /// </summary>
+    [Fact]
+    public void OneStepDownOnTheMasterVolumeSliderIsApplied()
+    {
+        Start();
+        List<GameSettingObject> values = null;
+        GameSettingsManager.Instance.RequestSettings(v => values = v);
+        Assert.True(Boot.Frames(60, () => values != null));
+        DataGameOption row = DataSheet.GameOptionModel.GetById("OP_audio_master_volume");
+        SettingsCellData cell = null;
+        cell = new SettingsCellData(0, row, values.Find(s => s.identifier == row.identifier).currentValue, i => GameSettingsManager.Instance.SetSettingChanged(cell));
+        Assert.Equal("100", cell.CurrentValue);
+        // The settings cell's progress view, shown with percentages for a ProgressPerc row.
+        ProgressbarView view = new ProgressbarView { objectContainer = new GameObject("Progress"), ShowPercentage = row.ViewType == SettingsOptionType.ProgressPerc };
+        SceneBuilders.Set(view, "slider", view.objectContainer.AddComponent<UnityEngine.UI.Slider>());
+        UnityEngine.UI.Button left = new GameObject("Left").AddComponent<UnityEngine.UI.Button>();
+        SceneBuilders.Set(view, "buttonLeft", left);
+        view.SetViewData(cell, false);
+        left.onClick.Invoke();
+        GameSettingsManager.Instance.StartPreviewChangedSettings();
+        GameSettingsManager.Instance.ApplyPreviewedSettings();
+        Assert.Equal(95f, SettingManager.Instance.CurrentData.audioConfiguration.masterVolume);
+    }
+
     [Fact]
     public void QualityPresetFromTheConsoleReachesTheEngine()
     {
