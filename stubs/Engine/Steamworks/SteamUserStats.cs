@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.SteamUserStats: achievements and leaderboard scores are kept in memory exactly as set.
+// Stand-in for Steamworks.SteamUserStats: achievements kept in memory as set, and per leaderboard each user's highest score.
 using System;
 using System.Collections.Generic;
 
