@@ -98,13 +98,12 @@ public class ViewTests
     }
 
     /// <summary>
-    /// An effects group of one tween lasting seconds.
+    /// An effects group of one tween, which lasts a second.
     /// </summary>
-    private static TSEffectsGroup Effect(float seconds)
+    private static TSEffectsGroup Effect()
     {
         GameObject go = new GameObject("Effect");
         UITweener tweener = go.AddComponent<UITweener>();
-        tweener.duration = seconds;
         tweener.enabled = false;
         TSTweenFab fab = go.AddComponent<TSTweenFab>();
         fab.tweeners = new List<TSTweenFab.TweenObject> { new TSTweenFab.TweenObject(tweener) };
@@ -121,7 +120,7 @@ public class ViewTests
         List<string> log = new List<string>();
         TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
         PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", View("Pause", log), out _);
-        TSEffectsGroup outEffect = Effect(1f);
+        TSEffectsGroup outEffect = Effect();
         SceneBuilders.Set(pause, "outEffect", outEffect);
         game.gameObject.SetActive(true);
         gameRoot.PushNextViewController();
@@ -163,7 +162,7 @@ public class ViewTests
         GameObject creditsObject = new GameObject("Credits");
         creditsObject.SetActive(false);
         CreditsViewController credits = creditsObject.AddComponent<CreditsViewController>();
-        TSEffectsGroup flow = Effect(1f);
+        TSEffectsGroup flow = Effect();
         SceneBuilders.Set(credits, "creditsFlow", flow);
         SceneBuilders.Set(credits, "legend", new GameObject("Legend").AddComponent<LegendButtonController>());
 
@@ -242,7 +241,7 @@ public class ViewTests
         HelpTableViewCell cell = SceneBuilders.Prefab<HelpTableViewCell>();
         SceneBuilders.Set(cell, "oddBackground", new GameObject("Odd"));
         SceneBuilders.Set(cell, "evenBackground", new GameObject("Even"));
-        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect(0.1f));
+        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect());
         GameObject tableObject = new GameObject("Table");
         tableObject.SetActive(false);
         HelpTableViewHandler table = tableObject.AddComponent<HelpTableViewHandler>();
@@ -299,14 +298,14 @@ public class ViewTests
 
         grid.SetDataSet(DataSheet.PenModel.data);
         grid.SelectCell(1, true);
-        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>().Length);
+        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>(false).Length);
         Assert.Equal("Pen_Cows", grid.GetSelectedCell().data.identifier);
         Assert.Equal(new[] { "Category Selected Pen_Cows" }, sent);
 
         grid.SetDataSet(DataSheet.PenModel.data.GetRange(0, 1));
         Boot.Frames(1);
         Assert.Equal(0, grid.SelectedCell);
-        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>());
+        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>(false));
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Opencoding.CommandHandlerSystem.AutocompleteAttribute: names a static method that lists a parameter's candidates.
+// Stand-in for Opencoding.CommandHandlerSystem.AutocompleteAttribute: a marker only, as the console offers no completion.
 using System;
 
 namespace Opencoding.CommandHandlerSystem
@@ -6,13 +6,6 @@ namespace Opencoding.CommandHandlerSystem
 	[AttributeUsage(AttributeTargets.Parameter)]
 	public class AutocompleteAttribute : Attribute
 	{
-		public readonly Type Type;
-		public readonly string MethodName;
-
-		public AutocompleteAttribute(Type type, string methodName)
-		{
-			Type = type;
-			MethodName = methodName;
-		}
+		public AutocompleteAttribute(Type type, string methodName) { }
 	}
 }

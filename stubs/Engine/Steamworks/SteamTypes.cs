@@ -12,7 +12,6 @@ namespace Steamworks
 		public static bool operator !=(CSteamID x, CSteamID y) { return x.m_SteamID != y.m_SteamID; }
 		public override bool Equals(object other) { return other is CSteamID && ((CSteamID)other).m_SteamID == m_SteamID; }
 		public override int GetHashCode() { return m_SteamID.GetHashCode(); }
-		public override string ToString() { return m_SteamID.ToString(); }
 	}
 
 	public struct SteamAPICall_t
@@ -40,8 +39,7 @@ namespace Steamworks
 
 	public struct UGCHandle_t
 	{
-		public ulong m_UGCHandle;
-		public UGCHandle_t(ulong value) { m_UGCHandle = value; }
+		public UGCHandle_t(ulong value) { }
 	}
 
 	public struct LeaderboardEntry_t
@@ -61,7 +59,6 @@ namespace Steamworks
 
 	public struct LeaderboardScoresDownloaded_t
 	{
-		public SteamLeaderboard_t m_hSteamLeaderboard;
 		public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
 		public int m_cEntryCount;
 	}
@@ -81,36 +78,21 @@ namespace Steamworks
 	{
 	}
 
-	public enum EResult
-	{
-		k_EResultOK = 1,
-	}
+	public enum EResult { k_EResultOK }
 
-	public enum ELobbyType
-	{
-		k_ELobbyTypePublic = 2,
-	}
+	public enum ELobbyType { k_ELobbyTypePublic }
 
-	public enum ELeaderboardSortMethod
-	{
-		k_ELeaderboardSortMethodDescending = 2,
-	}
+	public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodDescending }
 
-	public enum ELeaderboardDisplayType
-	{
-		k_ELeaderboardDisplayTypeNumeric = 1,
-	}
+	public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNumeric }
 
 	public enum ELeaderboardDataRequest
 	{
-		k_ELeaderboardDataRequestGlobal = 0,
-		k_ELeaderboardDataRequestGlobalAroundUser = 1,
-		k_ELeaderboardDataRequestFriends = 2,
-		k_ELeaderboardDataRequestUsers = 3,
+		k_ELeaderboardDataRequestGlobal,
+		k_ELeaderboardDataRequestGlobalAroundUser,
+		k_ELeaderboardDataRequestFriends,
+		k_ELeaderboardDataRequestUsers
 	}
 
-	public enum ELeaderboardUploadScoreMethod
-	{
-		k_ELeaderboardUploadScoreMethodKeepBest = 1,
-	}
+	public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodKeepBest }
 }

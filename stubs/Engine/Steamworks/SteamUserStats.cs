@@ -93,7 +93,6 @@ namespace Steamworks
 			LeaderboardEntry_t[] entries = ranked.FindAll(keep).ToArray();
 			s_downloads[++s_lastDownload] = entries;
 			LeaderboardScoresDownloaded_t result = new LeaderboardScoresDownloaded_t();
-			result.m_hSteamLeaderboard = hSteamLeaderboard;
 			result.m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(s_lastDownload);
 			result.m_cEntryCount = entries.Length;
 			return SteamAPI.Complete(result);

@@ -1,19 +1,14 @@
-// Stand-in for TreeSystem: the tree renderer; Instance is set in Awake and SetCamera stores the camera.
+// Stand-in for TreeSystem: the tree renderer; Instance is set in Awake; SetCamera does nothing, as no trees are drawn.
 using UnityEngine;
 
 public class TreeSystem : MonoBehaviour
 {
 	public static TreeSystem Instance { get; private set; }
 
-	public Camera Camera { get; private set; }
-
 	private void Awake()
 	{
 		Instance = this;
 	}
 
-	public void SetCamera(Camera camera)
-	{
-		Camera = camera;
-	}
+	public void SetCamera(Camera camera) { }
 }

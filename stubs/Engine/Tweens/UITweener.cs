@@ -1,11 +1,10 @@
-// Stand-in for the NGUI-style UITweener: an enabled tween moves tweenFactor over duration (unscaled time) after the delay given to Play, then disables itself and raises onFinished. It animates no value.
+// Stand-in for the NGUI-style UITweener: an enabled tween moves tweenFactor over one second (unscaled time) after the delay given to Play, then disables itself and raises onFinished. It animates no value.
 using AnimationOrTween;
 using UnityEngine;
 
 public class UITweener : MonoBehaviour
 {
 	public float delay;
-	public float duration = 1f;
 	public float tweenFactor;
 	public UITweenerEvent onFinished = new UITweenerEvent();
 
@@ -20,8 +19,7 @@ public class UITweener : MonoBehaviour
 			delayLeft -= Time.unscaledDeltaTime;
 			return;
 		}
-		float step = duration > 0f ? Time.unscaledDeltaTime / duration : 1f;
-		tweenFactor = Mathf.Clamp01(tweenFactor + (int)direction * step);
+		tweenFactor = Mathf.Clamp01(tweenFactor + (int)direction * Time.unscaledDeltaTime);
 		if (tweenFactor == (direction == Direction.Forward ? 1f : 0f))
 		{
 			enabled = false;
