@@ -4,12 +4,12 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-	// The engine's numbers: horizontal bits (1 left, 2 centre, 4 right) plus vertical bits (256 top, 512 middle, 1024 bottom).
+	// Row by row, left to right: the game compares alignments by this order within a row.
 	public enum TextAlignmentOptions
 	{
-		TopLeft = 257, Top = 258, TopRight = 260,
-		Left = 513, Center = 514, Right = 516,
-		BottomLeft = 1025, Bottom = 1026, BottomRight = 1028
+		TopLeft, TopRight,
+		Left, Center, Right,
+		BottomLeft, BottomRight
 	}
 
 	public abstract class TMP_Text : MaskableGraphic

@@ -3,9 +3,8 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53,
-		Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57, T = 116,
-		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F12 = 293
+		Backspace, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, T,
+		F1, F2, F3, F4, F5, F6, F7, F12
 	}
 
 	public static class Input

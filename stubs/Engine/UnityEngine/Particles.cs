@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.ParticleSystem: tracks playing and stopped state and the emission rate; emits nothing.
 namespace UnityEngine
 {
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+	public enum ParticleSystemStopBehavior { StopEmitting }
 
 	public class ParticleSystem : Component
 	{

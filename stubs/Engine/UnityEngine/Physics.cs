@@ -3,17 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+	public enum ForceMode { Force, Acceleration, Impulse }
+	public enum RigidbodyInterpolation { None, Interpolate }
+	public enum CollisionDetectionMode { Discrete, ContinuousDynamic }
+	public enum QueryTriggerInteraction { UseGlobal, Ignore }
+	// One bit each, as the game combines them.
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 1, FreezePositionZ = 2, FreezeRotation = 4 }
 
 	public class Rigidbody : Component
 	{
@@ -89,8 +85,7 @@ namespace UnityEngine
 		}
 	}
 
-	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None, Below }
 
 	public struct JointLimits
 	{

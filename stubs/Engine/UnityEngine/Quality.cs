@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.QualitySettings: stores the settings it is given.
 namespace UnityEngine
 {
-	public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
+	public enum ShadowQuality { Disable, HardOnly, All }
 
 	public static class QualitySettings
 	{

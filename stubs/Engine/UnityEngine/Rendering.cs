@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum TextureFormat { RGBA32 = 4 }
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+	public enum FilterMode { Point, Trilinear }
+	public enum TextureWrapMode { Repeat }
+	public enum TextureFormat { RGBA32 }
+	public enum MeshTopology { Points }
 
 	public class Renderer : Component
 	{
@@ -42,7 +42,6 @@ namespace UnityEngine
 		OwnDictionary<int, object> values;
 		OwnDictionary<string, bool> keywords;
 		public void SetFloat(string name, float value) { values.Of(this)[Shader.PropertyToID(name)] = value; }
-		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int nameID, Color value) { values.Of(this)[nameID] = value; }
 		public void SetTexture(string name, Texture value) { values.Of(this)[Shader.PropertyToID(name)] = value; }
 		public void SetTextureScale(string name, Vector2 value) { values.Of(this)[Shader.PropertyToID(name + "_ST")] = value; }
@@ -70,7 +69,7 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
 		public TextureWrapMode wrapModeU { get; set; }
 		public TextureWrapMode wrapModeV { get; set; }
@@ -92,7 +91,6 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 		public int mipmapCount { get; private set; }
 
-		public Texture2D() : this(0, 0, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear = false)
 		{
 			this.width = width;

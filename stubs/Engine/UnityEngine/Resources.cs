@@ -9,11 +9,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] m_Bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public string text => Encoding.UTF8.GetString(m_Bytes);
-		public byte[] bytes => m_Bytes;
 		public override string ToString() => text;
 	}
 
@@ -23,7 +20,6 @@ namespace UnityEngine
 		internal static void ClearCache() => s_Cache.Clear();
 
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static Object Load(string path, Type type)
 		{
 			if (s_Cache.TryGetValue((path, type), out Object o) && o != null) return o;
@@ -34,13 +30,8 @@ namespace UnityEngine
 
 		static Object Read(string path, Type type)
 		{
-			string tn = type.FullName;
-			if (tn == "UnityEngine.Texture2D" || tn == "UnityEngine.Sprite" || tn == "UnityEngine.Texture")
-			{
-				Type t = tn == "UnityEngine.Texture" ? type.Assembly.GetType("UnityEngine.Texture2D") : type;
-				return t.GetConstructor(Type.EmptyTypes) != null ? (Object)Activator.CreateInstance(t)
-					: (Object)Activator.CreateInstance(t, 2, 2);
-			}
+			if (type == typeof(Sprite)) return new Sprite();
+			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(0, 0, TextureFormat.RGBA32, false);
 			string baseName = Path.Combine(AppContext.BaseDirectory, "Resources", path);
 			string file = null;
 			foreach (string ext in new[] { ".json", ".txt", ".bytes" })

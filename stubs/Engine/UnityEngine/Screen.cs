@@ -7,7 +7,7 @@ namespace UnityEngine
 		public int height { get; set; }
 	}
 
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Screen
 	{

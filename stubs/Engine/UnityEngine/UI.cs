@@ -89,17 +89,10 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-		void Press()
-		{
-			if (isActiveAndEnabled && interactable) onClick.Invoke();
-		}
-		public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
 	public class Slider : Selectable
@@ -134,7 +127,7 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
-		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
+		public enum MovementType { Elastic, Clamped }
 		public RectTransform content { get; set; }
 		public MovementType movementType { get; set; } = MovementType.Elastic;
 		public Scrollbar verticalScrollbar { get; set; }
