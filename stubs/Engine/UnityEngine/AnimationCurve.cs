@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AnimationCurve/Keyframe: Hermite evaluation between keys, clamped at the ends.
+// Stand-in for UnityEngine.AnimationCurve/Keyframe: flat keys eased into each other (smoothstep), held at the ends.
 using System;
 
 namespace UnityEngine
@@ -6,17 +6,14 @@ namespace UnityEngine
 	[Serializable]
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
 		[SerializeField] Keyframe[] m_Keys = new Keyframe[0];
-		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public Keyframe[] keys
 		{
 			get { return (Keyframe[])m_Keys.Clone(); }
@@ -34,9 +31,7 @@ namespace UnityEngine
 			Keyframe a = k[i], b = k[i + 1];
 			float dt = b.time - a.time;
 			if (dt <= 0) return b.value;
-			if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
-			float s = (t - a.time) / dt, s2 = s * s, s3 = s2 * s;
-			return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+			return Mathf.SmoothStep(a.value, b.value, (t - a.time) / dt);
 		}
 	}
 }

@@ -55,6 +55,5 @@ namespace UnityEngine
 		public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
 		public override bool Equals(object o) => o is Quaternion q && Equals(q);
 		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-		public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
 	}
 }

@@ -73,7 +73,6 @@ namespace UnityEngine
 		internal Action Work;
 		internal int StartFrame;
 		public bool isDone { get; private set; }
-		public float progress => isDone ? 1f : 0.9f;
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 		internal void Complete()
