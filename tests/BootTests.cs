@@ -86,7 +86,7 @@ public class BootTests
             Assert.NotNull(SceneGroupLoader.ActiveLoader);
             Assert.True(global::Boot.Frames(1000000, () => events.Count == 4));
             Assert.True(RFSSceneUtil.IsInGame());
-            Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("GameScene", new UnityEngine.GameObject("Probe").scene.name);
             Assert.True(TSSceneManager.DidLoadFromOtherScene);
             Assert.True(SceneInitializer.AllCompleted);
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, null);

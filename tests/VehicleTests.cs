@@ -212,7 +212,7 @@ public class VehicleTests
         AttachmentConnector connector = Part<BoxCollider>(prefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
         SceneBuilders.Set(connector, "hitchType", HitchType.ThreePointHitchCategory1);
         connector.owner = prefab;
-        connector.tag = "Physical Attachment";
+        connector.gameObject.tag = "Physical Attachment";
         PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
         tractor.InteractableObject.InteractingEvent();

@@ -393,7 +393,7 @@ public class WorldTests
 
         // The engine's physics would report the brush's trigger touching the farmland's collider.
         Collider ground = FarmlandManager.Instance.FarmlandRows[0].Tiles[0].gameObject.AddComponent<Collider>();
-        ground.tag = "Farmland";
+        ground.gameObject.tag = "Farmland";
         typeof(FarmlandLineBrush).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(brush, new object[] { ground });
         Assert.True(brush.IsCollidingWithFarmland);
 

@@ -12,7 +12,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<int> s_Orders = new List<int>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
+		static readonly List<Object> s_PendingDestroy = new List<Object>();
 		static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		static int s_Tick;
@@ -41,8 +41,7 @@ namespace UnityEngine
 				: !(c.Wait is WaitForEndOfFrame || c.Wait is WaitForFixedUpdate) && c.WaitFrame < Time.frameCount);
 			Run("LateUpdate");
 			ResumeCoroutines(c => c.Wait is WaitForEndOfFrame && c.WaitTick < s_Tick);
-			foreach (var p in s_PendingDestroy.ToArray())
-				if (p.time <= Time.time) { s_PendingDestroy.Remove(p); DestroyNow(p.obj); }
+			foreach (Object o in s_PendingDestroy.ToArray()) { s_PendingDestroy.Remove(o); DestroyNow(o); }
 		}
 
 		public static void Reset()
@@ -126,7 +125,7 @@ namespace UnityEngine
 		{
 			if (!owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
+				Debug.LogError($"'{owner.name}' is inactive, so its coroutine does not start.");
 				return null;
 			}
 			var c = new Coroutine(owner, routine, methodName);
@@ -190,10 +189,10 @@ namespace UnityEngine
 			s_Operations.Add(op);
 		}
 
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
 			if (obj == null) return;
-			s_PendingDestroy.Add((obj, Time.time + t));
+			s_PendingDestroy.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -219,7 +218,7 @@ namespace UnityEngine
 				}
 			}
 			else if (obj is Transform t)
-				Debug.LogError($"Destroying the transform component is not permitted. Destroy the GameObject '{t.name}' instead.");
+				Debug.LogError($"A transform goes only with its game object; '{t.name}' is kept.");
 			else if (obj is Component comp)
 			{
 				if (comp is MonoBehaviour mb)

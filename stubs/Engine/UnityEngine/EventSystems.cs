@@ -14,15 +14,9 @@ namespace UnityEngine.EventSystems
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
-	public class BaseEventData
-	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
+	public class BaseEventData { }
 
-	public class PointerEventData : BaseEventData
-	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-	}
+	public class PointerEventData : BaseEventData { }
 
 	public class UIBehaviour : MonoBehaviour { }
 
@@ -37,7 +31,7 @@ namespace UnityEngine.EventSystems
 		public void SetSelectedGameObject(GameObject selected)
 		{
 			if (selected == currentSelectedGameObject) return;
-			BaseEventData data = new BaseEventData(this);
+			BaseEventData data = new BaseEventData();
 			GameObject old = currentSelectedGameObject;
 			currentSelectedGameObject = selected;
 			if (old != null)

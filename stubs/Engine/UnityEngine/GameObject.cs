@@ -50,7 +50,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool CompareTag(string t) => tag == t;
 		public SceneManagement.Scene scene => new SceneManagement.Scene(m_Transform.root.gameObject.m_Scene);
 
 		public bool activeSelf => m_ActiveSelf;
@@ -87,8 +86,8 @@ namespace UnityEngine
 			// A requirement already being added further out (components requiring each other) is skipped.
 			requiring.Add(type);
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && !requiring.Contains(req) && GetComponent(req) == null)
+				foreach (Type req in rc.Required)
+					if (!requiring.Contains(req) && GetComponent(req) == null)
 					{
 						if (typeof(Transform).IsAssignableFrom(req)) EnsureTransform(req);
 						else if (!req.IsAbstract && !req.IsInterface) AddComponent(req);
@@ -132,7 +131,6 @@ namespace UnityEngine
 			}
 			return default;
 		}
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var list = new List<T>();

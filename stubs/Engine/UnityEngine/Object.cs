@@ -36,8 +36,7 @@ namespace UnityEngine
 		public override int GetHashCode() => m_Id;
 		public override string ToString() => IsNull(this) ? "null" : $"{name} ({GetType().FullName})";
 
-		public static void Destroy(Object obj) => EngineHost.ScheduleDestroy(obj, 0f);
-		public static void Destroy(Object obj, float t) => EngineHost.ScheduleDestroy(obj, t);
+		public static void Destroy(Object obj) => EngineHost.ScheduleDestroy(obj);
 		public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.MoveToDontDestroy(target);
 
@@ -68,7 +67,7 @@ namespace UnityEngine
 
 		public static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos = null, Quaternion? rot = null)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate needs an object to copy, not null.");
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject src = original is Component oc ? oc.gameObject : original as GameObject;
 			if (src == null)

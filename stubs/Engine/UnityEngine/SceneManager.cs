@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(string name) { m_Name = name; }
 		public string name => m_Name;
 		public bool isLoaded => m_Name != null && SceneManager.IsLoaded(m_Name);
-		public bool IsValid() => isLoaded;
 		public GameObject[] GetRootGameObjects()
 		{
 			var list = new List<GameObject>();
@@ -21,8 +20,6 @@ namespace UnityEngine.SceneManagement
 				if (go.transform.parent == null && go.SceneName == m_Name) list.Add(go);
 			return list.ToArray();
 		}
-		public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
-		public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
 		public bool Equals(Scene o) => m_Name == o.m_Name;
 		public override bool Equals(object o) => o is Scene s && Equals(s);
 		public override int GetHashCode() => m_Name == null ? 0 : m_Name.GetHashCode();
@@ -51,7 +48,6 @@ namespace UnityEngine.SceneManagement
 			if (go != null) go.transform.root.gameObject.SetSceneName(DontDestroyScene);
 		}
 
-		public static Scene GetActiveScene() => new Scene(s_Active);
 		public static bool SetActiveScene(Scene scene)
 		{
 			if (!scene.isLoaded) return false;
@@ -63,7 +59,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(sceneName, mode);
 
-		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			if (!s_Builders.ContainsKey(sceneName)) { Missing(sceneName); return null; }
@@ -79,10 +74,9 @@ namespace UnityEngine.SceneManagement
 			EngineHost.AddOperation(op);
 			return op;
 		}
-		public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
 
 		static void Missing(string name) =>
-			Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+			Debug.LogError($"No scene named '{name}' is registered, so it is not loaded.");
 
 		static void Load(string name, LoadSceneMode mode)
 		{
