@@ -464,7 +464,7 @@ public class FaultTests
         AttachmentConnector connector = Part<BoxCollider>(ploughPrefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
         SceneBuilders.Set(connector, "hitchType", HitchType.ThreePoint);
         connector.owner = ploughPrefab;
-        connector.tag = "Physical Attachment";
+        connector.gameObject.tag = "Physical Attachment";
         SceneBuilders.Set(ploughPrefab, "hitchPostLinkHeight", 1f);
         DualStateAttachmentAction lowering = ploughPrefab.gameObject.AddComponent<DualStateAttachmentAction>();
         lowering.IdleHitchHeight = 1f;

@@ -6,6 +6,7 @@ using UnityEngine;
 /// capacity for it.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataSellLocation")]
 public class DataSellLocation : BaseDataSheetHandle
 {
     public List<TradingPostSellLocation> tradingPostSellLocations = new List<TradingPostSellLocation>();

@@ -5,6 +5,7 @@ using UnityEngine;
 /// Settings row: one text value, read as text or as a number in the invariant culture.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataSettings")]
 public class DataSettings : BaseDataSheetHandle
 {
     public string value;

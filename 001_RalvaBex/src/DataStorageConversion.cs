@@ -4,6 +4,7 @@ using UnityEngine;
 /// Storage conversion row: a vehicle turns one PROD_ storage type into another at a ratio.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataStorageConversion")]
 public class DataStorageConversion : BaseDataSheetHandle
 {
     public string vehicle;

@@ -5,6 +5,7 @@ using UnityEngine;
 /// Trading post row. Times are in game hours; opening and closing are "HH:MM" columns.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataTradingPost")]
 public class DataTradingPost : BaseDataSheetHandle
 {
     public string detailsKey;

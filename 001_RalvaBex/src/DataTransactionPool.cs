@@ -4,6 +4,7 @@ using UnityEngine;
 /// Transaction pool row: one "min-max" amount range per trading post, in trading post order.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataTransactionPool")]
 public class DataTransactionPool : BaseDataSheetHandle
 {
     public string[] transactionAmounts;

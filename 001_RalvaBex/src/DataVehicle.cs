@@ -7,6 +7,7 @@ using UnityEngine;
 /// enum names, parsed on each access. A torque upgrade of 0 means the tier does not exist.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataVehicle")]
 public class DataVehicle : BaseDataSheetHandle
 {
     public string shopBrand;

@@ -6,6 +6,7 @@ using UnityEngine;
 /// example "0.2-0.6"; GetValues reads one by its column name.
 /// </summary>
 [System.Serializable]
+[CreateAssetMenu(fileName = "New DataWeatherEffect")]
 public class DataWeatherEffect : BaseDataSheetHandle
 {
     public string atmosphere;
