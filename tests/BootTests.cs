@@ -38,8 +38,8 @@ public class BootTests
     {
         System.IO.StringWriter log = global::Boot.Log();
         CommandHandlers.Execute("CreateEmptySaveSlotFile");
-        // The file is written on a worker thread, so this waits in frames as long as it takes.
-        Assert.True(global::Boot.Frames(1000000, () => log.ToString().Contains("Save slot data file has been created.")));
+        // The file is written on a worker thread, so this waits in wall time.
+        Assert.True(global::Boot.Until(() => log.ToString().Contains("Save slot data file has been created.")));
     }
 
     [Fact]
@@ -84,7 +84,7 @@ public class BootTests
         {
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
             Assert.NotNull(SceneGroupLoader.ActiveLoader);
-            Assert.True(global::Boot.Frames(1000000, () => events.Count == 4));
+            Assert.True(global::Boot.Until(() => events.Count == 4));
             Assert.True(RFSSceneUtil.IsInGame());
             Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.True(TSSceneManager.DidLoadFromOtherScene);
@@ -119,7 +119,7 @@ public class BootTests
         try
         {
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
-            Assert.True(global::Boot.Frames(1000000, () => RFSSceneUtil.IsInGame() && SceneInitializer.AllCompleted == false));
+            Assert.True(global::Boot.Until(() => RFSSceneUtil.IsInGame() && SceneInitializer.AllCompleted == false));
             Assert.False(global::Boot.Frames(120, () => completed));
             initializer.Complete("Test");
             Assert.True(global::Boot.Frames(2, () => completed));
@@ -147,7 +147,7 @@ public class BootTests
         try
         {
             TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
-            Assert.True(global::Boot.Frames(1000000, () => events.Count == 3));
+            Assert.True(global::Boot.Until(() => events.Count == 3));
         }
         finally
         {

@@ -506,20 +506,12 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at JHS", log.ToString());
     }
 
-    /// <summary>
-    /// Frames until the condition holds, giving the save system's file threads real time.
-    /// </summary>
-    private static bool Wait(System.Func<bool> until)
-    {
-        return Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return until(); });
-    }
-
     [Fact]
     public void EquipmentAndPlayerComeBackFromASave()
     {
         StringWriter log = Level(false, false, "VEH_Tractor_S", "ATT_Plow");
         Run("CreateEmptySaveSlotFile");
-        Assert.True(Wait(() => log.ToString().Contains("Save slot data file has been created.")));
+        Assert.True(Boot.Until(() => log.ToString().Contains("Save slot data file has been created.")));
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
         tractor.SetPaintColorUpgrade(Color.red);
         string guid = tractor.GetGUID();
@@ -529,12 +521,12 @@ public class EquipmentJobTests
         PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
 
         Run("SaveData");
-        Assert.True(Wait(() => log.ToString().Contains("Saving finished")));
+        Assert.True(Boot.Until(() => log.ToString().Contains("Saving finished")));
         Object.Destroy(root);
         Boot.Frames(2);
         bool cached = false;
         SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
-        Assert.True(Wait(() => cached));
+        Assert.True(Boot.Until(() => cached));
 
         // The level wakes again with the saved tractor (a new object) and the player where he was.
         Level(false, true, "VEH_Tractor_S", "ATT_Plow");

@@ -343,7 +343,7 @@ public class FaultTests
         WeatherForecast forecast = Weather(new List<string>());
         bool? done = null;
         SaveGameDataManager.Instance.CreateEmptySaveSlotFile(ok => done = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+        Assert.True(Boot.Until(() => done == true));
         Run("Time_SkipHours 0.1");
         Boot.Frames(1);
         float target = forecast.targetStateDuration;
@@ -351,14 +351,14 @@ public class FaultTests
         Assert.True(current >= 0.1f);
         done = null;
         SaveGameDataManager.Instance.SaveData(ok => done = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+        Assert.True(Boot.Until(() => done == true));
 
         Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
         Object.Destroy(forecast.gameObject);
         Boot.Frames(2);
         bool cached = false;
         SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return cached; }));
+        Assert.True(Boot.Until(() => cached));
         EquipmentJobTests.Level(false, true);
         forecast = Weather(new List<string>());
         Assert.Equal(target, forecast.targetStateDuration);

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using FENRIREX;
 using Opencoding.CommandHandlerSystem;
 using Rewired;
@@ -16,21 +15,16 @@ using Xunit;
 public class MenuTests
 {
     /// <summary>
-    /// Runs frames (with time for the file threads) until a view of type T is on top and its transition is over.
+    /// Runs frames until a view of type T is on top and its transition is over.
     /// </summary>
     private static T Shown<T>() where T : TSViewController
     {
-        Assert.True(Until(() =>
+        Assert.True(Boot.Until(() =>
         {
             T view = Object.FindObjectOfType<T>();
             return view != null && view.NavigationController.TopViewController == view && !view.NavigationController.IsInTransition;
         }));
         return Object.FindObjectOfType<T>();
-    }
-
-    private static bool Until(System.Func<bool> condition)
-    {
-        return Boot.Frames(3000, () => { Thread.Sleep(1); return condition(); });
     }
 
     private static void Press(Component view, string button, int times = 1)
@@ -86,7 +80,7 @@ public class MenuTests
         try
         {
             Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
-            Assert.True(Until(GameStarted));
+            Assert.True(Boot.Until(GameStarted));
         }
         finally
         {
@@ -133,7 +127,7 @@ public class MenuTests
     {
         Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
         CommandHandlers.Execute("CreateEmptySaveSlotFile");
-        Assert.True(Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
+        Assert.True(Boot.Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
         Press(Shown<MainMenuViewController>(), "Play");
         SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
         string[] texts = new string[3];
@@ -166,7 +160,7 @@ public class MenuTests
         Input("UIMenu");
         pause = Shown<PauseMenuViewController>();
         Press(pause, "Save");
-        Assert.True(Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")) && !SaveGameDataManager.Instance.IsSaving));
+        Assert.True(Boot.Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")) && !SaveGameDataManager.Instance.IsSaving));
         Press(pause, "MainMenu");
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);

@@ -71,4 +71,23 @@ public static class Boot
         }
         return until == null;
     }
+
+    /// <summary>
+    /// Runs frames, with real time for the file threads between them, until the condition holds or
+    /// a minute of wall time has passed (a slow machine's bound); true when it held.
+    /// </summary>
+    public static bool Until(Func<bool> until)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (clock.Elapsed.TotalMinutes < 1)
+        {
+            EngineHost.Frame();
+            if (until())
+            {
+                return true;
+            }
+            System.Threading.Thread.Sleep(1);
+        }
+        return false;
+    }
 }

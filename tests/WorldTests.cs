@@ -327,7 +327,7 @@ public class WorldTests
         string save = System.IO.Path.Combine(Application.persistentDataPath, "save0.farm");
         Run("SaveData");
         Boot.Frames(1);
-        Assert.True(Boot.Frames(1000000, () => !SaveGameDataManager.Instance.IsSaving));
+        Assert.True(Boot.Until(() => !SaveGameDataManager.Instance.IsSaving));
         Assert.True(System.IO.File.Exists(save));
 
         // A fresh start: the slot is read into the cache first, then the game level wakes over it.
@@ -338,7 +338,7 @@ public class WorldTests
         Managers();
         bool loaded = false;
         SaveGameDataManager.Instance.LoadDataSlotInToCache(success => loaded = success);
-        Assert.True(Boot.Frames(1000000, () => loaded));
+        Assert.True(Boot.Until(() => loaded));
         field = Level("Field_3", false, true, true);
 
         Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
