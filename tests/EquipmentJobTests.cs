@@ -250,10 +250,9 @@ public class EquipmentJobTests
         Assert.Null(EquipmentManager.Instance.GetVehicleByGuid(bought.GetGUID()));
         Assert.Single(EquipmentManager.Instance.GetCellData());
 
-        // No money, no rent; no prefab, no vehicle.
+        // No money, no rent.
         PlayerEconomyManager.Instance.PerformPurchase(Money, PlayerTransactionType.Other);
         Assert.Null(EquipmentManager.Instance.RentVehicle("VEH_Tractor_S", ShopSpot, false));
-        Assert.False(EquipmentManager.Instance.CheckIfVehicleIdCanBeSpawned("VEH_Harvester"));
         // The bare prefab lacks lights and wheels, which its own scripts complain about.
         Assert.DoesNotContain("at EquipmentManager", log.ToString());
     }

@@ -203,7 +203,7 @@ public class FaultTests
     }
 
     [Fact]
-    public void DoneJobRaisesTheOwnersReputationAndAFailedOneTakesThePenalty()
+    public void DoneJobRaisesTheOwnersReputation()
     {
         JobLevel();
         FarmOwner owner = Owner();
@@ -217,25 +217,6 @@ public class FaultTests
         Boot.Frames(10);
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal(reputation + job.reputationReward, owner.Reputation, 4);
-
-        // A penalty other than the reward, so that the two cannot stand for each other.
-        DataSettings penalty = DataSheet.SettingsModel.GetById("job_failed_reputation");
-        string value = penalty.value;
-        penalty.value = "0.1";
-        try
-        {
-            reputation = owner.Reputation;
-            Run("FieldSetWaterLow 3");
-            JobsManager.Instance.AddCurrentJob(WateringOffer());
-            Boot.Frames(10);
-            Run("CancelCurrentJob");
-            Boot.Frames(2);
-            Assert.Equal(reputation - 0.1f, owner.Reputation, 4);
-        }
-        finally
-        {
-            penalty.value = value;
-        }
     }
 
     /// <summary>

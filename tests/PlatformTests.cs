@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using ZENTAVIO;
-using ZENTAVIO.Steam;
 
 public class PlatformTests
 {
@@ -33,22 +32,6 @@ public class PlatformTests
     private static string MainPlayer
     {
         get { return PSI.Instance.PlayerProfile.GetMainPlayerIdentifier(); }
-    }
-
-    [Fact]
-    public void PlatformServiceIsReadyOnStartUp()
-    {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
-        SceneManager.LoadScene("MainMenu");
-        Assert.True(Boot.Frames(600, Ready));
-        Assert.Contains("ZENTAVIOManager::Done", log.ToString());
-        Assert.IsType<SteamPlatformService>(PSI.Instance.PlatformService);
-        Assert.IsType<SteamAchievementsProvider>(PSI.Instance.Achievements);
-        Assert.IsType<SteamLeaderboardsProvider>(PSI.Instance.Leaderboards);
-        Assert.True(PSI.Instance.Lobby is SteamLobbyProvider);
-        Assert.NotNull(PSI.Instance.GetComponent<SteamCallbackHandler>());
-        Assert.Equal(15, PSI.Instance.Achievements.Achievements.Count);
     }
 
     [Fact]

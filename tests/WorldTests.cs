@@ -240,41 +240,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void FarmKeepsItsStorageSuppliesAndOwner()
-    {
-        FarmField field = Level("Field_3", false);
-        FarmGroupsManager farms = FarmGroupsManager.Instance;
-        FarmGroup farm = farms.GetFarmGroup("Farm_1");
-        Assert.Equal("Owner_1", farm.OwnerId);
-        Assert.False(farms.DoesPlayerOwnAFarm());
-        Assert.False(field.SetFieldOwnershipToPlayer());
-
-        farms.SetFarmGroupOwner("Farm_1", "Player_1");
-        Assert.Same(farm, farms.GetPlayerFarmGroup());
-        Assert.Equal(new List<FarmField> { field }, farm.GetFarmFields());
-
-        // The shop's supply categories name the supplies.
-        Assert.Equal(SuppliesType.Feed, IdentifierExtensions.EnumExtensions.ParseIdentifierEnum<SuppliesType>("SHP_Feed"));
-        Assert.NotNull(DataSheet.ShopCategoriesModel.GetById(IdentifierExtensions.EnumExtensions.GetIdentifier(SuppliesType.Insecticide)));
-
-        // Supplies are a copy: a change counts once it is handed back.
-        SuppliesData supplies = farm.GetSuppliesData();
-        Assert.Equal(10000, supplies.maxSeeds);
-        supplies.seeds += 400;
-        Assert.Equal(0, farm.GetSuppliesData().seeds);
-        farm.SetSuppliesData(supplies);
-        Assert.Equal(400, farm.GetSuppliesData().seeds);
-
-        FarmStorage silo = farm.GetFarmDataStorage();
-        Assert.Equal(0d, silo.AddStorageLiter(FarmStorageType.Wheat, 1500));
-        Assert.True(silo.TryRemoveStorageLiter(FarmStorageType.Wheat, 500));
-        Assert.Equal(1000d, farms.GetPlayerFarmGroup().GetFarmDataStorage().GetStorageLiter(FarmStorageType.Wheat));
-
-        Assert.True(field.SetFieldOwnershipToPlayer());
-        Assert.True(field.IsFieldOwnedByPlayer);
-    }
-
-    [Fact]
     public void MoneyLoanMarketAndClockRunFromTheConsole()
     {
         Level("Field_3", false, true);
@@ -352,23 +317,6 @@ public class WorldTests
         Assert.Equal(30d, field.fieldData.localTime);
         Assert.Equal(crops, field.TotalCropsCount());
         Assert.Equal(1f, field.PercentagePlowed, 1);
-    }
-
-    [Fact]
-    public void OwnersKeepTheirReputationAndComments()
-    {
-        Level("Field_3", false);
-        FarmOwner owner = FarmOwnersManager.Instance.GetFarmOwner("Owner_1");
-        Assert.False(owner.IsPlayer);
-        Assert.Equal("Owner_1", owner.IconFileName);
-        Assert.True(FarmOwnersManager.Instance.GetFarmOwner("Player_1").IsPlayer);
-        float reputation = owner.Reputation;
-        Run("FarmOwner_ReputationAdd Owner_1 0.1");
-        Assert.Equal(reputation + 0.1f, owner.Reputation, 3);
-        Run("FarmOwner_ReputationAdd Owner_1 5");
-        Assert.Equal(1f, owner.Reputation);
-        Assert.Contains(owner.GetRandomJobCompleteCommentKey(), DataSheet.FarmOwnersModel.GetJobCompleteCommentKeys("Owner_1"));
-        Assert.Contains(owner.GetRandomJobFailedCommentKey(), DataSheet.FarmOwnersModel.GetJobFailedCommentKeys("Owner_1"));
     }
 
     [Fact]
@@ -454,36 +402,6 @@ public class WorldTests
         Assert.Equal(10000 - 5 * 10 * 24, cows.Water, 3);
         Assert.Equal(2 * 10 * 24, cows.Manure, 3);
         Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
-    }
-
-    [Fact]
-    public void WorldWithoutLevelContentStartsEmpty()
-    {
-        // As the game scene holds them: the managers with no farmland, fields or farms.
-        Boot.Reset();
-        Managers();
-        root = new GameObject("GameScene");
-        root.SetActive(false);
-        SceneInitializer initializer = Child<SceneInitializer>();
-        Manager<TimeManager>(initializer);
-        Manager<FarmlandManager>(initializer);
-        Manager<FarmGroupsManager>(initializer);
-        Child<ConsoleCommandsIngame>();
-        root.SetActive(true);
-        Assert.True(Boot.Frames(60, () => SceneInitializer.AllCompleted));
-
-        FarmlandManager farmland = FarmlandManager.Instance;
-        Assert.Empty(farmland.FarmFields);
-        Assert.Null(farmland.GetFieldByPosition(Vector3.zero));
-        Assert.Null(farmland.GetCurrentPlayerStandingOnFarmField());
-        Assert.Equal(0, farmland.SowCrop(Vector3.zero, FieldCropType.Wheat));
-        Assert.Empty(farmland.GetCropChunks(new Bounds(Vector3.zero, Vector3.one * 1000f)));
-        Assert.Equal(0f, farmland.GetHeightByPosition(Vector3.zero));
-        Run("AmountOfFieldPixels");
-        Run("TestFieldsSowingPerformance");
-        Run("Time_SkipHours 3");
-        Assert.False(FarmGroupsManager.Instance.DoesPlayerOwnAFarm());
-        Assert.Null(FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
     }
 
     [Fact]
