@@ -54,7 +54,8 @@ public class MenuTests
     }
 
     /// <summary>
-    /// The level's Farm_1, which the bare game scene lacks, given to the farms manager as the scene loads.
+    /// The level's Farm_1 (with its area and marker) and Field_3, which the bare game scene lacks, given
+    /// to the farms and farmland managers as the scene loads.
     /// </summary>
     private static void Farm(Scene scene, LoadSceneMode mode)
     {
@@ -62,7 +63,30 @@ public class MenuTests
         {
             FarmGroup farm = new GameObject("Farm_1").AddComponent<FarmGroup>();
             farm.farmIdentifier = "Farm_1";
+            farm.farmColliderArea = farm.gameObject.AddComponent<BoxCollider>();
+            farm.farmMarker = new GameObject("Farm marker").AddComponent<MapMarker>();
             FarmGroupsManager.Instance.farmGroups.Add(farm);
+            // Field_3: a 20 m square outline at 70,70, measured before the field wakes.
+            GameObject outline = new GameObject("Polygon");
+            outline.SetActive(false);
+            outline.transform.position = new Vector3(70f, 0f, 70f);
+            foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f), new Vector3(20f, 0f, 0f) })
+            {
+                GameObject vertex = new GameObject("Vertex");
+                vertex.transform.SetParent(outline.transform);
+                vertex.transform.localPosition = corner;
+                vertex.AddComponent<PolygonVertex>();
+            }
+            outline.AddComponent<MeshFilter>();
+            outline.AddComponent<Polygon>();
+            outline.SetActive(true);
+            GameObject fieldObject = new GameObject("Field_3");
+            fieldObject.SetActive(false);
+            outline.transform.SetParent(fieldObject.transform);
+            FarmField field = fieldObject.AddComponent<FarmField>();
+            field.fieldIdentifier = "Field_3";
+            fieldObject.SetActive(true);
+            FarmlandManager.Instance.FarmFields.Add(field);
         }
     }
 
@@ -102,8 +126,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Yes asks the jobs manager for the tutorial, whose field steps need the level's fields that the
-    /// bare scene lacks (the tutorial itself runs in EquipmentJobTests' level).
+    /// Yes starts the tutorial job (its steps run on in EquipmentJobTests' level), No skips it.
     /// </summary>
     [Theory]
     [InlineData(0, "STARTING FREE MODE TUTORIAL")]
@@ -112,9 +135,9 @@ public class MenuTests
     {
         StringWriter log = NewGame(GamePlayModes.FreeMode);
         Assert.True(Boot.Frames(60, TSPopup.IsShowingPopup));
-        System.Exception error = Record.Exception(() => Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(button));
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(button);
         Assert.Contains(logged, log.ToString());
-        Assert.Equal(button == 0, error != null && error.StackTrace.Contains("JobsManager.StartTutorialJob"));
+        Assert.Equal(button == 0, JobsManager.Instance.IsCurrentJobTutorial());
         Assert.False(JobsManager.Instance.IsCareerJobActive);
     }
 
