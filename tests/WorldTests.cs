@@ -364,7 +364,6 @@ public class WorldTests
         Boot.Frames(2);
         Assert.Equal(FarmFieldCycleStatesTypes.Growth, field.fieldData.cycleStateType);
         Assert.True(field.CropCount(FieldCropType.Wheat) > 1000);
-        Run("FieldPrintStats 3");
 
         // Given to the player (whose farm it must join), the field leaves its cycle. The cycle tells
         // a new sowing by its hour, so the second one comes an hour later.
@@ -380,6 +379,9 @@ public class WorldTests
         Assert.Equal(0f, field.PercentagePlowed);
         Run("PlowField 3");
         Assert.Equal(1f, field.PercentagePlowed, 2);
+        System.IO.StringWriter log = Boot.Log();
+        Run("FieldPrintStats 3");
+        Assert.Contains("Farmfield 3, plowed " + field.PercentagePlowed + " ", log.ToString());
     }
 
     [Fact]
