@@ -382,6 +382,12 @@ public class WorldTests
         System.IO.StringWriter log = Boot.Log();
         Run("FieldPrintStats 3");
         Assert.Contains("Farmfield 3, plowed " + field.PercentagePlowed + " ", log.ToString());
+        // The 20 m square is painted into 1683 of the tile's pixels; the sowing test clears and sows wheat.
+        Run("AmountOfFieldPixels");
+        Assert.Contains("Total amount of field pixels: 1683", log.ToString());
+        Run("TestFieldsSowingPerformance");
+        Assert.True(field.CropCount(FieldCropType.Barley) == 0 && field.CropCount(FieldCropType.Wheat) > 1000);
+        Assert.Contains("Field_3 sown with " + field.CropCount(FieldCropType.Wheat) + " crops", log.ToString());
     }
 
     [Fact]
