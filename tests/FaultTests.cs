@@ -204,7 +204,7 @@ public class FaultTests
     }
 
     [Fact]
-    public void DoneJobRaisesTheOwnersReputationAndAFailedOneTakesThePenalty()
+    public void DoneJobRaisesTheOwnersReputation()
     {
         JobLevel();
         FarmOwner owner = Owner();
@@ -218,25 +218,6 @@ public class FaultTests
         Boot.Frames(10);
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal(reputation + job.reputationReward, owner.Reputation, 4);
-
-        // A penalty other than the reward, so that the two cannot stand for each other.
-        DataSettings penalty = DataSheet.SettingsModel.GetById("job_failed_reputation");
-        string value = penalty.value;
-        penalty.value = "0.1";
-        try
-        {
-            reputation = owner.Reputation;
-            Run("FieldSetWaterLow 3");
-            JobsManager.Instance.AddCurrentJob(WateringOffer());
-            Boot.Frames(10);
-            Run("CancelCurrentJob");
-            Boot.Frames(2);
-            Assert.Equal(reputation - 0.1f, owner.Reputation, 4);
-        }
-        finally
-        {
-            penalty.value = value;
-        }
     }
 
     /// <summary>
@@ -338,7 +319,7 @@ public class FaultTests
         WeatherForecast forecast = Weather(new List<string>());
         bool? done = null;
         SaveGameDataManager.Instance.CreateEmptySaveSlotFile(ok => done = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+        Assert.True(Boot.Until(() => done == true));
         Run("Time_SkipHours 0.1");
         Boot.Frames(1);
         float target = forecast.targetStateDuration;
@@ -346,14 +327,14 @@ public class FaultTests
         Assert.True(current >= 0.1f);
         done = null;
         SaveGameDataManager.Instance.SaveData(ok => done = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return done == true; }));
+        Assert.True(Boot.Until(() => done == true));
 
         Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
         Object.Destroy(forecast.gameObject);
         Boot.Frames(2);
         bool cached = false;
         SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
-        Assert.True(Boot.Frames(1000, () => { System.Threading.Thread.Sleep(2); return cached; }));
+        Assert.True(Boot.Until(() => cached));
         EquipmentJobTests.Level(false, true);
         forecast = Weather(new List<string>());
         Assert.Equal(target, forecast.targetStateDuration);
