@@ -179,7 +179,7 @@ public class MenuTests
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Press(Shown<MainMenuViewController>(), "Play");
         Press(Shown<SelectGameSlotViewController>(), 0, 2);
-        Assert.True(Until(GameStarted));
+        Assert.True(Boot.Until(GameStarted));
         Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
     }
 
@@ -191,14 +191,14 @@ public class MenuTests
     {
         Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
         CommandHandlers.Execute("CreateEmptySaveSlotFile");
-        Assert.True(Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
+        Assert.True(Boot.Until(() => !SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
         Press(Shown<MainMenuViewController>(), "Play");
         SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
         Press(slots, 0, 1);
         Input("UIDelete");
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
-        Assert.True(Until(() => SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
+        Assert.True(Boot.Until(() => SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
         Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")));
         Assert.Equal(TSLocalization.GetTranslation("common_newgame"), slots.transform.Find(slots.name + " 0").GetComponentInChildren<TextMeshProUGUI>().text);
     }
