@@ -25,7 +25,7 @@ public class VehicleTests
     /// The small tractor's prefab as a level has it: a driven wheel, a back hitch, an interactor for
     /// points of interest, a dirt handler and a front loader.
     /// </summary>
-    private static void TractorPrefab()
+    internal static void TractorPrefab()
     {
         PlayerVehicle prefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
         Part<WheelCollider>(prefab, "Wheel").gameObject.AddComponent<WheelController>();
@@ -58,14 +58,53 @@ public class VehicleTests
     }
 
     /// <summary>
-    /// The game scene, once its start-up fade is over, with the player's small tractor at 20,0,20.
+    /// An attachment's prefab with a connector that fits the tractor's back hitch.
     /// </summary>
-    private static PlayerVehicle Tractor(out StringWriter log)
+    internal static VehicleAttachment AttachmentPrefab(string identifier)
+    {
+        VehicleAttachment prefab = EquipmentJobTests.AttachmentPrefab(identifier);
+        AttachmentConnector connector = Part<BoxCollider>(prefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
+        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePointHitchCategory1);
+        connector.owner = prefab;
+        connector.tag = "Physical Attachment";
+        return prefab;
+    }
+
+    /// <summary>
+    /// From the seat: the attachment's connector enters the back hitch's trigger and the hitch button is pressed.
+    /// </summary>
+    internal static void Hitch(PlayerVehicle tractor, VehicleAttachment attachment)
+    {
+        Trigger(tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>(), attachment.Connector.GetComponent<Collider>());
+        Boot.Frames(2);
+        Hold("VehicleHitchBack", 1);
+        Boot.Frames(5);
+    }
+
+    /// <summary>
+    /// The game scene once its start-up fade is over; with farm, the level's Farm_1 (which the bare
+    /// scene lacks) holding what farm adds, given to the farms manager before it starts.
+    /// </summary>
+    internal static void GameScene(System.Action<FarmGroup> farm = null)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
+        if (farm != null)
+        {
+            FarmGroup group = new GameObject("Farm_1").AddComponent<FarmGroup>();
+            farm(group);
+            FarmGroupsManager.Instance.farmGroups.Add(group);
+        }
+        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+    }
+
+    /// <summary>
+    /// The game scene, with Farm_1 if farm is given, and the player's small tractor at 20,0,20.
+    /// </summary>
+    private static PlayerVehicle Tractor(out StringWriter log, System.Action<FarmGroup> farm = null)
     {
         Boot.Reset();
         log = Boot.Log();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        GameScene(farm);
         TractorPrefab();
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
         Boot.Frames(2);
@@ -120,10 +159,10 @@ public class VehicleTests
     }
 
     /// <summary>
-    /// A point of interest with its interactable, which the vehicle's interactor reaches as the
-    /// engine's physics would report its trigger entering.
+    /// A point of interest with its interactable (under parent when given), which the vehicle's
+    /// interactor reaches as the engine's physics would report its trigger entering.
     /// </summary>
-    private static T Point<T>(PlayerVehicle reachedBy = null) where T : PointOfInterest
+    private static T Point<T>(PlayerVehicle reachedBy = null, Component parent = null) where T : PointOfInterest
     {
         GameObject gameObject = new GameObject(typeof(T).Name);
         gameObject.SetActive(false);
@@ -131,13 +170,24 @@ public class VehicleTests
         interactable.interactionType = InteractionTypes.PlayerAndVehicle;
         T point = gameObject.AddComponent<T>();
         point.interactableObject = interactable;
+        if (parent != null)
+        {
+            gameObject.transform.SetParent(parent.transform);
+            gameObject.SetActive(true);
+            return point;
+        }
         gameObject.SetActive(true);
         Boot.Frames(1);
         if (reachedBy != null)
         {
-            Trigger(reachedBy.GetComponentInChildren<PlayerVehicleInteractor>(), gameObject.AddComponent<BoxCollider>());
+            Reach(reachedBy, point);
         }
         return point;
+    }
+
+    private static void Reach(PlayerVehicle vehicle, PointOfInterest point)
+    {
+        Trigger(vehicle.GetComponentInChildren<PlayerVehicleInteractor>(), point.gameObject.AddComponent<BoxCollider>());
     }
 
     private static void Trigger(Component receiver, Collider other)
@@ -170,24 +220,44 @@ public class VehicleTests
         Assert.Contains("Fueltank is already full", log.ToString());
     }
 
+    /// <summary>
+    /// Farm_1 with its fuel station (at 1 a litre) and the tank of the kind given, under it.
+    /// </summary>
+    private static System.Action<FarmGroup> FuelFarm<T>(System.Action<T> tank) where T : PointOfInterest
+    {
+        return farm =>
+        {
+            Point<POIFuelStationPlayer>(null, farm).fuelCostPerLiter = 1;
+            tank(Point<T>(null, farm));
+        };
+    }
+
+    /// <summary>
+    /// The farm's tank filled at its station, as the player interacting with it buys.
+    /// </summary>
+    private static POIFuelStationPlayer FillFarmTank()
+    {
+        POIFuelStationPlayer station = Object.FindObjectOfType<POIFuelStationPlayer>();
+        station.interactableObject.InteractingEvent();
+        return station;
+    }
+
     [Fact]
     public void JerrycanFromTheFarmTankAndGasCanRefillAnEmptyTractor()
     {
-        PlayerVehicle tractor = Tractor(out StringWriter log);
+        POIFuelTankPlayer tank = null;
+        PlayerVehicle tractor = Tractor(out StringWriter log, FuelFarm<POIFuelTankPlayer>(t => tank = t));
         PlayerData player = PlayerGroupManager.PlayerGroup.PlayerData;
         // The gas can is not for a tank with fuel in it.
         Run("GasCan 20");
         Assert.Contains("Gascan is not usable!", log.ToString());
         tractor.PlayerVehicleData.currentFuel = 0f;
-        POIFuelTankPlayer tank = Point<POIFuelTankPlayer>();
-        FarmGroupData farm = new FarmGroupData { maxFuelCapacity = 1000f };
-        farm.Fuel = 500f;
-        tank.SetupFarmData(farm);
+        FillFarmTank();
 
         // The can is filled at the farm tank, and the empty tractor's prompt turns to refuelling.
         tank.interactableObject.InteractingEvent();
         Assert.Equal(20f, player.Fuel);
-        Assert.Equal(480f, farm.Fuel);
+        Assert.Equal(4980f, tank.farmData.Fuel);
         Boot.Frames(1);
         Assert.Equal("action_fillfueltank_vehicle", tractor.InteractableObject.descriptionKey);
         // Interacting pours the whole can in instead of getting in.
@@ -202,6 +272,28 @@ public class VehicleTests
         Boot.Frames(1);
         Run("GasCan 15");
         Assert.Equal(35f, tractor.PlayerVehicleData.currentFuel);
+    }
+
+    /// <summary>
+    /// Job 19: the farm's tank fills the tractor driven up to it while interact is held, and what it
+    /// gives is missing from the farm's tank, which its station fills up again for as much.
+    /// </summary>
+    [Fact]
+    public void FarmTankFillsTheDrivenTractor()
+    {
+        POIFuelTankVehicle tank = null;
+        PlayerVehicle tractor = Tractor(out _, FuelFarm<POIFuelTankVehicle>(t => tank = t));
+        POIFuelStationPlayer station = FillFarmTank();
+        tractor.PlayerVehicleData.currentFuel = 150f;
+        tank.refuelingSpeed = 30f;
+        tractor.InteractableObject.InteractingEvent();
+        Reach(tractor, tank);
+        int money = Money;
+
+        Hold("GMInteract", 60);
+        Assert.InRange(tractor.PlayerVehicleData.currentFuel, 179.4f, 180.6f);
+        station.interactableObject.InteractingEvent();
+        Assert.InRange(money - Money, 29, 31);
     }
 
     [Fact]
