@@ -422,11 +422,8 @@ public class FaultTests
     [Fact]
     public void LivestockPickerOffersWhatTheMoneyPays()
     {
-        JobLevel();
-        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
-        PenObject pen = SceneBuilders.Set(new GameObject("Pen_Cows").AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
-        SceneBuilders.Set(pen, "mapMarker", pen.gameObject.AddComponent<MapMarker>());
-        pen.SetupPenData(DataSheet.PenModel.GetById("Pen_Cows"), farm.GetPenData("Pen_Cows"));
+        WorldTests.Level("Field_3", false, true);
+        PenObject pen = FarmGroupsManager.Instance.GetFarmGroup("Farm_1").GetPen("Pen_Cows");
         pen.AddAnimalsToPen(10);
         PlayerEconomyManager.Instance.PerformPurchase(PlayerEconomyManager.Instance.data.GetMoneyAmount() - 23000, PlayerTransactionType.Other, false);
 

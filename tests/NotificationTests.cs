@@ -152,13 +152,15 @@ public class NotificationTests
     [Fact]
     public void LivestockViewBuysAndSellsAnimals()
     {
-        Assert.True(GameScene());
-        PensData pens = new PensData();
-        pens.SetDatasheetData();
-        PenData cows = pens.pensData.Find(p => p.identifier == "Pen_Cows");
-        PenObject pen = SceneBuilders.Set(new GameObject("Pen_Cows").AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
-        SceneBuilders.Set(pen, "mapMarker", pen.gameObject.AddComponent<MapMarker>());
-        pen.SetupPenData(DataSheet.PenModel.GetById("Pen_Cows"), cows);
+        Boot.Reset();
+        VehicleTests.GameScene(farm =>
+        {
+            PenObject cowPen = SceneBuilders.Set(SceneBuilders.Child<PenObject>(farm, "Pen_Cows"), "penIdentifier", "Pen_Cows");
+            SceneBuilders.Set(cowPen, "mapMarker", cowPen.gameObject.AddComponent<MapMarker>());
+        });
+        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
+        PenObject pen = farm.GetPen("Pen_Cows");
+        PenData cows = farm.GetPenData("Pen_Cows");
         GameObject viewObject = new GameObject("Livestock");
         viewObject.SetActive(false);
         LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
