@@ -97,40 +97,46 @@ public class EconomyTests
         Assert.Equal(-901, money.transactions.FindLast(t => t.type == PlayerTransactionType.FarmingMaterials).price);
     }
 
+    /// <summary>
+    /// Job 20: the seeder hitched to the driven tractor stands in the farm's seed zone; interact
+    /// opens the silo view over the farm's seeds, whose accept moves them into the seeder.
+    /// </summary>
     [Fact]
-    public void SiloViewMovesFarmSeedsIntoATrailer()
+    public void SiloViewMovesFarmSeedsIntoASeeder()
     {
-        WorldTests.Level("Field_3", false, true);
+        Boot.Reset();
+        Collider seedZone = null;
+        VehicleTests.GameScene(farm =>
+        {
+            InteractableZone zone = SceneBuilders.Set(SceneBuilders.Child<InteractableZone>(farm, "Seeds"), "zoneType", ZoneType.WithdrawSeed);
+            SceneBuilders.Set(zone, "connectedData", farm);
+            seedZone = zone.gameObject.AddComponent<BoxCollider>();
+        });
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         FarmGroup farm = FarmGroupsManager.Instance.GetPlayerFarmGroup();
         SuppliesData supplies = farm.GetSuppliesData();
         supplies.seeds = 400;
         farm.SetSuppliesData(supplies);
-        // The farm's seeds as the seed zone offers them, and a sower's tank with room for 300.
-        RestrictedFarmStorage seeds = new RestrictedFarmStorage();
-        seeds.SetRestriction(new List<FarmStorageType> { FarmStorageType.Seeds });
-        seeds.SetStorage(supplies.maxSeeds);
-        seeds.AddStorageLiter(FarmStorageType.Seeds, supplies.seeds);
-        FarmStorage sower = new FarmStorage();
-        sower.SetStorage(300);
+        VehicleTests.TractorPrefab();
+        VehicleAttachment prefab = VehicleTests.AttachmentPrefab("ATT_Seeder");
+        InteractableZoneCollider zones = SceneBuilders.Child<InteractableZoneCollider>(prefab, "Zones");
+        zones.interactingZoneTypes.Add(ZoneType.WithdrawSeed);
+        SceneBuilders.Set(prefab, "zoneCollider", zones);
+        PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
+        VehicleAttachment seeder = EquipmentManager.Instance.CreateAttachment("ATT_Seeder", new Vector3(20f, 0.5f, 17f), Quaternion.identity, true, false, false);
+        Boot.Frames(2);
+        tractor.InteractableObject.InteractingEvent();
+        VehicleTests.Hitch(tractor, seeder);
+        VehicleTests.Trigger(seeder.GetComponentInChildren<InteractableZoneCollider>(), seedZone);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GMInteract", true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("GMInteract", false);
+        SiloViewController silo = null;
+        Assert.True(Boot.Frames(60, () => (silo = Object.FindObjectOfType<SiloViewController>()) != null && !silo.NavigationController.IsInTransition));
 
-        GameObject holder = new GameObject("Silo");
-        holder.SetActive(false);
-        SiloViewController silo = holder.AddComponent<SiloViewController>();
-        Widget<TMPro.TextMeshProUGUI>(Widget<StorageTypeOptionsPicker>(silo, "storageTypePicker", "Type"), "selectedOptionText", "Text");
-        StorageAmountValuePicker amount = Widget<StorageAmountValuePicker>(silo, "storageAmountPicker", "Amount");
-        Widget<TMPro.TextMeshProUGUI>(amount, "currentValueText", "Value");
-        Widget<TMPro.TextMeshProUGUI>(amount, "storageAmountText", "Storage");
-        Button accept = Widget<Button>(silo, "acceptButton", "Accept");
-        Widget<Button>(silo, "declineButton", "Decline");
-        silo.SetRelatedStorages(seeds, sower);
-        Show(silo);
-
-        amount.CurrentValue = 1000;
-        Assert.Equal(300, amount.CurrentValue);
-        accept.onClick.Invoke();
-        Assert.Equal(300d, sower.GetStorageLiter(FarmStorageType.Seeds));
-        Assert.Equal(100d, seeds.GetStorageLiter(FarmStorageType.Seeds));
+        silo.GetComponentInChildren<StorageAmountValuePicker>().CurrentValue = 300;
+        silo.transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(300d, seeder.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Seeds));
         Assert.Equal(100, farm.GetSuppliesData().seeds);
     }
 

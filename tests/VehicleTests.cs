@@ -71,11 +71,14 @@ public class VehicleTests
     }
 
     /// <summary>
-    /// From the seat: the attachment's connector enters the back hitch's trigger and the hitch button is pressed.
+    /// From the seat: backed up until the back hitch meets the attachment's connector (the plain
+    /// physics moves no body), whose trigger then enters the hitch's, and the hitch button pressed.
     /// </summary>
     internal static void Hitch(PlayerVehicle tractor, VehicleAttachment attachment)
     {
-        Trigger(tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>(), attachment.Connector.GetComponent<Collider>());
+        PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
+        tractor.transform.position += attachment.Connector.transform.position - hitch.transform.position;
+        Trigger(hitch, attachment.Connector.GetComponent<Collider>());
         Boot.Frames(2);
         Hold("VehicleHitchBack", 1);
         Boot.Frames(5);
@@ -190,7 +193,7 @@ public class VehicleTests
         Trigger(vehicle.GetComponentInChildren<PlayerVehicleInteractor>(), point.gameObject.AddComponent<BoxCollider>());
     }
 
-    private static void Trigger(Component receiver, Collider other)
+    internal static void Trigger(Component receiver, Collider other)
     {
         receiver.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(receiver, new object[] { other });
     }
