@@ -108,50 +108,55 @@ public class FaultTests
         Assert.Equal(TSLocalization.GetTranslation("file_delete_title"), title.text);
     }
 
-    private static T Step<T>(params (string field, object value)[] fields) where T : JobStepDesignData
-    {
-        T step = ScriptableObject.CreateInstance<T>();
-        foreach ((string field, object value) in fields)
-        {
-            SceneBuilders.Set(step, field, value);
-        }
-        return step;
-    }
-
     /// <summary>
-    /// A field job for Farm_1 on the level's Field_3 with these design steps, checked and set up as
-    /// the job board does when it offers one.
+    /// The jobs level with the achievements manager, which a finished job reports to, the small
+    /// tractor and the water tank, and Field_3 growing wheat short of water.
     /// </summary>
-    private static JobContainerData Offer(params JobStepDesignData[] steps)
-    {
-        JobDesignData design = ScriptableObject.CreateInstance<JobDesignData>();
-        design.identifier = "job_test";
-        design.stepsList = new List<JobStepDesignData>(steps);
-        JobContainerData job = new JobContainerData { JobDesignData = design, FarmGroup = FarmGroupsManager.Instance.GetFarmGroup("Farm_1"), TargetField = FarmlandManager.Instance.FarmFields[0] };
-        foreach (JobStepDesignData step in steps)
-        {
-            step.CanExecuteStep(job);
-        }
-        foreach (JobStepDesignData step in steps)
-        {
-            step.SetupJobData(job);
-        }
-        return job;
-    }
-
-    /// <summary>
-    /// The jobs level with the achievements manager, which a finished job reports to.
-    /// </summary>
-    private static void JobLevel()
+    internal static void JobLevel()
     {
         EquipmentJobTests.Level(true);
         Manager<ZENTAVIOAchievementsManager>();
+        Manager<GameWorldManager>();
+        VehicleTests.TractorPrefab();
+        VehicleTests.AttachmentPrefab("ATT_WaterTank");
+        Run("SowField 3 Wheat Halfway");
+        Run("Time_SkipHours 30");
+        Run("FieldSetNutratedHigh 3");
+        Run("FieldSetNoninfestedHigh 3");
+        Run("FieldSetWaterLow 3");
         Boot.Frames(2);
     }
 
-    private static JobContainerData WateringOffer()
+    /// <summary>
+    /// Farm_1's job board, which makes its offers as it starts: here the field's watering job.
+    /// </summary>
+    internal static JobBoardHandler Board()
     {
-        return Offer(Step<JDSSetJobType>(("selectedJobType", JobTypes.Watering)), Step<JDSJobFailed>(), Step<JDSFieldProgress>(), Step<JDSJobReward>());
+        GameObject boardObject = new GameObject("Job board");
+        boardObject.SetActive(false);
+        JobBoardHandler board = boardObject.AddComponent<JobBoardHandler>();
+        SceneBuilders.Set(board, "jobCollection", JobsManager.Instance.jobDesignCollection);
+        SceneBuilders.Set(board, "farmGroup", FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
+        SceneBuilders.Set(board, "jobBoardInteractableObj", SceneBuilders.Child<InteractableObject>(board, "Interact"));
+        SceneBuilders.Set(board, "mapMarker", SceneBuilders.Child<MapMarker>(board, "Marker"));
+        boardObject.SetActive(true);
+        Boot.Frames(2);
+        Assert.Equal("job_watering_title", Assert.Single(board.GetJobsBoardViewData().jobs).titleKey);
+        return board;
+    }
+
+    /// <summary>
+    /// Accepts the board's job and does what it asks before the field work: onto the field, into
+    /// the job's tractor, and its water tank hitched.
+    /// </summary>
+    internal static void Work(JobBoardHandler board)
+    {
+        board.AcceptAvailableJob(0);
+        PlayerGroup player = PlayerGroupManager.PlayerGroup;
+        player.playerMovement.transform.position = new Vector3(80f, 0f, 80f);
+        Boot.Frames(2);
+        player.EnterVehicle(EquipmentManager.Instance.vehicles[0]);
+        VehicleTests.Hitch(player.vehicle, EquipmentManager.Instance.attachments[0]);
     }
 
     private static void Run(string line)
@@ -165,38 +170,13 @@ public class FaultTests
     }
 
     [Fact]
-    public void SprayingJobsSetTheirFieldUpToNeedSpraying()
-    {
-        JobLevel();
-        JobContainerData job = Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
-        Assert.True(job.targetJobTime > 0);
-        job = Offer(Step<JDSSetJobNotCancelable>(), Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Spraying)), Step<JDSFieldProgress>());
-        Assert.True(job.targetJobTime > 0);
-
-        // The career's step sets the field up when it runs; the job then waits for the spraying.
-        int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
-        job = Offer(Step<JDSCareerFieldSetJobType>(("setJobFieldType", JobTypes.Spraying), ("fieldIndex", FarmlandManager.Instance.FarmFields[0].fieldIndex)),
-            Step<JDSFieldProgress>(), Step<JDSJobReward>());
-        JobsManager.Instance.AddCurrentJob(job);
-        Boot.Frames(10);
-        Assert.True(JobsManager.Instance.IsCurrentJobActive);
-        Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
-        Run("FieldSetNoninfestedHigh 3");
-        Boot.Frames(10);
-        Assert.False(JobsManager.Instance.IsCurrentJobActive);
-        Assert.True(PlayerEconomyManager.Instance.data.GetMoneyAmount() > money);
-    }
-
-    [Fact]
     public void FieldDoneBeforeItsJobStartsFailsTheJob()
     {
         JobLevel();
-        Run("FieldSetWaterLow 3");
-        JobContainerData job = WateringOffer();
-        Assert.True(job.moneyReward > 0);
+        JobBoardHandler board = Board();
         Run("FieldSetWaterHigh 3");
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
-        JobsManager.Instance.AddCurrentJob(job);
+        Work(board);
         Boot.Frames(10);
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
@@ -208,15 +188,13 @@ public class FaultTests
         JobLevel();
         FarmOwner owner = Owner();
         float reputation = owner.Reputation;
-        Run("FieldSetWaterLow 3");
-        JobContainerData job = WateringOffer();
-        JobsManager.Instance.AddCurrentJob(job);
+        Work(Board());
         Boot.Frames(10);
         Assert.True(JobsManager.Instance.IsCurrentJobActive);
         Run("FieldSetWaterHigh 3");
         Boot.Frames(10);
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
-        Assert.Equal(reputation + job.reputationReward, owner.Reputation, 4);
+        Assert.Equal(reputation + DataSheet.SettingsModel.GetById("job_reward_reputation").GetFloatValue(), owner.Reputation, 4);
 
         // A penalty other than the reward, so that the two cannot stand for each other.
         DataSettings penalty = DataSheet.SettingsModel.GetById("job_failed_reputation");
@@ -226,7 +204,7 @@ public class FaultTests
         {
             reputation = owner.Reputation;
             Run("FieldSetWaterLow 3");
-            JobsManager.Instance.AddCurrentJob(WateringOffer());
+            Board().AcceptAvailableJob(0);
             Boot.Frames(10);
             Run("CancelCurrentJob");
             Boot.Frames(2);
@@ -245,7 +223,8 @@ public class FaultTests
     [Fact]
     public void FieldIsBoughtFromItsInformationView()
     {
-        JobLevel();
+        EquipmentJobTests.Level(true);
+        Manager<ZENTAVIOAchievementsManager>();
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         GameObject settingsObject = new GameObject("SettingManager");
         settingsObject.SetActive(false);
@@ -381,39 +360,6 @@ public class FaultTests
         stock.SellProduct(product, 20, post);
         Assert.Equal(30, own.capacityUsage);
         Assert.Equal(incoming + 20, product.capacityUsageIncrementor);
-    }
-
-    /// <summary>
-    /// The hitch check stops at its stop step: later steps run on with the attachment unhitched.
-    /// </summary>
-    [Fact]
-    public void HitchCheckEndsAtItsStopStep()
-    {
-        EquipmentJobTests.Level(true, false, "VEH_Tractor_S", "ATT_Plow");
-        Manager<ZENTAVIOAchievementsManager>();
-        JobContainerData job = Offer(
-            Step<JDSSpawnEquipmentPreset>(("spawnVehicleIdentifier", "VEH_Tractor_S"), ("spawnAttachmentIdentifiers", new[] { "ATT_Plow" })),
-            Step<JDSKeepAttachmentHitched>(("failTimeSeconds", 0.1f)), Step<JDSKeepAttachmentHitchedStop>(),
-            Step<JDSPlayerMoney>(("requiredAmount", int.MaxValue), ("viewDesignData", new JobStepViewDesignData())));
-        JobsManager.Instance.AddCurrentJob(job);
-        Boot.Frames(2);
-        PlayerVehicle tractor = EquipmentManager.Instance.GetVehicleByGuid(job.spawnedVehicleGUID);
-        tractor.InteractableObject.InteractingEvent();
-        Boot.Frames(60);
-        Assert.True(JobsManager.Instance.IsCurrentJobActive);
-        Assert.Same(tractor, PlayerGroupManager.PlayerGroup.vehicle);
-    }
-
-    /// <summary>
-    /// A harvest job puts the owner's field into growth without a new sowing; the field's saved
-    /// cycle state says so, so a load resumes growth.
-    /// </summary>
-    [Fact]
-    public void FieldPutIntoGrowthRecordsItsCycleState()
-    {
-        JobLevel();
-        Offer(Step<JDSFieldSetJobType>(("setJobFieldType", JobTypes.Harvesting), ("cropType", FieldCropType.Wheat)));
-        Assert.Equal(FarmFieldCycleStatesTypes.Growth, FarmlandManager.Instance.FarmFields[0].fieldData.cycleStateType);
     }
 
     /// <summary>

@@ -75,13 +75,12 @@ public class PlatformTests
     [Fact]
     public void HundredthJobCompletesTheJobsAchievement()
     {
-        Assert.True(Boot.Scene("GameScene", 600, Ready));
+        // The job board's watering job, done.
+        FaultTests.JobLevel();
         Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("AchievementSetJobsCompletedTo99"));
-        // A one-step job (the tutorial's last step, stamina back on) ends as soon as it starts.
-        JobDesignData design = ScriptableObject.CreateInstance<JobDesignData>();
-        design.stepsList.Add(ScriptableObject.CreateInstance<JDSTrunOnStamina>());
-        JobsManager.Instance.AddCurrentJob(new JobContainerData { JobDesignData = design });
-        Assert.False(JobsManager.Instance.IsCurrentJobActive);
+        FaultTests.Work(FaultTests.Board());
+        Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("FieldSetWaterHigh 3"));
+        Assert.True(Boot.Frames(10, () => !JobsManager.Instance.IsCurrentJobActive));
 
         bool completed;
         Assert.True(PSI.Instance.Achievements.TryGetAchievementCompleted(MainPlayer, "complete_jobs_1", out completed));
