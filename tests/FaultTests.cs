@@ -386,14 +386,15 @@ public class FaultTests
     }
 
     /// <summary>
-    /// Job 27: driving the player's tractor with its plough on the player's field, the hire action
-    /// the prompt shows hires a worker for the field.
+    /// Job 27: driving the player's tractor with its plough hitched on the player's field, the hire
+    /// action the prompt shows hires a worker, paid up front, who ploughs the field in game time.
     /// </summary>
     [Fact]
-    public void HireActionHiresAWorkerForTheField()
+    public void HiredWorkerPloughsTheField()
     {
-        EquipmentJobTests.Level(true, false, "VEH_Tractor_S", "ATT_Plow");
+        EquipmentJobTests.Level(true);
         Manager<ZENTAVIOAchievementsManager>();
+        Manager<GameWorldManager>();
         GameObject workersObject = new GameObject("FarmWorkersManager");
         workersObject.SetActive(false);
         SceneBuilders.Set(workersObject.AddComponent<FarmWorkersManager>(), "sceneInitializer", workersObject.AddComponent<SceneInitializer>());
@@ -401,12 +402,14 @@ public class FaultTests
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         FarmField field = FarmlandManager.Instance.FarmFields[0];
         Assert.True(field.SetFieldOwnershipToPlayer());
-        new GameObject("Connector").AddComponent<AttachmentConnector>().transform.SetParent(EquipmentManager.Instance.loadedAttachmentPrefabs[0].transform);
+        Run("BarrenField 3");
+        VehicleTests.TractorPrefab();
+        VehicleTests.AttachmentPrefab("ATT_Plow");
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, true);
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(80f, 0f, 75f), Quaternion.identity, true, false, true);
-        tractor.backAttachmentController = tractor.gameObject.AddComponent<PlayerVehicleAttachmentController>();
-        tractor.backAttachmentController.SetConnectedAttachment(plough);
+        Boot.Frames(2);
         tractor.InteractableObject.InteractingEvent();
+        VehicleTests.Hitch(tractor, plough);
         Boot.Frames(30);
         Assert.True(FarmWorkersManager.Instance.CanHireWorkerForCurrentField());
 
@@ -416,5 +419,12 @@ public class FaultTests
         Assert.True(FarmWorkersManager.Instance.GetWorkerFieldProgression(field.fieldIdentifier) >= 0f);
         Assert.Contains(PlayerEconomyManager.Instance.data.transactions, t => t.type == PlayerTransactionType.HiredWorkers);
         Assert.Null(PlayerGroupManager.PlayerGroup.vehicle);
+        Assert.True(tractor.PlayerVehicleData.isInUseByWorker);
+        Assert.Equal(0f, field.PercentagePlowed);
+
+        Run("Time_SkipHours 2");
+        Boot.Frames(2);
+        Assert.Equal(1f, field.PercentagePlowed, 2);
+        Assert.False(tractor.PlayerVehicleData.isInUseByWorker);
     }
 }
