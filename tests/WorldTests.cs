@@ -306,6 +306,20 @@ public class WorldTests
         Assert.True(wheat.currentPrice != price || wheat.capacityUsage != usage);
     }
 
+    /// <summary>
+    /// Job 22: the console command switches the weather to the state it names.
+    /// </summary>
+    [Fact]
+    public void WeatherCommandSwitchesTheState()
+    {
+        Level("Field_3", false, true);
+        Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading));
+        WeatherForecast forecast = WeatherManager.Instance.weatherForecast;
+        string state = forecast.currentWeatherState.identifier == "WE_Storm" ? "WE_Clear" : "WE_Storm";
+        Run("Weather_SetState " + state + " true");
+        Assert.Equal(state, forecast.currentWeatherState.identifier);
+    }
+
     [Fact]
     public void SaveAndLoadBringMoneyTimeMarketWeatherAndFieldsBack()
     {
