@@ -507,6 +507,25 @@ public class EquipmentJobTests
     }
 
     /// <summary>
+    /// Job 18: with the money for it, the career's purchase step buys Farm_1 for the player at its
+    /// price and raises the loan.
+    /// </summary>
+    [Fact]
+    public void CareerBuysTheFarmAtItsPurchaseStep()
+    {
+        Boot.Reset();
+        VehicleTests.GameScene(farm => farm.farmColliderArea = SceneBuilders.Child<BoxCollider>(farm, "Area"));
+        JobsManager.Instance.StartCareerJob();
+        Run("AddMoney 150000");
+        int money = Money, loan = PlayerEconomyManager.Instance.data.loan;
+        Run("JumpToCareerStep Mission7Money");
+        Boot.Frames(5);
+        Assert.Equal("Player_1", FarmGroupsManager.Instance.GetFarmGroup("Farm_1").OwnerId);
+        Assert.Equal(money - 120000, Money);
+        Assert.Equal(loan + 100000, PlayerEconomyManager.Instance.data.loan);
+    }
+
+    /// <summary>
     /// Frames until the condition holds, giving the save system's file threads real time.
     /// </summary>
     private static bool Wait(System.Func<bool> until)
