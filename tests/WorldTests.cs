@@ -552,43 +552,35 @@ public class WorldTests
         Assert.Equal(reaped * FieldCropType.Wheat.GetFarmStorageInfo().Amount, harvester.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Wheat), 3);
     }
 
+    /// <summary>
+    /// Job 26: in the game scene, a hay bale entering a trailer's zone goes into its storage, as
+    /// long as the trailer has room for a whole bale.
+    /// </summary>
     [Fact]
-    public void HayBaleDroppedOnATrailerGoesIntoItsStorage()
+    public void HayBaleEnteringATrailerGoesIntoItsStorage()
     {
-        Level("Field_3", false, true);
-        VehicleAttachment trailerPrefab = SceneBuilders.Prefab<VehicleAttachment>("ATT_Trailer");
-        trailerPrefab.AttachmentIdentifier = "ATT_Trailer";
-        GameObject container = new GameObject("Container");
-        container.transform.SetParent(trailerPrefab.transform);
-        trailerPrefab.Container = container.AddComponent<Rigidbody>().transform;
-        GameObject zoneObject = new GameObject("Bed");
-        zoneObject.transform.SetParent(trailerPrefab.transform);
-        zoneObject.AddComponent<TrailerInteractableZone>();
-        EquipmentManager equipment = Manager<EquipmentManager>(Child<SceneInitializer>());
-        equipment.loadedAttachmentPrefabs.Add(trailerPrefab);
+        Boot.Reset();
+        VehicleTests.GameScene();
+        VehicleAttachment trailerPrefab = EquipmentJobTests.AttachmentPrefab("ATT_Trailer");
+        SceneBuilders.Set(SceneBuilders.Child<TrailerInteractableZone>(trailerPrefab, "Bed"), "connectedData", trailerPrefab);
         MoveableObject balePrefab = SceneBuilders.Prefab<MoveableObject>("Haybale");
         balePrefab.typeIdentifier = "mo_haybale";
         balePrefab.gameObject.AddComponent<Rigidbody>();
+        balePrefab.gameObject.AddComponent<BoxCollider>();
         balePrefab.gameObject.AddComponent<Bale>();
-        MoveableObjectManager moveables = Child<MoveableObjectManager>();
-        moveables.loadedPrefabs.Add(balePrefab);
+        MoveableObjectManager.Instance.loadedPrefabs.Add(balePrefab);
+        VehicleAttachment trailer = EquipmentManager.Instance.CreateAttachment("ATT_Trailer", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
         Boot.Frames(2);
 
-        VehicleAttachment trailer = equipment.CreateAttachment("ATT_Trailer", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
-        TrailerInteractableZone zone = SceneBuilders.Set(trailer.GetComponentInChildren<TrailerInteractableZone>(), "connectedData", trailer);
-        Bale bale = moveables.CreateMoveableObject("mo_haybale", new Vector3(80f, 1f, 80f), Quaternion.identity).GetComponent<Bale>();
-        Assert.NotNull(bale.rigidbody);
-        bale.DropHaybaleOnTrailer(zone);
-        Boot.Frames(1);
-        Assert.True(bale == null);
-        Assert.Equal(Bale.HAY_LITERS, trailer.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay));
-
-        // A trailer without room for a whole bale leaves it lying.
-        trailer.playerAttachmentData.storage.AddStorageLiter(FarmStorageType.Hay, 10000);
-        bale = moveables.CreateMoveableObject("mo_haybale", new Vector3(80f, 1f, 80f), Quaternion.identity).GetComponent<Bale>();
-        bale.DropHaybaleOnTrailer(zone);
-        Boot.Frames(1);
-        Assert.False(bale == null);
-        Assert.Equal(13000d, trailer.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay));
+        foreach (double hay in new[] { Bale.HAY_LITERS, 10000 + Bale.HAY_LITERS })
+        {
+            Bale bale = MoveableObjectManager.Instance.CreateMoveableObject("mo_haybale", new Vector3(80f, 1f, 80f), Quaternion.identity).GetComponent<Bale>();
+            VehicleTests.Trigger(trailer.GetComponentInChildren<TrailerInteractableZone>(), bale.GetComponent<Collider>());
+            Boot.Frames(2);
+            Assert.Equal(hay == Bale.HAY_LITERS, bale == null);
+            Assert.Equal(hay, trailer.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Hay));
+            // Too full for another whole bale: the next one stays lying.
+            trailer.playerAttachmentData.storage.AddStorageLiter(FarmStorageType.Hay, 10000);
+        }
     }
 }
