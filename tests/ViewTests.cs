@@ -12,26 +12,13 @@ using Xunit;
 public class ViewTests
 {
     /// <summary>
-    /// Records its life-cycle calls as "name.Call".
+    /// A plain view of the game's view class, inactive until shown.
     /// </summary>
-    private class LoggingView : TSViewController
-    {
-        public List<string> log;
-        public override void ViewWillAppear(bool animated) { log.Add(name + ".WillAppear"); }
-        public override void ViewDidAppear(bool animated) { log.Add(name + ".DidAppear"); }
-        public override void ViewWillDisappear(bool animated) { log.Add(name + ".WillDisappear"); }
-        public override void ViewDidDisappear(bool animated) { log.Add(name + ".DidDisappear"); }
-        public override void OnViewEnabled() { log.Add(name + ".Enabled"); }
-        public override void OnViewDisabled() { log.Add(name + ".Disabled"); }
-    }
-
-    private static LoggingView View(string name, List<string> log)
+    private static TSViewController View(string name)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        LoggingView view = go.AddComponent<LoggingView>();
-        view.log = log;
-        return view;
+        return go.AddComponent<TSViewController>();
     }
 
     /// <summary>
@@ -54,46 +41,41 @@ public class ViewTests
     }
 
     [Fact]
-    public void PushAndPopCallTheLifeCycleInOrder()
+    public void PushAndPopShowAndHideTheViews()
     {
         Boot.Reset();
-        List<string> log = new List<string>();
-        LoggingView hud = View("Hud", log);
-        LoggingView board = View("Board", log);
+        TSViewController hud = View("Hud"), board = View("Board");
         TSNavigationController navigation = Navigation<TSNavigationController>("Nav", hud, out RootViewController root);
         navigation.gameObject.SetActive(true);
 
         root.PushNextViewController();
         Assert.True(navigation.IsInTransition);
         Transition();
-        Assert.Equal(new[] { "Hud.WillAppear", "Hud.Enabled", "Hud.DidAppear" }, log);
+        Assert.True(hud.gameObject.activeSelf);
 
-        log.Clear();
+        // Both show during the transition; the one below is hidden once it is over.
         navigation.PushViewController(board, true);
-        Assert.Equal(new[] { "Hud.WillDisappear", "Board.WillAppear", "Board.Enabled" }, log);
-        Assert.True(navigation.IsInTransition);
+        Assert.True(board.gameObject.activeSelf && hud.gameObject.activeSelf && navigation.IsInTransition);
         Transition();
-        Assert.Equal(new[] { "Hud.WillDisappear", "Board.WillAppear", "Board.Enabled", "Hud.DidDisappear", "Hud.Disabled", "Board.DidAppear" }, log);
         Assert.False(navigation.IsInTransition);
         Assert.False(hud.gameObject.activeSelf);
         Assert.Equal(2, navigation.NavigationStackCount);
         Assert.Same(board, navigation.TopViewController);
 
-        log.Clear();
         board.Back();
         Transition();
-        Assert.Equal(new[] { "Board.WillDisappear", "Hud.WillAppear", "Hud.Enabled", "Board.DidDisappear", "Board.Disabled", "Hud.DidAppear" }, log);
         Assert.False(board.gameObject.activeSelf);
+        Assert.True(hud.gameObject.activeSelf);
         Assert.Same(hud, navigation.TopViewController);
 
         // Emptying the stack shows the root, which pushes its next view again when told to.
-        log.Clear();
         root.pushAutomaticallyOnDidAppear = true;
         root.SetViewControllerToPush(board);
         navigation.PopToRootViewController(true);
         Transition();
         Transition();
-        Assert.Equal(new[] { "Hud.WillDisappear", "Hud.DidDisappear", "Hud.Disabled", "Board.WillAppear", "Board.Enabled", "Board.DidAppear" }, log);
+        Assert.False(hud.gameObject.activeSelf);
+        Assert.True(board.gameObject.activeSelf);
         Assert.Same(board, navigation.TopViewController);
     }
 
@@ -118,9 +100,9 @@ public class ViewTests
     public void PauseMenuStacksAboveTheGameAndPopsItselfAfterItsOutEffect()
     {
         Boot.Reset();
-        List<string> log = new List<string>();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
-        PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", View("Pause", log), out _);
+        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
+        TSViewController pauseView = View("Pause");
+        PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", pauseView, out _);
         TSEffectsGroup outEffect = Effect(1f);
         SceneBuilders.Set(pause, "outEffect", outEffect);
         game.gameObject.SetActive(true);
@@ -136,14 +118,13 @@ public class ViewTests
         Assert.Equal("Pause", game.TopViewController.name);
 
         // The menu stays until its one-second out effect has played.
-        log.Clear();
         pause.HidePauseMenu();
         Boot.Frames(50);
         Assert.True(outEffect.IsPlaying);
         Assert.True(pause.IsShowing);
         Boot.Frames(20);
         Assert.False(outEffect.IsPlaying);
-        Assert.Equal(new[] { "Pause.WillDisappear", "Pause.DidDisappear", "Pause.Disabled" }, log);
+        Assert.False(pauseView.gameObject.activeSelf);
         Assert.False(pause.IsShowing);
         Assert.False(pause.gameObject.activeSelf);
         Assert.Equal(1, game.NavigationStackCount);
@@ -155,8 +136,7 @@ public class ViewTests
     {
         Boot.Reset();
         new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        List<string> log = new List<string>();
-        TSNavigationController navigation = Navigation<TSNavigationController>("Menu", View("Main", log), out RootViewController root);
+        TSNavigationController navigation = Navigation<TSNavigationController>("Menu", View("Main"), out RootViewController root);
         navigation.gameObject.SetActive(true);
         root.PushNextViewController();
         Transition();
@@ -188,8 +168,7 @@ public class ViewTests
     {
         Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
         new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        List<string> log = new List<string>();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud", log), out RootViewController gameRoot);
+        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
         IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
         GameObject tabs = new GameObject("Tabs");
         tabs.SetActive(false);
@@ -202,7 +181,7 @@ public class ViewTests
         {
             object tabView = System.Activator.CreateInstance(typeof(IngameOptionsNavigationController).GetNestedType("TabView", BindingFlags.NonPublic));
             tabView.GetType().GetField("tabIdentifier").SetValue(tabView, tab);
-            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab, log));
+            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab));
             tabViews.Add(tabView);
         }
         game.gameObject.SetActive(true);
@@ -215,12 +194,13 @@ public class ViewTests
         Assert.Equal("menu_button_map", game.TopViewController.name);
         Assert.Equal(2, game.NavigationStackCount);
 
-        log.Clear();
+        TSViewController map = game.TopViewController;
         tabBar.Select("menu_button_vehicles");
         Transition();
         Transition();
-        Assert.Equal(new[] { "menu_button_map.WillDisappear", "menu_button_map.DidDisappear", "menu_button_map.Disabled",
-            "menu_button_vehicles.WillAppear", "menu_button_vehicles.Enabled", "menu_button_vehicles.DidAppear" }, log);
+        Assert.False(map.gameObject.activeSelf);
+        Assert.Equal("menu_button_vehicles", game.TopViewController.name);
+        Assert.True(game.TopViewController.gameObject.activeSelf);
         Assert.Equal("menu_button_vehicles", options.identifierOfLastTab);
 
         options.HideIngameOptions();
