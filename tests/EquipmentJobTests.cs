@@ -305,8 +305,7 @@ public class EquipmentJobTests
     {
         Boot.Reset();
         StringWriter log = Boot.Log();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        VehicleTests.GameScene();
         VehiclePrefab("VEH_Tractor_S");
         GameObject yard = new GameObject("Shop yard");
         yard.SetActive(false);

@@ -381,8 +381,7 @@ public class FaultTests
     {
         Boot.Reset();
         StringWriter log = Boot.Log();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
+        VehicleTests.GameScene();
         PlayerVehicle tractorPrefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
         PhysicalHitch hitch = Part<BoxCollider>(tractorPrefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
         hitch.hitchType = HitchType.ThreePoint;
