@@ -260,33 +260,12 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at EquipmentManager", log.ToString());
     }
 
-    /// <summary>
-    /// Fills a view as its prefab holds it: each empty serialized widget field (texts, images,
-    /// buttons, replacers, containers) gets a child of that type, filled the same way.
-    /// </summary>
-    private static T Widgets<T>(T view) where T : Component
-    {
-        for (System.Type type = view.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-        {
-            foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-            {
-                System.Type widget = field.FieldType;
-                if (field.GetValue(view) == null && (typeof(Graphic).IsAssignableFrom(widget) || typeof(Selectable).IsAssignableFrom(widget) || widget == typeof(Transform) || widget == typeof(GameObject) || widget.Name.StartsWith("Replacer")))
-                {
-                    Component part = Part(view, widget == typeof(GameObject) ? typeof(Transform) : widget, field.Name);
-                    field.SetValue(view, widget == typeof(GameObject) ? part.gameObject : part);
-                }
-            }
-        }
-        return view;
-    }
-
     private static Component Part(Component view, System.Type widget, string name)
     {
         GameObject child = new GameObject(name);
         child.SetActive(false);
         child.transform.SetParent(view.transform, false);
-        Component part = widget == typeof(Transform) ? child.transform : Widgets(child.AddComponent(widget));
+        Component part = widget == typeof(Transform) ? child.transform : SceneBuilders.Widgets(child.AddComponent(widget));
         child.SetActive(true);
         return part;
     }
@@ -318,20 +297,20 @@ public class EquipmentJobTests
         views.SetActive(false);
         ShopItemUpgradeViewController upgrade = Part<ShopItemUpgradeViewController>(views.transform);
         UpgradeSelectOptions colors = Part<UpgradeSelectOptions>(upgrade);
-        SceneBuilders.Set(colors, "colorOptionPrefab", Widgets(SceneBuilders.Prefab<ColorOption>()));
+        SceneBuilders.Set(colors, "colorOptionPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ColorOption>()));
         UpgradeSelectTab engine = Part<UpgradeSelectTab>(upgrade, "Engine");
         SceneBuilders.Set(upgrade, "colorOptions", colors);
         SceneBuilders.Set(upgrade, "engine", engine);
         SceneBuilders.Set(upgrade, "frontloader", Part<UpgradeSelectTab>(upgrade, "Front loader"));
         ShopCategoryItemsViewController items = Part<ShopCategoryItemsViewController>(views.transform);
         ShopCategoryItemsGridViewHandler itemGrid = SceneBuilders.Set(Part<ShopCategoryItemsGridViewHandler>(items), "vehicleCapabilities", new System.Collections.Generic.List<VehicleCapabilityImage>());
-        SceneBuilders.Set(itemGrid, "cellPrefab", Widgets(SceneBuilders.Prefab<ShopCategoryItemsGridViewCell>()));
+        SceneBuilders.Set(itemGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoryItemsGridViewCell>()));
         SceneBuilders.Set(items, "shopCategoryItemsViewHandler", itemGrid);
         SceneBuilders.Set(items, "shopUpgradeViewController", upgrade);
         SceneBuilders.Set(items, "legend", SceneBuilders.Set(Part<LegendButtonController>(items), "legendButtonPrefab", SceneBuilders.Prefab<LegendButton>()));
         ShopCategoriesViewController categories = Part<ShopCategoriesViewController>(views.transform);
         ShopCategoriesGridViewHandler categoryGrid = Part<ShopCategoriesGridViewHandler>(categories);
-        SceneBuilders.Set(categoryGrid, "cellPrefab", Widgets(SceneBuilders.Prefab<ShopCategoriesGridViewCell>()));
+        SceneBuilders.Set(categoryGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoriesGridViewCell>()));
         SceneBuilders.Set(categories, "shopCategoryViewHandler", categoryGrid);
         SceneBuilders.Set(categories, "shopItemViewController", items);
         foreach (Component view in new Component[] { upgrade, items, categories })
