@@ -110,8 +110,8 @@ public class BootTests
     {
         Boot("MainMenu");
         EmptySlot();
-        SceneInitializer initializer = new GameObject("Test").AddComponent<SceneInitializer>();
-        Object.DontDestroyOnLoad(initializer.gameObject);
+        // A start-up wait of the managers' scene, which stays loaded.
+        SceneInitializer initializer = UnityEngine.SceneManagement.SceneManager.GetSceneByName("OverallManagersScene").GetRootGameObjects()[0].GetComponent<SceneInitializer>();
         initializer.WaitForCompletion("Test");
         bool completed = false;
         System.Action<SceneGroupTemplate> onCompleted = t => completed = true;

@@ -13,7 +13,7 @@ public class EconomyTests
     [Fact]
     public void SpecialDealOpensAndClosesAndAWeekPutsAnItemOnSale()
     {
-        WorldTests.Level("Field_3", false, true);
+        Level.Game();
         System.IO.StringWriter log = Boot.Log();
         EconomyManager economy = EconomyManager.Instance;
         ProductInstance wheat = economy.tradingPosts.Find(t => t.data.identifier == "TP_GrainMill").productInstances.Find(p => p.data.identifier == "PROD_WHEAT");
@@ -71,7 +71,7 @@ public class EconomyTests
     [Fact]
     public void SuppliesBoughtInTheShopFillTheFarmAndAreCharged()
     {
-        WorldTests.Level("Field_3", false, true);
+        Level.Game();
         GameObject holder = new GameObject("Supplies");
         holder.SetActive(false);
         SuppliesPurchaseViewController supplies = holder.AddComponent<SuppliesPurchaseViewController>();
@@ -104,9 +104,8 @@ public class EconomyTests
     [Fact]
     public void SiloViewMovesFarmSeedsIntoASeeder()
     {
-        Boot.Reset();
         Collider seedZone = null;
-        VehicleTests.GameScene(farm =>
+        Level.Game(farm =>
         {
             InteractableZone zone = SceneBuilders.Set(SceneBuilders.Child<InteractableZone>(farm, "Seeds"), "zoneType", ZoneType.WithdrawSeed);
             SceneBuilders.Set(zone, "connectedData", farm);
@@ -117,8 +116,8 @@ public class EconomyTests
         SuppliesData supplies = farm.GetSuppliesData();
         supplies.seeds = 400;
         farm.SetSuppliesData(supplies);
-        VehicleTests.TractorPrefab();
-        VehicleAttachment prefab = VehicleTests.AttachmentPrefab("ATT_Seeder");
+        Level.Tractor();
+        VehicleAttachment prefab = Level.Attachment("ATT_Seeder");
         InteractableZoneCollider zones = SceneBuilders.Child<InteractableZoneCollider>(prefab, "Zones");
         zones.interactingZoneTypes.Add(ZoneType.WithdrawSeed);
         SceneBuilders.Set(prefab, "zoneCollider", zones);

@@ -8,202 +8,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Equipment, the player, the map and jobs on a small level each test builds as a level scene
-/// holds them: the game's managers over the data sheet and the save system, a player, a shop yard
-/// with one spawn point, and equipment prefabs.
+/// Equipment, the player, the map and jobs in the game scene with the level.
 /// </summary>
 public class EquipmentJobTests
 {
-    private static GameObject root;
-    private static EquipmentManager equipment;
-    private static TSStandardPopupViewHandler popups;
-    private static StringWriter levelLog;
-    private static SceneInitializer initializer;
-
-    private static T Child<T>(string name = null, GameObject parent = null) where T : Component
-    {
-        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
-        gameObject.transform.SetParent((parent ?? root).transform);
-        return gameObject.AddComponent<T>();
-    }
-
-    private static T Manager<T>() where T : Component
-    {
-        return SceneBuilders.Set(Child<T>(), "sceneInitializer", initializer);
-    }
-
-    /// <summary>
-    /// The managers that outlive the level: data sheet, input, save system, platform service, play
-    /// settings, the general console commands and the popup view.
-    /// </summary>
-    private static void Managers()
-    {
-        root = new GameObject("Managers");
-        root.SetActive(false);
-        Child<TSSceneManager>();
-        Child<TSInput.TSInputManager>();
-        initializer = Child<SceneInitializer>();
-        Manager<SaveGameDataManager>();
-        Manager<ZENTAVIOManager>();
-        Manager<SaveFileInformationManager>();
-        Manager<PlaySettingsManager>();
-        Child<ConsoleCommandsGeneral>();
-        popups = SceneBuilders.Set(Child<TSStandardPopupViewHandler>("Popups"), "view", Child<TSPopupStandardView>("Popup view"));
-        root.SetActive(true);
-    }
-
-    /// <summary>
-    /// Builds and wakes the level (after the managers, unless it is loaded again) and runs frames
-    /// until every manager has loaded its data. Equipment prefabs are given before it wakes.
-    /// </summary>
-    internal static StringWriter Level(bool jobs = false, bool reload = false, params string[] prefabs)
-    {
-        if (!reload)
-        {
-            Boot.Reset();
-            levelLog = Boot.Log();
-            Managers();
-        }
-        root = new GameObject("Level");
-        root.SetActive(false);
-        initializer = Child<SceneInitializer>();
-        Manager<TimeManager>();
-        Manager<PlayerEconomyManager>();
-        equipment = Manager<EquipmentManager>();
-        foreach (string identifier in prefabs)
-        {
-            if (identifier.StartsWith("ATT_"))
-                AttachmentPrefab(identifier);
-            else
-                VehiclePrefab(identifier);
-        }
-        Manager<PlayerGroupManager>();
-        Child<MapManager>();
-        Child<GameWorldManager>();
-
-        EquipmentSpawnPointManager spawnPoints = Child<EquipmentSpawnPointManager>();
-        spawnPoints.shopSpawnPoints = Child<EquipmentSpawnPointHolder>("Shop yard");
-        EquipmentSpawnPoint point = Child<EquipmentSpawnPoint>("Spot", spawnPoints.shopSpawnPoints.gameObject);
-        point.gameObject.AddComponent<BoxCollider>();
-        point.transform.position = new Vector3(50f, 0f, 50f);
-
-        PlayerGroup player = Child<PlayerGroup>("Player");
-        player.playerMovement = Child<PlayerMovement>("Body", player.gameObject);
-        player.playerMovement.gameObject.AddComponent<CharacterController>();
-        player.playerInputHandler = player.playerMovement.gameObject.AddComponent<PlayerInputHandler>();
-        player.playerStamina = Child<PlayerStamina>("Stamina", player.gameObject);
-        player.currentCamera = Child<Camera>("Camera", player.gameObject);
-        player.playerCamera = Child<PlayerCamera>("Head", player.playerMovement.gameObject);
-        POIStamina bed = Child<POIStamina>("Bed");
-        bed.transform.position = new Vector3(10f, 0f, 10f);
-        bed.interactableObject = Child<InteractableObject>("Interact", bed.gameObject);
-
-        if (jobs)
-        {
-            JobsLevel(player);
-        }
-
-        root.SetActive(true);
-        if (jobs)
-        {
-            Farmland tile = FarmlandManager.Instance.FarmlandRows[0].Tiles[0];
-            FarmField field = FarmlandManager.Instance.FarmFields[0];
-            Polygon polygon = field.GetComponentInChildren<Polygon>();
-            FarmlandManager.Instance.MeshGlobal(polygon.Mesh, polygon.transform.localToWorldMatrix, Matrix4x4.identity, new RalvaBex.Swatch(field.fieldIndex), Farmland.DrawMode.FieldIndex, Farmland.MatrixMode.None);
-            SceneBuilders.Set(field, "dataPointCount", FarmlandManager.Instance.CalulateHowManyTerrainPixelsAreInTheFields());
-        }
-        Assert.True(Boot.Frames(300, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null));
-        return levelLog;
-    }
-
-    /// <summary>
-    /// What jobs need: the platform service and the owners, a terrain tile with Field_3 (20 m square
-    /// at 70,70, worked by its owner's cycle), Farm_1 (a 40 m square around the origin with its
-    /// marker and spawn rows), the job designs of the data files and the in-game console.
-    /// </summary>
-    private static void JobsLevel(PlayerGroup player)
-    {
-        Manager<FarmOwnersManager>();
-        Child<ConsoleCommandsIngame>();
-        player.vehicleCamera = Child<VehicleCamera>("Vehicle camera", player.gameObject);
-        player.vehicleCamera.owner = player;
-        SceneBuilders.Set(player.vehicleCamera, "rotationPoint", Child<Transform>("Rotation point", player.vehicleCamera.gameObject));
-
-        Terrain terrain = Child<Terrain>("Farmland");
-        terrain.terrainData = new TerrainData();
-        Farmland tile = terrain.gameObject.AddComponent<Farmland>();
-        tile.CropChunkRows = new Farmland.CropChunkList[4];
-        for (int m = 0; m < 4; m++)
-        {
-            tile.CropChunkRows[m] = new Farmland.CropChunkList { Chunks = new CropChunk[4] };
-            for (int n = 0; n < 4; n++)
-            {
-                CropChunk chunk = Child<CropChunk>("CropChunk", tile.gameObject);
-                chunk.transform.localPosition = new Vector3(n * CropChunk.CHUNK_SIZE, 0f, m * CropChunk.CHUNK_SIZE);
-                chunk.gameObject.AddComponent<MeshFilter>();
-                chunk.gameObject.AddComponent<MeshRenderer>();
-                tile.CropChunkRows[m].Chunks[n] = chunk;
-            }
-        }
-        GameObject outline = new GameObject("Polygon");
-        outline.SetActive(false);
-        outline.transform.position = new Vector3(70f, 0f, 70f);
-        foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f), new Vector3(20f, 0f, 0f) })
-        {
-            Child<PolygonVertex>("Vertex", outline).transform.localPosition = corner;
-        }
-        outline.AddComponent<MeshFilter>();
-        outline.AddComponent<Polygon>();
-        outline.SetActive(true);
-        FarmField field = Child<FarmField>("Field_3");
-        field.fieldIdentifier = "Field_3";
-        field.mapMarker = Child<MapMarker>("Field marker", field.gameObject);
-        field.gameObject.AddComponent<FarmFieldCycleStates>();
-        outline.transform.SetParent(field.transform);
-        FarmlandManager farmland = Manager<FarmlandManager>();
-        farmland.FarmlandRows = new[] { new FarmlandRow { Tiles = new[] { tile } } };
-        farmland.FarmFields.Add(field);
-
-        FarmGroup farm = Child<FarmGroup>("Farm_1");
-        BoxCollider area = Child<BoxCollider>("Area", farm.gameObject);
-        area.size = new Vector3(40f, 10f, 40f);
-        farm.farmColliderArea = area;
-        farm.farmMarker = Child<MapMarker>("Farm marker", farm.gameObject);
-        farm.vehicleSpawnPointsHolder = Child<EquipmentSpawnPointHolder>("Vehicle row", farm.gameObject);
-        Child<EquipmentSpawnPoint>("Spot", farm.vehicleSpawnPointsHolder.gameObject).gameObject.AddComponent<BoxCollider>();
-        farm.attachmentsSpawnPointsHolder = Child<EquipmentSpawnPointHolder>("Attachment row", farm.gameObject);
-        Child<EquipmentSpawnPoint>("Spot", farm.attachmentsSpawnPointsHolder.gameObject).gameObject.AddComponent<BoxCollider>();
-        Manager<FarmGroupsManager>().farmGroups.Add(farm);
-
-        Manager<JobsManager>().jobDesignCollection = Resources.Load<JobDesignCollection>("Jobs/JobDesignCollection");
-    }
-
-    internal static PlayerVehicle VehiclePrefab(string identifier)
-    {
-        PlayerVehicle vehicle = SceneBuilders.Prefab<PlayerVehicle>(identifier);
-        vehicle.typeIdentifier = identifier;
-        vehicle.wheels = new WheelController[0];
-        VehicleLights lights = vehicle.gameObject.AddComponent<VehicleLights>();
-        SceneBuilders.Set(lights, "headLights", new GameObject[0]);
-        SceneBuilders.Set(lights, "backLights", new GameObject[0]);
-        vehicle.vehicleRB = Child<Rigidbody>("Vehicle RB", vehicle.gameObject);
-        SceneBuilders.Set(vehicle, "centerOfMass", vehicle.vehicleRB.transform);
-        vehicle.cameraPivot = vehicle.vehicleRB.transform;
-        SceneBuilders.Set(vehicle, "IgnoreSleep", new System.Collections.Generic.List<Rigidbody>());
-        SceneBuilders.Set(vehicle, "interactableObject", Child<InteractableObject>("Interact", vehicle.gameObject));
-        (EquipmentManager.Exists ? EquipmentManager.Instance : equipment).loadedVehiclePrefabs.Add(vehicle);
-        return vehicle;
-    }
-
-    internal static VehicleAttachment AttachmentPrefab(string identifier)
-    {
-        VehicleAttachment attachment = SceneBuilders.Prefab<VehicleAttachment>(identifier);
-        attachment.AttachmentIdentifier = identifier;
-        attachment.Container = Child<Rigidbody>("Container", attachment.gameObject).transform;
-        (EquipmentManager.Exists ? EquipmentManager.Instance : equipment).loadedAttachmentPrefabs.Add(attachment);
-        return attachment;
-    }
-
     private static Transform ShopSpot => EquipmentSpawnPointManager.Instance.GetShopSpawnPointHolder().GetEmptySpawnPoint().transform;
 
     private static int Money => PlayerEconomyManager.Instance.data.GetMoneyAmount();
@@ -216,9 +24,9 @@ public class EquipmentJobTests
     [Fact]
     public void RentAndSellEquipment()
     {
-        StringWriter log = Level();
-        VehiclePrefab("VEH_Tractor_S");
-        VehiclePrefab("VEH_Tractor_L");
+        StringWriter log = Level.Game();
+        Level.Vehicle("VEH_Tractor_S");
+        Level.Vehicle("VEH_Tractor_L");
         int start = Money;
 
         // A tractor the player owns, with a front loader, at a free spot of the yard; one rented.
@@ -282,15 +90,8 @@ public class EquipmentJobTests
     [Fact]
     public void ShopSellsATractorWithItsPaintAndEngineUpgrade()
     {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
-        VehicleTests.GameScene();
-        VehiclePrefab("VEH_Tractor_S");
-        GameObject yard = new GameObject("Shop yard");
-        yard.SetActive(false);
-        Part<EquipmentSpawnPoint>(yard.transform).gameObject.AddComponent<BoxCollider>();
-        EquipmentSpawnPointManager.Instance.shopSpawnPoints = yard.AddComponent<EquipmentSpawnPointHolder>();
-        yard.SetActive(true);
+        StringWriter log = Level.Game();
+        Level.Vehicle("VEH_Tractor_S");
 
         // The shop's tab in the options menu: categories, their items and an item's upgrade view.
         GameObject views = new GameObject("Shop views");
@@ -355,7 +156,7 @@ public class EquipmentJobTests
     [Fact]
     public void StaminaRunsOutAndTheSleepFillsItAgain()
     {
-        StringWriter log = Level();
+        StringWriter log = Level.Game();
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         PlayerStamina stamina = player.playerStamina;
 
@@ -382,7 +183,7 @@ public class EquipmentJobTests
         System.DateTime before = TimeManager.Instance.DateTime;
         Boot.Interact(Object.FindObjectOfType<POIStamina>().interactableObject);
         Assert.True(TSPopup.IsShowingPopup());
-        popups.ButtonPressed(0);
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
         Assert.InRange((TimeManager.Instance.DateTime - before).TotalHours, stamina.fullRecoverSleepTime, stamina.fullRecoverSleepTime + 0.5);
         Assert.DoesNotContain("at PlayerStamina", log.ToString());
@@ -399,7 +200,7 @@ public class EquipmentJobTests
     [Fact]
     public void PlaceAndRemoveAMapWaypoint()
     {
-        StringWriter log = Level();
+        StringWriter log = Level.Game();
         // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
         // icons made from a prefab.
         MapIcon icon = SceneBuilders.Prefab<MapIcon>();
@@ -434,7 +235,7 @@ public class EquipmentJobTests
         // Removed once the popup is confirmed; the icon goes with it.
         view.RemoveWayPoint();
         Assert.True(TSPopup.IsShowingPopup());
-        popups.ButtonPressed(0);
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Boot.Frames(2);
         Assert.Null(MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint"));
         Assert.True(waypoint.menuMapIcon == null);
@@ -454,9 +255,9 @@ public class EquipmentJobTests
     [Fact]
     public void TutorialRunsItsFirstSteps()
     {
-        StringWriter log = Level(true);
-        VehiclePrefab("VEH_Tractor_S");
-        AttachmentPrefab("ATT_Cultivator");
+        StringWriter log = Level.Game(null, "Field_3", true);
+        Level.Vehicle("VEH_Tractor_S");
+        Level.Attachment("ATT_Cultivator");
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         player.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
 
@@ -486,30 +287,21 @@ public class EquipmentJobTests
     [Fact]
     public void BoardJobRunsAndCancelPunishes()
     {
-        StringWriter log = Level(true);
+        StringWriter log = Level.Game(null, "Field_3", true);
         foreach (DataVehicle vehicle in DataSheet.VehicleModel.data)
         {
-            VehiclePrefab(vehicle.identifier);
+            Level.Vehicle(vehicle.identifier);
         }
         foreach (DataAttachment attachment in DataSheet.AttachmentModel.data)
         {
-            AttachmentPrefab(attachment.identifier);
+            Level.Attachment(attachment.identifier);
         }
         FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
-        GameObject boardObject = new GameObject("Job board");
-        boardObject.SetActive(false);
-        JobBoardHandler board = boardObject.AddComponent<JobBoardHandler>();
-        SceneBuilders.Set(board, "jobCollection", JobsManager.Instance.jobDesignCollection);
-        SceneBuilders.Set(board, "farmGroup", farm);
-        InteractableObject interactable = Child<InteractableObject>("Interact", boardObject);
-        SceneBuilders.Set(board, "jobBoardInteractableObj", interactable);
-        SceneBuilders.Set(board, "mapMarker", Child<MapMarker>("Marker", boardObject));
-        boardObject.SetActive(true);
-        TSNavigationController navigation = Gui(out CareerJobPopupViewController popup);
+        TSNavigationController navigation = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
 
         // At the board its view lists the owner's field jobs; accepting the first spawns its
         // equipment on the farm and sends the player to the field.
-        Boot.Interact(interactable);
+        Boot.Interact(farm.GetComponentInChildren<JobBoardHandler>().GetComponentInChildren<InteractableObject>());
         Assert.True(Boot.Frames(60, () => navigation.TopViewController is JobsBoardViewController && !navigation.IsInTransition));
         Press("UISubmit");
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
@@ -543,64 +335,28 @@ public class EquipmentJobTests
     /// <summary>
     /// Confirms the career popup with the submit action once it shows.
     /// </summary>
-    private static void PressOk(TSNavigationController navigation, CareerJobPopupViewController popup)
+    private static void PressOk(TSNavigationController navigation)
     {
-        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup && !navigation.IsInTransition));
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController is CareerJobPopupViewController && !navigation.IsInTransition));
         Press("UISubmit");
-    }
-
-    /// <summary>
-    /// The in-game GUI as far as jobs need it: the root navigation, the career popup, the job
-    /// board's view, the interaction prompt, the fader and a closed options menu.
-    /// </summary>
-    internal static TSNavigationController Gui(out CareerJobPopupViewController popup)
-    {
-        GameObject guiObject = new GameObject("GUI");
-        guiObject.SetActive(false);
-        InGameGUIManager gui = guiObject.AddComponent<InGameGUIManager>();
-        TSNavigationController navigation = Child<TSNavigationController>("Root navigation", guiObject);
-        SceneBuilders.Set(navigation, "rootViewController", Child<RootViewController>("Root view", guiObject));
-        popup = Child<CareerJobPopupViewController>("Career popup", guiObject);
-        popup.gameObject.SetActive(false);
-        SceneBuilders.Set(popup, "okButton", Child<Button>("OK", popup.gameObject));
-        SceneBuilders.Set(popup, "titleText", Child<TextMeshProUGUI>("Title", popup.gameObject));
-        SceneBuilders.Set(popup, "descriptionText", Child<TextMeshProUGUI>("Description", popup.gameObject));
-        JobsBoardViewController board = Child<JobsBoardViewController>("Job board", guiObject);
-        board.gameObject.SetActive(false);
-        JobsBoardTableView table = Child<JobsBoardTableView>("Table", board.gameObject);
-        SceneBuilders.Set(table, "scroller", Child<EnhancedUI.EnhancedScroller.EnhancedScroller>("Scroller", table.gameObject));
-        SceneBuilders.Set(table, "cellPrefab", SceneBuilders.Prefab<JobsBoardTableCell>());
-        SceneBuilders.Set(board, "tableView", table);
-        InteractableNotificationViewController prompt = Child<InteractableNotificationViewController>("Prompt", guiObject);
-        prompt.gameObject.SetActive(false);
-        SceneBuilders.Set(prompt, "legendButton", Child<LegendButton>("Legend", prompt.gameObject));
-        SceneBuilders.Set(gui, "interactableNotificationViewController", prompt);
-        SceneBuilders.Set(gui, "optionsNavController", Child<IngameOptionsNavigationController>("Options", popup.gameObject));
-        SceneBuilders.Set(gui, "faderView", guiObject.AddComponent<FaderView>());
-        SceneBuilders.Set(gui, "rootNavController", navigation);
-        SceneBuilders.Set(gui, "careerJobPopupViewController", popup);
-        SceneBuilders.Set(gui, "jobsBoardViewController", board);
-        guiObject.SetActive(true);
-        Boot.Frames(2);
-        return navigation;
     }
 
     [Fact]
     public void CareerRunsItsFirstSteps()
     {
-        StringWriter log = Level(true);
-        VehiclePrefab("VEH_Tractor_S");
-        AttachmentPrefab("ATT_Cultivator");
+        StringWriter log = Level.Game(null, "Field_3", true);
+        Level.Vehicle("VEH_Tractor_S");
+        Level.Attachment("ATT_Cultivator");
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
-        TSNavigationController navigation = Gui(out CareerJobPopupViewController popup);
+        TSNavigationController navigation = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
 
         // Farm_1 is the career's farm, the job cannot be cancelled, and mission 1 is announced.
         JobsManager.Instance.StartCareerJob();
         Assert.True(JobsManager.Instance.IsCareerJobActive);
-        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController is CareerJobPopupViewController));
 
         // OK starts the tutorial alongside and asks the player to go to the farm.
-        PressOk(navigation, popup);
+        PressOk(navigation);
         Assert.True(JobsManager.Instance.IsCurrentJobTutorial());
         Assert.Equal("career_mission_1_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
 
@@ -608,10 +364,10 @@ public class EquipmentJobTests
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 1f);
         Assert.True(Boot.Frames(600, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         ReInput.players.GetPlayer(0).SetAxis("CharacterVertical", 0f);
-        Assert.True(Boot.Frames(60, () => navigation.TopViewController == popup));
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController is CareerJobPopupViewController));
 
         // Mission 5 waits until the player owns a tractor (a bought one, not a job's).
-        PressOk(navigation, popup);
+        PressOk(navigation);
         Run("JumpToCareerStep Mission5OwnTractor");
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal("career_mission_5_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
@@ -622,9 +378,9 @@ public class EquipmentJobTests
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
 
         // Mission 6 waits for a plough; a rented one counts.
-        PressOk(navigation, popup);
+        PressOk(navigation);
         Assert.Equal("career_mission_6_step", JobsManager.Instance.GetCurrentCareerStepViewData().stepDescription);
-        AttachmentPrefab("ATT_Plow");
+        Level.Attachment("ATT_Plow");
         EquipmentManager.Instance.RentAttachment("ATT_Plow", ShopSpot);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
         Assert.DoesNotContain("at JHS", log.ToString());
@@ -637,8 +393,7 @@ public class EquipmentJobTests
     [Fact]
     public void CareerBuysTheFarmAtItsPurchaseStep()
     {
-        Boot.Reset();
-        VehicleTests.GameScene(farm => farm.farmColliderArea = SceneBuilders.Child<BoxCollider>(farm, "Area"));
+        Level.Game();
         JobsManager.Instance.StartCareerJob();
         Run("AddMoney 150000");
         int money = Money, loan = PlayerEconomyManager.Instance.data.loan;
@@ -652,9 +407,11 @@ public class EquipmentJobTests
     [Fact]
     public void EquipmentAndPlayerComeBackFromASave()
     {
-        StringWriter log = Level(false, false, "VEH_Tractor_S", "ATT_Plow");
-        Run("CreateEmptySaveSlotFile");
-        Assert.True(Boot.Until(() => log.ToString().Contains("Save slot data file has been created.")));
+        StringWriter log = Level.Game(level =>
+        {
+            Level.Vehicle("VEH_Tractor_S");
+            Level.Attachment("ATT_Plow");
+        });
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", ShopSpot, true, false, true, true);
         tractor.SetPaintColorUpgrade(Color.red);
         string guid = tractor.GetGUID();
@@ -665,14 +422,10 @@ public class EquipmentJobTests
 
         Run("SaveData");
         Assert.True(Boot.Until(() => log.ToString().Contains("Saving finished")));
-        Object.Destroy(root);
-        Boot.Frames(2);
-        bool cached = false;
-        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
-        Assert.True(Boot.Until(() => cached));
 
-        // The level wakes again with the saved tractor (a new object) and the player where he was.
-        Level(false, true, "VEH_Tractor_S", "ATT_Plow");
+        // The game loaded again from its slot, with the saved tractor (a new object) and the player where he was.
+        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+        Assert.True(Boot.Until(Level.Started));
         PlayerVehicle loaded = EquipmentManager.Instance.GetVehicleByGuid(guid);
         Assert.NotNull(loaded);
         Assert.NotSame(tractor, loaded);

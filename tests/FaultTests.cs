@@ -49,11 +49,6 @@ public class FaultTests
         Assert.False(sphere.CheckInside(Vector3.zero));
     }
 
-    private static T Manager<T>() where T : Component
-    {
-        return new GameObject(typeof(T).Name).AddComponent<T>();
-    }
-
     [Fact]
     public void MarketPricesTakeTheDifficultysDecreaseOnce()
     {
@@ -80,45 +75,31 @@ public class FaultTests
         Assert.Equal(0.5 / 3600, time.GetHoursSinceDate(time.DateTime.AddMilliseconds(-500)), 6);
     }
 
-    /// <summary>
-    /// The standard popup view with its title text, under a popup view handler.
-    /// </summary>
-    private static TMPro.TextMeshProUGUI PopupTitle()
-    {
-        GameObject viewObject = new GameObject("Popup view");
-        viewObject.SetActive(false);
-        FENRIREX.TSPopupStandardView view = viewObject.AddComponent<FENRIREX.TSPopupStandardView>();
-        TMPro.TextMeshProUGUI title = viewObject.AddComponent<TMPro.TextMeshProUGUI>();
-        SceneBuilders.Set(view, "titleTXT", title);
-        SceneBuilders.Set(Object.FindObjectOfType<FENRIREX.TSStandardPopupViewHandler>(), "view", view);
-        return title;
-    }
-
     [Fact]
     public void FailedDeleteShowsTheDeleteTitle()
     {
         string folder = Boot.Reset();
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
         Assert.True(Boot.Frames(600, () => SaveGameDataManager.Exists && SceneInitializer.AllCompleted));
-        TMPro.TextMeshProUGUI title = PopupTitle();
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "save1.farm"));
         bool? deleted = null;
         SaveGameDataManager.Instance.DeleteSaveData(1, ok => deleted = ok);
         Boot.Frames(2);
         Assert.False(deleted);
-        Assert.Equal(TSLocalization.GetTranslation("file_delete_title"), title.text);
+        Assert.Equal(TSLocalization.GetTranslation("file_delete_title"), Boot.PopupTitle());
+        // The failure is logged with its exception, which the check after each test would take for a fault.
+        Assert.Contains("UnauthorizedAccessException", Boot.Log().ToString());
+        Boot.Log(true);
     }
 
     /// <summary>
-    /// The jobs level with the achievements manager, which a finished job reports to, the small
-    /// tractor and the water tank, and Field_3 growing wheat short of water.
+    /// The level with the small tractor and the water tank, and Field_3 growing wheat short of water.
     /// </summary>
     internal static void JobLevel()
     {
-        EquipmentJobTests.Level(true);
-        Manager<ZENTAVIOAchievementsManager>();
-        VehicleTests.TractorPrefab();
-        VehicleTests.AttachmentPrefab("ATT_WaterTank");
+        Level.Game(null, "Field_3", true);
+        Level.Tractor();
+        Level.Attachment("ATT_WaterTank");
         Run("SowField 3 Wheat Halfway");
         Run("Time_SkipHours 30");
         Run("FieldSetNutratedHigh 3");
@@ -128,34 +109,29 @@ public class FaultTests
     }
 
     /// <summary>
-    /// Farm_1's job board, which makes its offers as it starts: here the field's watering job.
+    /// Farm_1's job board, opened by the player, which makes its offers anew: here the field's watering job.
     /// </summary>
     internal static JobBoardHandler Board()
     {
-        GameObject boardObject = new GameObject("Job board");
-        boardObject.SetActive(false);
-        JobBoardHandler board = boardObject.AddComponent<JobBoardHandler>();
-        SceneBuilders.Set(board, "jobCollection", JobsManager.Instance.jobDesignCollection);
-        SceneBuilders.Set(board, "farmGroup", FarmGroupsManager.Instance.GetFarmGroup("Farm_1"));
-        SceneBuilders.Set(board, "jobBoardInteractableObj", SceneBuilders.Child<InteractableObject>(board, "Interact"));
-        SceneBuilders.Set(board, "mapMarker", SceneBuilders.Child<MapMarker>(board, "Marker"));
-        boardObject.SetActive(true);
-        Boot.Frames(2);
+        JobBoardHandler board = Object.FindObjectOfType<JobBoardHandler>();
+        Boot.Interact(board.GetComponentInChildren<InteractableObject>());
+        FENRIREX.TSNavigationController navigation = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
+        Assert.True(Boot.Frames(60, () => navigation.TopViewController is JobsBoardViewController && !navigation.IsInTransition));
         Assert.Equal("job_watering_title", Assert.Single(board.GetJobsBoardViewData().jobs).titleKey);
         return board;
     }
 
     /// <summary>
-    /// Accepts the board's job and does what it asks before the field work: onto the field, into
-    /// the job's tractor, and its water tank hitched.
+    /// Accepts the board's job in its view and does what it asks before the field work: onto the
+    /// field, into the job's tractor, and its water tank hitched.
     /// </summary>
-    internal static void Work(JobBoardHandler board)
+    internal static void Work()
     {
-        board.AcceptAvailableJob(0);
+        Press("UISubmit");
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         player.playerMovement.transform.position = new Vector3(80f, 0f, 80f);
         Boot.Frames(2);
-        player.EnterVehicle(EquipmentManager.Instance.vehicles[0]);
+        Boot.Interact(EquipmentManager.Instance.vehicles[0].InteractableObject);
         VehicleTests.Hitch(player.vehicle, EquipmentManager.Instance.attachments[0]);
     }
 
@@ -173,10 +149,10 @@ public class FaultTests
     public void FieldDoneBeforeItsJobStartsFailsTheJob()
     {
         JobLevel();
-        JobBoardHandler board = Board();
+        Board();
         Run("FieldSetWaterHigh 3");
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
-        Work(board);
+        Work();
         Boot.Frames(10);
         Assert.False(JobsManager.Instance.IsCurrentJobActive);
         Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
@@ -188,7 +164,8 @@ public class FaultTests
         JobLevel();
         FarmOwner owner = Owner();
         float reputation = owner.Reputation;
-        Work(Board());
+        Board();
+        Work();
         Boot.Frames(10);
         Assert.True(JobsManager.Instance.IsCurrentJobActive);
         Run("FieldSetWaterHigh 3");
@@ -204,20 +181,10 @@ public class FaultTests
     [Fact]
     public void FieldIsBoughtFromItsInformationView()
     {
-        EquipmentJobTests.Level(true);
-        Manager<ZENTAVIOAchievementsManager>();
+        Level.Game(null, "Field_3", true);
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
-        GameObject settingsObject = new GameObject("SettingManager");
-        settingsObject.SetActive(false);
-        SceneBuilders.Set(settingsObject.AddComponent<SettingManager>(), "sceneInitializer", settingsObject.AddComponent<SceneInitializer>());
-        settingsObject.SetActive(true);
-        FENRIREX.TSNavigationController navigation = EquipmentJobTests.Gui(out _);
-        GameObject viewObject = new GameObject("Field information");
-        viewObject.SetActive(false);
-        FieldInformationViewController view = viewObject.AddComponent<FieldInformationViewController>();
-        SceneBuilders.Set(InGameGUIManager.Instance, "fieldInformationViewController", view);
+        FENRIREX.TSNavigationController navigation = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
         FENRIREX.TSPopupViewHandler popups = Object.FindObjectOfType<FENRIREX.TSPopupViewHandler>();
-        Boot.Frames(30);
 
         FarmField field = FarmlandManager.Instance.FarmFields[0];
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(80f, 0f, 80f);
@@ -225,7 +192,7 @@ public class FaultTests
         Boot.Frames(1);
         Rewired.ReInput.players.GetPlayer(0).SetButton("GameFieldInformation", false);
         Boot.Frames(30);
-        Assert.Same(view, navigation.TopViewController);
+        FieldInformationViewController view = Assert.IsType<FieldInformationViewController>(navigation.TopViewController);
 
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
         view.BuyField();
@@ -259,22 +226,17 @@ public class FaultTests
     }
 
     /// <summary>
-    /// The weather over the level: the sky, the player camera's scattering, the manager and the
-    /// forecast (each state it switches to goes into states), run until the forecast has its state.
+    /// The level's weather forecast, each state it switches to from the scene's start going into
+    /// states, run until it has its state.
     /// </summary>
     private static WeatherForecast Weather(List<string> states)
     {
-        Camera camera = PlayerGroupManager.PlayerGroup.currentCamera;
-        camera.gameObject.AddComponent<TOD_Scattering>();
-        camera.gameObject.AddComponent<TOD_Camera>();
-        GameObject weather = new GameObject("Weather");
-        weather.SetActive(false);
-        weather.AddComponent<TOD_Sky>();
-        weather.AddComponent<WeatherManager>();
-        WeatherForecast forecast = weather.AddComponent<WeatherForecast>();
-        forecast.RainParticleSystem = weather.AddComponent<ParticleSystem>();
-        forecast.OnStateChanged += () => states.Add(forecast.currentWeatherState.identifier);
-        weather.SetActive(true);
+        WeatherForecast forecast = null;
+        Level.Game(level =>
+        {
+            forecast = Level.Scene<WeatherForecast>();
+            forecast.OnStateChanged += () => states.Add(forecast.currentWeatherState.identifier);
+        });
         Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading && states.Count > 0));
         return forecast;
     }
@@ -282,7 +244,6 @@ public class FaultTests
     [Fact]
     public void WeatherKeepsItsFirstStateForItsDuration()
     {
-        EquipmentJobTests.Level();
         List<string> states = new List<string>();
         WeatherForecast forecast = Weather(states);
         Boot.Frames(30);
@@ -293,28 +254,19 @@ public class FaultTests
     [Fact]
     public void LoadedWeatherKeepsItsSavedDurations()
     {
-        EquipmentJobTests.Level();
         WeatherForecast forecast = Weather(new List<string>());
-        bool? done = null;
-        SaveGameDataManager.Instance.CreateEmptySaveSlotFile(ok => done = ok);
-        Assert.True(Boot.Until(() => done == true));
         Run("Time_SkipHours 0.1");
         Boot.Frames(1);
         float target = forecast.targetStateDuration;
         float current = forecast.currentStateDurationTime;
         Assert.True(current >= 0.1f);
-        done = null;
-        SaveGameDataManager.Instance.SaveData(ok => done = ok);
-        Assert.True(Boot.Until(() => done == true));
+        Run("SaveData");
+        Boot.Frames(1);
+        Assert.True(Boot.Until(() => !SaveGameDataManager.Instance.IsSaving));
 
-        Object.Destroy(TimeManager.Instance.transform.parent.gameObject);
-        Object.Destroy(forecast.gameObject);
-        Boot.Frames(2);
-        bool cached = false;
-        SaveGameDataManager.Instance.LoadDataSlotInToCache(ok => cached = ok);
-        Assert.True(Boot.Until(() => cached));
-        EquipmentJobTests.Level(false, true);
-        forecast = Weather(new List<string>());
+        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+        Assert.True(Boot.Until(() => Level.Started() && WeatherManager.Instance.isDoneLoading));
+        forecast = WeatherManager.Instance.weatherForecast;
         Assert.Equal(target, forecast.targetStateDuration);
         Assert.InRange(forecast.currentStateDurationTime, current, current + 0.05f);
     }
@@ -344,7 +296,7 @@ public class FaultTests
     [Fact]
     public void FieldPutIntoGrowthRecordsItsCycleState()
     {
-        EquipmentJobTests.Level(true);
+        Level.Game(null, "Field_3", true);
         JDSFieldSetJobType step = ScriptableObject.CreateInstance<JDSFieldSetJobType>();
         SceneBuilders.Set(step, "setJobFieldType", JobTypes.Harvesting);
         SceneBuilders.Set(step, "cropType", FieldCropType.Wheat);
@@ -379,10 +331,8 @@ public class FaultTests
     [Fact]
     public void PloughActionLowersAndRaisesItsThreePointHitch()
     {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
-        VehicleTests.GameScene();
-        PlayerVehicle tractorPrefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
+        StringWriter log = Level.Game();
+        PlayerVehicle tractorPrefab = Level.Vehicle("VEH_Tractor_S");
         PhysicalHitch hitch = Part<BoxCollider>(tractorPrefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
         hitch.hitchType = HitchType.ThreePoint;
         SceneBuilders.Set(hitch, "Rigidbody", tractorPrefab.vehicleRB);
@@ -400,11 +350,7 @@ public class FaultTests
         SceneBuilders.Set(tractorPrefab.backAttachmentController, "attachmentDirection", AttachementDirectionType.Back);
         SceneBuilders.Set(tractorPrefab.backAttachmentController, "hitches", new List<PhysicalHitch> { hitch });
 
-        VehicleAttachment ploughPrefab = EquipmentJobTests.AttachmentPrefab("ATT_Plow");
-        AttachmentConnector connector = Part<BoxCollider>(ploughPrefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
-        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePoint);
-        connector.owner = ploughPrefab;
-        connector.gameObject.tag = "Physical Attachment";
+        VehicleAttachment ploughPrefab = Level.Attachment("ATT_Plow", HitchType.ThreePoint);
         SceneBuilders.Set(ploughPrefab, "hitchPostLinkHeight", 1f);
         DualStateAttachmentAction lowering = ploughPrefab.gameObject.AddComponent<DualStateAttachmentAction>();
         lowering.IdleHitchHeight = 1f;
@@ -437,7 +383,7 @@ public class FaultTests
     [Fact]
     public void LivestockPickerOffersWhatTheMoneyPays()
     {
-        WorldTests.Level("Field_3", false, true);
+        Level.Game();
         PenObject pen = FarmGroupsManager.Instance.GetFarmGroup("Farm_1").GetPen("Pen_Cows");
         pen.AddAnimalsToPen(10);
         PlayerEconomyManager.Instance.PerformPurchase(PlayerEconomyManager.Instance.data.GetMoneyAmount() - 23000, PlayerTransactionType.Other, false);
@@ -461,18 +407,13 @@ public class FaultTests
     [Fact]
     public void HiredWorkerPloughsTheField()
     {
-        EquipmentJobTests.Level(true);
-        Manager<ZENTAVIOAchievementsManager>();
-        GameObject workersObject = new GameObject("FarmWorkersManager");
-        workersObject.SetActive(false);
-        SceneBuilders.Set(workersObject.AddComponent<FarmWorkersManager>(), "sceneInitializer", workersObject.AddComponent<SceneInitializer>());
-        workersObject.SetActive(true);
+        Level.Game(null, "Field_3", true);
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         FarmField field = FarmlandManager.Instance.FarmFields[0];
         Assert.True(field.SetFieldOwnershipToPlayer());
         Run("BarrenField 3");
-        VehicleTests.TractorPrefab();
-        VehicleTests.AttachmentPrefab("ATT_Plow");
+        Level.Tractor();
+        Level.Attachment("ATT_Plow");
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, true);
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", new Vector3(80f, 0f, 75f), Quaternion.identity, true, false, true);
         Boot.Frames(2);

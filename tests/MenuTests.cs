@@ -54,43 +54,6 @@ public class MenuTests
     }
 
     /// <summary>
-    /// The level's Farm_1 (with its area and marker) and Field_3, which the bare game scene lacks, given
-    /// to the farms and farmland managers as the scene loads.
-    /// </summary>
-    private static void Farm(Scene scene, LoadSceneMode mode)
-    {
-        if (scene.name == "GameScene")
-        {
-            FarmGroup farm = new GameObject("Farm_1").AddComponent<FarmGroup>();
-            farm.farmIdentifier = "Farm_1";
-            farm.farmColliderArea = farm.gameObject.AddComponent<BoxCollider>();
-            farm.farmMarker = new GameObject("Farm marker").AddComponent<MapMarker>();
-            FarmGroupsManager.Instance.farmGroups.Add(farm);
-            // Field_3: a 20 m square outline at 70,70, measured before the field wakes.
-            GameObject outline = new GameObject("Polygon");
-            outline.SetActive(false);
-            outline.transform.position = new Vector3(70f, 0f, 70f);
-            foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f), new Vector3(20f, 0f, 0f) })
-            {
-                GameObject vertex = new GameObject("Vertex");
-                vertex.transform.SetParent(outline.transform);
-                vertex.transform.localPosition = corner;
-                vertex.AddComponent<PolygonVertex>();
-            }
-            outline.AddComponent<MeshFilter>();
-            outline.AddComponent<Polygon>();
-            outline.SetActive(true);
-            GameObject fieldObject = new GameObject("Field_3");
-            fieldObject.SetActive(false);
-            outline.transform.SetParent(fieldObject.transform);
-            FarmField field = fieldObject.AddComponent<FarmField>();
-            field.fieldIdentifier = "Field_3";
-            fieldObject.SetActive(true);
-            FarmlandManager.Instance.FarmFields.Add(field);
-        }
-    }
-
-    /// <summary>
     /// Play, the empty slot 0, normal difficulty and the mode, until the game scene has started.
     /// </summary>
     private static StringWriter NewGame(GamePlayModes mode)
@@ -100,16 +63,9 @@ public class MenuTests
         Press(Shown<MainMenuViewController>(), "Play");
         Press(Shown<SelectGameSlotViewController>(), 0, 2);
         Press(Shown<SelectDifficultyViewController>(), (int)DifficultyTypes.Normal, 2);
-        SceneManager.sceneLoaded += Farm;
-        try
-        {
-            Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
-            Assert.True(Boot.Until(GameStarted));
-        }
-        finally
-        {
-            SceneManager.sceneLoaded -= Farm;
-        }
+        Level.Register();
+        Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
+        Assert.True(Boot.Until(GameStarted));
         return log;
     }
 

@@ -152,12 +152,7 @@ public class NotificationTests
     [Fact]
     public void LivestockViewBuysAndSellsAnimals()
     {
-        Boot.Reset();
-        VehicleTests.GameScene(farm =>
-        {
-            PenObject cowPen = SceneBuilders.Set(SceneBuilders.Child<PenObject>(farm, "Pen_Cows"), "penIdentifier", "Pen_Cows");
-            SceneBuilders.Set(cowPen, "mapMarker", cowPen.gameObject.AddComponent<MapMarker>());
-        });
+        Level.Game();
         FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
         PenObject pen = farm.GetPen("Pen_Cows");
         PenData cows = farm.GetPenData("Pen_Cows");

@@ -61,7 +61,8 @@ public class PlatformTests
         // The job board's watering job, done.
         FaultTests.JobLevel();
         Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("AchievementSetJobsCompletedTo99"));
-        FaultTests.Work(FaultTests.Board());
+        FaultTests.Board();
+        FaultTests.Work();
         Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("FieldSetWaterHigh 3"));
         Assert.True(Boot.Frames(10, () => !JobsManager.Instance.IsCurrentJobActive));
 
@@ -111,6 +112,9 @@ public class PlatformTests
         files.SaveDataAsync("7", ok => saved = ok);
         Assert.True(Boot.Frames(2, () => saved.HasValue));
         Assert.False(saved.Value);
+        // The failure is logged with its exception, which the check after each test would take for a fault.
+        Assert.Contains("UnauthorizedAccessException", Boot.Log().ToString());
+        Boot.Log(true);
     }
 
     [Fact]
@@ -120,11 +124,6 @@ public class PlatformTests
         try
         {
             Assert.True(Boot.Scene("MainMenu", 600, Ready));
-            GameObject viewObject = new GameObject("Popup view");
-            viewObject.SetActive(false);
-            TSPopupStandardView view = viewObject.AddComponent<TSPopupStandardView>();
-            SceneBuilders.Set(view, "titleTXT", viewObject.AddComponent<TextMeshProUGUI>());
-            SceneBuilders.Set(new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>(), "view", view);
             Assert.True(TSInputManager.Instance.IsPrimaryUsingController());
 
             ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);

@@ -5,22 +5,21 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: NoExceptionLogged]
 
 /// <summary>
 /// Shared start for tests: a clean engine, a fresh save folder, and scenes through the player's builders.
 /// </summary>
 public static class Boot
 {
-    private static readonly TextWriter output = Console.Out;
-    private static readonly TextWriter error = Console.Error;
+    private static StringWriter log;
 
     /// <summary>
     /// Resets the engine and points persistentDataPath at a new temporary folder, which it returns.
     /// </summary>
     public static string Reset()
     {
-        Console.SetOut(output);
-        Console.SetError(error);
+        Log(true);
         EngineHost.Reset();
         // The engine reloads scripts on each play; the platform service's static flags would
         // otherwise outlive a test (Instance handed out before the new service has loaded).
@@ -36,13 +35,16 @@ public static class Boot
     }
 
     /// <summary>
-    /// From now until the next Reset, the log (standard output and error) goes to the returned writer.
+    /// The log (standard output and error) since the last Reset, or a new one when fresh is set.
     /// </summary>
-    public static StringWriter Log()
+    public static StringWriter Log(bool fresh = false)
     {
-        StringWriter log = new LockedWriter();
-        Console.SetOut(log);
-        Console.SetError(log);
+        if (fresh || log == null)
+        {
+            log = new LockedWriter();
+            Console.SetOut(log);
+            Console.SetError(log);
+        }
         return log;
     }
 
@@ -61,6 +63,14 @@ public static class Boot
         Frames(1);
         input.SetButton(interactable.actionKey, false);
         Frames(1);
+    }
+
+    /// <summary>
+    /// The title of the popup the scene's popup view shows.
+    /// </summary>
+    public static string PopupTitle()
+    {
+        return UnityEngine.Object.FindObjectOfType<FENRIREX.TSPopupStandardView>().transform.Find("titleTXT").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 
     /// <summary>
@@ -118,4 +128,18 @@ public class LockedWriter : StringWriter
     public override void Write(string value) { lock (this) base.Write(value); }
     public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
     public override string ToString() { lock (this) return base.ToString(); }
+}
+
+/// <summary>
+/// After each test: the log of its game holds no exception.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly)]
+public class NoExceptionLoggedAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+    public override void After(MethodInfo methodUnderTest)
+    {
+        System.IO.Directory.CreateDirectory("/tmp/testlogs"); System.IO.File.WriteAllText("/tmp/testlogs/" + methodUnderTest.DeclaringType.Name + "." + methodUnderTest.Name + ".log", Boot.Log().ToString());
+        Xunit.Assert.DoesNotContain("Exception", Boot.Log().ToString());
+        Boot.Log(true);
+    }
 }

@@ -6,69 +6,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Vehicles, fuel and washing in the game scene (or the equipment tests' level where a field is
-/// needed), driven through the input the vehicle reads. Physics is plain: bodies do not move, so
+/// Vehicles, fuel and washing in the game scene with the level, driven through the input the
+/// vehicle reads. Physics is plain: bodies do not move, so
 /// these check the game's rules (fuel per use, hitch states, dirt) rather than motion.
 /// </summary>
 public class VehicleTests
 {
     private static Rewired.Player Input => ReInput.players.GetPlayer(0);
-
-    private static T Part<T>(Component owner, string name) where T : Component
-    {
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(owner.transform, false);
-        return part.AddComponent<T>();
-    }
-
-    /// <summary>
-    /// The small tractor's prefab as a level has it: a driven wheel, a back hitch, an interactor for
-    /// points of interest, a dirt handler and a front loader.
-    /// </summary>
-    internal static void TractorPrefab()
-    {
-        PlayerVehicle prefab = EquipmentJobTests.VehiclePrefab("VEH_Tractor_S");
-        Part<WheelCollider>(prefab, "Wheel").gameObject.AddComponent<WheelController>();
-        prefab.wheels = prefab.GetComponentsInChildren<WheelController>(true);
-        SceneBuilders.Set(prefab, "playerVehicleInteractor", Part<PlayerVehicleInteractor>(prefab, "Interactor"));
-        prefab.dirtHandler = SceneBuilders.Set(SceneBuilders.Set(prefab.gameObject.AddComponent<DirtHandler>(), "geometryDirtRenderers", new Renderer[0]), "wheelDirtRenderers", new Renderer[0]);
-        // The engine gives a prefab's serialized data object its defaults.
-        prefab.PlayerVehicleData = new PlayerVehicleData(string.Empty, "VEH_Tractor_S", false, false, false, null, 0, 0, 0, 0, System.DateTime.Now, Vector3.zero, Quaternion.identity, new FarmStorage());
-
-        PhysicalHitch hitch = Part<BoxCollider>(prefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
-        hitch.transform.localPosition = new Vector3(0f, 0.5f, -3f);
-        hitch.hitchType = HitchType.ThreePointHitchCategory1;
-        SceneBuilders.Set(hitch, "Rigidbody", prefab.vehicleRB);
-        SceneBuilders.Set(hitch, "JointTemplate", Part<FixedJoint>(prefab, "Joint template"));
-        prefab.backAttachmentController = prefab.gameObject.AddComponent<PlayerVehicleAttachmentController>();
-        SceneBuilders.Set(prefab.backAttachmentController, "attachmentDirection", AttachementDirectionType.Back);
-        SceneBuilders.Set(prefab.backAttachmentController, "hitches", new List<PhysicalHitch> { hitch });
-
-        FrontLoaderController loader = SceneBuilders.Prefab<FrontLoaderController>("Front loader");
-        loader.BaseRB = loader.gameObject.AddComponent<Rigidbody>();
-        loader.ArmRB = Part<Rigidbody>(loader, "Arm");
-        loader.ToolRB = Part<Rigidbody>(loader.ArmRB, "Tool");
-        loader.ArmJoint = loader.ArmRB.gameObject.AddComponent<HingeJoint>();
-        loader.ToolJoint = loader.ToolRB.gameObject.AddComponent<HingeJoint>();
-        loader.Hitch = Part<BoxCollider>(loader.ToolRB, "Hitch").gameObject.AddComponent<PhysicalHitch>();
-        Part<Animator>(loader, "Animator").gameObject.AddComponent<FrontLoaderAnimatorController>();
-        prefab.frontLoaderPrefab = loader;
-        prefab.frontAttachmentController = prefab.gameObject.AddComponent<PlayerVehicleAttachmentController>();
-        SceneBuilders.Set(prefab.frontAttachmentController, "attachmentDirection", AttachementDirectionType.Front);
-    }
-
-    /// <summary>
-    /// An attachment's prefab with a connector that fits the tractor's back hitch.
-    /// </summary>
-    internal static VehicleAttachment AttachmentPrefab(string identifier)
-    {
-        VehicleAttachment prefab = EquipmentJobTests.AttachmentPrefab(identifier);
-        AttachmentConnector connector = Part<BoxCollider>(prefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
-        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePointHitchCategory1);
-        connector.owner = prefab;
-        connector.gameObject.tag = "Physical Attachment";
-        return prefab;
-    }
 
     /// <summary>
     /// From the seat: backed up until the back hitch meets the attachment's connector (the plain
@@ -85,30 +29,12 @@ public class VehicleTests
     }
 
     /// <summary>
-    /// The game scene once its start-up fade is over; with farm, the level's Farm_1 (which the bare
-    /// scene lacks) holding what farm adds, given to the farms manager before it starts.
-    /// </summary>
-    internal static void GameScene(System.Action<FarmGroup> farm = null)
-    {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-        if (farm != null)
-        {
-            FarmGroup group = new GameObject("Farm_1").AddComponent<FarmGroup>();
-            farm(group);
-            FarmGroupsManager.Instance.farmGroups.Add(group);
-        }
-        Assert.True(Boot.Frames(600, () => SceneInitializer.AllCompleted && PlayerGroupManager.PlayerGroup.PlayerData != null && !InGameGUIManager.Instance.HasBlockingUI()));
-    }
-
-    /// <summary>
-    /// The game scene, with Farm_1 if farm is given, and the player's small tractor at 20,0,20.
+    /// The game scene with the level (farm adds to Farm_1), and the player's small tractor at 20,0,20.
     /// </summary>
     private static PlayerVehicle Tractor(out StringWriter log, System.Action<FarmGroup> farm = null)
     {
-        Boot.Reset();
-        log = Boot.Log();
-        GameScene(farm);
-        TractorPrefab();
+        log = Level.Game(farm);
+        Level.Tractor();
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
         Boot.Frames(2);
         return tractor;
@@ -125,6 +51,12 @@ public class VehicleTests
     private static void Run(string line)
     {
         Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
+    }
+
+    private static System.Collections.IEnumerator InFrame(string line)
+    {
+        yield return null;
+        Run(line);
     }
 
     [Fact]
@@ -304,11 +236,7 @@ public class VehicleTests
     public void PloughIsHitchedAndUnhitchedFromTheSeat()
     {
         PlayerVehicle tractor = Tractor(out StringWriter log);
-        VehicleAttachment prefab = EquipmentJobTests.AttachmentPrefab("ATT_Plow");
-        AttachmentConnector connector = Part<BoxCollider>(prefab.Container, "Connector").gameObject.AddComponent<AttachmentConnector>();
-        SceneBuilders.Set(connector, "hitchType", HitchType.ThreePointHitchCategory1);
-        connector.owner = prefab;
-        connector.gameObject.tag = "Physical Attachment";
+        Level.Attachment("ATT_Plow");
         PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
         Boot.Interact(tractor.InteractableObject);
@@ -353,11 +281,9 @@ public class VehicleTests
         Input.SetAxis("VehicleFrontLoaderY", 0f);
         Assert.InRange(loader.ArmPose, 21f, 24f);
         Assert.Equal(loader.ArmPose, tractor.PlayerVehicleData.frontloaderData.armPose);
-        Assert.DoesNotContain("Exception", log.ToString());
 
-        // Removed. (Run between frames, the command leaves the loader one fixed step without its
-        // data, which logs; the game's console runs inside a frame.)
-        Run("AttachFrontloader false");
+        // Removed from the console, which runs inside a frame.
+        tractor.StartCoroutine(InFrame("AttachFrontloader false"));
         Boot.Frames(2);
         Assert.True(loader == null);
         Assert.False(tractor.PlayerVehicleData.hasFrontLoader);
@@ -366,8 +292,8 @@ public class VehicleTests
     [Fact]
     public void DirtBuildsUpOnAFieldAndTheWashClearsIt()
     {
-        StringWriter log = EquipmentJobTests.Level(true);
-        TractorPrefab();
+        StringWriter log = Level.Game();
+        Level.Tractor();
         PlayerVehicle onField = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, false);
         PlayerVehicle inYard = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, false);
         Boot.Frames(2);

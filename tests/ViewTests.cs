@@ -289,54 +289,45 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The popup view of the scenes: a handler driving a standard view with a title text.
+    /// The popup view of the scenes, which shows once the scenes have started.
     /// </summary>
-    private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)
+    private static TSPopupViewHandler Popups()
     {
-        GameObject viewObject = new GameObject("Popup view");
-        viewObject.SetActive(false);
-        TSPopupStandardView view = viewObject.AddComponent<TSPopupStandardView>();
-        title = viewObject.AddComponent<TextMeshProUGUI>();
-        SceneBuilders.Set(view, "titleTXT", title);
-        TSStandardPopupViewHandler handler = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
-        SceneBuilders.Set(handler, "view", view);
-        return handler;
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        return Object.FindObjectOfType<TSPopupViewHandler>();
     }
 
     [Fact]
     public void HigherPopupShowsFirstAndItsButtonRunsItsAction()
     {
-        Boot.Reset();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        TSPopupViewHandler handler = Popups();
         List<string> pressed = new List<string>();
 
         TSPopup.PushSingleButtonMessage(TSPopupPriority.Low, "low", "", "ok", () => pressed.Add("low"));
         TSPopup.PushDoubleButtonsMessage(TSPopupPriority.HIGH, "high", "", "yes", "no", () => pressed.Add("high yes"), () => pressed.Add("high no"));
         Transition();
         Assert.True(TSPopup.IsShowingPopup());
-        Assert.True(title.gameObject.activeSelf);
-        Assert.Equal("high", title.text);
+        Assert.Equal("high", Boot.PopupTitle());
 
         handler.ButtonPressed(1);
         Assert.Equal(new[] { "high no" }, pressed);
-        Assert.Equal("low", title.text);
+        Assert.Equal("low", Boot.PopupTitle());
 
         handler.ButtonPressed(0);
         Transition();
         Assert.Equal(new[] { "high no", "low" }, pressed);
         Assert.False(TSPopup.IsShowingPopup());
-        Assert.False(title.gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<TSPopupStandardView>());
     }
 
     [Fact]
     public void NamesOfOneLevelReplaceEachOther()
     {
-        Boot.Reset();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        TSPopupViewHandler handler = Popups();
 
         TSPopup.PushSingleButtonMessage(TSPopupPriority.Normal, "normal", "", "ok", null);
         TSPopup.PushSingleButtonMessage(TSPopupPriority.COMMON, "common", "", "ok", null);
-        Assert.Equal("common", title.text);
+        Assert.Equal("common", Boot.PopupTitle());
 
         handler.ButtonPressed(0);
         Transition();

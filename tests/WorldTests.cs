@@ -5,145 +5,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world's fields, farms and owners on a small level each test builds, as a level scene holds
-/// them: one terrain tile with its 4x4 crop chunks, a 20 m square field painted into it, a farm with
-/// a cow pen and a fuel station, the farmland, farm, owner and time managers over the data sheet and
-/// the save system, and for the economy jobs the player, weather, economy and console commands.
+/// The world's fields, farms and owners, and the economy's console jobs, on the level in the game scene.
 /// </summary>
 public class WorldTests
 {
-    private const float FieldSize = 20f;
-
-    private static GameObject root;
-
-    private static T Child<T>(string name = null) where T : Component
-    {
-        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
-        gameObject.transform.SetParent(root.transform);
-        return gameObject.AddComponent<T>();
-    }
-
-    private static T Manager<T>(SceneInitializer initializer) where T : Component
-    {
-        return SceneBuilders.Set(Child<T>(), "sceneInitializer", initializer);
-    }
-
     /// <summary>
-    /// The managers that outlive the game scene: data sheet, input, save system, platform service,
-    /// play settings, popups and the general console commands.
+    /// The game scene with the level; its field, which its owner's cycle works when cycle is set.
     /// </summary>
-    private static void Managers()
+    private static FarmField Field(string identifier = "Field_3", bool cycle = false)
     {
-        root = new GameObject("Managers");
-        root.SetActive(false);
-        Child<TSSceneManager>();
-        Child<TSInput.TSInputManager>();
-        SceneInitializer initializer = Child<SceneInitializer>();
-        Manager<SaveGameDataManager>(initializer);
-        Manager<ZENTAVIOManager>(initializer);
-        Manager<SaveFileInformationManager>(initializer);
-        Manager<PlaySettingsManager>(initializer);
-        Child<ConsoleCommandsGeneral>();
-        TSPopupStandardView popup = Child<TSPopupStandardView>();
-        SceneBuilders.Set(popup, "titleTXT", popup.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
-        SceneBuilders.Set(Child<TSStandardPopupViewHandler>(), "view", popup);
-        root.SetActive(true);
-        Assert.True(Boot.Frames(120, () => SceneInitializer.AllCompleted));
-    }
-
-    /// <summary>
-    /// Builds and wakes the level, paints the field's index into the tile and runs frames until the
-    /// field has its data.
-    /// </summary>
-    internal static FarmField Level(string fieldIdentifier, bool cycle, bool economy = false, bool load = false)
-    {
-        if (!load)
-        {
-            Boot.Reset();
-            Managers();
-        }
-        root = new GameObject("Level");
-        root.SetActive(false);
-        SceneInitializer initializer = Child<SceneInitializer>();
-        Manager<TimeManager>(initializer);
-        Manager<FarmOwnersManager>(initializer);
-
-        Terrain terrain = Child<Terrain>("Farmland");
-        terrain.terrainData = new TerrainData();
-        Farmland tile = terrain.gameObject.AddComponent<Farmland>();
-        tile.CropChunkRows = new Farmland.CropChunkList[4];
-        for (int m = 0; m < 4; m++)
-        {
-            tile.CropChunkRows[m] = new Farmland.CropChunkList { Chunks = new CropChunk[4] };
-            for (int n = 0; n < 4; n++)
-            {
-                GameObject chunk = new GameObject("CropChunk");
-                chunk.transform.SetParent(tile.transform);
-                chunk.transform.localPosition = new Vector3(n * CropChunk.CHUNK_SIZE, 0f, m * CropChunk.CHUNK_SIZE);
-                chunk.AddComponent<MeshFilter>();
-                chunk.AddComponent<MeshRenderer>();
-                tile.CropChunkRows[m].Chunks[n] = chunk.AddComponent<CropChunk>();
-            }
-        }
-
-        // The outline is made and measured before the field wakes, as in a loaded level.
-        GameObject outline = new GameObject("Polygon");
-        outline.SetActive(false);
-        outline.transform.position = new Vector3(70f, 0f, 70f);
-        foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, FieldSize), new Vector3(FieldSize, 0f, FieldSize), new Vector3(FieldSize, 0f, 0f) })
-        {
-            GameObject vertex = new GameObject("Vertex");
-            vertex.transform.SetParent(outline.transform);
-            vertex.transform.localPosition = corner;
-            vertex.AddComponent<PolygonVertex>();
-        }
-        outline.AddComponent<MeshFilter>();
-        Polygon polygon = outline.AddComponent<Polygon>();
-        outline.SetActive(true);
-
-        FarmField field = Child<FarmField>(fieldIdentifier);
-        field.fieldIdentifier = fieldIdentifier;
-        if (cycle)
-        {
-            field.gameObject.AddComponent<FarmFieldCycleStates>();
-        }
-        outline.transform.SetParent(field.transform);
-
-        FarmlandManager farmland = Manager<FarmlandManager>(initializer);
-        farmland.FarmlandRows = new[] { new FarmlandRow { Tiles = new[] { tile } } };
-        farmland.FarmFields.Add(field);
-        FarmGroupsManager farmGroups = Manager<FarmGroupsManager>(initializer);
-        FarmGroup farm = Child<FarmGroup>();
-        farmGroups.farmGroups.Add(farm);
-        GameObject penObject = new GameObject("Pen_Cows");
-        penObject.SetActive(false);
-        penObject.transform.SetParent(farm.transform);
-        PenObject pen = SceneBuilders.Set(penObject.AddComponent<PenObject>(), "penIdentifier", "Pen_Cows");
-        SceneBuilders.Set(pen, "mapMarker", penObject.AddComponent<MapMarker>());
-        penObject.SetActive(true);
-        Child<POIFuelStationPlayer>().transform.SetParent(farm.transform);
-        if (economy)
-        {
-            Manager<PlayerGroupManager>(initializer);
-            PlayerGroup player = Child<PlayerGroup>();
-            player.playerMovement = Child<PlayerMovement>();
-            player.playerMovement.gameObject.AddComponent<CharacterController>();
-            player.currentCamera = Child<Camera>();
-            player.currentCamera.gameObject.AddComponent<TOD_Scattering>();
-            player.currentCamera.gameObject.AddComponent<TOD_Camera>();
-            Child<TOD_Sky>();
-            Manager<WeatherManager>(initializer);
-            Child<WeatherForecast>();
-            Manager<PlayerEconomyManager>(initializer);
-            Manager<EconomyManager>(initializer);
-            Child<ConsoleCommandsIngame>();
-        }
-        root.SetActive(true);
-
-        farmland.MeshGlobal(polygon.Mesh, polygon.transform.localToWorldMatrix, Matrix4x4.identity, new RalvaBex.Swatch(field.fieldIndex), Farmland.DrawMode.FieldIndex, Farmland.MatrixMode.None);
-        SceneBuilders.Set(field, "dataPointCount", farmland.CalulateHowManyTerrainPixelsAreInTheFields());
-        Assert.True(Boot.Frames(60, () => field.fieldData != null && SceneInitializer.AllCompleted));
-        return field;
+        Level.Game(null, identifier, cycle);
+        return FarmlandManager.Instance.FarmFields[0];
     }
 
     internal static void Run(string line)
@@ -154,7 +26,7 @@ public class WorldTests
     [Fact]
     public void FieldIsPloughedCultivatedSownAndHarvestedThroughTheFarmland()
     {
-        FarmField field = Level("Field_3", false);
+        FarmField field = Field();
         FarmlandManager farmland = FarmlandManager.Instance;
         Vector3 middle = new Vector3(80f, 0f, 80f);
         Assert.Same(field, farmland.GetFieldByPosition(middle));
@@ -191,7 +63,7 @@ public class WorldTests
     public void NpcFieldCycleGoesFromStateToState()
     {
         // Field_2 starts ploughed with barley next; the cheat makes a frame about 8 game minutes.
-        FarmField field = Level("Field_2", true);
+        FarmField field = Field("Field_2", true);
         Assert.True(field.IsFieldCycleIsRunning());
         Assert.Equal(FarmFieldCycleStatesTypes.Plow, field.fieldData.cycleStateType);
         Assert.Equal(1f, field.PercentagePlowed, 2);
@@ -225,7 +97,7 @@ public class WorldTests
     [Fact]
     public void FieldsGrowAndTheirSoilWearsDownHourly()
     {
-        FarmField field = Level("Field_3", false);
+        FarmField field = Field();
         double watered = field.fieldData.PercentageWatered;
         field.Sow(FieldCropType.Wheat);
         Run("Time_SkipHours 5");
@@ -242,7 +114,7 @@ public class WorldTests
     [Fact]
     public void MoneyLoanMarketAndClockRunFromTheConsole()
     {
-        Level("Field_3", false, true);
+        Level.Game();
         PlayerEconomyData money = PlayerEconomyManager.Instance.data;
         int start = money.GetMoneyAmount();
         int loan = money.loan;
@@ -277,7 +149,7 @@ public class WorldTests
     [Fact]
     public void WeatherCommandSwitchesTheState()
     {
-        Level("Field_3", false, true);
+        Level.Game();
         Assert.True(Boot.Frames(60, () => WeatherManager.Instance.isDoneLoading));
         WeatherForecast forecast = WeatherManager.Instance.weatherForecast;
         string state = forecast.currentWeatherState.identifier == "WE_Storm" ? "WE_Clear" : "WE_Storm";
@@ -288,7 +160,7 @@ public class WorldTests
     [Fact]
     public void SaveAndLoadBringMoneyTimeMarketWeatherAndFieldsBack()
     {
-        FarmField field = Level("Field_3", false, true);
+        FarmField field = Field();
         Run("AddMoney 5000");
         Run("Sell TP_GrainMill PROD_WHEAT 50000");
         field.Plow();
@@ -309,16 +181,10 @@ public class WorldTests
         Assert.True(Boot.Until(() => !SaveGameDataManager.Instance.IsSaving));
         Assert.True(System.IO.File.Exists(save));
 
-        // A fresh start: the slot is read into the cache first, then the game level wakes over it.
-        string folder = Application.persistentDataPath;
-        UnityEngine.EngineHost.Reset();
-        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-        SceneBuilders.Register();
-        Managers();
-        bool loaded = false;
-        SaveGameDataManager.Instance.LoadDataSlotInToCache(success => loaded = success);
-        Assert.True(Boot.Until(() => loaded));
-        field = Level("Field_3", false, true, true);
+        // The game loaded again from its slot.
+        TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);
+        Assert.True(Boot.Until(Level.Started));
+        field = FarmlandManager.Instance.FarmFields[0];
 
         Assert.Equal(money, PlayerEconomyManager.Instance.data.GetMoneyAmount());
         Assert.InRange(TimeManager.Instance.DateTime.Ticks, ticks, ticks + System.TimeSpan.TicksPerMinute);
@@ -336,7 +202,7 @@ public class WorldTests
     [Fact]
     public void BrushDraggedOverTheFieldPloughsAStrip()
     {
-        FarmField field = Level("Field_3", false);
+        FarmField field = Field();
         GameObject plough = new GameObject("Plough");
         plough.SetActive(false);
         plough.transform.position = new Vector3(80f, 0f, 68f);
@@ -372,7 +238,7 @@ public class WorldTests
     [Fact]
     public void FieldCommandsForceNpcFieldsAndWorkPlayerFields()
     {
-        FarmField field = Level("Field_3", true, true);
+        FarmField field = Field("Field_3", true);
         Assert.Equal(FarmFieldCycleStatesTypes.Cultivate, field.fieldData.cycleStateType);
         Run("SowField 3 Wheat Sown");
         Boot.Frames(2);
@@ -407,7 +273,7 @@ public class WorldTests
     [Fact]
     public void FarmPenEatsHourlyAndPaysItsProduceDaily()
     {
-        Level("Field_3", false, true);
+        Level.Game();
         FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
         PenObject pen = farm.GetPen("Pen_Cows");
         PenData cows = farm.GetPenData("Pen_Cows");
@@ -429,7 +295,7 @@ public class WorldTests
     [Fact]
     public void FarmTankIsBoughtFullAtTheFarmStation()
     {
-        Level("Field_3", false, true);
+        Level.Game(farm => SceneBuilders.Child<POIFuelStationPlayer>(farm));
         FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
         POIFuelStationPlayer station = farm.GetComponentInChildren<POIFuelStationPlayer>();
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
@@ -444,7 +310,7 @@ public class WorldTests
     public void HarvesterReapsRipeCropsIntoItsTank()
     {
         // Wheat grown on a neighbour's field, which then becomes the player's, in dry weather.
-        FarmField field = Level("Field_3", false, true);
+        FarmField field = Field();
         field.Sow(FieldCropType.Wheat);
         Run("Time_SkipHours 60");
         Boot.Frames(1);
@@ -453,20 +319,12 @@ public class WorldTests
         Assert.True(field.SetFieldOwnershipToPlayer());
 
         // The harvester's header is a crop interactor: a 4 m box under the attachment.
-        VehicleAttachment prefab = SceneBuilders.Prefab<VehicleAttachment>("ATT_Harvester");
-        prefab.AttachmentIdentifier = "ATT_Harvester";
-        GameObject container = new GameObject("Container");
-        container.transform.SetParent(prefab.transform);
-        prefab.Container = container.AddComponent<Rigidbody>().transform;
-        GameObject header = new GameObject("Header");
-        header.transform.SetParent(prefab.transform);
-        header.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+        GameObject header = SceneBuilders.Child<BoxCollider>(Level.Attachment("ATT_Harvester"), "Header").gameObject;
+        header.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
         header.AddComponent<CropInteractor>().Interaction = FieldCropInteraction.Reap;
-        EquipmentManager equipment = Manager<EquipmentManager>(Child<SceneInitializer>());
-        equipment.loadedAttachmentPrefabs.Add(prefab);
         Boot.Frames(2);
         uint wheat = field.CropCount(FieldCropType.Wheat);
-        VehicleAttachment harvester = equipment.CreateAttachment("ATT_Harvester", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
+        VehicleAttachment harvester = EquipmentManager.Instance.CreateAttachment("ATT_Harvester", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false);
         CropInteractor interactor = harvester.GetComponentInChildren<CropInteractor>();
         Assert.Contains(interactor, harvester.cropInteractors);
         int reaped = 0;
@@ -485,9 +343,8 @@ public class WorldTests
     [Fact]
     public void HayBaleEnteringATrailerGoesIntoItsStorage()
     {
-        Boot.Reset();
-        VehicleTests.GameScene();
-        VehicleAttachment trailerPrefab = EquipmentJobTests.AttachmentPrefab("ATT_Trailer");
+        Level.Game();
+        VehicleAttachment trailerPrefab = Level.Attachment("ATT_Trailer");
         SceneBuilders.Set(SceneBuilders.Child<TrailerInteractableZone>(trailerPrefab, "Bed"), "connectedData", trailerPrefab);
         MoveableObject balePrefab = SceneBuilders.Prefab<MoveableObject>("Haybale");
         balePrefab.typeIdentifier = "mo_haybale";
