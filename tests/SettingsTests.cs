@@ -1,6 +1,6 @@
-using System.Collections.Generic;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -66,31 +66,52 @@ public class SettingsTests
         }
     }
 
+    private static void Press(string action)
+    {
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
+        Boot.Frames(1);
+    }
+
+    private static T Shown<T>() where T : FENRIREX.TSViewController
+    {
+        T view = null;
+        Assert.True(Boot.Frames(120, () => (view = Object.FindObjectOfType<T>()) != null && view.NavigationController.TopViewController == view && !view.NavigationController.IsInTransition));
+        return view;
+    }
+
     /// <summary>
-    /// The settings view's volume slider: from the stored 100, one step down (its left button) and
-    /// Apply give a master volume of 95.
+    /// In the game scene, the view of the pause menu's button (the menu action opens the pause menu).
+    /// </summary>
+    internal static T Pause<T>(string button) where T : FENRIREX.TSViewController
+    {
+        VehicleTests.GameScene();
+        Press("UIMenu");
+        Shown<PauseMenuViewController>().transform.Find(button).GetComponent<Button>().onClick.Invoke();
+        return Shown<T>();
+    }
+
+    /// <summary>
+    /// The pause menu's settings view, audio tab (two tabs on): from the stored 100, one step down
+    /// on the master volume slider (its left button) and the Apply action give a master volume of 95.
     /// </summary>
     [Fact]
     public void OneStepDownOnTheMasterVolumeSliderIsApplied()
     {
-        Start();
-        List<GameSettingObject> values = null;
-        GameSettingsManager.Instance.RequestSettings(v => values = v);
-        Assert.True(Boot.Frames(60, () => values != null));
-        DataGameOption row = DataSheet.GameOptionModel.GetById("OP_audio_master_volume");
-        SettingsCellData cell = null;
-        cell = new SettingsCellData(0, row, values.Find(s => s.identifier == row.identifier).currentValue, i => GameSettingsManager.Instance.SetSettingChanged(cell));
-        Assert.Equal("100", cell.CurrentValue);
-        // The settings cell's progress view, shown with percentages for a ProgressPerc row.
-        ProgressbarView view = new ProgressbarView { objectContainer = new GameObject("Progress"), ShowPercentage = row.ViewType == SettingsOptionType.ProgressPerc };
-        SceneBuilders.Set(view, "slider", view.objectContainer.AddComponent<UnityEngine.UI.Slider>());
-        UnityEngine.UI.Button left = new GameObject("Left").AddComponent<UnityEngine.UI.Button>();
-        SceneBuilders.Set(view, "buttonLeft", left);
-        view.SetViewData(cell, false);
-        left.onClick.Invoke();
-        GameSettingsManager.Instance.StartPreviewChangedSettings();
-        GameSettingsManager.Instance.ApplyPreviewedSettings();
+        Boot.Reset();
+        System.IO.StringWriter log = Boot.Log();
+        SettingsViewController settings = Pause<SettingsViewController>("Settings");
+        Press("UINextTab");
+        Press("UINextTab");
+        Transform cell = settings.GetComponentInChildren<SettingsTableCell>().transform;
+        Assert.Equal(TSLocalization.GetTranslation("op_audio_master_volume_name"), cell.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("100%", cell.Find("Progress/Value").GetComponent<TMPro.TextMeshProUGUI>().text);
+        cell.Find("Progress/Left").GetComponent<Button>().onClick.Invoke();
+        Boot.Frames(1);
+        Press("UIApply");
         Assert.Equal(95f, SettingManager.Instance.CurrentData.audioConfiguration.masterVolume);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

@@ -211,26 +211,15 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The help table: holding the stick down moves the selection a row at a time, with a short
-    /// pause between rows, and stops at the last row; a clicked row is selected.
+    /// The pause menu's help table, given three rows: holding the stick down moves the selection a row
+    /// at a time, with a short pause between rows, and stops at the last row; a clicked row is selected.
     /// </summary>
     [Fact]
     public void TableSelectionFollowsTheStickWithACooldown()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        HelpTableViewCell cell = SceneBuilders.Prefab<HelpTableViewCell>();
-        SceneBuilders.Set(cell, "oddBackground", new GameObject("Odd"));
-        SceneBuilders.Set(cell, "evenBackground", new GameObject("Even"));
-        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect());
-        GameObject tableObject = new GameObject("Table");
-        tableObject.SetActive(false);
-        HelpTableViewHandler table = tableObject.AddComponent<HelpTableViewHandler>();
-        SceneBuilders.Set<SelectableTableViewHandler>(table, "scroller", tableObject.AddComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>());
-        SceneBuilders.Set<SelectableTableViewHandler>(table, "cellPrefab", cell);
-        SceneBuilders.Set(table, "textPrefab", SceneBuilders.Prefab<TextMeshProUGUI>().gameObject);
-        SceneBuilders.Set(table, "componentParent", new GameObject("Help text").transform);
-        tableObject.SetActive(true);
-        Boot.Frames(1);
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        HelpTableViewHandler table = SettingsTests.Pause<HelpViewController>("Help").GetComponentInChildren<HelpTableViewHandler>();
         List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
         foreach (string title in new[] { "help_a", "help_b", "help_c" })
         {
@@ -257,6 +246,7 @@ public class ViewTests
         Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", 0f);
         table.OnSelectCellEvent(0);
         Assert.Equal(0, table.SelectedCell);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>
