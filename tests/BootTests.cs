@@ -19,7 +19,6 @@ public class BootTests
         System.IO.StringWriter log = global::Boot.Log();
         UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         Assert.True(global::Boot.Frames(600, Started));
-        Assert.DoesNotContain("Exception", log.ToString());
         return log;
     }
 

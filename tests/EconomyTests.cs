@@ -142,8 +142,7 @@ public class EconomyTests
     [Fact]
     public void HarvesterConvertsWheatIntoStraw()
     {
-        Boot.Reset();
-        new GameObject("TSSceneManager").AddComponent<TSSceneManager>();
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
         StorageConversionInfo_Equipment conversion = Assert.Single(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Harvester"));
         Assert.Equal(FarmStorageType.Wheat, conversion.fromStorageType);
         Assert.Equal(FarmStorageType.Straw, conversion.toStorageType);

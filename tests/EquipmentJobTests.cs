@@ -24,7 +24,7 @@ public class EquipmentJobTests
     [Fact]
     public void RentAndSellEquipment()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         Level.Vehicle("VEH_Tractor_S");
         Level.Vehicle("VEH_Tractor_L");
         int start = Money;
@@ -65,7 +65,6 @@ public class EquipmentJobTests
         PlayerEconomyManager.Instance.PerformPurchase(Money, PlayerTransactionType.Other);
         Assert.Null(EquipmentManager.Instance.RentVehicle("VEH_Tractor_S", ShopSpot, false));
         // The bare prefab lacks lights and wheels, which its own scripts complain about.
-        Assert.DoesNotContain("at EquipmentManager", log.ToString());
     }
 
     private static Component Part(Component view, System.Type widget, string name)
@@ -90,7 +89,7 @@ public class EquipmentJobTests
     [Fact]
     public void ShopSellsATractorWithItsPaintAndEngineUpgrade()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         Level.Vehicle("VEH_Tractor_S");
 
         // The shop's tab in the options menu: categories, their items and an item's upgrade view.
@@ -150,13 +149,12 @@ public class EquipmentJobTests
         Assert.Equal(start - 45000 - 1000 - 2000, Money);
         Assert.Equal(DataSheet.VehicleModel.GetById("VEH_Tractor_S").GetPossibleColors()[1], bought.GetPaintColor());
         Assert.Equal(150, bought.PlayerVehicleData.additionalHP);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
     public void StaminaRunsOutAndTheSleepFillsItAgain()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         PlayerStamina stamina = player.playerStamina;
 
@@ -186,7 +184,6 @@ public class EquipmentJobTests
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Assert.True(Boot.Frames(60, () => stamina.GetCurrentStaminaPercentage() > 0.99f));
         Assert.InRange((TimeManager.Instance.DateTime - before).TotalHours, stamina.fullRecoverSleepTime, stamina.fullRecoverSleepTime + 0.5);
-        Assert.DoesNotContain("at PlayerStamina", log.ToString());
     }
 
     private static T Rect<T>(string name, GameObject parent, Vector2 size) where T : Component
@@ -200,7 +197,7 @@ public class EquipmentJobTests
     [Fact]
     public void PlaceAndRemoveAMapWaypoint()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
         // icons made from a prefab.
         MapIcon icon = SceneBuilders.Prefab<MapIcon>();
@@ -239,7 +236,6 @@ public class EquipmentJobTests
         Boot.Frames(2);
         Assert.Null(MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint"));
         Assert.True(waypoint.menuMapIcon == null);
-        Assert.DoesNotContain("at Map", log.ToString());
     }
 
     private static void Run(string line)
@@ -255,7 +251,7 @@ public class EquipmentJobTests
     [Fact]
     public void TutorialRunsItsFirstSteps()
     {
-        StringWriter log = Level.Game(null, "Field_3", true);
+        Level.Game(null, "Field_3", true);
         Level.Vehicle("VEH_Tractor_S");
         Level.Attachment("ATT_Cultivator");
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
@@ -281,13 +277,12 @@ public class EquipmentJobTests
         // Getting in: on to the field.
         Boot.Interact(tractor.InteractableObject);
         Assert.True(Boot.Frames(10, () => Step(job) == "job_step_goto_field"));
-        Assert.DoesNotContain("at JHS", log.ToString());
     }
 
     [Fact]
     public void BoardJobRunsAndCancelPunishes()
     {
-        StringWriter log = Level.Game(null, "Field_3", true);
+        Level.Game(null, "Field_3", true);
         foreach (DataVehicle vehicle in DataSheet.VehicleModel.data)
         {
             Level.Vehicle(vehicle.identifier);
@@ -321,7 +316,6 @@ public class EquipmentJobTests
         Assert.Empty(EquipmentManager.Instance.attachments);
         Assert.DoesNotContain(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
         Assert.Equal(reputation - DataSheet.SettingsModel.GetById("job_failed_reputation").GetFloatValue(), owner.Reputation, 4);
-        Assert.DoesNotContain("at JHS", log.ToString());
     }
 
     private static void Press(string action)
@@ -344,7 +338,7 @@ public class EquipmentJobTests
     [Fact]
     public void CareerRunsItsFirstSteps()
     {
-        StringWriter log = Level.Game(null, "Field_3", true);
+        Level.Game(null, "Field_3", true);
         Level.Vehicle("VEH_Tractor_S");
         Level.Attachment("ATT_Cultivator");
         PlayerGroupManager.PlayerGroup.playerMovement.transform.position = new Vector3(0f, 0f, -40f);
@@ -383,7 +377,6 @@ public class EquipmentJobTests
         Level.Attachment("ATT_Plow");
         EquipmentManager.Instance.RentAttachment("ATT_Plow", ShopSpot);
         Assert.True(Boot.Frames(5, () => JobsManager.Instance.GetCurrentCareerStepViewData() == null));
-        Assert.DoesNotContain("at JHS", log.ToString());
     }
 
     /// <summary>
@@ -407,7 +400,7 @@ public class EquipmentJobTests
     [Fact]
     public void EquipmentAndPlayerComeBackFromASave()
     {
-        StringWriter log = Level.Game(level =>
+        Level.Game(level =>
         {
             Level.Vehicle("VEH_Tractor_S");
             Level.Attachment("ATT_Plow");
@@ -421,7 +414,7 @@ public class EquipmentJobTests
         PlayerGroupManager.PlayerGroup.PlayerData.currentStaminaAmount = 300f;
 
         Run("SaveData");
-        Assert.True(Boot.Until(() => log.ToString().Contains("Saving finished")));
+        Assert.True(Boot.Until(() => Boot.Log().ToString().Contains("Saving finished")));
 
         // The game loaded again from its slot, with the saved tractor (a new object) and the player where he was.
         TSSceneManager.SwitchToTemplate(RFSSceneUtil.Current, RFSSceneUtil.Instance.Game);

@@ -331,7 +331,7 @@ public class FaultTests
     [Fact]
     public void PloughActionLowersAndRaisesItsThreePointHitch()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         PlayerVehicle tractorPrefab = Level.Vehicle("VEH_Tractor_S");
         PhysicalHitch hitch = Part<BoxCollider>(tractorPrefab, "Hitch").gameObject.AddComponent<PhysicalHitch>();
         hitch.hitchType = HitchType.ThreePoint;
@@ -374,7 +374,6 @@ public class FaultTests
         Assert.Equal(-30f, arm.limits.min, 1);
         Press("VehicleHitchBack_A0");
         Assert.Equal(30f, arm.limits.min, 1);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>

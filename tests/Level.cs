@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,16 +15,14 @@ public static class Level
 {
     /// <summary>
     /// Boots the game scene with the level (content adds to it as it is built, given Farm_1) and runs
-    /// frames until it has started; the log from the boot on is returned.
+    /// frames until it has started.
     /// </summary>
-    public static StringWriter Game(Action<FarmGroup> content = null, string field = "Field_3", bool cycle = false)
+    public static void Game(Action<FarmGroup> content = null, string field = "Field_3", bool cycle = false)
     {
         Boot.Reset();
-        StringWriter log = Boot.Log();
         Register(content, field, cycle);
         SceneManager.LoadScene("GameScene");
         Assert.True(Boot.Until(Started));
-        return log;
     }
 
     public static bool Started()

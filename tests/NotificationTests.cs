@@ -103,46 +103,17 @@ public class NotificationTests
     }
 
     /// <summary>
-    /// A panel's starting element takes the selection when shown; a legend button shows as an icon
-    /// while a controller is in use, its action runs its callback, and it turns to a key once the
-    /// controller is unplugged.
+    /// A panel's starting element takes the selection when shown.
     /// </summary>
     [Fact]
-    public void LegendFollowsTheControllerAndItsActionRunsTheCallback()
+    public void PanelsStartingElementTakesTheSelection()
     {
-        ReInput.RaiseControllerConnected(ControllerType.Joystick, 3);
-        try
-        {
-            Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-            GameObject panel = new GameObject("Panel");
-            panel.SetActive(false);
-            SceneBuilders.Set(panel.AddComponent<TSKeyNavigation>(), "startsSelected", true);
-            panel.SetActive(true);
-            Assert.Same(panel, EventSystem.current.currentSelectedGameObject);
-
-            LegendButton prefab = SceneBuilders.Prefab<LegendButton>();
-            GameObject icon = SceneBuilders.Child<Transform>(prefab, "Icon").gameObject, key = SceneBuilders.Child<Transform>(prefab, "Key").gameObject;
-            SceneBuilders.Set(SceneBuilders.Set(prefab, "objectController", icon), "objectButton", key);
-            LegendButtonController legend = SceneBuilders.Set(new GameObject("Legend").AddComponent<LegendButtonController>(), "legendButtonPrefab", prefab);
-            int backs = 0;
-            legend.AddStandardButton(StandardButtonType.Back, () => backs++);
-            Transform button = legend.GetComponentInChildren<LegendButton>().transform;
-            Assert.True(button.Find("Icon").gameObject.activeSelf);
-            Assert.False(button.Find("Key").gameObject.activeSelf);
-            ReInput.players.GetPlayer(0).SetButton("UIBack", true);
-            Boot.Frames(1);
-            ReInput.players.GetPlayer(0).SetButton("UIBack", false);
-            Assert.Equal(1, backs);
-
-            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
-            Boot.Frames(2);
-            Assert.False(button.Find("Icon").gameObject.activeSelf);
-            Assert.True(button.Find("Key").gameObject.activeSelf);
-        }
-        finally
-        {
-            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
-        }
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        GameObject panel = new GameObject("Panel");
+        panel.SetActive(false);
+        SceneBuilders.Set(panel.AddComponent<TSKeyNavigation>(), "startsSelected", true);
+        panel.SetActive(true);
+        Assert.Same(panel, EventSystem.current.currentSelectedGameObject);
     }
 
     /// <summary>

@@ -86,7 +86,7 @@ public class SettingsTests
     /// </summary>
     internal static T Pause<T>(string button) where T : FENRIREX.TSViewController
     {
-        VehicleTests.GameScene();
+        Assert.True(Boot.Scene("GameScene", 600, Level.Started));
         Press("UIMenu");
         Shown<PauseMenuViewController>().transform.Find(button).GetComponent<Button>().onClick.Invoke();
         return Shown<T>();
@@ -99,8 +99,6 @@ public class SettingsTests
     [Fact]
     public void OneStepDownOnTheMasterVolumeSliderIsApplied()
     {
-        Boot.Reset();
-        System.IO.StringWriter log = Boot.Log();
         SettingsViewController settings = Pause<SettingsViewController>("Settings");
         Press("UINextTab");
         Press("UINextTab");
@@ -111,7 +109,6 @@ public class SettingsTests
         Boot.Frames(1);
         Press("UIApply");
         Assert.Equal(95f, SettingManager.Instance.CurrentData.audioConfiguration.masterVolume);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

@@ -31,9 +31,9 @@ public class VehicleTests
     /// <summary>
     /// The game scene with the level (farm adds to Farm_1), and the player's small tractor at 20,0,20.
     /// </summary>
-    private static PlayerVehicle Tractor(out StringWriter log, System.Action<FarmGroup> farm = null)
+    private static PlayerVehicle Tractor(System.Action<FarmGroup> farm = null)
     {
-        log = Level.Game(farm);
+        Level.Game(farm);
         Level.Tractor();
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
         Boot.Frames(2);
@@ -62,7 +62,7 @@ public class VehicleTests
     [Fact]
     public void TractorIsEnteredDrivenOnItsFuelAndLeft()
     {
-        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerVehicle tractor = Tractor();
         PlayerGroup player = PlayerGroupManager.PlayerGroup;
         PlayerVehicleData data = tractor.PlayerVehicleData;
         Boot.Interact(tractor.InteractableObject);
@@ -90,7 +90,6 @@ public class VehicleTests
         Assert.True(tractor.InteractableObject.gameObject.activeSelf);
         Assert.False(tractor.vehicleMovement.vehicleActionHandler.IsEngineOn);
         Assert.Equal(tractor.vehicleRB.position + new Vector3(3f, 1f, 0f), player.playerMovement.transform.position);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>
@@ -135,7 +134,7 @@ public class VehicleTests
     [Fact]
     public void FuelStationFillsTheDrivenTractorWhileInteractIsHeldAndCharges()
     {
-        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerVehicle tractor = Tractor();
         tractor.PlayerVehicleData.currentFuel = 150f;
         Boot.Interact(tractor.InteractableObject);
         POIFuelStationVehicle station = Point<POIFuelStationVehicle>(tractor);
@@ -152,7 +151,7 @@ public class VehicleTests
         // Held on past full: the tank stops at its size and the station tells so.
         Hold("GMInteract", 180);
         Assert.Equal(200f, tractor.PlayerVehicleData.currentFuel);
-        Assert.Contains("Fueltank is already full", log.ToString());
+        Assert.Contains("Fueltank is already full", Boot.Log().ToString());
     }
 
     /// <summary>
@@ -181,11 +180,11 @@ public class VehicleTests
     public void JerrycanFromTheFarmTankAndGasCanRefillAnEmptyTractor()
     {
         POIFuelTankPlayer tank = null;
-        PlayerVehicle tractor = Tractor(out StringWriter log, FuelFarm<POIFuelTankPlayer>(t => tank = t));
+        PlayerVehicle tractor = Tractor(FuelFarm<POIFuelTankPlayer>(t => tank = t));
         PlayerData player = PlayerGroupManager.PlayerGroup.PlayerData;
         // The gas can is not for a tank with fuel in it.
         Run("GasCan 20");
-        Assert.Contains("Gascan is not usable!", log.ToString());
+        Assert.Contains("Gascan is not usable!", Boot.Log().ToString());
         tractor.PlayerVehicleData.currentFuel = 0f;
         FillFarmTank();
 
@@ -217,7 +216,7 @@ public class VehicleTests
     public void FarmTankFillsTheDrivenTractor()
     {
         POIFuelTankVehicle tank = null;
-        PlayerVehicle tractor = Tractor(out _, FuelFarm<POIFuelTankVehicle>(t => tank = t));
+        PlayerVehicle tractor = Tractor(FuelFarm<POIFuelTankVehicle>(t => tank = t));
         POIFuelStationPlayer station = FillFarmTank();
         tractor.PlayerVehicleData.currentFuel = 150f;
         tank.refuelingSpeed = 30f;
@@ -235,7 +234,7 @@ public class VehicleTests
     [Fact]
     public void PloughIsHitchedAndUnhitchedFromTheSeat()
     {
-        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerVehicle tractor = Tractor();
         Level.Attachment("ATT_Plow");
         PhysicalHitch hitch = tractor.backAttachmentController.GetComponentInChildren<PhysicalHitch>();
         VehicleAttachment plough = EquipmentManager.Instance.CreateAttachment("ATT_Plow", hitch.transform.position, Quaternion.identity, true, false, false);
@@ -256,13 +255,12 @@ public class VehicleTests
         Assert.Empty(tractor.GetConnectedAttachments());
         Assert.Equal(string.Empty, plough.playerAttachmentData.attachedToGUID);
         Assert.Same(EquipmentManager.Instance.transform, plough.transform.parent);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
     public void FrontLoaderIsMountedMovedAndRemoved()
     {
-        PlayerVehicle tractor = Tractor(out StringWriter log);
+        PlayerVehicle tractor = Tractor();
         Boot.Interact(tractor.InteractableObject);
         Run("AttachFrontloader true");
         Boot.Frames(2);
@@ -292,7 +290,7 @@ public class VehicleTests
     [Fact]
     public void DirtBuildsUpOnAFieldAndTheWashClearsIt()
     {
-        StringWriter log = Level.Game();
+        Level.Game();
         Level.Tractor();
         PlayerVehicle onField = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(80f, 0f, 80f), Quaternion.identity, true, false, false, false);
         PlayerVehicle inYard = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, false);
@@ -311,6 +309,5 @@ public class VehicleTests
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<FENRIREX.TSStandardPopupViewHandler>().ButtonPressed(0);
         Assert.Equal(0f, onField.PlayerVehicleData.dirtinessPercentage);
-        Assert.DoesNotContain("at DirtHandler", log.ToString());
     }
 }

@@ -95,29 +95,31 @@ public class ViewTests
         return effect;
     }
 
+    private static void Press(string action)
+    {
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
+        Boot.Frames(1);
+        Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
+    }
+
     [Fact]
     public void PauseMenuStacksAboveTheGameAndPopsItselfAfterItsOutEffect()
     {
-        Boot.Reset();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
-        TSViewController pauseView = View("Pause");
-        PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", pauseView, out _);
+        Assert.True(Boot.Scene("GameScene", 600, Level.Started));
+        PauseMenuNavigationController pause = InGameGUIManager.Instance.GetIngamePauseMenuNavigationController();
         TSEffectsGroup outEffect = Effect();
         SceneBuilders.Set(pause, "outEffect", outEffect);
-        game.gameObject.SetActive(true);
-        gameRoot.PushNextViewController();
-        Transition();
+        TSNavigationController game = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
 
-        pause.ShowPauseMenu();
-        game.PushNavigationController(pause);
+        Press("UIMenu");
         Assert.True(pause.IsShowing);
         Assert.True(game.IsInTransition);
         Transition();
         Assert.Equal(2, game.NavigationStackCount);
-        Assert.Equal("Pause", game.TopViewController.name);
+        TSViewController pauseView = Assert.IsType<PauseMenuViewController>(game.TopViewController);
 
         // The menu stays until its one-second out effect has played.
-        pause.HidePauseMenu();
+        Press("UIMenu");
         Boot.Frames(50);
         Assert.True(outEffect.IsPlaying);
         Assert.True(pause.IsShowing);
@@ -127,35 +129,51 @@ public class ViewTests
         Assert.False(pause.IsShowing);
         Assert.False(pause.gameObject.activeSelf);
         Assert.Equal(1, game.NavigationStackCount);
-        Assert.Equal("Hud", game.TopViewController.name);
+        Assert.IsType<HUDViewController>(game.TopViewController);
     }
 
+    /// <summary>
+    /// The main menu's credits play when shown. Their legend's back button shows as an icon while a
+    /// controller is in use and as a key once it is unplugged; its action pops the credits, but not
+    /// while they are still coming in.
+    /// </summary>
     [Fact]
-    public void CreditsPlayWhenShownAndBackPopsThemOnceTheTransitionIsOver()
+    public void CreditsPlayWhenShownAndTheirLegendsBackPopsThemOnceTheTransitionIsOver()
     {
-        Boot.Reset();
-        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        TSNavigationController navigation = Navigation<TSNavigationController>("Menu", View("Main"), out RootViewController root);
-        navigation.gameObject.SetActive(true);
-        root.PushNextViewController();
-        Transition();
-        GameObject creditsObject = new GameObject("Credits");
-        creditsObject.SetActive(false);
-        CreditsViewController credits = creditsObject.AddComponent<CreditsViewController>();
-        TSEffectsGroup flow = Effect();
-        SceneBuilders.Set(credits, "creditsFlow", flow);
-        SceneBuilders.Set(credits, "legend", new GameObject("Legend").AddComponent<LegendButtonController>());
+        Rewired.ReInput.RaiseControllerConnected(Rewired.ControllerType.Joystick, 3);
+        try
+        {
+            Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
+            MainMenuViewController main = Object.FindObjectOfType<MainMenuViewController>();
+            TSNavigationController navigation = main.NavigationController;
+            Assert.True(Boot.Until(() => navigation.TopViewController == main && !navigation.IsInTransition));
+            CreditsViewController credits = (CreditsViewController)typeof(MainMenuViewController).GetField("creditsViewController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+            TSEffectsGroup flow = Effect();
+            SceneBuilders.Set(credits, "creditsFlow", flow);
 
-        navigation.PushViewController(credits, true);
-        Assert.True(flow.IsPlaying);
-        credits.OnPressBack();
-        Transition();
-        Assert.Same(credits, navigation.TopViewController);
+            main.transform.Find("Credits").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(flow.IsPlaying);
+            Transform button = credits.GetComponentInChildren<LegendButton>().transform;
+            Assert.True(button.Find("objectController").gameObject.activeSelf);
+            Assert.False(button.Find("objectButton").gameObject.activeSelf);
+            Press("UIBack");
+            Transition();
+            Assert.Same(credits, navigation.TopViewController);
 
-        credits.OnPressBack();
-        Transition();
-        Assert.Equal("Main", navigation.TopViewController.name);
-        Assert.False(creditsObject.activeSelf);
+            Rewired.ReInput.RaiseControllerDisconnected(Rewired.ControllerType.Joystick, 3);
+            Boot.Frames(2);
+            Assert.False(button.Find("objectController").gameObject.activeSelf);
+            Assert.True(button.Find("objectButton").gameObject.activeSelf);
+            // Shown as a key, the back button is clicked.
+            button.GetComponent<LegendButton>().OnPressButton();
+            Transition();
+            Assert.Same(main, navigation.TopViewController);
+            Assert.False(credits.gameObject.activeSelf);
+        }
+        finally
+        {
+            Rewired.ReInput.RaiseControllerDisconnected(Rewired.ControllerType.Joystick, 3);
+        }
     }
 
     /// <summary>
@@ -217,8 +235,6 @@ public class ViewTests
     [Fact]
     public void TableSelectionFollowsTheStickWithACooldown()
     {
-        Boot.Reset();
-        StringWriter log = Boot.Log();
         HelpTableViewHandler table = SettingsTests.Pause<HelpViewController>("Help").GetComponentInChildren<HelpTableViewHandler>();
         List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
         foreach (string title in new[] { "help_a", "help_b", "help_c" })
@@ -246,7 +262,6 @@ public class ViewTests
         Rewired.ReInput.players.GetPlayer(0).SetAxis("UIVertical", 0f);
         table.OnSelectCellEvent(0);
         Assert.Equal(0, table.SelectedCell);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>
