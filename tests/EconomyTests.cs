@@ -99,12 +99,14 @@ public class EconomyTests
 
     /// <summary>
     /// Job 20: the seeder hitched to the driven tractor stands in the farm's seed zone; interact
-    /// opens the silo view over the farm's seeds, whose accept moves them into the seeder.
+    /// opens the silo view over the farm's seeds, whose accept moves them into the seeder and the
+    /// HUD's storage indicator.
     /// </summary>
     [Fact]
     public void SiloViewMovesFarmSeedsIntoASeeder()
     {
         Boot.Reset();
+        System.IO.StringWriter log = Boot.Log();
         Collider seedZone = null;
         VehicleTests.GameScene(farm =>
         {
@@ -122,6 +124,10 @@ public class EconomyTests
         InteractableZoneCollider zones = SceneBuilders.Child<InteractableZoneCollider>(prefab, "Zones");
         zones.interactingZoneTypes.Add(ZoneType.WithdrawSeed);
         SceneBuilders.Set(prefab, "zoneCollider", zones);
+        SeedChoserAttachmentAction chooser = prefab.gameObject.AddComponent<SeedChoserAttachmentAction>();
+        (chooser.sowerCollection = prefab.gameObject.AddComponent<SowerCollection>()).vehicleAttachment = prefab;
+        chooser.extraObjects = new GameObject[0];
+        SceneBuilders.Set(prefab, "actions", new BaseVehicleAttachmentAction[] { SceneBuilders.Set(chooser, "extraParticleEmitters", new ParticleSystem[0]) });
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
         VehicleAttachment seeder = EquipmentManager.Instance.CreateAttachment("ATT_Seeder", new Vector3(20f, 0.5f, 17f), Quaternion.identity, true, false, false);
         Boot.Frames(2);
@@ -138,6 +144,8 @@ public class EconomyTests
         silo.transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(300d, seeder.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Seeds));
         Assert.Equal(100, farm.GetSuppliesData().seeds);
+        Assert.Equal("300", Object.FindObjectOfType<AttachmentStorageIndicator>().transform.Find("storageAmount").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

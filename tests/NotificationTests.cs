@@ -26,13 +26,15 @@ public class NotificationTests
     }
 
     /// <summary>
-    /// Five notifications show at once, the sixth waits; when the first five time out the sixth
-    /// shows, and one without a time-out stays until hidden.
+    /// Five notifications show at once in the HUD, the sixth waits; when the first five time out
+    /// they leave it and the sixth shows, and one without a time-out stays until hidden.
     /// </summary>
     [Fact]
     public void SixthNotificationWaitsUntilTheFirstTimeOut()
     {
         Assert.True(GameScene());
+        System.IO.StringWriter log = Boot.Log();
+        Transform views = UnityEngine.Object.FindObjectOfType<HUDNotificationViewHandler>().transform.Find("NotificationContainer");
         List<Guid> shown = new List<Guid>(), hidden = new List<Guid>();
         Action<NotificationInstanceData> onShow = n => shown.Add(n.InstanceID);
         Action<Guid> onHide = hidden.Add;
@@ -42,14 +44,17 @@ public class NotificationTests
         {
             Guid[] ids = Enumerable.Range(0, 6).Select(i => NotificationsManager.ShowNotification(new NotificationData { titleKey = "t" + i, timeoutAutomaticallyAfterSeconds = i < 5 ? 1f : 0f })).ToArray();
             Assert.Equal(ids.Take(5), shown);
+            Assert.Equal("t0", views.GetChild(0).Find("textTitle").GetComponent<TextMeshProUGUI>().text);
             Boot.Frames(50);
             Assert.Empty(hidden);
             Boot.Frames(30);
             Assert.Equal(ids, shown);
             Assert.Equal(ids.Take(5).OrderBy(i => i), hidden.OrderBy(i => i));
+            Assert.Equal(1, views.childCount);
             Boot.Frames(120);
             Assert.True(NotificationsManager.HideNotification(ids[5]));
             Assert.False(NotificationsManager.HideNotification(ids[5]));
+            Assert.DoesNotContain("Exception", log.ToString());
         }
         finally
         {
@@ -86,20 +91,15 @@ public class NotificationTests
     public void HudShowsMoneyAndTimeAsTheyChange()
     {
         Assert.True(GameScene());
-        GameObject viewObject = new GameObject("Player info");
-        viewObject.SetActive(false);
-        HUDPlayerInfoView info = viewObject.AddComponent<HUDPlayerInfoView>();
-        TextMeshProUGUI time = SceneBuilders.Child<TextMeshProUGUI>(info, "Time"), money = SceneBuilders.Child<TextMeshProUGUI>(info, "Money");
-        SceneBuilders.Set(info, "textGameTime", time);
-        SceneBuilders.Set(info, "textPlayerCurrency", money);
-        SceneBuilders.Set(info, "progressBarStamina", SceneBuilders.Child<Image>(info, "Stamina"));
-        info.Show();
-        Boot.Frames(2);
+        System.IO.StringWriter log = Boot.Log();
+        Transform info = UnityEngine.Object.FindObjectOfType<HUDPlayerInfoView>().transform;
+        TextMeshProUGUI time = info.Find("textGameTime").GetComponent<TextMeshProUGUI>(), money = info.Find("textPlayerCurrency").GetComponent<TextMeshProUGUI>();
         Run("AddMoney 5000");
         Run("Time_SkipHours 5");
         Boot.Frames(2);
         Assert.Equal(UnitsUtil.CurrencyToString(PlayerEconomyManager.Instance.data.GetMoneyAmount()), money.text);
         Assert.Equal(TimeUtil.FormatTime(TimeManager.Instance.DateTime), time.text);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>

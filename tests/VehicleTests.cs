@@ -144,6 +144,9 @@ public class VehicleTests
         Assert.True(tractor.vehicleMovement.vehicleActionHandler.IsEngineOn);
         Assert.Equal(1500f, tractor.wheels[0].MotorTorque, 0);
         Assert.InRange(200f - data.currentFuel, 0.006f, 0.008f);
+        // The dashboard's fuel meter follows the tank.
+        Transform needle = Object.FindObjectOfType<HUDDashboardView>().transform.Find("Fuel/objectRotatableIndicator");
+        Assert.True(Quaternion.Euler(0f, 0f, -180f * tractor.fuelTank.GetCapacityUsage()) == needle.localRotation);
         // Released: no torque, no fuel.
         Input.SetAxis("VehicleGas", 0f);
         Boot.Frames(2);

@@ -49,7 +49,7 @@ public sealed class HUDPlayerInfoView : HUDViewBase
         UpdateGameTime();
         SetWeatherIcon("");
 
-        if (SingleSceneSingleton<PlayerEconomyManager>.Exists) {
+        if (SingleSceneSingleton<PlayerEconomyManager>.Exists && PlayerEconomyManager.data != null) {
             SetPlayerCurrency(PlayerEconomyManager.data.GetMoneyAmount());
         }
 
