@@ -152,44 +152,37 @@ public class EconomyTests
         Assert.Empty(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Tractor_S"));
     }
 
+    /// <summary>
+    /// The finance tab of the game scene's options: X borrows a step (its popup confirmed) and Y
+    /// repays it; past the loan ceiling nothing more is lent, and the ledger keeps a week.
+    /// </summary>
     [Fact]
     public void FinanceViewBorrowsAndRepaysAndKeepsAWeekOfLedger()
     {
-        // The game scene, for the settings' currency format.
-        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
-        GameObject holder = new GameObject("Finance");
-        holder.SetActive(false);
-        FinanceViewController finance = holder.AddComponent<FinanceViewController>();
-        FinanceViewHandler table = Widget<FinanceViewHandler>(finance, "financeViewHandler", "Table");
-        Widget<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "scroller", "Scroller");
-        SceneBuilders.Set(table, "cellPrefab", SceneBuilders.Prefab<FinanceViewCell>());
-        FinanceViewMiscellaneous misc = Widget<FinanceViewMiscellaneous>(finance, "financeViewMiscellaneous", "Misc");
-        SceneBuilders.Set(misc, "dayTexts", new TMPro.TextMeshProUGUI[7]);
-        SceneBuilders.Set(misc, "totalPriceTexts", new TMPro.TextMeshProUGUI[7]);
-        TMPro.TextMeshProUGUI loanText = Widget<TMPro.TextMeshProUGUI>(misc, "loanPriceText", "Loan");
-        GameObject repay = SceneBuilders.Child<Transform>(misc, "Repay").gameObject;
-        SceneBuilders.Set(misc, "repayButtonContainer", repay);
-        holder.SetActive(true);
-        Boot.Frames(1);
-
+        Boot.Reset();
+        System.IO.StringWriter log = Boot.Log();
+        VehicleTests.GameScene();
+        FinanceViewController finance = ViewTests.OptionsTab<FinanceViewController>("menu_button_finances");
         PlayerEconomyManager economy = PlayerEconomyManager.Instance;
         int money = economy.data.GetMoneyAmount();
         int loan = economy.data.loan;
-        finance.Borrow();
+        Boot.Press("UI_X");
         Assert.Equal(money + 10000, economy.data.GetMoneyAmount());
         Assert.Equal(loan + 10000, economy.data.loan);
-        Assert.Equal(UnitsUtil.CurrencyToString(loan + 10000), loanText.text);
-        Assert.True(repay.activeSelf);
+        Assert.Equal(UnitsUtil.CurrencyToString(loan + 10000), finance.transform.Find("FinanceViewMiscellaneous/loanPriceText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(finance.transform.Find("FinanceViewMiscellaneous/repayButtonContainer").gameObject.activeSelf);
         Assert.Equal(10000, economy.GetFinanceViewCellData().Find(c => c.expenseType == "finances_category_other").expenses[6]);
-        finance.Repay();
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
+        Assert.True(Boot.Frames(60, () => !TSPopup.IsShowingPopup()));
+        Boot.Press("UI_Y");
         Assert.Equal(money, economy.data.GetMoneyAmount());
         Assert.Equal(loan, economy.data.loan);
 
-        // Past the loan ceiling nothing more is lent; the ledger forgets transactions after a week.
         economy.data.loan = 10000000;
         finance.Borrow();
         Assert.Equal(money, economy.data.GetMoneyAmount());
         WorldTests.Run("Time_SkipHours 168");
         Assert.DoesNotContain(economy.GetPlayerTransactions(), t => t.type == PlayerTransactionType.Other);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }

@@ -260,21 +260,6 @@ public class EquipmentJobTests
         Assert.DoesNotContain("at EquipmentManager", log.ToString());
     }
 
-    private static Component Part(Component view, System.Type widget, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.SetActive(false);
-        child.transform.SetParent(view.transform, false);
-        Component part = widget == typeof(Transform) ? child.transform : SceneBuilders.Widgets(child.AddComponent(widget));
-        child.SetActive(true);
-        return part;
-    }
-
-    private static T Part<T>(Component view, string name = null) where T : Component
-    {
-        return (T)Part(view, typeof(T), name ?? typeof(T).Name);
-    }
-
     /// <summary>
     /// Job 15 in the game scene: at the equipment shop the player picks the first category and its
     /// first item, a paint that costs extra and the first engine upgrade, and buys it.
@@ -288,58 +273,19 @@ public class EquipmentJobTests
         VehiclePrefab("VEH_Tractor_S");
         GameObject yard = new GameObject("Shop yard");
         yard.SetActive(false);
-        Part<EquipmentSpawnPoint>(yard.transform).gameObject.AddComponent<BoxCollider>();
+        SceneBuilders.Child<EquipmentSpawnPoint>(yard.transform).gameObject.AddComponent<BoxCollider>();
         EquipmentSpawnPointManager.Instance.shopSpawnPoints = yard.AddComponent<EquipmentSpawnPointHolder>();
         yard.SetActive(true);
-
-        // The shop's tab in the options menu: categories, their items and an item's upgrade view.
-        GameObject views = new GameObject("Shop views");
-        views.SetActive(false);
-        ShopItemUpgradeViewController upgrade = Part<ShopItemUpgradeViewController>(views.transform);
-        UpgradeSelectOptions colors = Part<UpgradeSelectOptions>(upgrade);
-        SceneBuilders.Set(colors, "colorOptionPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ColorOption>()));
-        UpgradeSelectTab engine = Part<UpgradeSelectTab>(upgrade, "Engine");
-        SceneBuilders.Set(upgrade, "colorOptions", colors);
-        SceneBuilders.Set(upgrade, "engine", engine);
-        SceneBuilders.Set(upgrade, "frontloader", Part<UpgradeSelectTab>(upgrade, "Front loader"));
-        ShopCategoryItemsViewController items = Part<ShopCategoryItemsViewController>(views.transform);
-        ShopCategoryItemsGridViewHandler itemGrid = SceneBuilders.Set(Part<ShopCategoryItemsGridViewHandler>(items), "vehicleCapabilities", new System.Collections.Generic.List<VehicleCapabilityImage>());
-        SceneBuilders.Set(itemGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoryItemsGridViewCell>()));
-        SceneBuilders.Set(items, "shopCategoryItemsViewHandler", itemGrid);
-        SceneBuilders.Set(items, "shopUpgradeViewController", upgrade);
-        SceneBuilders.Set(items, "legend", SceneBuilders.Set(Part<LegendButtonController>(items), "legendButtonPrefab", SceneBuilders.Prefab<LegendButton>()));
-        ShopCategoriesViewController categories = Part<ShopCategoriesViewController>(views.transform);
-        ShopCategoriesGridViewHandler categoryGrid = Part<ShopCategoriesGridViewHandler>(categories);
-        SceneBuilders.Set(categoryGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoriesGridViewCell>()));
-        SceneBuilders.Set(categories, "shopCategoryViewHandler", categoryGrid);
-        SceneBuilders.Set(categories, "shopItemViewController", items);
-        foreach (Component view in new Component[] { upgrade, items, categories })
-        {
-            view.gameObject.SetActive(false);
-            view.transform.SetParent(null, false);
-        }
-        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
-        System.Type tabType = typeof(IngameOptionsNavigationController).GetNestedType("TabView", System.Reflection.BindingFlags.NonPublic);
-        object tab = System.Activator.CreateInstance(tabType);
-        tabType.GetField("tabIdentifier").SetValue(tab, "menu_button_shop");
-        tabType.GetField("viewController").SetValue(tab, categories);
-        ((System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options)).Add(tab);
-
-        GameObject shopObject = new GameObject("Shop");
-        shopObject.SetActive(false);
-        POIShop shop = SceneBuilders.Set(shopObject.AddComponent<POIShop>(), "shopCategory", "Equipment");
-        shop.interactableObject = shopObject.AddComponent<InteractableObject>();
-        shopObject.SetActive(true);
-        Boot.Frames(2);
         int start = Money;
 
-        Boot.Interact(shop.interactableObject);
-        Assert.True(Boot.Frames(120, () => options.TopViewController == categories && !options.IsInTransition));
+        // The shop's tab in the options: categories, their items and an item's upgrade view.
+        ViewTests.Shop("Equipment");
         Press("UISubmit");
-        Assert.True(Boot.Frames(120, () => options.TopViewController == items && !options.IsInTransition));
+        ViewTests.Top<ShopCategoryItemsViewController>();
         Press("UISubmit");
-        Assert.True(Boot.Frames(120, () => options.TopViewController == upgrade && !options.IsInTransition));
-        colors.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
+        ShopItemUpgradeViewController upgrade = ViewTests.Top<ShopItemUpgradeViewController>();
+        upgrade.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
+        UpgradeSelectTab engine = upgrade.GetComponentsInChildren<UpgradeSelectTab>().First(t => t.name == "Engine");
         ((Button)typeof(OptionsPicker<PriceOption>).GetField("rightButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine)).onClick.Invoke();
         upgrade.buyButton.onClick.Invoke();
         Boot.Frames(2);

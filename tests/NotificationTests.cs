@@ -146,51 +146,50 @@ public class NotificationTests
     }
 
     /// <summary>
-    /// Livestock: the buy/sell view pays for the picked animals into the pen, sells them back at
-    /// the pen's health price, asks the options to save and closes.
+    /// Livestock: at the livestock shop the cows' item opens the buy view, which pays for the picked
+    /// animals into the player's pen, asks the options to save and closes; the livestock tab's sell
+    /// opens it to sell them back at the pen's health price.
     /// </summary>
     [Fact]
     public void LivestockViewBuysAndSellsAnimals()
     {
         Boot.Reset();
+        System.IO.StringWriter log = Boot.Log();
         VehicleTests.GameScene(farm =>
         {
             PenObject cowPen = SceneBuilders.Set(SceneBuilders.Child<PenObject>(farm, "Pen_Cows"), "penIdentifier", "Pen_Cows");
             SceneBuilders.Set(cowPen, "mapMarker", cowPen.gameObject.AddComponent<MapMarker>());
         });
-        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
-        PenObject pen = farm.GetPen("Pen_Cows");
-        PenData cows = farm.GetPenData("Pen_Cows");
-        GameObject viewObject = new GameObject("Livestock");
-        viewObject.SetActive(false);
-        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
-        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
-        SceneBuilders.Set(picker, "currentValueText", SceneBuilders.Child<TextMeshProUGUI>(view, "Amount"));
-        SceneBuilders.Set(view, "textCost", SceneBuilders.Child<TextMeshProUGUI>(view, "Cost"));
-        SceneBuilders.Set(view, "picker", picker);
-        TSNavigationController navigation = UnityEngine.Object.FindObjectOfType<HUDViewController>().NavigationController;
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        PenData cows = FarmGroupsManager.Instance.GetFarmGroup("Farm_1").GetPenData("Pen_Cows");
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
         int buyPrice = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
 
-        navigation.PushViewController(view, true);
-        Boot.Frames(30);
-        view.SetData(pen, false);
+        ViewTests.Shop("Livestock");
+        Boot.Press("UISubmit");
+        ViewTests.Top<ShopCategoryItemsViewController>().GetComponentInChildren<ShopCategoryItemsGridViewHandler>().SelectCell(1, true);
+        Boot.Press("UISubmit");
+        PurchaseLivestockAmountPicker picker = ViewTests.Top<LivestockBuySellViewController>().GetComponentInChildren<PurchaseLivestockAmountPicker>();
         picker.CurrentValue = 3;
-        view.OnPressBuyOrSell();
-        Boot.Frames(30);
+        Boot.Press("UISubmit");
         Assert.Equal(3, cows.CurrentAnimalCount);
         Assert.Equal(money - 3 * buyPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
-        Assert.True(InGameGUIManager.Instance.GetIngameOptionsNavigationController().shouldSaveOnHide);
-        Assert.IsType<HUDViewController>(navigation.TopViewController);
+        Assert.True(options.shouldSaveOnHide);
+        ViewTests.Top<ShopCategoryItemsViewController>();
 
-        navigation.PushViewController(view, true);
-        Boot.Frames(30);
-        view.SetData(pen, true);
+        // Hiding the options saves the game, under a popup until it is written.
+        Boot.Press("UIOptions");
+        Assert.True(Boot.Until(() => !options.gameObject.activeSelf && !TSPopup.IsShowingPopup()));
+        ViewTests.OptionsTab<LivestockViewController>("menu_button_livestock").GetComponentInChildren<LivestockViewHandler>().SelectCell(1, true);
+        Boot.Press("UISubmit");
+        ViewTests.Top<LivestockBuySellViewController>();
         int sellPrice = DataSheet.LivestockModel.GetSellPriceForAnimal("LS_Cow", cows.HealthPercentage);
         picker.CurrentValue = 2;
-        view.OnPressBuyOrSell();
+        Boot.Press("UISubmit");
         Assert.Equal(1, cows.CurrentAnimalCount);
         Assert.Equal(money - 3 * buyPrice + 2 * sellPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
         Assert.Contains(PlayerEconomyManager.Instance.data.transactions, t => t.type == PlayerTransactionType.SoldLivestock);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }

@@ -56,10 +56,18 @@ public static class Boot
         PlayerInputHandler body = PlayerGroupManager.PlayerGroup.playerInputHandler;
         Collider trigger = interactable.GetComponent<Collider>() ?? interactable.gameObject.AddComponent<BoxCollider>();
         typeof(PlayerInputHandler).GetMethod("OnTriggerEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(body, new object[] { trigger });
+        Press(interactable.actionKey);
+    }
+
+    /// <summary>
+    /// The action pressed for a frame on the primary player, then released for a frame.
+    /// </summary>
+    public static void Press(string action)
+    {
         Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-        input.SetButton(interactable.actionKey, true);
+        input.SetButton(action, true);
         Frames(1);
-        input.SetButton(interactable.actionKey, false);
+        input.SetButton(action, false);
         Frames(1);
     }
 

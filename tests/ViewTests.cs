@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using FENRIREX;
 using TMPro;
 using UnityEngine;
@@ -159,55 +158,71 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The in-game options: opened on a tab above the game's views, a tab change pops to the root
-    /// and pushes the new tab, and hiding pops the options away.
+    /// The game scene's in-game options: the options key opens them above the HUD on the map tab,
+    /// the next-tab key pops to the root and pushes the shop's tab, and the options key hides them.
     /// </summary>
     [Fact]
     public void OptionsTabsSwitchTheirViewsAndHidingPopsTheOptions()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
-        IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
-        GameObject tabs = new GameObject("Tabs");
-        tabs.SetActive(false);
-        TabBarMenuHandler tabBar = tabs.AddComponent<TabBarMenuHandler>();
-        SceneBuilders.Set(tabBar, "tabPrefab", SceneBuilders.Prefab<TabBarButton>());
-        tabs.SetActive(true);
-        SceneBuilders.Set(options, "tabBar", tabBar);
-        System.Collections.IList tabViews = (System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options);
-        foreach (string tab in new[] { "menu_button_map", "menu_button_vehicles" })
-        {
-            object tabView = System.Activator.CreateInstance(typeof(IngameOptionsNavigationController).GetNestedType("TabView", BindingFlags.NonPublic));
-            tabView.GetType().GetField("tabIdentifier").SetValue(tabView, tab);
-            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab));
-            tabViews.Add(tabView);
-        }
-        game.gameObject.SetActive(true);
-        gameRoot.PushNextViewController();
-        Transition();
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        VehicleTests.GameScene();
+        TSNavigationController game = Object.FindObjectOfType<HUDViewController>().NavigationController;
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
 
-        options.ShowIngameOptions("menu_button_map");
-        game.PushNavigationController(options);
-        Transition();
-        Assert.Equal("menu_button_map", game.TopViewController.name);
+        Boot.Press("UIOptions");
+        Assert.True(Boot.Frames(60, () => game.TopViewController is MapViewController && !game.IsInTransition));
         Assert.Equal(2, game.NavigationStackCount);
-
         TSViewController map = game.TopViewController;
-        tabBar.Select("menu_button_vehicles");
-        Transition();
-        Transition();
+        Boot.Press("UINextTab");
+        Assert.True(Boot.Frames(60, () => game.TopViewController is ShopCategoriesViewController && !game.IsInTransition));
         Assert.False(map.gameObject.activeSelf);
-        Assert.Equal("menu_button_vehicles", game.TopViewController.name);
         Assert.True(game.TopViewController.gameObject.activeSelf);
-        Assert.Equal("menu_button_vehicles", options.identifierOfLastTab);
+        Assert.Equal("menu_button_shop", options.identifierOfLastTab);
 
-        options.HideIngameOptions();
+        Boot.Press("UIOptions");
         Transition();
         Assert.False(options.IsShowing);
         Assert.False(options.gameObject.activeSelf);
         Assert.Equal(1, game.NavigationStackCount);
-        Assert.Equal("Hud", game.TopViewController.name);
+        Assert.IsType<HUDViewController>(game.TopViewController);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    /// <summary>
+    /// Runs frames until the in-game options show a T on top, its transition over, and returns it.
+    /// </summary>
+    internal static T Top<T>() where T : TSViewController
+    {
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
+        Assert.True(Boot.Frames(120, () => options.TopViewController is T && !options.IsInTransition));
+        return (T)options.TopViewController;
+    }
+
+    /// <summary>
+    /// The options key opens the game scene's in-game options and the tab bar shows the tab's view.
+    /// </summary>
+    internal static T OptionsTab<T>(string tab) where T : TSViewController
+    {
+        Boot.Press("UIOptions");
+        InGameGUIManager.Instance.GetIngameOptionsNavigationController().GetComponentInChildren<TabBarMenuHandler>().Select(tab);
+        return Top<T>();
+    }
+
+    /// <summary>
+    /// A shop of the category (level content) that the player walks into and uses: the options
+    /// show its categories.
+    /// </summary>
+    internal static ShopCategoriesViewController Shop(string category)
+    {
+        GameObject shopObject = new GameObject(category + " shop");
+        shopObject.SetActive(false);
+        POIShop shop = SceneBuilders.Set(shopObject.AddComponent<POIShop>(), "shopCategory", category);
+        shop.interactableObject = shopObject.AddComponent<InteractableObject>();
+        shopObject.SetActive(true);
+        Boot.Frames(2);
+        Boot.Interact(shop.interactableObject);
+        return Top<ShopCategoriesViewController>();
     }
 
     /// <summary>
@@ -260,32 +275,29 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The livestock grid: one cell per pen kind of the data sheet, and the highlighted pen is sent
-    /// to its listeners, as the livestock view's stats follow it.
+    /// The livestock tab's grid: one cell per pen kind of the data sheet, and the highlighted pen is
+    /// sent to its listeners, as the livestock view's stats follow it.
     /// </summary>
     [Fact]
     public void LivestockGridSendsTheHighlightedPen()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        GameObject gridObject = new GameObject("Grid");
-        gridObject.SetActive(false);
-        LivestockViewHandler grid = gridObject.AddComponent<LivestockViewHandler>();
-        SceneBuilders.Set(grid, "cellPrefab", SceneBuilders.Prefab<LivestockViewCell>());
-        gridObject.SetActive(true);
-        Boot.Frames(1);
+        Boot.Reset();
+        StringWriter log = Boot.Log();
+        VehicleTests.GameScene();
+        LivestockViewHandler grid = OptionsTab<LivestockViewController>("menu_button_livestock").GetComponentInChildren<LivestockViewHandler>();
         List<string> sent = new List<string>();
         grid.OnSendMessage += (message, args) => sent.Add(message + " " + args);
 
-        grid.SetDataSet(DataSheet.PenModel.data);
         grid.SelectCell(1, true);
-        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>(false).Length);
+        Assert.Equal(DataSheet.PenModel.data.Count, grid.GetComponentsInChildren<LivestockViewCell>(false).Length);
         Assert.Equal("Pen_Cows", grid.GetSelectedCell().data.identifier);
         Assert.Equal(new[] { "Category Selected Pen_Cows" }, sent);
 
         grid.SetDataSet(DataSheet.PenModel.data.GetRange(0, 1));
         Boot.Frames(1);
         Assert.Equal(0, grid.SelectedCell);
-        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>(false));
+        Assert.Single(grid.GetComponentsInChildren<LivestockViewCell>(false));
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>
