@@ -67,21 +67,6 @@ public class EquipmentJobTests
         // The bare prefab lacks lights and wheels, which its own scripts complain about.
     }
 
-    private static Component Part(Component view, System.Type widget, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.SetActive(false);
-        child.transform.SetParent(view.transform, false);
-        Component part = widget == typeof(Transform) ? child.transform : SceneBuilders.Widgets(child.AddComponent(widget));
-        child.SetActive(true);
-        return part;
-    }
-
-    private static T Part<T>(Component view, string name = null) where T : Component
-    {
-        return (T)Part(view, typeof(T), name ?? typeof(T).Name);
-    }
-
     /// <summary>
     /// Job 15 in the game scene: at the equipment shop the player picks the first category and its
     /// first item, a paint that costs extra and the first engine upgrade, and buys it.
@@ -91,55 +76,16 @@ public class EquipmentJobTests
     {
         Level.Game();
         Level.Vehicle("VEH_Tractor_S");
-
-        // The shop's tab in the options menu: categories, their items and an item's upgrade view.
-        GameObject views = new GameObject("Shop views");
-        views.SetActive(false);
-        ShopItemUpgradeViewController upgrade = Part<ShopItemUpgradeViewController>(views.transform);
-        UpgradeSelectOptions colors = Part<UpgradeSelectOptions>(upgrade);
-        SceneBuilders.Set(colors, "colorOptionPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ColorOption>()));
-        UpgradeSelectTab engine = Part<UpgradeSelectTab>(upgrade, "Engine");
-        SceneBuilders.Set(upgrade, "colorOptions", colors);
-        SceneBuilders.Set(upgrade, "engine", engine);
-        SceneBuilders.Set(upgrade, "frontloader", Part<UpgradeSelectTab>(upgrade, "Front loader"));
-        ShopCategoryItemsViewController items = Part<ShopCategoryItemsViewController>(views.transform);
-        ShopCategoryItemsGridViewHandler itemGrid = SceneBuilders.Set(Part<ShopCategoryItemsGridViewHandler>(items), "vehicleCapabilities", new System.Collections.Generic.List<VehicleCapabilityImage>());
-        SceneBuilders.Set(itemGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoryItemsGridViewCell>()));
-        SceneBuilders.Set(items, "shopCategoryItemsViewHandler", itemGrid);
-        SceneBuilders.Set(items, "shopUpgradeViewController", upgrade);
-        SceneBuilders.Set(items, "legend", SceneBuilders.Set(Part<LegendButtonController>(items), "legendButtonPrefab", SceneBuilders.Prefab<LegendButton>()));
-        ShopCategoriesViewController categories = Part<ShopCategoriesViewController>(views.transform);
-        ShopCategoriesGridViewHandler categoryGrid = Part<ShopCategoriesGridViewHandler>(categories);
-        SceneBuilders.Set(categoryGrid, "cellPrefab", SceneBuilders.Widgets(SceneBuilders.Prefab<ShopCategoriesGridViewCell>()));
-        SceneBuilders.Set(categories, "shopCategoryViewHandler", categoryGrid);
-        SceneBuilders.Set(categories, "shopItemViewController", items);
-        foreach (Component view in new Component[] { upgrade, items, categories })
-        {
-            view.gameObject.SetActive(false);
-            view.transform.SetParent(null, false);
-        }
-        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
-        System.Type tabType = typeof(IngameOptionsNavigationController).GetNestedType("TabView", System.Reflection.BindingFlags.NonPublic);
-        object tab = System.Activator.CreateInstance(tabType);
-        tabType.GetField("tabIdentifier").SetValue(tab, "menu_button_shop");
-        tabType.GetField("viewController").SetValue(tab, categories);
-        ((System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options)).Add(tab);
-
-        GameObject shopObject = new GameObject("Shop");
-        shopObject.SetActive(false);
-        POIShop shop = SceneBuilders.Set(shopObject.AddComponent<POIShop>(), "shopCategory", "Equipment");
-        shop.interactableObject = shopObject.AddComponent<InteractableObject>();
-        shopObject.SetActive(true);
-        Boot.Frames(2);
         int start = Money;
 
-        Boot.Interact(shop.interactableObject);
-        Assert.True(Boot.Frames(120, () => options.TopViewController == categories && !options.IsInTransition));
+        // The shop's tab in the options: categories, their items and an item's upgrade view.
+        ViewTests.Shop("Equipment");
         Press("UISubmit");
-        Assert.True(Boot.Frames(120, () => options.TopViewController == items && !options.IsInTransition));
+        ViewTests.Top<ShopCategoryItemsViewController>();
         Press("UISubmit");
-        Assert.True(Boot.Frames(120, () => options.TopViewController == upgrade && !options.IsInTransition));
-        colors.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
+        ShopItemUpgradeViewController upgrade = ViewTests.Top<ShopItemUpgradeViewController>();
+        upgrade.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
+        UpgradeSelectTab engine = upgrade.GetComponentsInChildren<UpgradeSelectTab>().First(t => t.name == "Engine");
         ((Button)typeof(OptionsPicker<PriceOption>).GetField("rightButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine)).onClick.Invoke();
         upgrade.buyButton.onClick.Invoke();
         Boot.Frames(2);
@@ -186,55 +132,26 @@ public class EquipmentJobTests
         Assert.InRange((TimeManager.Instance.DateTime - before).TotalHours, stamina.fullRecoverSleepTime, stamina.fullRecoverSleepTime + 0.5);
     }
 
-    private static T Rect<T>(string name, GameObject parent, Vector2 size) where T : Component
-    {
-        GameObject gameObject = new GameObject(name);
-        gameObject.AddComponent<RectTransform>().sizeDelta = size;
-        gameObject.transform.SetParent(parent.transform);
-        return typeof(T) == typeof(RectTransform) ? gameObject.GetComponent<T>() : gameObject.AddComponent<T>();
-    }
-
+    /// <summary>
+    /// Job 34: the map tab's waypoint key places one (one at a time) at the cursor, over the player,
+    /// its icon on the map; once the legend offers it, the delete key asks and removes it.
+    /// </summary>
     [Fact]
     public void PlaceAndRemoveAMapWaypoint()
     {
         Level.Game();
-        // The menu map: a 2000 m square map in a 1000 wide viewport with a centred cursor, its
-        // icons made from a prefab.
-        MapIcon icon = SceneBuilders.Prefab<MapIcon>();
-        icon.gameObject.AddComponent<RectTransform>();
-        SceneBuilders.Set(icon, "rectTransform", icon.GetComponent<RectTransform>());
-        SceneBuilders.Set(icon, "image", Rect<Image>("Image", icon.gameObject, Vector2.one));
-        SceneBuilders.Set(MapManager.Instance, "menuMapIconPrefab", icon);
-        GameObject viewObject = new GameObject("Map view");
-        viewObject.SetActive(false);
-        MapViewController view = viewObject.AddComponent<MapViewController>();
-        ManualDragScrollRect scroll = Rect<ManualDragScrollRect>("Scroll", viewObject, new Vector2(1000f, 1000f));
-        scroll.content = Rect<RectTransform>("Content", scroll.gameObject, new Vector2(2000f, 2000f));
-        SceneBuilders.Set(view, "scrollRect", scroll);
-        SceneBuilders.Set(view, "viewport", scroll.GetComponent<RectTransform>());
-        SceneBuilders.Set(view, "cursor", Rect<RectTransform>("Cursor", viewObject, new Vector2(50f, 50f)));
-        SceneBuilders.Set(view, "mapMarkersContainer", scroll.content);
-        SceneBuilders.Set(view, "mapFieldStatsViewController", Rect<MapFieldStatsViewController>("Stats", viewObject, Vector2.one));
-        SceneBuilders.Set(view, "textMarkerTitle", Rect<TextMeshProUGUI>("Title", viewObject, Vector2.one));
-        viewObject.SetActive(true);
-        Boot.Frames(2);
+        MapViewController map = ViewTests.OptionsTab<MapViewController>("menu_button_map");
+        Boot.Press("UISetWaypoint");
+        Boot.Press("UISetWaypoint");
+        MapManager.MapMarkerEntry waypoint = MapManager.Instance.mapMarkers.Single(i => i.owner.MarkerType == "map_waypoint");
+        Vector3 player = PlayerGroupManager.PlayerGroup.playerMovement.transform.position;
+        Assert.Equal(new Vector3(player.x, 0f, player.z), waypoint.owner.transform.position);
+        Assert.Same(map.markerParent, waypoint.menuMapIcon.transform.parent);
 
-        // Placed where the cursor is (the map's middle), one at a time.
-        view.PlaceWayPoint();
-        view.PlaceWayPoint();
-        Boot.Frames(2);
-        MapManager.MapMarkerEntry waypoint = MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint");
-        Assert.Single(MapManager.Instance.mapMarkers.FindAll(i => i.owner.MarkerType == "map_waypoint"));
-        Assert.Equal(Vector3.zero, waypoint.owner.transform.position);
-        Assert.Same(scroll.content, waypoint.menuMapIcon.transform.parent);
-        Assert.Equal(Vector2.zero, waypoint.menuMapIcon.RectTransform.anchoredPosition);
-
-        // Removed once the popup is confirmed; the icon goes with it.
-        view.RemoveWayPoint();
-        Assert.True(TSPopup.IsShowingPopup());
+        Boot.Press("UIDeleteWaypoint");
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Boot.Frames(2);
-        Assert.Null(MapManager.Instance.mapMarkers.Find(i => i.owner.MarkerType == "map_waypoint"));
+        Assert.DoesNotContain(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_waypoint");
         Assert.True(waypoint.menuMapIcon == null);
     }
 
@@ -305,6 +222,10 @@ public class EquipmentJobTests
         Assert.Single(EquipmentManager.Instance.vehicles);
         Assert.NotEmpty(EquipmentManager.Instance.attachments);
         Assert.Contains(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
+        // The job log tab shows it.
+        JobLogViewController jobLog = ViewTests.OptionsTab<JobLogViewController>("menu_button_joblog");
+        Assert.Equal(TSLocalization.GetTranslation(JobsManager.Instance.GetJobInformation().jobDesignData.titleKey), jobLog.transform.Find("jobTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Boot.Press("UIOptions");
 
         // Cancelled from the console: the equipment and marker go, the owner takes the penalty.
         FarmOwner owner = FarmOwnersManager.Instance.GetFarmOwner(farm.OwnerId);

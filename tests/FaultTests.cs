@@ -375,28 +375,21 @@ public class FaultTests
         Press("VehicleHitchBack_A0");
         Assert.Equal(30f, arm.limits.min, 1);
     }
-
     /// <summary>
-    /// Buying livestock: the picker offers no more animals than the money pays for.
+    /// Job 17: at a livestock shop the cows' buy view offers no more animals than the money pays for.
     /// </summary>
     [Fact]
     public void LivestockPickerOffersWhatTheMoneyPays()
     {
         Level.Game();
-        PenObject pen = FarmGroupsManager.Instance.GetFarmGroup("Farm_1").GetPen("Pen_Cows");
-        pen.AddAnimalsToPen(10);
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         PlayerEconomyManager.Instance.PerformPurchase(PlayerEconomyManager.Instance.data.GetMoneyAmount() - 23000, PlayerTransactionType.Other, false);
-
-        GameObject viewObject = new GameObject("Livestock");
-        viewObject.SetActive(false);
-        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
-        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
-        SceneBuilders.Set(picker, "currentValueText", viewObject.AddComponent<TMPro.TextMeshProUGUI>());
-        SceneBuilders.Set(view, "picker", picker);
-        viewObject.SetActive(true);
-        view.SetData(pen, false);
-        int price = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
-        Assert.Equal(23000 / price, picker.maxValue);
+        ViewTests.Shop("Livestock");
+        Boot.Press("UISubmit");
+        ViewTests.Top<ShopCategoryItemsViewController>().GetComponentInChildren<ShopCategoryItemsGridViewHandler>().SelectCell(1, true);
+        Boot.Press("UISubmit");
+        PurchaseLivestockAmountPicker picker = ViewTests.Top<LivestockBuySellViewController>().GetComponentInChildren<PurchaseLivestockAmountPicker>();
+        Assert.Equal(23000 / DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth), picker.maxValue);
     }
 
     /// <summary>
@@ -429,6 +422,10 @@ public class FaultTests
         Assert.Null(PlayerGroupManager.PlayerGroup.vehicle);
         Assert.True(tractor.PlayerVehicleData.isInUseByWorker);
         Assert.Equal(0f, field.PercentagePlowed);
+        // The workers tab lists the worker on the field.
+        WorkersViewCell row = Assert.Single(ViewTests.OptionsTab<WorkersViewController>("menu_button_workers").GetComponentsInChildren<WorkersViewCell>());
+        Assert.Equal(TSLocalization.GetTranslation(DataSheet.FieldModel.GetById("Field_3").nameKey), row.transform.Find("plotNameText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Boot.Press("UIOptions");
 
         Run("Time_SkipHours 2");
         Boot.Frames(2);

@@ -113,6 +113,7 @@ public static class Level
         FarmField field = SceneBuilders.Add<FarmField>(identifier);
         field.fieldIdentifier = identifier;
         field.mapMarker = SceneBuilders.Child<MapMarker>(field, "Field marker");
+        field.mapMarker.gameObject.AddComponent<MapMarkerFarmFieldReference>().farmField = field;
         if (cycle)
         {
             field.gameObject.AddComponent<FarmFieldCycleStates>();

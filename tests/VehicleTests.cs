@@ -93,6 +93,16 @@ public class VehicleTests
         Assert.True(tractor.InteractableObject.gameObject.activeSelf);
         Assert.False(tractor.vehicleMovement.vehicleActionHandler.IsEngineOn);
         Assert.Equal(tractor.vehicleRB.position + new Vector3(3f, 1f, 0f), player.playerMovement.transform.position);
+
+        // The vehicles tab lists it; submit opens its view, whose submit sells it.
+        VehicleOverviewTableViewCell row = ViewTests.OptionsTab<VehicleOverviewViewController>("menu_button_vehicles").GetComponentInChildren<VehicleOverviewTableViewCell>();
+        Assert.Equal(TSLocalization.GetTranslation(DataSheet.VehicleModel.GetById("VEH_Tractor_S").nameKey), row.transform.Find("textVehicleName").GetComponent<TMPro.TextMeshProUGUI>().text);
+        int money = Money;
+        Boot.Press("UISubmit");
+        ViewTests.Top<VehicleSelectViewController>();
+        Boot.Press("UISubmit");
+        Assert.Empty(EquipmentManager.Instance.GetPlayerOwnedVehicles());
+        Assert.True(Money > money);
     }
 
     /// <summary>

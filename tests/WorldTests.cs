@@ -141,6 +141,13 @@ public class WorldTests
         Assert.Equal(30, money.transactions.FindAll(t => t.type == PlayerTransactionType.LoanInterest).Count);
         Assert.True(money.GetMoneyAmount() < beforeHours);
         Assert.True(wheat.currentPrice != price || wheat.capacityUsage != usage);
+
+        // The market tab has a row per trading post, whose price columns read its products' prices.
+        MarketDataViewController market = ViewTests.OptionsTab<MarketDataViewController>("menu_button_market");
+        Assert.Equal(EconomyManager.Instance.tradingPosts.Count, market.GetComponentsInChildren<MarketDataRow>().Length);
+        int column = EconomyManager.Instance.GetProductNames().IndexOf(wheat.data.productName);
+        TradingPostInstance mill = EconomyManager.Instance.tradingPosts.Find(t => t.data.identifier == "TP_GrainMill");
+        Assert.Equal(wheat.currentPrice.ToString(), mill.GetView().transform.Find("TextMeshProUGUI " + column).GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     /// <summary>
