@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Economy jobs on WorldTests' small level: the market's special deals and weekly sale item,
+/// Economy jobs in the game scene with the level: the market's special deals and weekly sale item,
 /// supplies bought through the supplies view, silo transfers, storage conversions and the finances.
 /// </summary>
 public class EconomyTests

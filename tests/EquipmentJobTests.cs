@@ -80,9 +80,9 @@ public class EquipmentJobTests
 
         // The shop's tab in the options: categories, their items and an item's upgrade view.
         ViewTests.Shop("Equipment");
-        Press("UISubmit");
+        Boot.Press("UISubmit");
         ViewTests.Top<ShopCategoryItemsViewController>();
-        Press("UISubmit");
+        Boot.Press("UISubmit");
         ShopItemUpgradeViewController upgrade = ViewTests.Top<ShopItemUpgradeViewController>();
         upgrade.GetComponentsInChildren<ColorOption>()[1].OnButtonClick();
         UpgradeSelectTab engine = upgrade.GetComponentsInChildren<UpgradeSelectTab>().First(t => t.name == "Engine");
@@ -215,7 +215,7 @@ public class EquipmentJobTests
         // equipment on the farm and sends the player to the field.
         Boot.Interact(farm.GetComponentInChildren<JobBoardHandler>().GetComponentInChildren<InteractableObject>());
         Assert.True(Boot.Frames(60, () => navigation.TopViewController is JobsBoardViewController && !navigation.IsInTransition));
-        Press("UISubmit");
+        Boot.Press("UISubmit");
         JobHandler job = JobsManager.Instance.GetCurrentFarmJob();
         Assert.NotNull(job);
         Assert.Equal("job_step_goto_field", Step(job));
@@ -238,22 +238,13 @@ public class EquipmentJobTests
         Assert.DoesNotContain(MapManager.Instance.mapMarkers, i => i.owner.MarkerType == "map_go_to_location");
         Assert.Equal(reputation - DataSheet.SettingsModel.GetById("job_failed_reputation").GetFloatValue(), owner.Reputation, 4);
     }
-
-    private static void Press(string action)
-    {
-        ReInput.players.GetPlayer(0).SetButton(action, true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton(action, false);
-        Boot.Frames(1);
-    }
-
     /// <summary>
     /// Confirms the career popup with the submit action once it shows.
     /// </summary>
     private static void PressOk(TSNavigationController navigation)
     {
         Assert.True(Boot.Frames(60, () => navigation.TopViewController is CareerJobPopupViewController && !navigation.IsInTransition));
-        Press("UISubmit");
+        Boot.Press("UISubmit");
     }
 
     [Fact]

@@ -39,15 +39,6 @@ public class MenuTests
     {
         Press(view, view.name + " " + number, times);
     }
-
-    private static void Input(string action)
-    {
-        ReInput.players.GetPlayer(0).SetButton(action, true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton(action, false);
-        Boot.Frames(1);
-    }
-
     private static bool GameStarted()
     {
         return SceneGroupLoader.ActiveLoader == null && InGameGUIManager.Exists && InGameGUIManager.Instance.IsInitialized;
@@ -82,7 +73,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Yes starts the tutorial job (its steps run on in EquipmentJobTests' level), No skips it.
+    /// Yes starts the tutorial job (its steps run on in EquipmentJobTests.TutorialRunsItsFirstSteps), No skips it.
     /// </summary>
     [Theory]
     [InlineData(0, "STARTING FREE MODE TUTORIAL")]
@@ -130,7 +121,7 @@ public class MenuTests
         Shown<HUDViewController>();
         Assert.True(CommandHandlers.Execute("AddMoney 12345"));
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         Press(Shown<PauseMenuViewController>(), "MainMenu");
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Press(Shown<MainMenuViewController>(), "Play");
@@ -151,7 +142,7 @@ public class MenuTests
         Press(Shown<MainMenuViewController>(), "Play");
         SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
         Press(slots, 0, 1);
-        Input("UIDelete");
+        Boot.Press("UIDelete");
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Assert.True(Boot.Until(() => SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
@@ -168,14 +159,14 @@ public class MenuTests
     {
         Assert.True(Boot.Scene("GameScene", 3000, GameStarted));
         Shown<HUDViewController>();
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         PauseMenuViewController pause = Shown<PauseMenuViewController>();
         Assert.Equal(0f, Time.timeScale);
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         Assert.True(Boot.Frames(60, () => Object.FindObjectOfType<PauseMenuViewController>() == null));
         Assert.Equal(1f, Time.timeScale);
 
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         pause = Shown<PauseMenuViewController>();
         Press(pause, "Save");
         Assert.True(Boot.Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")) && !SaveGameDataManager.Instance.IsSaving));

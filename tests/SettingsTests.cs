@@ -65,15 +65,6 @@ public class SettingsTests
             TobiiSettingManager.OnApplySettings -= onTobii;
         }
     }
-
-    private static void Press(string action)
-    {
-        Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
-        Boot.Frames(1);
-        Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
-        Boot.Frames(1);
-    }
-
     private static T Shown<T>() where T : FENRIREX.TSViewController
     {
         T view = null;
@@ -87,7 +78,7 @@ public class SettingsTests
     internal static T Pause<T>(string button) where T : FENRIREX.TSViewController
     {
         Assert.True(Boot.Scene("GameScene", 600, Level.Started));
-        Press("UIMenu");
+        Boot.Press("UIMenu");
         Shown<PauseMenuViewController>().transform.Find(button).GetComponent<Button>().onClick.Invoke();
         return Shown<T>();
     }
@@ -100,14 +91,14 @@ public class SettingsTests
     public void OneStepDownOnTheMasterVolumeSliderIsApplied()
     {
         SettingsViewController settings = Pause<SettingsViewController>("Settings");
-        Press("UINextTab");
-        Press("UINextTab");
+        Boot.Press("UINextTab");
+        Boot.Press("UINextTab");
         Transform cell = settings.GetComponentInChildren<SettingsTableCell>().transform;
         Assert.Equal(TSLocalization.GetTranslation("op_audio_master_volume_name"), cell.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal("100%", cell.Find("Progress/Value").GetComponent<TMPro.TextMeshProUGUI>().text);
         cell.Find("Progress/Left").GetComponent<Button>().onClick.Invoke();
         Boot.Frames(1);
-        Press("UIApply");
+        Boot.Press("UIApply");
         Assert.Equal(95f, SettingManager.Instance.CurrentData.audioConfiguration.masterVolume);
     }
 

@@ -146,7 +146,6 @@ public class NoExceptionLoggedAttribute : Xunit.Sdk.BeforeAfterTestAttribute
 {
     public override void After(MethodInfo methodUnderTest)
     {
-        System.IO.Directory.CreateDirectory("/tmp/testlogs"); System.IO.File.WriteAllText("/tmp/testlogs/" + methodUnderTest.DeclaringType.Name + "." + methodUnderTest.Name + ".log", Boot.Log().ToString());
         Xunit.Assert.DoesNotContain("Exception", Boot.Log().ToString());
         Boot.Log(true);
     }

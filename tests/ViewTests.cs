@@ -94,14 +94,6 @@ public class ViewTests
         effect.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = AnimationOrTween.Direction.Forward });
         return effect;
     }
-
-    private static void Press(string action)
-    {
-        Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
-        Boot.Frames(1);
-        Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
-    }
-
     [Fact]
     public void PauseMenuStacksAboveTheGameAndPopsItselfAfterItsOutEffect()
     {
@@ -111,7 +103,7 @@ public class ViewTests
         SceneBuilders.Set(pause, "outEffect", outEffect);
         TSNavigationController game = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
 
-        Press("UIMenu");
+        Boot.Press("UIMenu");
         Assert.True(pause.IsShowing);
         Assert.True(game.IsInTransition);
         Transition();
@@ -119,7 +111,7 @@ public class ViewTests
         TSViewController pauseView = Assert.IsType<PauseMenuViewController>(game.TopViewController);
 
         // The menu stays until its one-second out effect has played.
-        Press("UIMenu");
+        Boot.Press("UIMenu");
         Boot.Frames(50);
         Assert.True(outEffect.IsPlaying);
         Assert.True(pause.IsShowing);
@@ -156,7 +148,7 @@ public class ViewTests
             Transform button = credits.GetComponentInChildren<LegendButton>().transform;
             Assert.True(button.Find("objectController").gameObject.activeSelf);
             Assert.False(button.Find("objectButton").gameObject.activeSelf);
-            Press("UIBack");
+            Boot.Press("UIBack");
             Transition();
             Assert.Same(credits, navigation.TopViewController);
 
