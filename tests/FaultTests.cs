@@ -209,8 +209,8 @@ public class FaultTests
     [Fact]
     public void AttachmentStopsTheLoopOfTheStateItLeaves()
     {
-        Boot.Reset();
-        AudioController audio = new GameObject("Audio").AddComponent<AudioController>();
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        AudioController audio = Object.FindObjectOfType<AudioController>();
         audio.audioIDs.AddRange(new[] { "idle", "work" });
         DualStateAttachmentAction action = new GameObject("Sower").AddComponent<DualStateAttachmentAction>();
         action.AudioIDOnIdle = "idle";
