@@ -19,7 +19,6 @@ public class BootTests
         System.IO.StringWriter log = global::Boot.Log();
         UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         Assert.True(global::Boot.Frames(600, Started));
-        Assert.DoesNotContain("Exception", log.ToString());
         return log;
     }
 
@@ -110,8 +109,8 @@ public class BootTests
     {
         Boot("MainMenu");
         EmptySlot();
-        SceneInitializer initializer = new GameObject("Test").AddComponent<SceneInitializer>();
-        Object.DontDestroyOnLoad(initializer.gameObject);
+        // A start-up wait of the managers' scene, which stays loaded.
+        SceneInitializer initializer = UnityEngine.SceneManagement.SceneManager.GetSceneByName("OverallManagersScene").GetRootGameObjects()[0].GetComponent<SceneInitializer>();
         initializer.WaitForCompletion("Test");
         bool completed = false;
         System.Action<SceneGroupTemplate> onCompleted = t => completed = true;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Economy jobs on WorldTests' small level: the market's special deals and weekly sale item,
+/// Economy jobs in the game scene with the level: the market's special deals and weekly sale item,
 /// supplies bought through the supplies view, silo transfers, storage conversions and the finances.
 /// </summary>
 public class EconomyTests
@@ -13,7 +13,7 @@ public class EconomyTests
     [Fact]
     public void SpecialDealOpensAndClosesAndAWeekPutsAnItemOnSale()
     {
-        WorldTests.Level("Field_3", false, true);
+        Level.Game();
         System.IO.StringWriter log = Boot.Log();
         EconomyManager economy = EconomyManager.Instance;
         ProductInstance wheat = economy.tradingPosts.Find(t => t.data.identifier == "TP_GrainMill").productInstances.Find(p => p.data.identifier == "PROD_WHEAT");
@@ -45,53 +45,23 @@ public class EconomyTests
         Assert.Contains(economy.saleItem + " for sale.", log.ToString());
     }
 
-    private static T Widget<T>(Component view, string field, string name) where T : Component
-    {
-        T widget = SceneBuilders.Child<T>(view, name);
-        SceneBuilders.Set(view, field, widget);
-        return widget;
-    }
-
     /// <summary>
-    /// A navigation controller whose root shows the view first; runs frames until it is shown.
+    /// Job 16: at a supplies shop the seeds category opens the supplies view, whose submit buys the
+    /// picked seeds into the player's farm.
     /// </summary>
-    private static void Show(TSViewController view)
-    {
-        RootViewController root = new GameObject("Root").AddComponent<RootViewController>();
-        SceneBuilders.Set(root, "defaultNextViewController", view);
-        GameObject holder = new GameObject("Navigation");
-        holder.SetActive(false);
-        TSNavigationController navigation = holder.AddComponent<TSNavigationController>();
-        SceneBuilders.Set(navigation, "rootViewController", root);
-        holder.SetActive(true);
-        root.PushNextViewController();
-        Assert.True(Boot.Frames(60, () => navigation.TopViewController == view && !navigation.IsInTransition));
-    }
-
     [Fact]
     public void SuppliesBoughtInTheShopFillTheFarmAndAreCharged()
     {
-        WorldTests.Level("Field_3", false, true);
-        GameObject holder = new GameObject("Supplies");
-        holder.SetActive(false);
-        SuppliesPurchaseViewController supplies = holder.AddComponent<SuppliesPurchaseViewController>();
-        PurchaseAmountValuePicker picker = Widget<PurchaseAmountValuePicker>(supplies, "amountValuePicker", "Amount");
-        Widget<TMPro.TextMeshProUGUI>(picker, "currentValueText", "Value");
-        Widget<TMPro.TextMeshProUGUI>(picker, "storageAmountText", "Storage");
-        TMPro.TextMeshProUGUI cost = Widget<TMPro.TextMeshProUGUI>(supplies, "costText", "Cost");
-        Button buy = Widget<Button>(supplies, "buyButton", "Buy");
-        Widget<Button>(supplies, "cancelButton", "Cancel");
-
-        // Without a farm of their own the player cannot buy supplies.
-        Assert.False(supplies.SetData(SuppliesType.Seeds));
+        Level.Game();
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
-        Assert.True(supplies.SetData(SuppliesType.Seeds));
-        Show(supplies);
         PlayerEconomyData money = PlayerEconomyManager.Instance.data;
         int start = money.GetMoneyAmount();
-        picker.CurrentValue = 1001;
-        Assert.Equal("901", cost.text);
-        buy.onClick.Invoke();
+        ViewTests.Shop("Supplies");
+        Boot.Press("UISubmit");
+        SuppliesPurchaseViewController supplies = ViewTests.Top<SuppliesPurchaseViewController>();
+        supplies.GetComponentInChildren<PurchaseAmountValuePicker>().CurrentValue = 1001;
+        Assert.Equal("901", supplies.transform.Find("costText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Boot.Press("UISubmit");
         Assert.Equal(1001, FarmGroupsManager.Instance.GetPlayerFarmGroup().GetSuppliesData().seeds);
         Assert.Equal(start - 901, money.GetMoneyAmount());
         Assert.Equal(-901, money.transactions.FindLast(t => t.type == PlayerTransactionType.FarmingMaterials).price);
@@ -99,14 +69,14 @@ public class EconomyTests
 
     /// <summary>
     /// Job 20: the seeder hitched to the driven tractor stands in the farm's seed zone; interact
-    /// opens the silo view over the farm's seeds, whose accept moves them into the seeder.
+    /// opens the silo view over the farm's seeds, whose accept moves them into the seeder and the
+    /// HUD's storage indicator.
     /// </summary>
     [Fact]
     public void SiloViewMovesFarmSeedsIntoASeeder()
     {
-        Boot.Reset();
         Collider seedZone = null;
-        VehicleTests.GameScene(farm =>
+        Level.Game(farm =>
         {
             InteractableZone zone = SceneBuilders.Set(SceneBuilders.Child<InteractableZone>(farm, "Seeds"), "zoneType", ZoneType.WithdrawSeed);
             SceneBuilders.Set(zone, "connectedData", farm);
@@ -117,11 +87,15 @@ public class EconomyTests
         SuppliesData supplies = farm.GetSuppliesData();
         supplies.seeds = 400;
         farm.SetSuppliesData(supplies);
-        VehicleTests.TractorPrefab();
-        VehicleAttachment prefab = VehicleTests.AttachmentPrefab("ATT_Seeder");
+        Level.Tractor();
+        VehicleAttachment prefab = Level.Attachment("ATT_Seeder");
         InteractableZoneCollider zones = SceneBuilders.Child<InteractableZoneCollider>(prefab, "Zones");
         zones.interactingZoneTypes.Add(ZoneType.WithdrawSeed);
         SceneBuilders.Set(prefab, "zoneCollider", zones);
+        SeedChoserAttachmentAction chooser = prefab.gameObject.AddComponent<SeedChoserAttachmentAction>();
+        (chooser.sowerCollection = prefab.gameObject.AddComponent<SowerCollection>()).vehicleAttachment = prefab;
+        chooser.extraObjects = new GameObject[0];
+        SceneBuilders.Set(prefab, "actions", new BaseVehicleAttachmentAction[] { SceneBuilders.Set(chooser, "extraParticleEmitters", new ParticleSystem[0]) });
         PlayerVehicle tractor = EquipmentManager.Instance.CreateVehicle("VEH_Tractor_S", new Vector3(20f, 0f, 20f), Quaternion.identity, true, false, false, true);
         VehicleAttachment seeder = EquipmentManager.Instance.CreateAttachment("ATT_Seeder", new Vector3(20f, 0.5f, 17f), Quaternion.identity, true, false, false);
         Boot.Frames(2);
@@ -138,13 +112,13 @@ public class EconomyTests
         silo.transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(300d, seeder.playerAttachmentData.storage.GetStorageLiter(FarmStorageType.Seeds));
         Assert.Equal(100, farm.GetSuppliesData().seeds);
+        Assert.Equal("300", Object.FindObjectOfType<AttachmentStorageIndicator>().transform.Find("storageAmount").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     [Fact]
     public void HarvesterConvertsWheatIntoStraw()
     {
-        Boot.Reset();
-        new GameObject("TSSceneManager").AddComponent<TSSceneManager>();
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
         StorageConversionInfo_Equipment conversion = Assert.Single(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Harvester"));
         Assert.Equal(FarmStorageType.Wheat, conversion.fromStorageType);
         Assert.Equal(FarmStorageType.Straw, conversion.toStorageType);
@@ -152,40 +126,30 @@ public class EconomyTests
         Assert.Empty(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Tractor_S"));
     }
 
+    /// <summary>
+    /// The finance tab of the game scene's options: X borrows a step (its popup confirmed) and Y
+    /// repays it; past the loan ceiling nothing more is lent, and the ledger keeps a week.
+    /// </summary>
     [Fact]
     public void FinanceViewBorrowsAndRepaysAndKeepsAWeekOfLedger()
     {
-        // The game scene, for the settings' currency format.
-        Assert.True(Boot.Scene("GameScene", 600, () => TimeManager.Exists && SceneInitializer.AllCompleted));
-        GameObject holder = new GameObject("Finance");
-        holder.SetActive(false);
-        FinanceViewController finance = holder.AddComponent<FinanceViewController>();
-        FinanceViewHandler table = Widget<FinanceViewHandler>(finance, "financeViewHandler", "Table");
-        Widget<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "scroller", "Scroller");
-        SceneBuilders.Set(table, "cellPrefab", SceneBuilders.Prefab<FinanceViewCell>());
-        FinanceViewMiscellaneous misc = Widget<FinanceViewMiscellaneous>(finance, "financeViewMiscellaneous", "Misc");
-        SceneBuilders.Set(misc, "dayTexts", new TMPro.TextMeshProUGUI[7]);
-        SceneBuilders.Set(misc, "totalPriceTexts", new TMPro.TextMeshProUGUI[7]);
-        TMPro.TextMeshProUGUI loanText = Widget<TMPro.TextMeshProUGUI>(misc, "loanPriceText", "Loan");
-        GameObject repay = SceneBuilders.Child<Transform>(misc, "Repay").gameObject;
-        SceneBuilders.Set(misc, "repayButtonContainer", repay);
-        holder.SetActive(true);
-        Boot.Frames(1);
-
+        Level.Game();
+        FinanceViewController finance = ViewTests.OptionsTab<FinanceViewController>("menu_button_finances");
         PlayerEconomyManager economy = PlayerEconomyManager.Instance;
         int money = economy.data.GetMoneyAmount();
         int loan = economy.data.loan;
-        finance.Borrow();
+        Boot.Press("UI_X");
         Assert.Equal(money + 10000, economy.data.GetMoneyAmount());
         Assert.Equal(loan + 10000, economy.data.loan);
-        Assert.Equal(UnitsUtil.CurrencyToString(loan + 10000), loanText.text);
-        Assert.True(repay.activeSelf);
+        Assert.Equal(UnitsUtil.CurrencyToString(loan + 10000), finance.transform.Find("FinanceViewMiscellaneous/loanPriceText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(finance.transform.Find("FinanceViewMiscellaneous/repayButtonContainer").gameObject.activeSelf);
         Assert.Equal(10000, economy.GetFinanceViewCellData().Find(c => c.expenseType == "finances_category_other").expenses[6]);
-        finance.Repay();
+        Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
+        Assert.True(Boot.Frames(60, () => !TSPopup.IsShowingPopup()));
+        Boot.Press("UI_Y");
         Assert.Equal(money, economy.data.GetMoneyAmount());
         Assert.Equal(loan, economy.data.loan);
 
-        // Past the loan ceiling nothing more is lent; the ledger forgets transactions after a week.
         economy.data.loan = 10000000;
         finance.Borrow();
         Assert.Equal(money, economy.data.GetMoneyAmount());

@@ -39,55 +39,9 @@ public class MenuTests
     {
         Press(view, view.name + " " + number, times);
     }
-
-    private static void Input(string action)
-    {
-        ReInput.players.GetPlayer(0).SetButton(action, true);
-        Boot.Frames(1);
-        ReInput.players.GetPlayer(0).SetButton(action, false);
-        Boot.Frames(1);
-    }
-
     private static bool GameStarted()
     {
         return SceneGroupLoader.ActiveLoader == null && InGameGUIManager.Exists && InGameGUIManager.Instance.IsInitialized;
-    }
-
-    /// <summary>
-    /// The level's Farm_1 (with its area and marker) and Field_3, which the bare game scene lacks, given
-    /// to the farms and farmland managers as the scene loads.
-    /// </summary>
-    private static void Farm(Scene scene, LoadSceneMode mode)
-    {
-        if (scene.name == "GameScene")
-        {
-            FarmGroup farm = new GameObject("Farm_1").AddComponent<FarmGroup>();
-            farm.farmIdentifier = "Farm_1";
-            farm.farmColliderArea = farm.gameObject.AddComponent<BoxCollider>();
-            farm.farmMarker = new GameObject("Farm marker").AddComponent<MapMarker>();
-            FarmGroupsManager.Instance.farmGroups.Add(farm);
-            // Field_3: a 20 m square outline at 70,70, measured before the field wakes.
-            GameObject outline = new GameObject("Polygon");
-            outline.SetActive(false);
-            outline.transform.position = new Vector3(70f, 0f, 70f);
-            foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f), new Vector3(20f, 0f, 0f) })
-            {
-                GameObject vertex = new GameObject("Vertex");
-                vertex.transform.SetParent(outline.transform);
-                vertex.transform.localPosition = corner;
-                vertex.AddComponent<PolygonVertex>();
-            }
-            outline.AddComponent<MeshFilter>();
-            outline.AddComponent<Polygon>();
-            outline.SetActive(true);
-            GameObject fieldObject = new GameObject("Field_3");
-            fieldObject.SetActive(false);
-            outline.transform.SetParent(fieldObject.transform);
-            FarmField field = fieldObject.AddComponent<FarmField>();
-            field.fieldIdentifier = "Field_3";
-            fieldObject.SetActive(true);
-            FarmlandManager.Instance.FarmFields.Add(field);
-        }
     }
 
     /// <summary>
@@ -100,16 +54,9 @@ public class MenuTests
         Press(Shown<MainMenuViewController>(), "Play");
         Press(Shown<SelectGameSlotViewController>(), 0, 2);
         Press(Shown<SelectDifficultyViewController>(), (int)DifficultyTypes.Normal, 2);
-        SceneManager.sceneLoaded += Farm;
-        try
-        {
-            Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
-            Assert.True(Boot.Until(GameStarted));
-        }
-        finally
-        {
-            SceneManager.sceneLoaded -= Farm;
-        }
+        Level.Register();
+        Press(Shown<SelectGameModeViewController>(), (int)mode, 2);
+        Assert.True(Boot.Until(GameStarted));
         return log;
     }
 
@@ -126,7 +73,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Yes starts the tutorial job (its steps run on in EquipmentJobTests' level), No skips it.
+    /// Yes starts the tutorial job (its steps run on in EquipmentJobTests.TutorialRunsItsFirstSteps), No skips it.
     /// </summary>
     [Theory]
     [InlineData(0, "STARTING FREE MODE TUTORIAL")]
@@ -174,7 +121,7 @@ public class MenuTests
         Shown<HUDViewController>();
         Assert.True(CommandHandlers.Execute("AddMoney 12345"));
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         Press(Shown<PauseMenuViewController>(), "MainMenu");
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Press(Shown<MainMenuViewController>(), "Play");
@@ -195,7 +142,7 @@ public class MenuTests
         Press(Shown<MainMenuViewController>(), "Play");
         SelectGameSlotViewController slots = Shown<SelectGameSlotViewController>();
         Press(slots, 0, 1);
-        Input("UIDelete");
+        Boot.Press("UIDelete");
         Assert.True(TSPopup.IsShowingPopup());
         Object.FindObjectOfType<TSPopupViewHandler>().ButtonPressed(0);
         Assert.True(Boot.Until(() => SaveFileInformationManager.Instance.GetSlotInfoData(0).isEmpty));
@@ -212,14 +159,14 @@ public class MenuTests
     {
         Assert.True(Boot.Scene("GameScene", 3000, GameStarted));
         Shown<HUDViewController>();
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         PauseMenuViewController pause = Shown<PauseMenuViewController>();
         Assert.Equal(0f, Time.timeScale);
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         Assert.True(Boot.Frames(60, () => Object.FindObjectOfType<PauseMenuViewController>() == null));
         Assert.Equal(1f, Time.timeScale);
 
-        Input("UIMenu");
+        Boot.Press("UIMenu");
         pause = Shown<PauseMenuViewController>();
         Press(pause, "Save");
         Assert.True(Boot.Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "save0.farm")) && !SaveGameDataManager.Instance.IsSaving));

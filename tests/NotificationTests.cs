@@ -26,13 +26,14 @@ public class NotificationTests
     }
 
     /// <summary>
-    /// Five notifications show at once, the sixth waits; when the first five time out the sixth
-    /// shows, and one without a time-out stays until hidden.
+    /// Five notifications show at once in the HUD, the sixth waits; when the first five time out
+    /// they leave it and the sixth shows, and one without a time-out stays until hidden.
     /// </summary>
     [Fact]
     public void SixthNotificationWaitsUntilTheFirstTimeOut()
     {
         Assert.True(GameScene());
+        Transform views = UnityEngine.Object.FindObjectOfType<HUDNotificationViewHandler>().transform.Find("NotificationContainer");
         List<Guid> shown = new List<Guid>(), hidden = new List<Guid>();
         Action<NotificationInstanceData> onShow = n => shown.Add(n.InstanceID);
         Action<Guid> onHide = hidden.Add;
@@ -42,11 +43,13 @@ public class NotificationTests
         {
             Guid[] ids = Enumerable.Range(0, 6).Select(i => NotificationsManager.ShowNotification(new NotificationData { titleKey = "t" + i, timeoutAutomaticallyAfterSeconds = i < 5 ? 1f : 0f })).ToArray();
             Assert.Equal(ids.Take(5), shown);
+            Assert.Equal("t0", views.GetChild(0).Find("textTitle").GetComponent<TextMeshProUGUI>().text);
             Boot.Frames(50);
             Assert.Empty(hidden);
             Boot.Frames(30);
             Assert.Equal(ids, shown);
             Assert.Equal(ids.Take(5).OrderBy(i => i), hidden.OrderBy(i => i));
+            Assert.Equal(1, views.childCount);
             Boot.Frames(120);
             Assert.True(NotificationsManager.HideNotification(ids[5]));
             Assert.False(NotificationsManager.HideNotification(ids[5]));
@@ -86,15 +89,8 @@ public class NotificationTests
     public void HudShowsMoneyAndTimeAsTheyChange()
     {
         Assert.True(GameScene());
-        GameObject viewObject = new GameObject("Player info");
-        viewObject.SetActive(false);
-        HUDPlayerInfoView info = viewObject.AddComponent<HUDPlayerInfoView>();
-        TextMeshProUGUI time = SceneBuilders.Child<TextMeshProUGUI>(info, "Time"), money = SceneBuilders.Child<TextMeshProUGUI>(info, "Money");
-        SceneBuilders.Set(info, "textGameTime", time);
-        SceneBuilders.Set(info, "textPlayerCurrency", money);
-        SceneBuilders.Set(info, "progressBarStamina", SceneBuilders.Child<Image>(info, "Stamina"));
-        info.Show();
-        Boot.Frames(2);
+        Transform info = UnityEngine.Object.FindObjectOfType<HUDPlayerInfoView>().transform;
+        TextMeshProUGUI time = info.Find("textGameTime").GetComponent<TextMeshProUGUI>(), money = info.Find("textPlayerCurrency").GetComponent<TextMeshProUGUI>();
         Run("AddMoney 5000");
         Run("Time_SkipHours 5");
         Boot.Frames(2);
@@ -103,92 +99,55 @@ public class NotificationTests
     }
 
     /// <summary>
-    /// A panel's starting element takes the selection when shown; a legend button shows as an icon
-    /// while a controller is in use, its action runs its callback, and it turns to a key once the
-    /// controller is unplugged.
+    /// A panel's starting element takes the selection when shown.
     /// </summary>
     [Fact]
-    public void LegendFollowsTheControllerAndItsActionRunsTheCallback()
+    public void PanelsStartingElementTakesTheSelection()
     {
-        ReInput.RaiseControllerConnected(ControllerType.Joystick, 3);
-        try
-        {
-            Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-            GameObject panel = new GameObject("Panel");
-            panel.SetActive(false);
-            SceneBuilders.Set(panel.AddComponent<TSKeyNavigation>(), "startsSelected", true);
-            panel.SetActive(true);
-            Assert.Same(panel, EventSystem.current.currentSelectedGameObject);
-
-            LegendButton prefab = SceneBuilders.Prefab<LegendButton>();
-            GameObject icon = SceneBuilders.Child<Transform>(prefab, "Icon").gameObject, key = SceneBuilders.Child<Transform>(prefab, "Key").gameObject;
-            SceneBuilders.Set(SceneBuilders.Set(prefab, "objectController", icon), "objectButton", key);
-            LegendButtonController legend = SceneBuilders.Set(new GameObject("Legend").AddComponent<LegendButtonController>(), "legendButtonPrefab", prefab);
-            int backs = 0;
-            legend.AddStandardButton(StandardButtonType.Back, () => backs++);
-            Transform button = legend.GetComponentInChildren<LegendButton>().transform;
-            Assert.True(button.Find("Icon").gameObject.activeSelf);
-            Assert.False(button.Find("Key").gameObject.activeSelf);
-            ReInput.players.GetPlayer(0).SetButton("UIBack", true);
-            Boot.Frames(1);
-            ReInput.players.GetPlayer(0).SetButton("UIBack", false);
-            Assert.Equal(1, backs);
-
-            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
-            Boot.Frames(2);
-            Assert.False(button.Find("Icon").gameObject.activeSelf);
-            Assert.True(button.Find("Key").gameObject.activeSelf);
-        }
-        finally
-        {
-            ReInput.RaiseControllerDisconnected(ControllerType.Joystick, 3);
-        }
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        GameObject panel = new GameObject("Panel");
+        panel.SetActive(false);
+        SceneBuilders.Set(panel.AddComponent<TSKeyNavigation>(), "startsSelected", true);
+        panel.SetActive(true);
+        Assert.Same(panel, EventSystem.current.currentSelectedGameObject);
     }
 
     /// <summary>
-    /// Livestock: the buy/sell view pays for the picked animals into the pen, sells them back at
-    /// the pen's health price, asks the options to save and closes.
+    /// Livestock: at the livestock shop the cows' item opens the buy view, which pays for the picked
+    /// animals into the player's pen, asks the options to save and closes; the livestock tab's sell
+    /// opens it to sell them back at the pen's health price.
     /// </summary>
     [Fact]
     public void LivestockViewBuysAndSellsAnimals()
     {
-        Boot.Reset();
-        VehicleTests.GameScene(farm =>
-        {
-            PenObject cowPen = SceneBuilders.Set(SceneBuilders.Child<PenObject>(farm, "Pen_Cows"), "penIdentifier", "Pen_Cows");
-            SceneBuilders.Set(cowPen, "mapMarker", cowPen.gameObject.AddComponent<MapMarker>());
-        });
-        FarmGroup farm = FarmGroupsManager.Instance.GetFarmGroup("Farm_1");
-        PenObject pen = farm.GetPen("Pen_Cows");
-        PenData cows = farm.GetPenData("Pen_Cows");
-        GameObject viewObject = new GameObject("Livestock");
-        viewObject.SetActive(false);
-        LivestockBuySellViewController view = viewObject.AddComponent<LivestockBuySellViewController>();
-        PurchaseLivestockAmountPicker picker = viewObject.AddComponent<PurchaseLivestockAmountPicker>();
-        SceneBuilders.Set(picker, "currentValueText", SceneBuilders.Child<TextMeshProUGUI>(view, "Amount"));
-        SceneBuilders.Set(view, "textCost", SceneBuilders.Child<TextMeshProUGUI>(view, "Cost"));
-        SceneBuilders.Set(view, "picker", picker);
-        TSNavigationController navigation = UnityEngine.Object.FindObjectOfType<HUDViewController>().NavigationController;
+        Level.Game();
+        FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
+        PenData cows = FarmGroupsManager.Instance.GetFarmGroup("Farm_1").GetPenData("Pen_Cows");
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
         int money = PlayerEconomyManager.Instance.data.GetMoneyAmount();
         int buyPrice = DataSheet.LivestockModel.GetBuyPriceForAnimal("LS_Cow", DataSheet.LivestockModel.GetById("LS_Cow").initialHealth);
 
-        navigation.PushViewController(view, true);
-        Boot.Frames(30);
-        view.SetData(pen, false);
+        ViewTests.Shop("Livestock");
+        Boot.Press("UISubmit");
+        ViewTests.Top<ShopCategoryItemsViewController>().GetComponentInChildren<ShopCategoryItemsGridViewHandler>().SelectCell(1, true);
+        Boot.Press("UISubmit");
+        PurchaseLivestockAmountPicker picker = ViewTests.Top<LivestockBuySellViewController>().GetComponentInChildren<PurchaseLivestockAmountPicker>();
         picker.CurrentValue = 3;
-        view.OnPressBuyOrSell();
-        Boot.Frames(30);
+        Boot.Press("UISubmit");
         Assert.Equal(3, cows.CurrentAnimalCount);
         Assert.Equal(money - 3 * buyPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
-        Assert.True(InGameGUIManager.Instance.GetIngameOptionsNavigationController().shouldSaveOnHide);
-        Assert.IsType<HUDViewController>(navigation.TopViewController);
+        Assert.True(options.shouldSaveOnHide);
+        ViewTests.Top<ShopCategoryItemsViewController>();
 
-        navigation.PushViewController(view, true);
-        Boot.Frames(30);
-        view.SetData(pen, true);
+        // Hiding the options saves the game, under a popup until it is written.
+        Boot.Press("UIOptions");
+        Assert.True(Boot.Until(() => !options.gameObject.activeSelf && !TSPopup.IsShowingPopup()));
+        ViewTests.OptionsTab<LivestockViewController>("menu_button_livestock").GetComponentInChildren<LivestockViewHandler>().SelectCell(1, true);
+        Boot.Press("UISubmit");
+        ViewTests.Top<LivestockBuySellViewController>();
         int sellPrice = DataSheet.LivestockModel.GetSellPriceForAnimal("LS_Cow", cows.HealthPercentage);
         picker.CurrentValue = 2;
-        view.OnPressBuyOrSell();
+        Boot.Press("UISubmit");
         Assert.Equal(1, cows.CurrentAnimalCount);
         Assert.Equal(money - 3 * buyPrice + 2 * sellPrice, PlayerEconomyManager.Instance.data.GetMoneyAmount());
         Assert.Contains(PlayerEconomyManager.Instance.data.transactions, t => t.type == PlayerTransactionType.SoldLivestock);

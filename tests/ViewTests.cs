@@ -94,30 +94,24 @@ public class ViewTests
         effect.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = AnimationOrTween.Direction.Forward });
         return effect;
     }
-
     [Fact]
     public void PauseMenuStacksAboveTheGameAndPopsItselfAfterItsOutEffect()
     {
-        Boot.Reset();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
-        TSViewController pauseView = View("Pause");
-        PauseMenuNavigationController pause = Navigation<PauseMenuNavigationController>("Pause", pauseView, out _);
+        Assert.True(Boot.Scene("GameScene", 600, Level.Started));
+        PauseMenuNavigationController pause = InGameGUIManager.Instance.GetIngamePauseMenuNavigationController();
         TSEffectsGroup outEffect = Effect();
         SceneBuilders.Set(pause, "outEffect", outEffect);
-        game.gameObject.SetActive(true);
-        gameRoot.PushNextViewController();
-        Transition();
+        TSNavigationController game = InGameGUIManager.Instance.GetHUDViewController().NavigationController;
 
-        pause.ShowPauseMenu();
-        game.PushNavigationController(pause);
+        Boot.Press("UIMenu");
         Assert.True(pause.IsShowing);
         Assert.True(game.IsInTransition);
         Transition();
         Assert.Equal(2, game.NavigationStackCount);
-        Assert.Equal("Pause", game.TopViewController.name);
+        TSViewController pauseView = Assert.IsType<PauseMenuViewController>(game.TopViewController);
 
         // The menu stays until its one-second out effect has played.
-        pause.HidePauseMenu();
+        Boot.Press("UIMenu");
         Boot.Frames(50);
         Assert.True(outEffect.IsPlaying);
         Assert.True(pause.IsShowing);
@@ -127,110 +121,128 @@ public class ViewTests
         Assert.False(pause.IsShowing);
         Assert.False(pause.gameObject.activeSelf);
         Assert.Equal(1, game.NavigationStackCount);
-        Assert.Equal("Hud", game.TopViewController.name);
-    }
-
-    [Fact]
-    public void CreditsPlayWhenShownAndBackPopsThemOnceTheTransitionIsOver()
-    {
-        Boot.Reset();
-        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        TSNavigationController navigation = Navigation<TSNavigationController>("Menu", View("Main"), out RootViewController root);
-        navigation.gameObject.SetActive(true);
-        root.PushNextViewController();
-        Transition();
-        GameObject creditsObject = new GameObject("Credits");
-        creditsObject.SetActive(false);
-        CreditsViewController credits = creditsObject.AddComponent<CreditsViewController>();
-        TSEffectsGroup flow = Effect();
-        SceneBuilders.Set(credits, "creditsFlow", flow);
-        SceneBuilders.Set(credits, "legend", new GameObject("Legend").AddComponent<LegendButtonController>());
-
-        navigation.PushViewController(credits, true);
-        Assert.True(flow.IsPlaying);
-        credits.OnPressBack();
-        Transition();
-        Assert.Same(credits, navigation.TopViewController);
-
-        credits.OnPressBack();
-        Transition();
-        Assert.Equal("Main", navigation.TopViewController.name);
-        Assert.False(creditsObject.activeSelf);
+        Assert.IsType<HUDViewController>(game.TopViewController);
     }
 
     /// <summary>
-    /// The in-game options: opened on a tab above the game's views, a tab change pops to the root
-    /// and pushes the new tab, and hiding pops the options away.
+    /// The main menu's credits play when shown. Their legend's back button shows as an icon while a
+    /// controller is in use and as a key once it is unplugged; its action pops the credits, but not
+    /// while they are still coming in.
+    /// </summary>
+    [Fact]
+    public void CreditsPlayWhenShownAndTheirLegendsBackPopsThemOnceTheTransitionIsOver()
+    {
+        Rewired.ReInput.RaiseControllerConnected(Rewired.ControllerType.Joystick, 3);
+        try
+        {
+            Assert.True(Boot.Scene("MainMenu", 600, () => SceneInitializer.AllCompleted));
+            MainMenuViewController main = Object.FindObjectOfType<MainMenuViewController>();
+            TSNavigationController navigation = main.NavigationController;
+            Assert.True(Boot.Until(() => navigation.TopViewController == main && !navigation.IsInTransition));
+            CreditsViewController credits = (CreditsViewController)typeof(MainMenuViewController).GetField("creditsViewController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+            TSEffectsGroup flow = Effect();
+            SceneBuilders.Set(credits, "creditsFlow", flow);
+
+            main.transform.Find("Credits").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(flow.IsPlaying);
+            Transform button = credits.GetComponentInChildren<LegendButton>().transform;
+            Assert.True(button.Find("objectController").gameObject.activeSelf);
+            Assert.False(button.Find("objectButton").gameObject.activeSelf);
+            Boot.Press("UIBack");
+            Transition();
+            Assert.Same(credits, navigation.TopViewController);
+
+            Rewired.ReInput.RaiseControllerDisconnected(Rewired.ControllerType.Joystick, 3);
+            Boot.Frames(2);
+            Assert.False(button.Find("objectController").gameObject.activeSelf);
+            Assert.True(button.Find("objectButton").gameObject.activeSelf);
+            // Shown as a key, the back button is clicked.
+            button.GetComponent<LegendButton>().OnPressButton();
+            Transition();
+            Assert.Same(main, navigation.TopViewController);
+            Assert.False(credits.gameObject.activeSelf);
+        }
+        finally
+        {
+            Rewired.ReInput.RaiseControllerDisconnected(Rewired.ControllerType.Joystick, 3);
+        }
+    }
+
+    /// <summary>
+    /// The game scene's in-game options: the options key opens them above the HUD on the map tab,
+    /// the next-tab key pops to the root and pushes the shop's tab, and the options key hides them.
     /// </summary>
     [Fact]
     public void OptionsTabsSwitchTheirViewsAndHidingPopsTheOptions()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        new GameObject("FENRIREX").AddComponent<FENRIREXSettingsImplementation>();
-        TSNavigationController game = Navigation<TSNavigationController>("Game", View("Hud"), out RootViewController gameRoot);
-        IngameOptionsNavigationController options = Navigation<IngameOptionsNavigationController>("Options", null, out _);
-        GameObject tabs = new GameObject("Tabs");
-        tabs.SetActive(false);
-        TabBarMenuHandler tabBar = tabs.AddComponent<TabBarMenuHandler>();
-        SceneBuilders.Set(tabBar, "tabPrefab", SceneBuilders.Prefab<TabBarButton>());
-        tabs.SetActive(true);
-        SceneBuilders.Set(options, "tabBar", tabBar);
-        System.Collections.IList tabViews = (System.Collections.IList)typeof(IngameOptionsNavigationController).GetField("viewControllers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options);
-        foreach (string tab in new[] { "menu_button_map", "menu_button_vehicles" })
-        {
-            object tabView = System.Activator.CreateInstance(typeof(IngameOptionsNavigationController).GetNestedType("TabView", BindingFlags.NonPublic));
-            tabView.GetType().GetField("tabIdentifier").SetValue(tabView, tab);
-            tabView.GetType().GetField("viewController").SetValue(tabView, View(tab));
-            tabViews.Add(tabView);
-        }
-        game.gameObject.SetActive(true);
-        gameRoot.PushNextViewController();
-        Transition();
+        Level.Game();
+        TSNavigationController game = Object.FindObjectOfType<HUDViewController>().NavigationController;
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
 
-        options.ShowIngameOptions("menu_button_map");
-        game.PushNavigationController(options);
-        Transition();
-        Assert.Equal("menu_button_map", game.TopViewController.name);
+        Boot.Press("UIOptions");
+        Assert.True(Boot.Frames(60, () => game.TopViewController is MapViewController && !game.IsInTransition));
         Assert.Equal(2, game.NavigationStackCount);
-
         TSViewController map = game.TopViewController;
-        tabBar.Select("menu_button_vehicles");
-        Transition();
-        Transition();
+        Boot.Press("UINextTab");
+        Assert.True(Boot.Frames(60, () => game.TopViewController is ShopCategoriesViewController && !game.IsInTransition));
         Assert.False(map.gameObject.activeSelf);
-        Assert.Equal("menu_button_vehicles", game.TopViewController.name);
         Assert.True(game.TopViewController.gameObject.activeSelf);
-        Assert.Equal("menu_button_vehicles", options.identifierOfLastTab);
+        Assert.Equal("menu_button_shop", options.identifierOfLastTab);
 
-        options.HideIngameOptions();
+        Boot.Press("UIOptions");
         Transition();
         Assert.False(options.IsShowing);
         Assert.False(options.gameObject.activeSelf);
         Assert.Equal(1, game.NavigationStackCount);
-        Assert.Equal("Hud", game.TopViewController.name);
+        Assert.IsType<HUDViewController>(game.TopViewController);
     }
 
     /// <summary>
-    /// The help table: holding the stick down moves the selection a row at a time, with a short
-    /// pause between rows, and stops at the last row; a clicked row is selected.
+    /// Runs frames until the in-game options show a T on top, its transition over, and returns it.
+    /// </summary>
+    internal static T Top<T>() where T : TSViewController
+    {
+        IngameOptionsNavigationController options = InGameGUIManager.Instance.GetIngameOptionsNavigationController();
+        Assert.True(Boot.Frames(120, () => options.TopViewController is T && !options.IsInTransition));
+        return (T)options.TopViewController;
+    }
+
+    /// <summary>
+    /// Once no view blocks the game, the options key opens the game scene's in-game options and the
+    /// tab bar shows the tab's view.
+    /// </summary>
+    internal static T OptionsTab<T>(string tab) where T : TSViewController
+    {
+        Assert.True(Boot.Frames(120, () => !InGameGUIManager.Instance.HasBlockingUI()));
+        Boot.Press("UIOptions");
+        InGameGUIManager.Instance.GetIngameOptionsNavigationController().GetComponentInChildren<TabBarMenuHandler>().Select(tab);
+        return Top<T>();
+    }
+
+    /// <summary>
+    /// A shop of the category (level content) that the player walks into and uses: the options
+    /// show its categories.
+    /// </summary>
+    internal static ShopCategoriesViewController Shop(string category)
+    {
+        GameObject shopObject = new GameObject(category + " shop");
+        shopObject.SetActive(false);
+        POIShop shop = SceneBuilders.Set(shopObject.AddComponent<POIShop>(), "shopCategory", category);
+        shop.interactableObject = shopObject.AddComponent<InteractableObject>();
+        shopObject.SetActive(true);
+        Boot.Frames(2);
+        Boot.Interact(shop.interactableObject);
+        return Top<ShopCategoriesViewController>();
+    }
+
+    /// <summary>
+    /// The pause menu's help table, given three rows: holding the stick down moves the selection a row
+    /// at a time, with a short pause between rows, and stops at the last row; a clicked row is selected.
     /// </summary>
     [Fact]
     public void TableSelectionFollowsTheStickWithACooldown()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        HelpTableViewCell cell = SceneBuilders.Prefab<HelpTableViewCell>();
-        SceneBuilders.Set(cell, "oddBackground", new GameObject("Odd"));
-        SceneBuilders.Set(cell, "evenBackground", new GameObject("Even"));
-        SceneBuilders.Set<SelectableTableViewCell>(cell, "effectSelectDeselect", Effect());
-        GameObject tableObject = new GameObject("Table");
-        tableObject.SetActive(false);
-        HelpTableViewHandler table = tableObject.AddComponent<HelpTableViewHandler>();
-        SceneBuilders.Set<SelectableTableViewHandler>(table, "scroller", tableObject.AddComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>());
-        SceneBuilders.Set<SelectableTableViewHandler>(table, "cellPrefab", cell);
-        SceneBuilders.Set(table, "textPrefab", SceneBuilders.Prefab<TextMeshProUGUI>().gameObject);
-        SceneBuilders.Set(table, "componentParent", new GameObject("Help text").transform);
-        tableObject.SetActive(true);
-        Boot.Frames(1);
+        HelpTableViewHandler table = SettingsTests.Pause<HelpViewController>("Help").GetComponentInChildren<HelpTableViewHandler>();
         List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
         foreach (string title in new[] { "help_a", "help_b", "help_c" })
         {
@@ -260,83 +272,68 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The livestock grid: one cell per pen kind of the data sheet, and the highlighted pen is sent
-    /// to its listeners, as the livestock view's stats follow it.
+    /// The livestock tab's grid: one cell per pen kind of the data sheet, and the highlighted pen is
+    /// sent to its listeners, as the livestock view's stats follow it.
     /// </summary>
     [Fact]
     public void LivestockGridSendsTheHighlightedPen()
     {
-        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
-        GameObject gridObject = new GameObject("Grid");
-        gridObject.SetActive(false);
-        LivestockViewHandler grid = gridObject.AddComponent<LivestockViewHandler>();
-        SceneBuilders.Set(grid, "cellPrefab", SceneBuilders.Prefab<LivestockViewCell>());
-        gridObject.SetActive(true);
-        Boot.Frames(1);
+        Level.Game();
+        LivestockViewHandler grid = OptionsTab<LivestockViewController>("menu_button_livestock").GetComponentInChildren<LivestockViewHandler>();
         List<string> sent = new List<string>();
         grid.OnSendMessage += (message, args) => sent.Add(message + " " + args);
 
-        grid.SetDataSet(DataSheet.PenModel.data);
         grid.SelectCell(1, true);
-        Assert.Equal(DataSheet.PenModel.data.Count, gridObject.GetComponentsInChildren<LivestockViewCell>(false).Length);
+        Assert.Equal(DataSheet.PenModel.data.Count, grid.GetComponentsInChildren<LivestockViewCell>(false).Length);
         Assert.Equal("Pen_Cows", grid.GetSelectedCell().data.identifier);
         Assert.Equal(new[] { "Category Selected Pen_Cows" }, sent);
 
         grid.SetDataSet(DataSheet.PenModel.data.GetRange(0, 1));
         Boot.Frames(1);
         Assert.Equal(0, grid.SelectedCell);
-        Assert.Single(gridObject.GetComponentsInChildren<LivestockViewCell>(false));
+        Assert.Single(grid.GetComponentsInChildren<LivestockViewCell>(false));
     }
 
     /// <summary>
-    /// The popup view of the scenes: a handler driving a standard view with a title text.
+    /// The popup view of the scenes, which shows once the scenes have started.
     /// </summary>
-    private static TSStandardPopupViewHandler PopupView(out TextMeshProUGUI title)
+    private static TSPopupViewHandler Popups()
     {
-        GameObject viewObject = new GameObject("Popup view");
-        viewObject.SetActive(false);
-        TSPopupStandardView view = viewObject.AddComponent<TSPopupStandardView>();
-        title = viewObject.AddComponent<TextMeshProUGUI>();
-        SceneBuilders.Set(view, "titleTXT", title);
-        TSStandardPopupViewHandler handler = new GameObject("Popups").AddComponent<TSStandardPopupViewHandler>();
-        SceneBuilders.Set(handler, "view", view);
-        return handler;
+        Assert.True(Boot.Scene("MainMenu", 300, () => SceneInitializer.AllCompleted));
+        return Object.FindObjectOfType<TSPopupViewHandler>();
     }
 
     [Fact]
     public void HigherPopupShowsFirstAndItsButtonRunsItsAction()
     {
-        Boot.Reset();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        TSPopupViewHandler handler = Popups();
         List<string> pressed = new List<string>();
 
         TSPopup.PushSingleButtonMessage(TSPopupPriority.Low, "low", "", "ok", () => pressed.Add("low"));
         TSPopup.PushDoubleButtonsMessage(TSPopupPriority.HIGH, "high", "", "yes", "no", () => pressed.Add("high yes"), () => pressed.Add("high no"));
         Transition();
         Assert.True(TSPopup.IsShowingPopup());
-        Assert.True(title.gameObject.activeSelf);
-        Assert.Equal("high", title.text);
+        Assert.Equal("high", Boot.PopupTitle());
 
         handler.ButtonPressed(1);
         Assert.Equal(new[] { "high no" }, pressed);
-        Assert.Equal("low", title.text);
+        Assert.Equal("low", Boot.PopupTitle());
 
         handler.ButtonPressed(0);
         Transition();
         Assert.Equal(new[] { "high no", "low" }, pressed);
         Assert.False(TSPopup.IsShowingPopup());
-        Assert.False(title.gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<TSPopupStandardView>());
     }
 
     [Fact]
     public void NamesOfOneLevelReplaceEachOther()
     {
-        Boot.Reset();
-        TSStandardPopupViewHandler handler = PopupView(out TextMeshProUGUI title);
+        TSPopupViewHandler handler = Popups();
 
         TSPopup.PushSingleButtonMessage(TSPopupPriority.Normal, "normal", "", "ok", null);
         TSPopup.PushSingleButtonMessage(TSPopupPriority.COMMON, "common", "", "ok", null);
-        Assert.Equal("common", title.text);
+        Assert.Equal("common", Boot.PopupTitle());
 
         handler.ButtonPressed(0);
         Transition();
