@@ -236,13 +236,15 @@ public class ViewTests
     }
 
     /// <summary>
-    /// The pause menu's help table, given three rows: holding the stick down moves the selection a row
+    /// The pause menu's help table lists the data sheet's first help category on its first open; given three rows, holding the stick down moves the selection a row
     /// at a time, with a short pause between rows, and stops at the last row; a clicked row is selected.
     /// </summary>
     [Fact]
     public void TableSelectionFollowsTheStickWithACooldown()
     {
         HelpTableViewHandler table = SettingsTests.Pause<HelpViewController>("Help").GetComponentInChildren<HelpTableViewHandler>();
+        Assert.Equal(TSLocalization.GetTranslation(DataSheet.HelpCategoryInformationModel.data.Find(h => h.identifier == "HELP_Fields").titleKey),
+            table.GetComponentInChildren<HelpTableViewCell>().transform.Find("textTitle").GetComponent<TextMeshProUGUI>().text);
         List<DataHelpCategoryInformation> rows = new List<DataHelpCategoryInformation>();
         foreach (string title in new[] { "help_a", "help_b", "help_c" })
         {

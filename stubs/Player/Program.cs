@@ -94,7 +94,15 @@ public static class Program
                 {
                     if (button.name == name)
                     {
-                        button.onClick.Invoke();
+                        // The event system logs what a clicked button's handler throws, and the game goes on.
+                        try
+                        {
+                            button.onClick.Invoke();
+                        }
+                        catch (Exception e)
+                        {
+                            UnityEngine.Debug.LogException(e);
+                        }
                         return;
                     }
                 }

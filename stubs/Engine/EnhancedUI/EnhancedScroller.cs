@@ -1,4 +1,4 @@
-// Stand-in for EnhancedUI.EnhancedScroller.EnhancedScroller: asks its delegate for every cell on reload, recycles cell views per prefab, and jumps at once.
+// Stand-in for EnhancedUI.EnhancedScroller.EnhancedScroller: asks its delegate for every cell on reload (and on the Update after a delegate is set), recycles cell views per prefab, and jumps at once.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +20,15 @@ namespace EnhancedUI.EnhancedScroller
 
 		public ScrollDirectionEnum scrollDirection;
 
-		public IEnhancedScrollerDelegate Delegate { get; set; }
+		/// <summary>A new delegate's data is loaded on the next Update.</summary>
+		public IEnhancedScrollerDelegate Delegate
+		{
+			get { return scrollerDelegate; }
+			set { scrollerDelegate = value; reloadData = true; }
+		}
+
+		private IEnhancedScrollerDelegate scrollerDelegate;
+		private bool reloadData;
 
 		private readonly List<EnhancedScrollerCellView> activeViews = new List<EnhancedScrollerCellView>();
 		private readonly List<EnhancedScrollerCellView> recycled = new List<EnhancedScrollerCellView>();
@@ -30,6 +38,7 @@ namespace EnhancedUI.EnhancedScroller
 		/// <summary>Recycles the current cells and asks the delegate for one view per data index.</summary>
 		public void ReloadData(float scrollPositionFactor = 0f)
 		{
+			reloadData = false;
 			foreach (EnhancedScrollerCellView view in activeViews)
 			{
 				view.active = false;
@@ -47,6 +56,12 @@ namespace EnhancedUI.EnhancedScroller
 				Take(view);
 				activeViews.Add(view);
 			}
+		}
+
+		private void Update()
+		{
+			if (reloadData)
+				ReloadData();
 		}
 
 		public void RefreshActiveCellViews()

@@ -168,7 +168,7 @@ namespace UnityEngine
 			if (v is Array a)
 			{
 				var na = (Array)a.Clone();
-				if (!t.GetElementType().IsPrimitive) for (int i = 0; i < na.Length; i++) na.SetValue(Copy(na.GetValue(i), map, depth + 1), i);
+				if (!t.GetElementType().IsPrimitive) for (int i = 0; i < na.Length; i++) if (na.GetValue(i) != null) na.SetValue(Copy(na.GetValue(i), map, depth + 1), i);
 				return na;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
