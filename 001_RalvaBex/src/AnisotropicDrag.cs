@@ -48,12 +48,12 @@ public class AnisotropicDrag : MonoBehaviour
     /// </summary>
     void UpdateFixedDragCoefficients()
     {
-        fixedDragCoefficient[0, 0] = Mathf.Exp(-Time.deltaTime * DragRight);
-        fixedDragCoefficient[0, 1] = Mathf.Exp(-Time.deltaTime * DragLeft);
-        fixedDragCoefficient[1, 0] = Mathf.Exp(-Time.deltaTime * DragUp);
-        fixedDragCoefficient[1, 1] = Mathf.Exp(-Time.deltaTime * DragDown);
-        fixedDragCoefficient[2, 0] = Mathf.Exp(-Time.deltaTime * DragForward);
-        fixedDragCoefficient[2, 1] = Mathf.Exp(-Time.deltaTime * DragBackward);
+        fixedDragCoefficient[0, 0] = Mathf.Exp(-Time.fixedDeltaTime * DragRight);
+        fixedDragCoefficient[0, 1] = Mathf.Exp(-Time.fixedDeltaTime * DragLeft);
+        fixedDragCoefficient[1, 0] = Mathf.Exp(-Time.fixedDeltaTime * DragUp);
+        fixedDragCoefficient[1, 1] = Mathf.Exp(-Time.fixedDeltaTime * DragDown);
+        fixedDragCoefficient[2, 0] = Mathf.Exp(-Time.fixedDeltaTime * DragForward);
+        fixedDragCoefficient[2, 1] = Mathf.Exp(-Time.fixedDeltaTime * DragBackward);
     }
 
     void OnValidate()
