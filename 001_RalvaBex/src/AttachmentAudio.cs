@@ -70,6 +70,11 @@ public class AttachmentAudio : MonoBehaviour
             }
         }
 
+        if (audioObject != null)
+        {
+            audioObject.Stop();
+        }
+
         // An invalid ID only logs a warning, and playback is still attempted.
         audioObject = AudioController.Play(audioClip, transform);
 
