@@ -67,7 +67,7 @@ public class AttachmentConnector : MonoBehaviour {
 			owner.Rigidbody.transform.rotation = target.rotation * Quaternion.Inverse (transform.localRotation);
 			break;
 		case MatchMode.Force:
-			Quaternion difference = Quaternion.Inverse(this.transform.rotation) * target.transform.rotation;
+			Quaternion difference = target.transform.rotation * Quaternion.Inverse(this.transform.rotation);
 			// The quaternion's vector part gives the rotation axis. Normalizing removes the
 			// magnitude, so the torque does not shrink as the error drops.
 			Vector3 rotation = new Vector3 (difference.x, difference.y, difference.z).normalized;
