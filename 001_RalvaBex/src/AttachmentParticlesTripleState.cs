@@ -47,8 +47,8 @@ public class AttachmentParticlesTripleState : MonoBehaviour
         EnableParticleGameObjects();
         DisableAllParticles();
         
-        // The base action is looked up when not assigned, but the state checks dereference it
-        // without a null check.
+        // The base action is looked up when not assigned; the state checks treat a missing one
+        // as not active.
         if (baseAction == null)
         {
             baseAction = GetAction();
@@ -270,7 +270,7 @@ public class AttachmentParticlesTripleState : MonoBehaviour
             return false;
         }
         
-        if (baseAction.CurrentState != BaseAction.State.Active)
+        if (baseAction == null || baseAction.CurrentState != BaseAction.State.Active)
         {
             return false;
         }
@@ -310,7 +310,7 @@ public class AttachmentParticlesTripleState : MonoBehaviour
             return false;
         }
         
-        if (baseAction.CurrentState != BaseAction.State.Active)
+        if (baseAction == null || baseAction.CurrentState != BaseAction.State.Active)
         {
             return false;
         }
