@@ -179,7 +179,7 @@ public class AttachmentStorageIndicatorContainer : MonoBehaviour
         // The generic seeds icon is replaced by the selected crop's icon; nothing changes when no
         // crop is selected.
         AttachmentStorageIndicator seedIndicator = indicators.Find(i => i.storageInfo.StorageType == FarmStorageType.Seeds);
-        if(seedIndicator != null)
+        if(seedIndicator != null && seedChoserAttachmentAction != null)
         {
             var currentSelectedType = seedChoserAttachmentAction.GetCurrentSelectedType();
 			if (currentSelectedType != FieldCropType.None)
