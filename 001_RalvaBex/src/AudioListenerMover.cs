@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class AudioListenerMover : MonoBehaviour
 {
     private Transform _transform;
+
+    private static readonly List<AudioListenerMover> s_enabledMovers = new List<AudioListenerMover>();
 
     [SerializeField] private bool copyPosition = true;
     [SerializeField] private bool copyRotation = true;
@@ -14,11 +17,13 @@ public class AudioListenerMover : MonoBehaviour
     void OnEnable()
     {
         _transform = transform;
+        s_enabledMovers.Add(this);
         AudioListenerUtil.Claim(this);
     }
 
     void OnDisable()
     {
+        s_enabledMovers.Remove(this);
         AudioListenerUtil.Release(this);
     }
 
@@ -26,7 +31,7 @@ public class AudioListenerMover : MonoBehaviour
     {
         AudioListener audioListener = AudioListenerUtil.Get();
 
-        if (audioListener != null)
+        if (audioListener != null && s_enabledMovers.Count > 0 && s_enabledMovers[s_enabledMovers.Count - 1] == this)
         {
             if (copyPosition)
             {
