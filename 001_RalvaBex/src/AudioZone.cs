@@ -120,6 +120,8 @@ public class AudioZone : MonoBehaviour
             CurrentVolume = 0;
             CurrentVolume = 0;
         }
+        else if (!is2DAudio)
+            CurrentVolume = 1;
     }
 
     void OnDrawGizmosSelected()
