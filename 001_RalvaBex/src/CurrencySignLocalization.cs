@@ -7,7 +7,7 @@ public class CurrencySignLocalization : MonoBehaviour {
     TextMeshProUGUI currencySignText;
 
     /// <summary>
-    /// The event handler is added and never removed.
+    /// The event handler is added here and removed in OnDestroy.
     /// </summary>
     void Awake()
     {
@@ -19,6 +19,14 @@ public class CurrencySignLocalization : MonoBehaviour {
     {
         // Refreshes on every enable, since settings may have changed while disabled.
         UpdateSign(null);
+    }
+
+    void OnDestroy()
+    {
+        if (SingleSceneSingleton<GameSettingsManager>.Exists)
+        {
+            SingleSceneSingleton<GameSettingsManager>.Instance.ApplySettingsEvent -= UpdateSign;
+        }
     }
 
     private void UpdateSign(List<GameSettingObject> list)
