@@ -98,6 +98,10 @@ public class CustomExtendedView : ExtendedViewBase
 
     private void OnPreCull()
     {
+        if (this.PlayerGroup == null) {
+            return;
+        }
+
         // Outside a vehicle the first-person path runs too, not only in the FirstPerson camera
         // mode.
         if (!this.PlayerGroup.IsPlayerInVehicle || this.PlayerGroup.vehicleCamera.CurrentMode == global::Mode.FirstPerson) {
