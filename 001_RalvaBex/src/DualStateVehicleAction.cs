@@ -38,8 +38,8 @@ public class DualStateVehicleAction : BaseVehicleAction {
         if (!string.IsNullOrEmpty(Name) && owner != null && owner.Animator != null) {
             owner.Animator.SetFloat(Name, (CurrentState == State.Active) ? 1 : -1);
         }
-        SetStateAudio(activeIdleAudioObject, AudioIDOnIdle, CurrentState == State.Idle);
-        SetStateAudio(activeStateAudioObject, AudioIDOnActive, CurrentState == State.Active);
+        SetStateAudio(ref activeIdleAudioObject, AudioIDOnIdle, CurrentState == State.Idle);
+        SetStateAudio(ref activeStateAudioObject, AudioIDOnActive, CurrentState == State.Active);
         if (availableActions.Count == 1) {
             availableActions[0].ControlWheelActiveState = (CurrentState == State.Active);
         }
@@ -76,7 +76,7 @@ public class DualStateVehicleAction : BaseVehicleAction {
         }
     }
 
-    protected void SetStateAudio(AudioObject audioObject, string audioID, bool state) {
+    protected void SetStateAudio(ref AudioObject audioObject, string audioID, bool state) {
         if (state) {
             if (audioObject == null) {
                 audioObject = audioObject = RFSUtil.AudioPlay(audioID, transform);
@@ -84,6 +84,7 @@ public class DualStateVehicleAction : BaseVehicleAction {
         } else {
             if (audioObject != null) {
                 audioObject.Stop();
+                audioObject = null;
             }
         }
     }
