@@ -23,7 +23,7 @@ public class EquipmentSpawnPoint : MonoBehaviour
         Vector3 originPoint = transform.position + boxCollider.center;
 
         // Get the size of the collider
-        Vector3 boxExtents = boxCollider.bounds.extents / 2;
+        Vector3 boxExtents = boxCollider.bounds.extents;
 
         // Any collider on the checked layers inside the box counts as a hit; the box is oriented
         // with this transform.
