@@ -133,7 +133,7 @@ public class FarmOwnersManager : SingleSceneSingleton<FarmOwnersManager>
 
 	/// <summary>
 	/// Rebuilds the live list from saved data. A saved NPC identifier that is no longer in the
-	/// sheet leaves sheet null, and reading nameKey would then throw.
+	/// sheet leaves sheet null, and that owner is then left out of the live list.
 	/// </summary>
 	private void OnDataLoaded()
 	{
@@ -149,6 +149,10 @@ public class FarmOwnersManager : SingleSceneSingleton<FarmOwnersManager>
 			else
 			{
 				var sheet = dataSheets.GetById(owner.identifier);
+				if (sheet == null)
+				{
+					continue;
+				}
 				name = sheet.nameKey;
 			}
 
