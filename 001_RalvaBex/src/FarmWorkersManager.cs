@@ -115,15 +115,21 @@ public class FarmWorkersManager : SingleSceneSingleton<FarmWorkersManager>
             availableWorkerKeys.Remove(worker.workerKey);
 
             var vehicle = SingleSceneSingleton<EquipmentManager>.Instance.GetVehicleByGuid(worker.vehicleGUID);
-            // A saved vehicle GUID with no matching vehicle returns null here and throws.
-            vehicle.PlayerVehicleData.isInUseByWorker = true;
+            // A saved vehicle GUID with no matching vehicle returns null here, so the flag is skipped.
+            if (vehicle != null)
+            {
+                vehicle.PlayerVehicleData.isInUseByWorker = true;
+            }
 
             Equipment.HideEquipment(worker.vehicleGUID);
 
             for (int i = 0; i < worker.attachmentsGUID.Length; i++)
             {
                 var attachment = SingleSceneSingleton<EquipmentManager>.Instance.GetAttachmentByGuid(worker.attachmentsGUID[i]);
-                attachment.playerAttachmentData.isInUseByWorker = true;
+                if (attachment != null)
+                {
+                    attachment.playerAttachmentData.isInUseByWorker = true;
+                }
 
                 Equipment.HideEquipment(worker.attachmentsGUID[i]);
             }
