@@ -676,7 +676,7 @@ public class Farmland : MonoBehaviour
                         Buffer.BlockCopy(saveData, terrainByteArrayIndex, bytes, offset, 1);    //loads 1 byte
                         terrainByteArrayIndex = terrainByteArrayIndex + 1;
 
-                        Buffer.BlockCopy(saveData, terrainByteArrayIndex, bytes, offset + 2, 6);    //loads 6 byte
+                        Buffer.BlockCopy(saveData, terrainByteArrayIndex, bytes, offset + 2, Math.Min(6, bytes.Length - offset - 2));    //loads 6 byte
                         terrainByteArrayIndex = terrainByteArrayIndex + 6;
                     }
                     else
@@ -709,8 +709,8 @@ public class Farmland : MonoBehaviour
                     terrainByteArrayIndex = terrainByteArrayIndex + 1;
 
                     // The copy spans 6 bytes from offset+2, mirroring the load. On the last pixel
-                    // it reads past the buffer end.
-                    Buffer.BlockCopy(bytes, offset+2, saveData, terrainByteArrayIndex, 6);    //saves 6 byte
+                    // only the bytes left in the buffer are copied.
+                    Buffer.BlockCopy(bytes, offset+2, saveData, terrainByteArrayIndex, Math.Min(6, bytes.Length - offset - 2));    //saves 6 byte
                     terrainByteArrayIndex = terrainByteArrayIndex + 6;
                 }
             }
