@@ -61,12 +61,12 @@ public class FarmlandLineBrush : MonoBehaviour
                     this.FarmlandManager.TriangleGlobal(
                         this.previousPivotPoints[0], this.previousPivotPoints[1], currentPivotPoints[0],
                         this.Swatch, this.DrawMode, this.MatrixMode,
-                        currentMatrices[0], currentMatrices[0], currentMatrices[0]
+                        this.previousMatrices[0], this.previousMatrices[1], currentMatrices[0]
                     );
                     this.FarmlandManager.TriangleGlobal(
                         this.previousPivotPoints[1], currentPivotPoints[1], currentPivotPoints[0],
                         this.Swatch, this.DrawMode, this.MatrixMode,
-                        currentMatrices[0], currentMatrices[0], currentMatrices[0]
+                        this.previousMatrices[1], currentMatrices[1], currentMatrices[0]
                     );
                 }
             }
@@ -84,7 +84,7 @@ public class FarmlandLineBrush : MonoBehaviour
     private void Step() {
         for (int i = 0; i < this.Pivots.Length; i++) {
             this.previousPivotPoints[i] = this.Pivots[i].transform.position;
-            this.previousMatrices[i] = this.previousMatrices[i];
+            this.previousMatrices[i] = this.Pivots[i].transform.worldToLocalMatrix;
         }
     }
 
