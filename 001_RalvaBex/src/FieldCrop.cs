@@ -28,7 +28,7 @@ public struct FieldCrop
 		this.Type = (FieldCropType)(data.r & 0xF);
 		this.IsHarvested = (data.r & 0x10) != 0;
 		// Only six bits of Random survive; the top two are lost in the round trip through Data.
-		this.Random = (byte)((data.g << 2 & 0xE0) | (data.r >> 5 & 0x7));
+		this.Random = (byte)((data.g >> 2 & 0x38) | (data.r >> 5 & 0x7));
 	}
 
 	public Color32 Data
