@@ -121,9 +121,17 @@ public class GameSettingsManager : SingleSceneSingleton<GameSettingsManager>
     {
         IsAnyChanged = false;
 
-        // The applied state becomes only the previewed entries, not a merge with the earlier
-        // applied values.
-        settingsActualState = new List<GameSettingObject>(settingsPreviewState);
+        // The applied state merges the previewed entries into the earlier applied values.
+        var mergedState = new List<GameSettingObject>(settingsActualState);
+        foreach(var setting in settingsPreviewState)
+        {
+            var index = mergedState.FindIndex(s => s.identifier == setting.identifier);
+            if(index == -1)
+                mergedState.Add(setting);
+            else
+                mergedState[index] = setting;
+        }
+        settingsActualState = mergedState;
         settingsPreviewState.Clear();
         settingsChangedState.Clear();
         ApplySettingsEvent(settingsActualState);
