@@ -20,8 +20,7 @@ public class GazeAwareUI : MonoBehaviour {
 
 	private bool hadFocus;
 	/// <summary>
-	/// Every instance adds itself here in Awake and none is ever removed, so destroyed elements
-	/// stay in the list.
+	/// Every instance adds itself here in Awake and removes itself in OnDestroy.
 	/// </summary>
 	private static List<GazeAwareUI> _GazeAwareUIList;
 
@@ -41,6 +40,12 @@ public class GazeAwareUI : MonoBehaviour {
 			_GazeAwareUIList = new List<GazeAwareUI>();
 		}
 		_GazeAwareUIList.Add(this);
+	}
+
+	private void OnDestroy() {
+		if (_GazeAwareUIList != null) {
+			_GazeAwareUIList.Remove(this);
+		}
 	}
 
 	private void Update() {
