@@ -14,7 +14,7 @@ public sealed class HUDAlertView : HUDViewBase {
     #endregion
 
     #region Data
-    private Coroutine hideRoutine;
+    private Dictionary<string, Coroutine> hideRoutines = new Dictionary<string, Coroutine>();
     #endregion
 
     /// <summary>
@@ -27,16 +27,16 @@ public sealed class HUDAlertView : HUDViewBase {
         for (var i = 0; i < messageContainers.Count; i++) {
             if (messageContainers[i].gameObject.activeInHierarchy && messageContainers[i].currentDisplayedKey == alertTextKey) {
               
-                // Only one hide timer is tracked for all containers, so starting or stopping it
-                // affects whichever alert started it last.
-                if (hideRoutine != null) {
-                    StopCoroutine(hideRoutine);
+                // Each alert key tracks its own hide timer, so starting or stopping it
+                // affects only this alert.
+                if (hideRoutines.TryGetValue(alertTextKey, out var oldRoutine) && oldRoutine != null) {
+                    StopCoroutine(oldRoutine);
                 }
 
                 // A time of 0 or less shows the alert until DisableAlert is called; after a
                 // restart it also cancels the old timer.
                 if (timeInSeconds > 0f) {
-                    hideRoutine = StartCoroutine(AutoHideAlert(alertTextKey, timeInSeconds));
+                    hideRoutines[alertTextKey] = StartCoroutine(AutoHideAlert(alertTextKey, timeInSeconds));
                 }
                 return;
             }
@@ -52,7 +52,7 @@ public sealed class HUDAlertView : HUDViewBase {
                 messageContainers[i].gameObject.SetActive(true);
 
                 if (timeInSeconds > 0f) {
-                    hideRoutine = StartCoroutine(AutoHideAlert(alertTextKey, timeInSeconds));
+                    hideRoutines[alertTextKey] = StartCoroutine(AutoHideAlert(alertTextKey, timeInSeconds));
                 }
 
                 return;
