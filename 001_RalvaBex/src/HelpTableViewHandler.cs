@@ -189,9 +189,9 @@ using EnhancedUI.EnhancedScroller;
             // localized paragraph.
             if (componentSyncKey.ToLower().StartsWith("img_"))
             {
-                // TrimStart removes any leading run of the characters i, m, g and _, not just the
-                // prefix, so "img_image" becomes "e".
-                var imageName = componentSyncKey.TrimStart("img_".ToCharArray());
+                // Only the four prefix characters are removed, whatever their case, so "img_image"
+                // becomes "image".
+                var imageName = componentSyncKey.Substring("img_".Length);
 
                 var component = Instantiate(imagePrefab, componentParent, false);
                 var image = component.GetComponentInChildren<Image>();
