@@ -12,16 +12,16 @@ public class IKVehicleCameraLook : MonoBehaviour
     // Lookat weight
     [SerializeField] float lookatWeight;
 
-    private void Update()
+    private void OnAnimatorIK(int layerIndex)
     {
         // Look at head at all times
+        animator.SetLookAtWeight(lookatWeight);
         animator.SetLookAtPosition(Camera.main.transform.position);
     }
 
     private void OnEnable()
     {
-        // The look-at weight is set once on enable and cleared on disable. Update only moves the
-        // look position.
+        // The look-at weight and position are applied on every IK pass in OnAnimatorIK.
         animator.SetLookAtWeight(lookatWeight);
     }
 
