@@ -139,16 +139,20 @@ public class InteractableZoneCollider : MonoBehaviour
     void OnDisable()
     {
     
-        // The exit events are raised but the lists are kept and the zones stay subscribed, so the
-        // same zones are still tracked after re-enabling.
+        // The exit events are raised, the zones are unsubscribed and the lists are cleared, so
+        // zones still overlapped are entered again after re-enabling.
         foreach (var collidingInteractableZone in collidingInteractableZones)
         {
+            collidingInteractableZone.onInteractableZoneDisabled -= OnInteractableZoneDisabled;
             TriggerOnCollisionExit_Interaction(collidingInteractableZone);
         }
         foreach (var collidingNoInteractableZone in collidingNoInteractableZones)
         {
+            collidingNoInteractableZone.onInteractableZoneDisabled -= OnInteractableZoneDisabled;
             TriggerOnCollisionExit_NoInteraction(collidingNoInteractableZone);
         }
+        collidingInteractableZones.Clear();
+        collidingNoInteractableZones.Clear();
 
     }
 
