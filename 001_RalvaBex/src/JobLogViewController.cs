@@ -133,9 +133,8 @@ public class JobLogViewController : BaseIngameOptionsViewController
         {
             return;
         }
-        // Submit cancels the job on every press, even when the cancel button is hidden or the job
-        // cannot be canceled.
-        if (PlayerInput.GetButtonDown(InputAction.UISubmit))
+        // Submit cancels the job only while the cancel button is shown.
+        if (PlayerInput.GetButtonDown(InputAction.UISubmit) && cancelButton.gameObject.activeInHierarchy)
         {
             OnCancelJobButtonPressed();
         }
