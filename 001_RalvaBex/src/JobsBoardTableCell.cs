@@ -89,8 +89,11 @@ using UnityEngine.UI;
         }
         else
         {
-            // Unlike the selected branch, this one assumes effectSelectDeselect is assigned.
-            effectSelectDeselect.ResetTweensManual();
+            // Like the selected branch, this one skips an unassigned effectSelectDeselect.
+            if (effectSelectDeselect != null)
+            {
+                effectSelectDeselect.ResetTweensManual();
+            }
         }
 
     }
