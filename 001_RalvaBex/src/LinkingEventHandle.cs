@@ -24,6 +24,11 @@ public class LinkingEventHandle : MonoBehaviour
 	private static bool LogEvents = true;
 
 	/// <summary>
+	/// Hitch that started linking the owner, until that link ends.
+	/// </summary>
+	private PhysicalHitch linkingHitch;
+
+	/// <summary>
 	/// Awake function
 	/// </summary>
 	private void Awake()
@@ -133,6 +138,8 @@ public class LinkingEventHandle : MonoBehaviour
 			return;
 		}
 
+		linkingHitch = source;
+
 		if (toggleCollider != null)
 		{
 			// The collider turns off as soon as linking begins, so it does not fight the pull
@@ -163,6 +170,8 @@ public class LinkingEventHandle : MonoBehaviour
 			toggleCollider.enabled = false;
 		}
 
+		linkingHitch = null;
+
 		if (LogEvents)
 		{
 			Debug.Log(name + "OnLinked", gameObject);
@@ -176,15 +185,17 @@ public class LinkingEventHandle : MonoBehaviour
 	/// <param name="attachment">the attachment that triggered the event</param>
 	private void OnLinkFailed(PhysicalHitch source, AttachmentConnector attachment)
 	{
-		if (!IsAttachmentOwner(attachment))
+		if (!IsAttachmentOwner(attachment) && !(attachment == null && linkingHitch != null && source == linkingHitch))
 		{
 			return;
 		}
 
+		linkingHitch = null;
+
 		if (toggleCollider != null)
 		{
 			// A failed link turns the collider back on. CancelLink passes a null attachment, which
-			// never matches an owner, so that path leaves the collider off.
+			// is matched through the hitch that started linking the owner.
 			toggleCollider.enabled = true;
 		}
 
