@@ -136,8 +136,8 @@ public sealed class POIShop : PointOfInterest
 
     private void UpdateTimeTexts(List<GameSettingObject> list)
     {
-        DateTime opening = DateTime.ParseExact(sheetOpeningText, "H:m", null);
-        DateTime closing = DateTime.ParseExact(sheetClosingText, "H:m", null);
+        DateTime opening = DateTime.ParseExact(sheetOpeningText, "H:m", CultureInfo.InvariantCulture);
+        DateTime closing = DateTime.ParseExact(sheetClosingText, "H:m", CultureInfo.InvariantCulture);
         openingsTimeText = TimeUtil.FormatTime(opening);
         closingTimeText = TimeUtil.FormatTime(closing);
     }
