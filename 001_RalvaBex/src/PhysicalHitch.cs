@@ -141,6 +141,11 @@ public class PhysicalHitch : MonoBehaviour
 	private Coroutine currentLinkRoutine;
 
 	/// <summary>
+	/// Identifier of the current linking routine; changing it makes a running routine stop.
+	/// </summary>
+	private int linkRoutineId;
+
+	/// <summary>
 	/// Reference to the attachment currently linked to this hitch.
 	/// </summary>
 	public AttachmentConnector Connector { get; private set; }
@@ -632,11 +637,11 @@ public class PhysicalHitch : MonoBehaviour
 	{
 		if (currentLinkRoutine != null)
 		{
-			StopCoroutine(currentLinkRoutine);
+			linkRoutineId++;
 			currentLinkRoutine = null;
 
-			// A cancel reports failure with a null attachment; handlers that filter by owner will
-			// ignore it.
+			// A cancel reports failure with a null attachment; LinkingEventHandle matches it through
+			// the hitch that started the link.
 			OnLinkFailed?.Invoke(this, null);
 		}
 
@@ -755,6 +760,8 @@ public class PhysicalHitch : MonoBehaviour
 	{
 		WaitForFixedUpdate waitForFixedUpdate = new WaitForFixedUpdate();
 
+		int routineId = ++linkRoutineId;
+
 		bool linkSuccess = false;
 
 		float PositionDistance = 0;
@@ -789,6 +796,11 @@ public class PhysicalHitch : MonoBehaviour
 
 				yield return waitForFixedUpdate;
 
+				if (routineId != linkRoutineId)
+				{
+					yield break;
+				}
+
 				// Distance is measured after the physics step, so at least one push is always
 				// applied.
 				PositionDistance = Vector3.Distance(target.transform.position, transform.position);
@@ -806,7 +818,7 @@ public class PhysicalHitch : MonoBehaviour
 			target.IsLinking = false;
 
 			// Invoke any subscribed events
-			if (!linkSuccess)
+			if (!linkSuccess && routineId == linkRoutineId)
 			{
 				Status = HitchStatus.Free;
 				OnLinkFailed?.Invoke(this, target);
