@@ -644,6 +644,10 @@ public class PlayerVehicle : MonoBehaviour
     public void SetPlayerVehicleData(PlayerVehicleData data)
     {
         PlayerVehicleData = data;
+        if (dirtHandler != null && data != null)
+        {
+            dirtHandler.Initialize(data.dirtinessPercentage);
+        }
         RefreshMainColorForRenderers();
     }
 
@@ -741,7 +745,7 @@ public class PlayerVehicle : MonoBehaviour
         vehicleMovement.SetActivated(false);
         vehicleMovement.ResetInput();
 
-        if(dirtHandler != null)
+        if(dirtHandler != null && PlayerVehicleData != null)
         {
             dirtHandler.Initialize(PlayerVehicleData.dirtinessPercentage);
         }
