@@ -36,7 +36,7 @@ public class PlayerVehicleMovement : MonoBehaviour
 		this.attachmentActionHandler = new PlayerVehicleMovement.AttachmentActionHandler(this);
 		if (this.steeringWheel != null)
 		{
-			this.wheelStartRotation = this.steeringWheel.rotation;
+			this.wheelStartRotation = this.steeringWheel.localRotation;
 		}
 	}
 
@@ -203,15 +203,15 @@ public class PlayerVehicleMovement : MonoBehaviour
 				this.inputThrottle[0] = 0f;
 			}
 		}
-		// With the engine off, throttle is forced to 0. Otherwise, throttle beyond ±0.1 may start
-		// the engine automatically.
-		if (this.vehicleActionHandler != null && !this.vehicleActionHandler.IsEngineOn)
+		// Throttle beyond ±0.1 may start the engine automatically. While the engine stays off,
+		// throttle is forced to 0.
+		if ((this.inputThrottle[0] > 0.1f || this.inputThrottle[0] < -0.1f) && !this.CheckEngineStart())
 		{
 			this.inputThrottle[0] = 0f;
 		}
-		else if (this.inputThrottle[0] > 0.1f || this.inputThrottle[0] < -0.1f)
+		else if (this.vehicleActionHandler != null && !this.vehicleActionHandler.IsEngineOn)
 		{
-			this.CheckEngineStart();
+			this.inputThrottle[0] = 0f;
 		}
 		if (this.inputControlWheelAttachments)
 		{
