@@ -27,7 +27,25 @@ public class Polygon : MonoBehaviour
     public bool IsInside(Vector3 position)
     {
         Vector3 localPosition = transform.worldToLocalMatrix.MultiplyPoint3x4(position);
-        return IsInsideBounds(localPosition);
+        return IsInsideBounds(localPosition) && IsInsideOutline(localPosition);
+    }
+
+    // Crossing test on the x/z plane against the polygon outline in vertex order.
+    private bool IsInsideOutline(Vector3 localPosition)
+    {
+        Vector3[] points = Mesh.vertices;
+        bool inside = false;
+
+        for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
+        {
+            if ((points[i].z > localPosition.z) != (points[j].z > localPosition.z) &&
+                localPosition.x < (points[j].x - points[i].x) * (localPosition.z - points[i].z) / (points[j].z - points[i].z) + points[i].x)
+            {
+                inside = !inside;
+            }
+        }
+
+        return inside;
     }
 
     private void Awake()
