@@ -146,9 +146,9 @@ public class ProductImageReferencer : MonoBehaviour
             case FarmStorageType.Wheat:
                 return this.wheat;
 
-            // Unmapped types get an empty new Sprite rather than null.
+            // Unmapped types get a new placeholder Sprite rather than null.
             default:
-                return new Sprite();
+                return Sprite.Create(Texture2D.whiteTexture, new Rect(0f, 0f, Texture2D.whiteTexture.width, Texture2D.whiteTexture.height), new Vector2(0.5f, 0.5f));
        }
     }
 }

@@ -89,6 +89,7 @@ namespace UnityEngine
 	{
 		byte[] raw;
 		public TextureFormat format { get; private set; }
+		public static Texture2D whiteTexture { get; } = White();
 		public int mipmapCount { get; private set; }
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear = false)
@@ -98,6 +99,13 @@ namespace UnityEngine
 			format = textureFormat;
 			mipmapCount = MipCount(width, height, mipChain);
 			raw = new byte[width * height * 4];
+		}
+
+		static Texture2D White()
+		{
+			Texture2D white = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+			Array.Fill(white.raw, (byte)255);
+			return white;
 		}
 
 		public byte[] GetRawTextureData() { return (byte[])raw.Clone(); }
@@ -137,7 +145,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class Sprite : Object { }
+	public class Sprite : Object
+	{
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
+	}
 
 	public class Font : Object
 	{
