@@ -31,8 +31,9 @@ public class ProgressbarView : SettingsOptionView
         cachedMinMax = data.GetProgressMinMax();
 
         float valueCurrent;
+        // Read in the current culture, as OnValueChanged and the settings configurations write it.
         // A value that fails to parse leaves zero, which the slider then clamps into its range.
-        float.TryParse(data.CurrentValue, NumberStyles.Any, CultureInfo.InvariantCulture, out valueCurrent);
+        float.TryParse(data.CurrentValue, NumberStyles.Any, CultureInfo.CurrentCulture, out valueCurrent);
         SetTextValue(valueCurrent);
 
         if(slider != null)
