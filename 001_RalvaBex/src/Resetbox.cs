@@ -119,8 +119,12 @@ public class Resetbox : MonoBehaviour
             }
         }
         yield return null;
-        // This activates the Resetbox's own GameObject, not the attachment.
-        gameObject.SetActive(true);
+        // TeleportAttachmentDelay shows the attachment at a spawn point; at the default spawn
+        // point it is shown here.
+        if (spawnPoint == null)
+        {
+            attachment.gameObject.SetActive(true);
+        }
     }
 
     /// <summary>
