@@ -83,7 +83,7 @@ public class SaveCropsDataHandler : ISaveGameDataHandler
         fromIndex += ByteArrayIntConverter.DataLenght;
 
         int firstCropFromIndex = fromIndex;
-        int nextCropFromIndex = firstCropFromIndex + (numberOfCrops * ByteArrayIntConverter.DataLenght);
+        int nextCropFromIndex = firstCropFromIndex + (savedNumberOfCrops * ByteArrayIntConverter.DataLenght);
 
         int saveFirstIndex = 0;
         int currentNumberOfCrops = 0;
