@@ -330,6 +330,7 @@ public class SaveGameDataManager : SingleSceneSingleton<SaveGameDataManager>
     {
 
         saveMemory.Clear();
+        tablesDataListCache.Clear();
 
         bool waitForLoading = true;
         bool loadDefualtData = false;
