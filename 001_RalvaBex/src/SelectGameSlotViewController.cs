@@ -129,10 +129,9 @@ public class SelectGameSlotViewController : FENRIREX.TSViewController
         }
         SaveFileInformationSlotData slotInformation = slotsInformation[currentSelectedSaveSlotnumber];
         // The slot number is set before the empty check, so the difficulty screen and new game use
-        // this slot.
-        SaveGameData.SetSelectedDataSlotNumber(slotInformation.slotNumber);
-        // If slotInformation were null, the line above would already have thrown; this null test
-        // cannot catch that case.
+        // this slot. A null entry uses the list index, which matches its slot number, and is
+        // treated as an empty slot.
+        SaveGameData.SetSelectedDataSlotNumber(slotInformation != null ? slotInformation.slotNumber : currentSelectedSaveSlotnumber);
         if (slotInformation == null || slotInformation.isEmpty)
         {
             if (selectDifficultyViewController != null)
