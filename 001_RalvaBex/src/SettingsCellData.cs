@@ -114,10 +114,9 @@ public class SettingsCellData
         var minMax = values.Split(new string[] { ", " }, System.StringSplitOptions.RemoveEmptyEntries);
 
         var result = new float[2];
-        // Parses with the current culture, unlike the invariant-culture parse of the current
-        // value.
-        result[0] = float.Parse(minMax[0]);
-        result[1] = float.Parse(minMax[1]);
+        // The data sheet's bounds are written in the invariant culture.
+        result[0] = float.Parse(minMax[0], System.Globalization.CultureInfo.InvariantCulture);
+        result[1] = float.Parse(minMax[1], System.Globalization.CultureInfo.InvariantCulture);
 
         return result;
     }
