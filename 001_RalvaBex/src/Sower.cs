@@ -54,7 +54,7 @@ public class Sower : MonoBehaviour
                 break;
             }
             // Fraction of this frame's movement for the seed's mark.
-            float x = (float)((i - startDistance) / (endDistance - startDistance));
+            float x = (float)((i * (double)spacing - startDistance) / (endDistance - startDistance));
             Vector3 position = Vector3.Lerp(startPosition, endPosition, x);
             // Variation.x spreads seeds sideways and Variation.y along the path, each by up to
             // half its value.
