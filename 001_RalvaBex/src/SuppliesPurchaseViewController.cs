@@ -108,11 +108,11 @@ public class SuppliesPurchaseViewController : TSViewController
         costText.SetText("0");
 
         // A price of zero would divide by zero, so a free item leaves the picker cap at
-        // int.MaxValue. Otherwise the cap is money divided by price, rounded up. For example, 105
-        // money at 10 per piece gives 11.
+        // int.MaxValue. Otherwise the cap is money divided by price, rounded down. For example, 105
+        // money at 10 per piece gives 10.
         int maxValue = int.MaxValue;
         if (pricePerPiece != 0)
-            maxValue = Mathf.CeilToInt(EconomyManager.data.GetMoneyAmount() / pricePerPiece);
+            maxValue = Mathf.FloorToInt(EconomyManager.data.GetMoneyAmount() / pricePerPiece);
 
         amountValuePicker.Initialize(suppliesType, suppliesData, maxValue);
         // The listener is added on every SetData call.
