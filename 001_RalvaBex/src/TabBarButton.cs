@@ -16,14 +16,15 @@ public class TabBarButton : MonoBehaviour
 
     public void Initialize(TabBarMenuHandler owner, string identifier, bool isSelected)
     {
+        if (this.owner != null)
+            this.owner.onTabBarSelectionChanged -= OnTabBarSelectionChanged;
         this.owner = owner;
         Identifier = identifier;
         this.isSelected = isSelected;
         GUIUtil.SetTextLocalization(selectedText, this.Identifier);
         GUIUtil.SetTextLocalization(notSelectedText, this.Identifier);
 
-        // Subscribes every time it is initialized and never unsubscribes, so the handler keeps
-        // destroyed buttons referenced.
+        // Subscribes when initialized; the subscription is removed on re-initialize and on destroy.
         owner.onTabBarSelectionChanged += OnTabBarSelectionChanged;
         UpdateSelectedState();
     }
@@ -44,5 +45,11 @@ public class TabBarButton : MonoBehaviour
     public void OnPressTabButton()
     {
         owner.Select(Identifier);
+    }
+
+    private void OnDestroy()
+    {
+        if (owner != null)
+            owner.onTabBarSelectionChanged -= OnTabBarSelectionChanged;
     }
 }
