@@ -51,13 +51,14 @@ public class Teleportation : MonoBehaviour
 
     private void Teleport()
     {
+        Vector3 offset = targets[index].position - player.transform.position;
         foreach(Rigidbody rb in playerRbs)
         {
             // Clearing the velocities stops the vehicle carrying its momentum to the new spot.
             rb.velocity = Vector3.zero;
             rb.angularVelocity = Vector3.zero;
-            // The transform terms cancel, so every body is set exactly to the target's position.
-            rb.position = rb.transform.position + (targets[index].position - rb.transform.position);
+            // Every body moves by the same offset, so the parts keep their places relative to each other.
+            rb.position = rb.transform.position + offset;
         }
     }
 }
