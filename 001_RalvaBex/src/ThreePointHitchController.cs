@@ -148,6 +148,12 @@ public class ThreePointHitchController : MonoBehaviour
 
 		SetAngle(endAngle);
 
+		if (setHeightRoutine != null)
+		{
+			StopCoroutine(setHeightRoutine);
+			SetLinkingAudio(false);
+		}
+
 		setHeightRoutine = null;
 	}
 
@@ -187,6 +193,7 @@ public class ThreePointHitchController : MonoBehaviour
             if (activeHeightChangeAudio != null)
             {
                 activeHeightChangeAudio.Stop();
+                activeHeightChangeAudio = null;
             }
         }
     }
