@@ -37,7 +37,7 @@ public class TimeUtil
         }
         else
         {
-            return dateTime.ToString("g0", CurrentCultureInfo);
+            return dateTime.ToString("g", CurrentCultureInfo);
         }
     }
 
