@@ -177,6 +177,7 @@ public class TripleStateInfo
 			if (audioObject != null)
 			{
 				audioObject.Stop();
+				audioObject = null;
 			}
 		}
 	}
