@@ -103,7 +103,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
             if (value != currentValue)
             {
                 currentValue = value;
-                TriggerOnValueChanged(value);
+                OnValueChanged();
             }
         }
     }
