@@ -1871,9 +1871,8 @@ public class VehicleAttachment : MonoBehaviour
         // from being raised every frame.
         if (!canReceiveProduct && !isDisplayingRainAlert && PlayerGroup.IsPlayerInVehicle && this.sheetData.blockingDuringRain)
         {
-            // This dereferences both controllers without null checks, unlike the work-mode test
-            // above.
-            if (PlayerGroup.vehicle.backAttachmentController.ConnectedAttachment == this || PlayerGroup.vehicle.frontAttachmentController.ConnectedAttachment == this)
+            // Both controllers are null-checked here, as in the work-mode test above.
+            if ((PlayerGroup.vehicle.backAttachmentController != null && PlayerGroup.vehicle.backAttachmentController.ConnectedAttachment == this) || (PlayerGroup.vehicle.frontAttachmentController != null && PlayerGroup.vehicle.frontAttachmentController.ConnectedAttachment == this))
             {
                 if (SingleSceneSingleton<InGameGUIManager>.Exists)
                 {
