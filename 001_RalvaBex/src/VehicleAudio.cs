@@ -139,6 +139,18 @@ public class VehicleAudio : MonoBehaviour
         // Guard against the manager being destroyed first during shutdown or scene unload.
         if (GameWorldManager.Exists)
             GameWorldManager.Instance.onGlobalGameStateChanged -= MuteAudio;
+
+        StopLoop(ref engineOn);
+        StopLoop(ref engineOff);
+        StopLoop(ref engineIdle);
+        StopLoop(ref vehicleHorn);
+    }
+
+    private static void StopLoop(ref AudioObject audioObject)
+    {
+        if (audioObject != null)
+            audioObject.Stop();
+        audioObject = null;
     }
 
     void Update()
