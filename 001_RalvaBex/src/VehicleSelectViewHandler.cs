@@ -109,8 +109,7 @@ public class VehicleSelectViewHandler : MonoBehaviour {
     /// </summary>
     /// <param name="vehicleAttachment"></param>
     public void SetData(VehicleAttachment vehicleAttachment) {
-        // The upgraded horsepower line and the paint colour are not touched here and keep what the
-        // last vehicle set.
+        // The paint colour is not touched here and keeps what the last vehicle set.
         DataAttachment dataAttachment = DataSheet.AttachmentModel.GetById(vehicleAttachment.AttachmentIdentifier);
         
         // Set text fields first
@@ -127,10 +126,9 @@ public class VehicleSelectViewHandler : MonoBehaviour {
         replaceTextHorsePower.gameObject.SetActive(false);
         replaceTextAttachmentSpread.gameObject.SetActive(false);
 
-        replaceTextAttachmentSpread.gameObject.SetActive(false);
-        // Max speed is made visible, but its text is not set here and keeps the last value written
-        // to it.
-        replaceTextMaxSpeed.gameObject.SetActive(true);
+        replaceTextUpgradedHorsePower.gameObject.SetActive(false);
+        // Max speed is a vehicle stat and is hidden for attachments.
+        replaceTextMaxSpeed.gameObject.SetActive(false);
         replaceTextMinimalHorsePowerNeeded.gameObject.SetActive(true);
         replaceTextMinimalHorsePowerNeeded.ReplaceText(dataAttachment.requiredHP.ToString());
         
