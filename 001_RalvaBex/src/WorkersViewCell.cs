@@ -48,10 +48,11 @@ public class WorkersViewCell : EnhancedScrollerCellView {
     /// <param name="identifiers"></param>
     private void SetEquipmentImages(string[] identifiers) {
         
-        // Only as many icons as both arrays allow are set; spare image slots keep their old
-        // sprites, because cells are reused.
+        // Only as many icons as both arrays allow are set; spare image slots are hidden, because
+        // cells are reused.
         for (int i = 0; i < equipmentImages.Length && i < identifiers.Length; i++)
         {
+            equipmentImages[i].enabled = true;
             // Identifiers starting with "ATT" are attachments, and every other identifier is
             // treated as a vehicle.
             if (identifiers[i].StartsWith("ATT")) {
@@ -59,6 +60,10 @@ public class WorkersViewCell : EnhancedScrollerCellView {
             } else {
                 IconResources.LoadIconToImage(equipmentImages[i], IconFolderTypes.Vehicles, IconSizeTypes.X128, identifiers[i]);
             }
+        }
+        for (int i = identifiers.Length; i < equipmentImages.Length; i++)
+        {
+            equipmentImages[i].enabled = false;
         }
     }
 
