@@ -157,6 +157,11 @@ public class LocalizationDataRow
             return translationKey;
         }
 
+        if (text == null)
+        {
+            text = string.Empty;
+        }
+
         if (maxLength > 0 && text.Length > maxLength)
         {
             text = text.Substring(0, maxLength);
