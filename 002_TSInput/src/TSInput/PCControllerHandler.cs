@@ -49,7 +49,7 @@ namespace TSInput
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
                 // Every Rewired player starts as free, player 0 included. Player 0 leaves the pool
-                // only if a joystick was last active at setup.
+                // once it is given a joystick.
                 availablePlayers.Add(ReInput.players.Players[i].id, ReInput.players.Players[i]);
             }
 
@@ -392,6 +392,7 @@ namespace TSInput
                         {
                             player.controllers.AddController(controller, true);
                         }
+                        availablePlayers.Remove(player.id);
                         availableDevices.Remove(availableController);
                         AddToPlayerControllerConnection(availableController, player, controller.id);
                         PrimaryUserControllerReconnected();
@@ -416,8 +417,8 @@ namespace TSInput
                             awaitingPlayer.controllers.AddController(controller, true);
                         }
                         availableDevices.Remove(availableController);
+                        AddToPlayerControllerConnection(availableController, awaitingPlayer, controller.id);
                     }
-                    AddToPlayerControllerConnection(availableController, awaitingPlayer, controller.id);
                     AddPlayerCallBack(awaitingPlayer, newPlayerId);
                 }
             }
