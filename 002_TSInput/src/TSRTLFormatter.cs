@@ -80,6 +80,7 @@ public class TSRTLFormatter : MonoBehaviour
         if (!prev.HasValue || prev.Value != TSLocalization.Instance.CurrentLanguage.isRightToLeft)
         {
             bool rtl = TSLocalization.Instance.CurrentLanguage.isRightToLeft;
+            prev = rtl;
 
             if (rtl)
             {
@@ -114,8 +115,6 @@ public class TSRTLFormatter : MonoBehaviour
                     text.alignment = prevAlign.Value;
                 }
             }
-
-            prev = rtl;
         }
     }
 }
