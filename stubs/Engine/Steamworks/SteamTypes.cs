@@ -72,7 +72,10 @@ namespace Steamworks
 	public struct LobbyEnter_t
 	{
 		public ulong m_ulSteamIDLobby;
+		public uint m_EChatRoomEnterResponse;
 	}
+
+	public enum EChatRoomEnterResponse { k_EChatRoomEnterResponseSuccess = 1 }
 
 	public struct GameLobbyJoinRequested_t
 	{

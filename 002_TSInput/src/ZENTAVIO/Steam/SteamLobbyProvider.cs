@@ -72,9 +72,9 @@ namespace ZENTAVIO.Steam
         {
             if (this.lobbyJoinCallback != null)
             {
-                // Success is based only on the absence of an I/O failure; the enter response code
-                // is not checked.
-                this.lobbyJoinCallback(pCallback.m_ulSteamIDLobby, !bIOFailure);
+                // Success requires no I/O failure and a successful enter response code.
+                bool entered = !bIOFailure && pCallback.m_EChatRoomEnterResponse == (uint)Steamworks.EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess;
+                this.lobbyJoinCallback(pCallback.m_ulSteamIDLobby, entered);
                 this.lobbyJoinCallback = null;
             }
         }
