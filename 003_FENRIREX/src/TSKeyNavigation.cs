@@ -5,8 +5,8 @@ using UnityEngine.EventSystems;
 namespace FENRIREX
 {
     /// <summary>
-    /// Makes this element the selection when it is enabled, clicked or submitted, for keyboard and
-    /// controller navigation.
+    /// Makes this element the selection when it is enabled, and the onClick object the selection
+    /// when it is clicked or submitted, for keyboard and controller navigation.
     /// </summary>
     [AddComponentMenu("FENRIREX/TS Key Navigation")]
     public class TSKeyNavigation : MonoBehaviour, IPointerClickHandler, ISubmitHandler
@@ -32,11 +32,11 @@ namespace FENRIREX
 
         protected virtual void OnClick(BaseEventData eventData)
         {
-            // Selection moves to this object only when both it and the onClick object are active
+            // Selection moves to the onClick object only when both it and this object are active
             // in the hierarchy; with onClick unset, clicks never change selection.
             if (gameObject.activeInHierarchy && onClick != null && onClick.activeInHierarchy)
             {
-                UGUIUtil.SetSelectedGameObject(gameObject);
+                UGUIUtil.SetSelectedGameObject(onClick);
             }
         }
 
