@@ -76,6 +76,9 @@ namespace FENRIREX
 
         int mActive;
 
+        // True from a Play that started tweens until Update has handled their completion.
+        bool mAwaitingFinish;
+
         // Use this for initialization.
         void Start()
         {
@@ -206,7 +209,7 @@ namespace FENRIREX
 
             // Polls the tweens each frame; the target is deactivated only once every tween has
             // stopped and all stopped tweens point in the direction chosen by whenFinished.
-            if (whenFinished != DisableCondition.DoNotDisable && tweenGroups != null)
+            if (whenFinished != DisableCondition.DoNotDisable && tweenGroups != null && mAwaitingFinish)
             {
                 bool canDisable = true;
                 bool correctDirection = true;
@@ -228,6 +231,7 @@ namespace FENRIREX
 
                 if (canDisable)
                 {
+                    mAwaitingFinish = false;
                     if (correctDirection)
                     {
                         tweenTarget.SetActive(false);
@@ -272,6 +276,7 @@ namespace FENRIREX
             else
             {
                 bool startedActive = false;
+                mAwaitingFinish = true;
 
                 // Invert the direction if the target is set to play in reverse.
                 if (playDirection == AnimationOrTween.Direction.Reverse)
@@ -293,8 +298,9 @@ namespace FENRIREX
                     // If the tween should only toggle, enable it.
                     if(playDirection == AnimationOrTween.Direction.Toggle)
                     {
-                        // OnFinished is added again on every play, so listeners build up over
-                        // repeated plays.
+                        // OnFinished is registered once per tween, so listeners do not build up
+                        // over repeated plays.
+                        tween.onFinished.RemoveListener(OnFinished);
                         tween.onFinished.AddListener(OnFinished);
                         tween.Toggle();
                     }
@@ -311,6 +317,7 @@ namespace FENRIREX
                         }
 
                         // Start the tween if it's not playing.
+                        tween.onFinished.RemoveListener(OnFinished);
                         tween.onFinished.AddListener(OnFinished);
                         tween.Play(forward);
                     }
