@@ -98,6 +98,9 @@ namespace FENRIREX
             {
                 UITweener tweener = tweeners[i].tween;
 
+                if (tweener == null)
+                    continue;
+
                 if (tweenAction == AnimationOrTween.TweenAction.ResetToBeginning)
                 {
                     tweener.ResetToBeginning();
@@ -134,11 +137,12 @@ namespace FENRIREX
                     tweeners[i].isFinished = false;
 
                     // Inverse direction
+                    bool tweenForward = forward;
                     if (playDirection == AnimationOrTween.Direction.Reverse)
                     {
-                        // Flipping inside the loop means with Reverse the direction alternates per
-                        // tweener: the first gets !forward, the second forward again.
-                        forward = !forward;
+                        // Each tweener takes the inverse of the requested direction, so with
+                        // Reverse every tweener plays reversed.
+                        tweenForward = !forward;
                     }
 
                     // Un-hide the widget
@@ -159,14 +163,14 @@ namespace FENRIREX
                     else
                     {
                         if (owner.effectSettings.onActivation == ResetOnPlay.RestartTween ||
-                            (owner.effectSettings.onActivation == ResetOnPlay.RestartIfNotPlaying && enabled == false))
+                            (owner.effectSettings.onActivation == ResetOnPlay.RestartIfNotPlaying && tweener.enabled == false))
                         {
                             // Play before ResetToBeginning so the reset lands at the start of the
                             // chosen direction; the second Play then runs from there.
-                            tweener.Play(forward);
+                            tweener.Play(tweenForward);
                             tweener.ResetToBeginning();
                         }
-                        tweener.Play(forward);
+                        tweener.Play(tweenForward);
                     }
                 }
             }
