@@ -182,6 +182,12 @@ namespace ZENTAVIO
             yield return null;
           }
 
+          if (dataFile == null)
+          {
+            // No data file to write this player's achievements into.
+            continue;
+          }
+
           // The cache is the source of truth here. The file's completed list is replaced wholesale
           // by the cached identifiers.
           List<PlatformServiceData.CompletedAchievement> achievementsList = new List<PlatformServiceData.CompletedAchievement>();
