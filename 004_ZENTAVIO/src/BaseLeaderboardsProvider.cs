@@ -90,11 +90,12 @@ namespace ZENTAVIO
         if (dataFile == null)
         {
           onFinishedLoading(false);
+          yield break;
         }
         else if (dataFile.leaderboardEntries == null)
         {
           // No leaderboards found under player.
-          onFinishedLoading(true);
+          continue;
         }
         else
         {
@@ -162,6 +163,12 @@ namespace ZENTAVIO
         while(isGettingData)
         {
           yield return null;
+        }
+
+        if (dataFile == null)
+        {
+          onFinishedSaving(false);
+          yield break;
         }
 
         List<PlatformServiceData.LeaderboardEntry> leaderboardEntries = new List<PlatformServiceData.LeaderboardEntry>();
