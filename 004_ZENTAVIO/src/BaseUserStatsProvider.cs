@@ -123,10 +123,11 @@ namespace ZENTAVIO
 				
 				if ( dataFile == null ) {
 					onFinishedLoading( false );
+					yield break;
 				} else if ( dataFile.userStats == null ) {
                     // A file with no stats section counts as success; the loop goes on and true is
-                    // reported again at the end.
-                    onFinishedLoading ( true );
+                    // reported once at the end.
+                    continue;
 				} else {
 					foreach ( UserStat userStat in dataFile.userStats )
 					{
@@ -184,6 +185,12 @@ namespace ZENTAVIO
                     while (isGettingData)
                     {
                         yield return null;
+                    }
+
+                    if (dataFile == null)
+                    {
+                        onFinishedSaving(false);
+                        yield break;
                     }
 
                     List<UserStat> trackedUserStats = new List<UserStat>();
@@ -292,7 +299,7 @@ namespace ZENTAVIO
                 // the one passed in, even if that is below the default minimum.
                 UserStat newStat = UserStat.CreateInteger( integerName, playerIdentifier, integerValue, false );
 
-				if (defaultValues.ContainsKey(integerName))
+				if (defaultValues.ContainsKey(integerName) && defaultValues[integerName] != null)
 				{
 					UserStat defaultStat = defaultValues[integerName];
 
@@ -388,7 +395,7 @@ namespace ZENTAVIO
 			{
 				UserStat newStat = UserStat.CreateFloat( floatName, playerIdentifier, floatValue, false );
 
-				if (defaultValues.ContainsKey(floatName))
+				if (defaultValues.ContainsKey(floatName) && defaultValues[floatName] != null)
 				{
 					UserStat defaultStat = defaultValues[floatName];
 
