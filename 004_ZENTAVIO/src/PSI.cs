@@ -174,8 +174,8 @@ namespace ZENTAVIO {
         internal Coroutine CreateServiceAsyncInternal<PlatformServiceType, AchievementProvider>(System.Action<BasePlatformService> callback)
         where PlatformServiceType : BasePlatformService, new()
         where AchievementProvider : IGameDataProvider, new() {
-            // Only one callback is held, so a second call before the first finishes replaces the
-            // first caller's callback.
+            // Only one callback is held in this field; each routine captures its own callback as
+            // it starts.
             onPSIServiceCreatedAsync = callback;
             return StartCoroutinePSI(CreateServiceAsyncRoutine<PlatformServiceType, AchievementProvider>());
         }
@@ -183,6 +183,7 @@ namespace ZENTAVIO {
         internal IEnumerator CreateServiceAsyncRoutine<PlatformServiceType, AchievementProvider>()
             where PlatformServiceType : BasePlatformService, new()
             where AchievementProvider : IGameDataProvider, new() {
+            Action<BasePlatformService> onCreated = onPSIServiceCreatedAsync;
             PSIDebug.Log("ZENTAVIO: Creating platform service: " + typeof(PlatformServiceType) + ", and achievement provider: " + typeof(AchievementProvider), true);
 
             gameDataProvider = new AchievementProvider();
@@ -203,10 +204,14 @@ namespace ZENTAVIO {
                 // callback.
                 isInitialized = true;
 
-                onPSIServiceCreatedAsync.Invoke(platformService);
+                if (onCreated != null) {
+                    onCreated.Invoke(platformService);
+                }
                 // Clearing the callback marks creation as finished. OnDisable uses a non-null
                 // value to detect that creation is still in progress.
-                onPSIServiceCreatedAsync = null;
+                if (onPSIServiceCreatedAsync == onCreated) {
+                    onPSIServiceCreatedAsync = null;
+                }
             }, false));
         }
 
