@@ -39,6 +39,14 @@ public sealed class HUDPlayerInfoView : HUDViewBase
         SingleSceneSingleton<GameSettingsManager>.Instance.ApplySettingsEvent += UpdateTimeText;
     }
 
+    void OnDestroy()
+    {
+        if (SingleSceneSingleton<GameSettingsManager>.Exists)
+        {
+            SingleSceneSingleton<GameSettingsManager>.Instance.ApplySettingsEvent -= UpdateTimeText;
+        }
+    }
+
     void Update()
     {
         // Nothing updates while the HUD is hidden or before the world and player group exist.

@@ -143,13 +143,17 @@ public sealed class POIShop : PointOfInterest
     }
 
     /// <summary>
-    /// Only the TimeManager event is removed here; the settings subscription stays attached.
+    /// Both the TimeManager event and the settings subscription are removed here.
     /// </summary>
     private void OnDestroy()
     {
         if (SingleSceneSingleton<TimeManager>.Exists)
         {
             SingleSceneSingleton<TimeManager>.Instance.OnGameMinuteEvent -= OnGameMinutesPassed;
+        }
+        if (SingleSceneSingleton<GameSettingsManager>.Exists)
+        {
+            SingleSceneSingleton<GameSettingsManager>.Instance.ApplySettingsEvent -= UpdateTimeTexts;
         }
     }
 }
