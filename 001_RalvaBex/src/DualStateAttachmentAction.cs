@@ -247,6 +247,7 @@ public class DualStateAttachmentAction : BaseVehicleAttachmentAction
             if (audioObject != null)
             {
                 audioObject.Stop();
+                audioObject = null;
             }
         }
     }
