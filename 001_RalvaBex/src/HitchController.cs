@@ -165,11 +165,10 @@ public class HitchController : MonoBehaviour
         }
         else
         {
-            // The reference is not cleared after Stop, so a later call with true will not play the
-            // sound again.
             if (activeHeightChangeAudio != null)
             {
                 activeHeightChangeAudio.Stop();
+                activeHeightChangeAudio = null;
             }
         }
     }
