@@ -64,6 +64,7 @@ public class FarmlandBrushesAudio : MonoBehaviour
         else if (activeAudioObject != null)
         {
             activeAudioObject.Stop();
+            activeAudioObject = null;
         }
     }
 }
