@@ -46,8 +46,8 @@ public class EconomyTests
     }
 
     /// <summary>
-    /// Job 16: at a supplies shop the seeds category opens the supplies view, whose submit buys the
-    /// picked seeds into the player's farm.
+    /// Job 16: at a supplies shop the seeds category opens the supplies view, whose picker offers
+    /// what the money pays for and whose submit buys the picked seeds into the player's farm.
     /// </summary>
     [Fact]
     public void SuppliesBoughtInTheShopFillTheFarmAndAreCharged()
@@ -55,11 +55,15 @@ public class EconomyTests
         Level.Game();
         FarmGroupsManager.Instance.SetFarmGroupOwner("Farm_1", "Player_1");
         PlayerEconomyData money = PlayerEconomyManager.Instance.data;
+        PlayerEconomyManager.Instance.PerformPurchase(money.GetMoneyAmount() - 1000, PlayerTransactionType.Other, false);
         int start = money.GetMoneyAmount();
         ViewTests.Shop("Supplies");
         Boot.Press("UISubmit");
         SuppliesPurchaseViewController supplies = ViewTests.Top<SuppliesPurchaseViewController>();
-        supplies.GetComponentInChildren<PurchaseAmountValuePicker>().CurrentValue = 1001;
+        PurchaseAmountValuePicker picker = supplies.GetComponentInChildren<PurchaseAmountValuePicker>();
+        // The picker offers no more seeds than the money pays for.
+        Assert.InRange(Mathf.CeilToInt(picker.maxValue * DataSheet.SettingsModel.GetById("shopprice_seeds").GetFloatValue()), start - 1, start);
+        picker.CurrentValue = 1001;
         Assert.Equal("901", supplies.transform.Find("costText").GetComponent<TMPro.TextMeshProUGUI>().text);
         Boot.Press("UISubmit");
         Assert.Equal(1001, FarmGroupsManager.Instance.GetPlayerFarmGroup().GetSuppliesData().seeds);
