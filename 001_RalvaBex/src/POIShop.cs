@@ -136,20 +136,24 @@ public sealed class POIShop : PointOfInterest
 
     private void UpdateTimeTexts(List<GameSettingObject> list)
     {
-        DateTime opening = DateTime.ParseExact(sheetOpeningText, "H:m", null);
-        DateTime closing = DateTime.ParseExact(sheetClosingText, "H:m", null);
+        DateTime opening = DateTime.ParseExact(sheetOpeningText, "H:m", CultureInfo.InvariantCulture);
+        DateTime closing = DateTime.ParseExact(sheetClosingText, "H:m", CultureInfo.InvariantCulture);
         openingsTimeText = TimeUtil.FormatTime(opening);
         closingTimeText = TimeUtil.FormatTime(closing);
     }
 
     /// <summary>
-    /// Only the TimeManager event is removed here; the settings subscription stays attached.
+    /// Both the TimeManager event and the settings subscription are removed here.
     /// </summary>
     private void OnDestroy()
     {
         if (SingleSceneSingleton<TimeManager>.Exists)
         {
             SingleSceneSingleton<TimeManager>.Instance.OnGameMinuteEvent -= OnGameMinutesPassed;
+        }
+        if (SingleSceneSingleton<GameSettingsManager>.Exists)
+        {
+            SingleSceneSingleton<GameSettingsManager>.Instance.ApplySettingsEvent -= UpdateTimeTexts;
         }
     }
 }
