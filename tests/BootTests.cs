@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 and 2: the scenes boot through the player's builders; scene switches between the groups.
+/// The scenes boot through the player's builders; scene switches between the groups.
 /// </summary>
 public class BootTests
 {

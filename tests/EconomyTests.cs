@@ -46,7 +46,7 @@ public class EconomyTests
     }
 
     /// <summary>
-    /// Job 16: at a supplies shop the seeds category opens the supplies view, whose picker offers
+    /// At a supplies shop the seeds category opens the supplies view, whose picker offers
     /// what the money pays for and whose submit buys the picked seeds into the player's farm.
     /// </summary>
     [Fact]
@@ -72,7 +72,7 @@ public class EconomyTests
     }
 
     /// <summary>
-    /// Job 20: the seeder hitched to the driven tractor stands in the farm's seed zone; interact
+    /// The seeder hitched to the driven tractor stands in the farm's seed zone; interact
     /// opens the silo view over the farm's seeds, whose accept moves them into the seeder and the
     /// HUD's storage indicator.
     /// </summary>

@@ -68,7 +68,7 @@ public class EquipmentJobTests
     }
 
     /// <summary>
-    /// Job 15 in the game scene: at the equipment shop the player picks the first category and its
+    /// In the game scene, at the equipment shop the player picks the first category and its
     /// first item, a paint that costs extra and the first engine upgrade, and buys it.
     /// </summary>
     [Fact]
@@ -133,7 +133,7 @@ public class EquipmentJobTests
     }
 
     /// <summary>
-    /// Job 34: the map tab's waypoint key places one (one at a time) at the cursor, over the player,
+    /// The map tab's waypoint key places one (one at a time) at the cursor, over the player,
     /// its icon on the map; once the legend offers it, the delete key asks and removes it.
     /// </summary>
     [Fact]
@@ -292,7 +292,7 @@ public class EquipmentJobTests
     }
 
     /// <summary>
-    /// Job 18: with the money for it, the career's purchase step buys Farm_1 for the player at its
+    /// With the money for it, the career's purchase step buys Farm_1 for the player at its
     /// price and raises the loan.
     /// </summary>
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The slips of faults.md A1 and the unjoined parts, each through the game's own classes.
+/// Plain slips and parts that nothing joined, each through the game's own classes.
 /// </summary>
 public class FaultTests
 {
@@ -175,7 +175,7 @@ public class FaultTests
     }
 
     /// <summary>
-    /// Job 18: on a field, the field-information action opens its view; Cancel on the purchase
+    /// On a field, the field-information action opens its view; Cancel on the purchase
     /// question keeps the field with its owner, OK buys it.
     /// </summary>
     [Fact]
@@ -324,7 +324,7 @@ public class FaultTests
     }
 
     /// <summary>
-    /// Jobs 24 and 25: the plough's work action lowers the three-point lifter it is hitched to, and
+    /// The plough's work action lowers the three-point lifter it is hitched to, and
     /// raises it again. The lifter's 1 m arm is level at 0.5 m, so the heights 1 and 0 are 30 degrees
     /// up and down.
     /// </summary>
@@ -376,7 +376,7 @@ public class FaultTests
         Assert.Equal(30f, arm.limits.min, 1);
     }
     /// <summary>
-    /// Job 17: at a livestock shop the cows' buy view offers no more animals than the money pays for.
+    /// At a livestock shop the cows' buy view offers no more animals than the money pays for.
     /// </summary>
     [Fact]
     public void LivestockPickerOffersWhatTheMoneyPays()
@@ -393,7 +393,7 @@ public class FaultTests
     }
 
     /// <summary>
-    /// Job 27: driving the player's tractor with its plough hitched on the player's field, the hire
+    /// Driving the player's tractor with its plough hitched on the player's field, the hire
     /// action the prompt shows hires a worker, paid up front, who ploughs the field in game time.
     /// </summary>
     [Fact]

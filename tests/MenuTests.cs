@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 3, 4, 5, 7 and 8 through the menu, popup and pause views of the player's builders: their
+/// New games, saves, slots, pause and quit through the menu, popup and pause views of the player's builders: their
 /// buttons are pressed through their click listeners, twice at once where the view wants a double press.
 /// </summary>
 public class MenuTests
@@ -112,7 +112,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 6 from the menu: the game quit to the menu (which saves it) goes on from its slot with its money.
+    /// From the menu, the game quit to the menu (which saves it) goes on from its slot with its money.
     /// </summary>
     [Fact]
     public void SavedGameIsContinuedFromItsSlot()
@@ -131,7 +131,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 7 in the slot view: a filled slot's delete legend asks first, and OK deletes the slot.
+    /// In the slot view, a filled slot's delete legend asks first, and OK deletes the slot.
     /// </summary>
     [Fact]
     public void DeleteLegendDeletesAFilledSlotAfterItsQuestion()

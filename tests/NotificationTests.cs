@@ -10,8 +10,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 33 (notifications), 34 (HUD values), 35 (key navigation, legend icons) and 17 (livestock
-/// bought and sold through its view).
+/// Notifications, HUD values, key navigation and legend icons, and livestock bought and sold
+/// through its view.
 /// </summary>
 public class NotificationTests
 {

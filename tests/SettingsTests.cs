@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 9 to 11: settings changed through GameSettingsManager and kept in settings.farm; language and quality from the console.
+/// Settings changed through GameSettingsManager and kept in settings.farm; language and quality from the console.
 /// </summary>
 public class SettingsTests
 {

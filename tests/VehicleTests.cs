@@ -222,7 +222,7 @@ public class VehicleTests
     }
 
     /// <summary>
-    /// Job 19: the farm's tank fills the tractor driven up to it while interact is held, and what it
+    /// The farm's tank fills the tractor driven up to it while interact is held, and what it
     /// gives is missing from the farm's tank, which its station fills up again for as much.
     /// </summary>
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 32 and 34: views pushed and popped on navigation controllers, and popups by priority.
+/// Views pushed and popped on navigation controllers, and popups by priority.
 /// </summary>
 public class ViewTests
 {

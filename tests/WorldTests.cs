@@ -151,7 +151,7 @@ public class WorldTests
     }
 
     /// <summary>
-    /// Job 22: the console command switches the weather to the state it names.
+    /// The console command switches the weather to the state it names.
     /// </summary>
     [Fact]
     public void WeatherCommandSwitchesTheState()
@@ -344,7 +344,7 @@ public class WorldTests
     }
 
     /// <summary>
-    /// Job 26: in the game scene, a hay bale entering a trailer's zone goes into its storage, as
+    /// In the game scene, a hay bale entering a trailer's zone goes into its storage, as
     /// long as the trailer has room for a whole bale.
     /// </summary>
     [Fact]
