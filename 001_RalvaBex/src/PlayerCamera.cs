@@ -142,12 +142,12 @@ public class PlayerCamera : MonoBehaviour
 
     private void HandleHeadBobbing()
     {
-        float num = 0f;
-        float num2 = horizontalMovement;
-        float num3 = verticalMovement;
+        float wave = 0f;
+        float horizontal = horizontalMovement;
+        float vertical = verticalMovement;
         // Standing still or being airborne resets the phase, so each walk starts from the
         // midpoint.
-        if ((Mathf.Abs(num2) == 0f && Mathf.Abs(num3) == 0f) || !owner.playerMovement.isGrounded)
+        if ((Mathf.Abs(horizontal) == 0f && Mathf.Abs(vertical) == 0f) || !owner.playerMovement.isGrounded)
         {
             timer = 0f;
         }
@@ -155,7 +155,7 @@ public class PlayerCamera : MonoBehaviour
         {
             // The sine is sampled before the timer advances, so the first step after a reset gives
             // sin(0) = 0 and holds the midpoint.
-            num = Mathf.Sin(timer);
+            wave = Mathf.Sin(timer);
             timer += this.bobbingSpeed * this.PlayerGroup.playerMovement.GetCurrentSpeed() * Time.deltaTime;
             // Wraps the phase at 2π so the timer stays small.
             if (timer > 6.28318548f)
@@ -163,15 +163,15 @@ public class PlayerCamera : MonoBehaviour
                 timer -= 6.28318548f;
             }
         }
-        if (num != 0f)
+        if (wave != 0f)
         {
-            float num4 = num * this.bobbingAmount;
+            float bobHeight = wave * this.bobbingAmount;
             // Diagonal input can add up to 2, so the sum is clamped to 1 and the bob never exceeds
             // bobbingAmount.
-            float num5 = Mathf.Abs(num2) + Mathf.Abs(num3);
-            num5 = Mathf.Clamp(num5, 0f, 1f);
-            num4 *= num5;
-            base.transform.localPosition = new Vector3(0f, this.midpoint + num4, 0f);
+            float inputAmount = Mathf.Abs(horizontal) + Mathf.Abs(vertical);
+            inputAmount = Mathf.Clamp(inputAmount, 0f, 1f);
+            bobHeight *= inputAmount;
+            base.transform.localPosition = new Vector3(0f, this.midpoint + bobHeight, 0f);
         }
         else
         {

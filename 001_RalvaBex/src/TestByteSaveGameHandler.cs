@@ -34,14 +34,14 @@ public class TestByteSaveGameHandler : ISaveGameDataHandler
     {
         // Integer division floors to whole megabytes and reads the full array, not startIndex to
         // endIndex; 26,214,400 bytes gives 25.
-        int num = data.Length / 1048576;
-        if (mbDataSize == num)
+        int loadedMegabytes = data.Length / 1048576;
+        if (mbDataSize == loadedMegabytes)
         {
-            Debug.LogWarning("Data was correcly loaded: " + num + "/" + mbDataSize);
+            Debug.LogWarning("Data was correcly loaded: " + loadedMegabytes + "/" + mbDataSize);
         }
         else
         {
-            Debug.LogError("Data was not correcly loaded: " + num + "/" + mbDataSize);
+            Debug.LogError("Data was not correcly loaded: " + loadedMegabytes + "/" + mbDataSize);
         }
     }
 
@@ -59,10 +59,10 @@ public class TestByteSaveGameHandler : ISaveGameDataHandler
     {
         // 25 MB is 26,214,400 bytes. saveData needs that much room after currentByteIndex, or
         // BlockCopy throws.
-        int num = mbDataSize * 1024 * 1024;
-        byte[] array = new byte[num];
-        Buffer.BlockCopy(array, 0, saveData, currentByteIndex, num);
-        currentByteIndex += num;
+        int dataSize = mbDataSize * 1024 * 1024;
+        byte[] emptyData = new byte[dataSize];
+        Buffer.BlockCopy(emptyData, 0, saveData, currentByteIndex, dataSize);
+        currentByteIndex += dataSize;
     }
 
     public string SaveStringData(ref Action mainThreadUpdateCallback)
