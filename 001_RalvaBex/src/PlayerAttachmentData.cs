@@ -169,14 +169,12 @@ public class PlayerAttachmentData
 
     public Vector3 GetLastLocation()
     {
-        Vector3 vector3 = new Vector3(lastLocation.x, lastLocation.y, lastLocation.z);
-        return vector3;
+        return new Vector3(lastLocation.x, lastLocation.y, lastLocation.z);
     }
 
     public Quaternion GetLastRotation()
     {
-        Quaternion quaternion = new Quaternion(lastRotation.x, lastRotation.y, lastRotation.z, lastRotation.w);
-        return quaternion;
+        return new Quaternion(lastRotation.x, lastRotation.y, lastRotation.z, lastRotation.w);
     }
 
     public bool HasCustomPaintColor()

@@ -14,8 +14,7 @@ public class SaveGameDataUtil
             return null;
         }
 
-        string text = File.ReadAllText(path);
-        return text;
+        return File.ReadAllText(path);
     }
 
     public static void SaveStringData(string fileName, string text)
@@ -32,8 +31,7 @@ public class SaveGameDataUtil
             return null;
         }
 
-        byte[] array = File.ReadAllBytes(path);
-        return array;
+        return File.ReadAllBytes(path);
     }
 
     public static void SaveByteData(string fileName, byte[] data)
