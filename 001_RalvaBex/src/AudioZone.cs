@@ -117,8 +117,6 @@ public class AudioZone : MonoBehaviour
         if (!state)
         {
             CurrentVolume = 0;
-            CurrentVolume = 0;
-            CurrentVolume = 0;
         }
         else if (!is2DAudio)
             CurrentVolume = 1;

@@ -239,7 +239,7 @@ public class DualStateAttachmentAction : BaseVehicleAttachmentAction
         {
             if (audioObject == null)
             {
-                audioObject = audioObject = RFSUtil.AudioPlay(audioID, transform);
+                audioObject = RFSUtil.AudioPlay(audioID, transform);
             }
         }
         else

@@ -79,7 +79,7 @@ public class DualStateVehicleAction : BaseVehicleAction {
     protected void SetStateAudio(ref AudioObject audioObject, string audioID, bool state) {
         if (state) {
             if (audioObject == null) {
-                audioObject = audioObject = RFSUtil.AudioPlay(audioID, transform);
+                audioObject = RFSUtil.AudioPlay(audioID, transform);
             }
         } else {
             if (audioObject != null) {
