@@ -564,10 +564,10 @@ public class Farmland : MonoBehaviour
     {
         for (int i = 0; i < DATA_SIZE; i++) {
             int near0 = (i) * DATA_BPP;
-            // 261632 is 511*512, so this is the first pixel of the last row.
-            int near511 = (i + 261632) * DATA_BPP;
+            // REDUCED_DATA_SIZE * DATA_SIZE is the first pixel of the last row.
+            int near511 = (i + REDUCED_DATA_SIZE * DATA_SIZE) * DATA_BPP;
             int far0 = (i * DATA_SIZE) * DATA_BPP;
-            int far511 = (i * DATA_SIZE + 511) * DATA_BPP;
+            int far511 = (i * DATA_SIZE + REDUCED_DATA_SIZE) * DATA_BPP;
 
             // Only bytes 2 and 3 are copied, so the offset fields match across the wrap seam at
             // the far edges.
