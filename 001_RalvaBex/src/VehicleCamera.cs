@@ -168,15 +168,15 @@ public class VehicleCamera : MonoBehaviour
         // Builds five evenly spaced snap distances. Example: min 5 and max 20 give 5, 8.75, 12.5,
         // 16.25 and 20.
         targetDistance = (minDistance + maxDistance) / 2f;
-        float num = maxDistance - minDistance;
-        float num2 = num / 4f;
-        float num3 = 0f;
+        float distanceRange = maxDistance - minDistance;
+        float stepSize = distanceRange / 4f;
+        float stepOffset = 0f;
         // distances is serialized, so values set in the inspector are kept and these five are
         // added after them.
         for (int i = 0; i < 5; i++)
         {
-            num3 = num2 * (float)i;
-            distances.Add(num3 + minDistance);
+            stepOffset = stepSize * i;
+            distances.Add(stepOffset + minDistance);
         }
     }
 
@@ -279,13 +279,13 @@ public class VehicleCamera : MonoBehaviour
             lookYAxis = 0f;
             lookXAxis = 0f;
         }
-        bool flag = TSPopup.IsShowingPopup();
+        bool showingPopup = TSPopup.IsShowingPopup();
 
-        if (!flag && PlayerInput.GetButtonDown("VehicleResetCam"))
+        if (!showingPopup && PlayerInput.GetButtonDown("VehicleResetCam"))
         {
             Reset();
         }
-        else if (!flag)
+        else if (!showingPopup)
         {
             // Pitch is clamped but yaw builds up without limit.
             rotationFirstPersonY = rotationFirstPersonY + lookYAxis;
@@ -301,13 +301,13 @@ public class VehicleCamera : MonoBehaviour
 
     private void ThirdPersonHandling()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float lookInputX = 0f;
+        float lookInputY = 0f;
 
         if (!shouldBlockCameraMovement)
         {
-            num = PlayerInput.GetAxis("VehicleLookX");
-            num2 = PlayerInput.GetAxis("VehicleLookY");
+            lookInputX = PlayerInput.GetAxis("VehicleLookX");
+            lookInputY = PlayerInput.GetAxis("VehicleLookY");
         }
 
         currentRotationAngleY = base.transform.eulerAngles.y;
@@ -325,16 +325,16 @@ public class VehicleCamera : MonoBehaviour
                 if (SingleSceneSingleton<TSInput.TSInputManager>.Instance.IsPrimaryUsingController())
                 {
                     // Dead zone of ±0.2 on the look axes.
-                    if (num2 > 0.2f || num2 < -0.2f)
+                    if (lookInputY > 0.2f || lookInputY < -0.2f)
                     {
-                        wantedRotationAngleX -= num2 * controllerRotationSpeed * Time.deltaTime;
+                        wantedRotationAngleX -= lookInputY * controllerRotationSpeed * Time.deltaTime;
                     }
                 }
                 else if (!SingleSceneSingleton<TSInput.TSInputManager>.Instance.IsPrimaryUsingController() && !this.InGameGUIManager.IsShowingControlWheel())
                 {
-                    if (num2 > 0.2f || num2 < -0.2f)
+                    if (lookInputY > 0.2f || lookInputY < -0.2f)
                     {
-                        wantedRotationAngleX -= num2;
+                        wantedRotationAngleX -= lookInputY;
                     }
                 }
             }
@@ -342,14 +342,14 @@ public class VehicleCamera : MonoBehaviour
             // pitch limits.
             wantedRotationAngleX = (currentRotationAngleX = Mathf.Clamp(wantedRotationAngleX, minimumThirdPersonY, maximumThirdPersonY) + extraHeadRotationY);
 
-            bool lookingX = (num > 0.2f || num < -0.2f) && !showingPopup && !shouldBlockCameraMovement;
+            bool lookingX = (lookInputX > 0.2f || lookInputX < -0.2f) && !showingPopup && !shouldBlockCameraMovement;
             if (SingleSceneSingleton<TSInput.TSInputManager>.Instance.IsPrimaryUsingController() && lookingX)
             {
-                wantedRotationAngleY = currentRotationAngleY + num * controllerRotationSpeed * Time.deltaTime;
+                wantedRotationAngleY = currentRotationAngleY + lookInputX * controllerRotationSpeed * Time.deltaTime;
             }
             else if (!SingleSceneSingleton<TSInput.TSInputManager>.Instance.IsPrimaryUsingController() && !this.InGameGUIManager.IsShowingControlWheel() && lookingX)
             {
-                wantedRotationAngleY = currentRotationAngleY + num;
+                wantedRotationAngleY = currentRotationAngleY + lookInputX;
             }
             else
             {
@@ -380,51 +380,51 @@ public class VehicleCamera : MonoBehaviour
                     distance = targetDistance;
                 }
             }
-            float num3 = zoomLevels[zoomIndex];
+            float zoomLevel = zoomLevels[zoomIndex];
             // A negative zoom level means switch to first person rather than a distance.
-            if (num3 < 0f)
+            if (zoomLevel < 0f)
             {
                 SwitchViewMode();
             }
             else
             {
-                targetDistance = num3;
+                targetDistance = zoomLevel;
             }
         }
         // Both mouse and controller zoom end up clamped to the min–max range.
         targetDistance = Mathf.Clamp(targetDistance, minDistance, maxDistance);
 
-        bool flag = false;
+        bool obstacleHit = false;
         // Casts a sphere of radius 1 from the pivot toward the camera. A hit snaps the allowed
         // distance down to a step below the hit.
         if (Physics.SphereCast(pivot.position, 1f, (base.transform.position - pivot.position).normalized, out hit, maxDistance, collisionLayers, QueryTriggerInteraction.Ignore))
         {
-            float num4 = distanceToStepDistance(hit.distance);
-            float num5 = Mathf.Min(targetDistance, num4);
+            float stepDistance = distanceToStepDistance(hit.distance);
+            float allowedDistance = Mathf.Min(targetDistance, stepDistance);
             // Moving out is slow and moving in is fast, so the camera leaves walls quickly and
             // comes back out gently.
-            if (distance <= num5)
+            if (distance <= allowedDistance)
             {
-                distance = Mathf.Lerp(distance, num5, backwardLerpSpeed * Time.deltaTime);
+                distance = Mathf.Lerp(distance, allowedDistance, backwardLerpSpeed * Time.deltaTime);
             }
             else
             {
-                distance = Mathf.Lerp(distance, num5, forwardLerpSpeed * Time.deltaTime);
+                distance = Mathf.Lerp(distance, allowedDistance, forwardLerpSpeed * Time.deltaTime);
             }
-            flag = true;
+            obstacleHit = true;
         }
-        if (!flag)
+        if (!obstacleHit)
         {
             distance = Mathf.Lerp(distance, targetDistance, 5f * Time.deltaTime);
         }
 
-        Quaternion quaternion = Quaternion.Euler(currentRotationAngleX + extraRotationY, currentRotationAngleY, 0f);
-        Vector3 vector = new Vector3(0f, 0f, -distance);
-        Vector3 position = quaternion * vector + pivot.position;
-        base.transform.rotation = quaternion;
+        Quaternion cameraRotation = Quaternion.Euler(currentRotationAngleX + extraRotationY, currentRotationAngleY, 0f);
+        Vector3 cameraOffset = new Vector3(0f, 0f, -distance);
+        Vector3 position = cameraRotation * cameraOffset + pivot.position;
+        base.transform.rotation = cameraRotation;
         base.transform.position = position;
         rotationPointRotation.x = rotationPoint.eulerAngles.x;
-        if (!(num > 0.2f) && !(num < -0.2f))
+        if (!(lookInputX > 0.2f) && !(lookInputX < -0.2f))
         {
             rotationPointRotation.y = Mathf.LerpAngle(rotationPointRotation.y, pivot.eulerAngles.y + extraRotationX, 2f * Time.deltaTime);
         }
@@ -447,10 +447,10 @@ public class VehicleCamera : MonoBehaviour
         // limits.
         currentRotationAngleY = (wantedRotationAngleY = wantedRotationAngleY + x * Time.deltaTime);
         currentRotationAngleX = (wantedRotationAngleX = Mathf.Clamp(wantedRotationAngleX + y * Time.deltaTime, minimumThirdPersonY, maximumThirdPersonY));
-        Quaternion quaternion = Quaternion.Euler(currentRotationAngleX, currentRotationAngleY, 0f);
-        Vector3 vector = new Vector3(0f, 0f, -distance);
-        Vector3 position = quaternion * vector + pivot.position;
-        base.transform.rotation = quaternion;
+        Quaternion cameraRotation = Quaternion.Euler(currentRotationAngleX, currentRotationAngleY, 0f);
+        Vector3 cameraOffset = new Vector3(0f, 0f, -distance);
+        Vector3 position = cameraRotation * cameraOffset + pivot.position;
+        base.transform.rotation = cameraRotation;
         base.transform.position = position;
     }
 
