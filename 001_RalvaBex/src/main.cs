@@ -35,26 +35,26 @@ public static class BoundsUtils
 	{
 		Vector3 min = bounds.min;
 		Vector3 max = bounds.max;
-		Vector3 vector = new Vector3(min.x, min.y, min.z);
-		Vector3 vector2 = new Vector3(max.x, min.y, min.z);
-		Vector3 vector3 = new Vector3(min.x, max.y, min.z);
-		Vector3 vector4 = new Vector3(max.x, max.y, min.z);
-		Vector3 vector5 = new Vector3(min.x, min.y, max.z);
-		Vector3 vector6 = new Vector3(max.x, min.y, max.z);
-		Vector3 vector7 = new Vector3(min.x, max.y, max.z);
-		Vector3 vector8 = new Vector3(max.x, max.y, max.z);
-		Debug.DrawLine(vector, vector2, color, duration, depthTest);
-		Debug.DrawLine(vector3, vector4, color, duration, depthTest);
-		Debug.DrawLine(vector5, vector6, color, duration, depthTest);
-		Debug.DrawLine(vector7, vector8, color, duration, depthTest);
-		Debug.DrawLine(vector, vector3, color, duration, depthTest);
-		Debug.DrawLine(vector2, vector4, color, duration, depthTest);
-		Debug.DrawLine(vector5, vector7, color, duration, depthTest);
-		Debug.DrawLine(vector6, vector8, color, duration, depthTest);
-		Debug.DrawLine(vector, vector5, color, duration, depthTest);
-		Debug.DrawLine(vector2, vector6, color, duration, depthTest);
-		Debug.DrawLine(vector3, vector7, color, duration, depthTest);
-		Debug.DrawLine(vector4, vector8, color, duration, depthTest);
+		Vector3 cornerMinMinMin = new Vector3(min.x, min.y, min.z);
+		Vector3 cornerMaxMinMin = new Vector3(max.x, min.y, min.z);
+		Vector3 cornerMinMaxMin = new Vector3(min.x, max.y, min.z);
+		Vector3 cornerMaxMaxMin = new Vector3(max.x, max.y, min.z);
+		Vector3 cornerMinMinMax = new Vector3(min.x, min.y, max.z);
+		Vector3 cornerMaxMinMax = new Vector3(max.x, min.y, max.z);
+		Vector3 cornerMinMaxMax = new Vector3(min.x, max.y, max.z);
+		Vector3 cornerMaxMaxMax = new Vector3(max.x, max.y, max.z);
+		Debug.DrawLine(cornerMinMinMin, cornerMaxMinMin, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMaxMin, cornerMaxMaxMin, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMinMax, cornerMaxMinMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMaxMax, cornerMaxMaxMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMinMin, cornerMinMaxMin, color, duration, depthTest);
+		Debug.DrawLine(cornerMaxMinMin, cornerMaxMaxMin, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMinMax, cornerMinMaxMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMaxMinMax, cornerMaxMaxMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMinMin, cornerMinMinMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMaxMinMin, cornerMaxMinMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMinMaxMin, cornerMinMaxMax, color, duration, depthTest);
+		Debug.DrawLine(cornerMaxMaxMin, cornerMaxMaxMax, color, duration, depthTest);
 	}
 
 }
