@@ -221,24 +221,24 @@ public class PlayerVehicleMovement : MonoBehaviour
 		if (!this.vehicle.PlayerVehicleData.hasFrontLoader)
 		{
 			List<AttachmentAction> availableFrontActions = this.GetAvailableFrontActions();
-			using (List<AttachmentAction>.Enumerator enumerator = availableFrontActions.GetEnumerator())
+			using (List<AttachmentAction>.Enumerator frontActionEnumerator = availableFrontActions.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (frontActionEnumerator.MoveNext())
 				{
-					AttachmentAction attachmentAction = enumerator.Current;
-					if (this.PlayerInput.GetButtonDown(attachmentAction.inputKey))
+					AttachmentAction frontAction = frontActionEnumerator.Current;
+					if (this.PlayerInput.GetButtonDown(frontAction.inputKey))
 					{
-						attachmentAction.Execute(null);
+						frontAction.Execute(null);
 					}
 				}
 			}
 		}
 		List<AttachmentAction> availableBackActions = this.GetAvailableBackActions();
-		foreach (AttachmentAction attachmentAction2 in availableBackActions)
+		foreach (AttachmentAction backAction in availableBackActions)
 		{
-			if (this.PlayerInput.GetButtonDown(attachmentAction2.inputKey))
+			if (this.PlayerInput.GetButtonDown(backAction.inputKey))
 			{
-				attachmentAction2.Execute(null);
+				backAction.Execute(null);
 			}
 		}
 		this.HandleControlWheelInput();
@@ -264,13 +264,13 @@ public class PlayerVehicleMovement : MonoBehaviour
 
 	private List<AttachmentAction> GetAvailableActions()
 	{
-		BaseVehicleAction[] components = base.GetComponents<BaseVehicleAction>();
-		List<AttachmentAction> list = new List<AttachmentAction>();
-		foreach (BaseVehicleAction baseVehicleAction in components)
+		BaseVehicleAction[] vehicleActions = base.GetComponents<BaseVehicleAction>();
+		List<AttachmentAction> actions = new List<AttachmentAction>();
+		foreach (BaseVehicleAction vehicleAction in vehicleActions)
 		{
-			list.AddRange(baseVehicleAction.GetAttachmentActions());
+			actions.AddRange(vehicleAction.GetAttachmentActions());
 		}
-		return list;
+		return actions;
 	}
 
 	private void OnUpdateVehicleWheelData(List<WheelItemData> wheelDataVehicle)
@@ -358,8 +358,8 @@ public class PlayerVehicleMovement : MonoBehaviour
 	public void SetSheetData(DataVehicle data)
 	{
 		this.sheetData = data;
-		this.currentMaxSpeed = (float)this.sheetData.driveSpeed;
-		this.currentMaxSpeedReverse = (float)this.sheetData.driveSpeedReverse;
+		this.currentMaxSpeed = this.sheetData.driveSpeed;
+		this.currentMaxSpeedReverse = this.sheetData.driveSpeedReverse;
 	}
 
 	public void ResetInput()
@@ -380,29 +380,29 @@ public class PlayerVehicleMovement : MonoBehaviour
 		// With no active work mode, the bounds stay at int extremes, so the clamps leave the
 		// current limits unchanged. The lowest workspeed among active attachments caps forward
 		// speed.
-		int num = int.MaxValue;
-		int num2 = int.MinValue;
+		int lowestWorkSpeed = int.MaxValue;
+		int reverseWorkSpeed = int.MinValue;
 		if (connectedAttachments.Count > 0)
 		{
 			for (int i = 0; i < connectedAttachments.Count; i++)
 			{
 				if (connectedAttachments[i].IsWorkmodeActionActive())
 				{
-					if (connectedAttachments[i].sheetData.workspeed < num)
+					if (connectedAttachments[i].sheetData.workspeed < lowestWorkSpeed)
 					{
-						num = connectedAttachments[i].sheetData.workspeed;
+						lowestWorkSpeed = connectedAttachments[i].sheetData.workspeed;
 					}
 					if (connectedAttachments[i].sheetData.workspeedReverse > this.currentMaxSpeedReverse)
 					{
-						num2 = connectedAttachments[i].sheetData.workspeedReverse;
+						reverseWorkSpeed = connectedAttachments[i].sheetData.workspeedReverse;
 					}
 				}
 			}
 		}
 		// This runs after InputUpdate each frame, so work speed limits override the gas-based
 		// limit before Drive uses it.
-		this.currentMaxSpeed = Mathf.Clamp(this.currentMaxSpeed, 0f, (float)num);
-		this.currentMaxSpeedReverse = Mathf.Clamp(this.currentMaxSpeedReverse, (float)num2, 0f);
+		this.currentMaxSpeed = Mathf.Clamp(this.currentMaxSpeed, 0f, lowestWorkSpeed);
+		this.currentMaxSpeedReverse = Mathf.Clamp(this.currentMaxSpeedReverse, reverseWorkSpeed, 0f);
 	}
 
 	public float GetInputThrottle()
@@ -416,25 +416,25 @@ public class PlayerVehicleMovement : MonoBehaviour
 	/// </summary>
 	public float GetAverageAbsoluteMotorTorque()
 	{
-		int num = 0;
-		float num2 = 0f;
-		float num3 = 0f;
+		int drivenWheelCount = 0;
+		float absoluteTorqueSum = 0f;
+		float driveShareSum = 0f;
 		for (int i = 0; i < this.vehicle.wheels.Length; i++)
 		{
-			float num4 = this.vehicle.wheels[i].MotorTorque;
-			num2 += Mathf.Abs(num4);
-			num3 += this.vehicle.wheels[i].driveShare;
+			float motorTorque = this.vehicle.wheels[i].MotorTorque;
+			absoluteTorqueSum += Mathf.Abs(motorTorque);
+			driveShareSum += this.vehicle.wheels[i].driveShare;
 			if (this.vehicle.wheels[i].driveShare > 0.1f)
 			{
-				num++;
+				drivenWheelCount++;
 			}
 		}
-		if (num == 0)
+		if (drivenWheelCount == 0)
 		{
 			return 0f;
 		}
-		num2 *= num3;
-		return num2 / (float)num;
+		absoluteTorqueSum *= driveShareSum;
+		return absoluteTorqueSum / drivenWheelCount;
 	}
 
 	private void FilterInput(float[] input, float factor)
@@ -456,22 +456,22 @@ public class PlayerVehicleMovement : MonoBehaviour
 		// the product is negative; a small dead band of 0.1 keeps near-zero noise from counting as
 		// braking.
 		this.isBraking = (this.inputThrottle[2] * this.currentSpeed < -0.1f);
-		bool flag = this.currentSpeed < 0f && this.inputThrottle[0] < 0f;
+		bool shouldReverse = this.currentSpeed < 0f && this.inputThrottle[0] < 0f;
 		// The direction flag changes only while moving backward with reverse input. A short shift
 		// pause follows when the new direction matches the throttle sign, and during that pause no
 		// motor or brake torque is applied.
-		if (this.isReversing != flag)
+		if (this.isReversing != shouldReverse)
 		{
-			this.isReversing = flag;
+			this.isReversing = shouldReverse;
 			if ((this.isReversing && this.inputThrottle[0] < 0f) || (!this.isReversing && this.inputThrottle[0] > 0f))
 			{
 				base.StartCoroutine(this.Shift(0.2f));
 			}
 		}
-		float num = 0f;
+		float totalDriveShare = 0f;
 		for (int i = 0; i < this.vehicle.wheels.Length; i++)
 		{
-			num += this.vehicle.wheels[i].driveShare;
+			totalDriveShare += this.vehicle.wheels[i].driveShare;
 		}
 		for (int j = 0; j < this.vehicle.wheels.Length; j++)
 		{
@@ -485,8 +485,8 @@ public class PlayerVehicleMovement : MonoBehaviour
 				{
 					// Each wheel gets its share of the brake torque in proportion to its
 					// driveShare, so the total across the wheels equals maxBrakeTorque times the
-					// throttle. If num is zero, the division produces NaN or infinity.
-					this.vehicle.wheels[j].MotorTorque = this.inputThrottle[2] * (float)this.sheetData.maxBrakeTorque * this.vehicle.wheels[j].driveShare / num;
+					// throttle. If totalDriveShare is zero, the division produces NaN or infinity.
+					this.vehicle.wheels[j].MotorTorque = this.inputThrottle[2] * this.sheetData.maxBrakeTorque * this.vehicle.wheels[j].driveShare / totalDriveShare;
 				}
 				else if (this.inputThrottle[0] != 0f)
 				{
@@ -494,9 +494,9 @@ public class PlayerVehicleMovement : MonoBehaviour
 					// standstill and reaches zero at the current limit. For example, at 15 km/h
 					// against a limit of 30, the ratio is 0.5 and the factor is 1 - 0.25 = 0.75.
 					// In reverse both speed and limit are negative, so the ratio stays positive.
-					float num2 = this.currentSpeed / (this.isReversing ? this.currentMaxSpeedReverse : this.currentMaxSpeed);
-					num2 = Mathf.Clamp01(1f - num2 * num2);
-					this.vehicle.wheels[j].MotorTorque = this.inputThrottle[2] * (float)this.sheetData.maxMotorTorque * num2 * this.vehicle.wheels[j].driveShare / num;
+					float torqueFactor = this.currentSpeed / (this.isReversing ? this.currentMaxSpeedReverse : this.currentMaxSpeed);
+					torqueFactor = Mathf.Clamp01(1f - torqueFactor * torqueFactor);
+					this.vehicle.wheels[j].MotorTorque = this.inputThrottle[2] * this.sheetData.maxMotorTorque * torqueFactor * this.vehicle.wheels[j].driveShare / totalDriveShare;
 				}
 				// When there is no throttle and the car is almost still, an infinite brake torque
 				// holds the vehicle in place. That lock is lifted only if it is exactly infinity,
@@ -546,23 +546,23 @@ public class PlayerVehicleMovement : MonoBehaviour
 		}
 		if (this.isControllingFrontloader)
 		{
-			float axis = this.PlayerInput.GetAxis("VehicleFrontLoaderX");
-			float axis2 = this.PlayerInput.GetAxis("VehicleFrontLoaderY");
+			float loaderInputX = this.PlayerInput.GetAxis("VehicleFrontLoaderX");
+			float loaderInputY = this.PlayerInput.GetAxis("VehicleFrontLoaderY");
 			// On a controller, stick values within ±0.3 count as zero so that stick drift does not
 			// move the loader.
 			if (SingleSceneSingleton<TSInputManager>.Instance.IsPrimaryUsingController())
 			{
-				if (axis > 0.3f || axis < -0.3f)
+				if (loaderInputX > 0.3f || loaderInputX < -0.3f)
 				{
-					this.vehicle.frontLoaderController.inputX = axis;
+					this.vehicle.frontLoaderController.inputX = loaderInputX;
 				}
 				else
 				{
 					this.vehicle.frontLoaderController.inputX = 0f;
 				}
-				if (axis2 > 0.3f || axis2 < -0.3f)
+				if (loaderInputY > 0.3f || loaderInputY < -0.3f)
 				{
-					this.vehicle.frontLoaderController.inputY = axis2;
+					this.vehicle.frontLoaderController.inputY = loaderInputY;
 					return;
 				}
 				this.vehicle.frontLoaderController.inputY = 0f;
@@ -570,8 +570,8 @@ public class PlayerVehicleMovement : MonoBehaviour
 			}
 			else
 			{
-				this.vehicle.frontLoaderController.inputX = axis;
-				this.vehicle.frontLoaderController.inputY = axis2;
+				this.vehicle.frontLoaderController.inputX = loaderInputX;
+				this.vehicle.frontLoaderController.inputY = loaderInputY;
 			}
 			return;
 		}
@@ -622,12 +622,12 @@ public class PlayerVehicleMovement : MonoBehaviour
 		{
 			return true;
 		}
-		bool flag = true;
+		bool automaticEngineStart = true;
 		if (SingleSceneSingleton<PlaySettingsManager>.Exists)
 		{
-			flag = SingleSceneSingleton<PlaySettingsManager>.Instance.AutomaticEngineStart;
+			automaticEngineStart = SingleSceneSingleton<PlaySettingsManager>.Instance.AutomaticEngineStart;
 		}
-		if (flag)
+		if (automaticEngineStart)
 		{
 			this.vehicleActionHandler.OnToggleEngine(null);
 			return true;
@@ -644,12 +644,12 @@ public class PlayerVehicleMovement : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = true;
+		bool automaticEngineStart = true;
 		if (SingleSceneSingleton<PlaySettingsManager>.Exists)
 		{
-			flag = SingleSceneSingleton<PlaySettingsManager>.Instance.AutomaticEngineStart;
+			automaticEngineStart = SingleSceneSingleton<PlaySettingsManager>.Instance.AutomaticEngineStart;
 		}
-		if (flag)
+		if (automaticEngineStart)
 		{
 			this.vehicleActionHandler.OnToggleEngine(null);
 			return;
@@ -765,29 +765,29 @@ public class PlayerVehicleMovement : MonoBehaviour
 			{
 				this.wheelDataVehicle[i].ClearData();
 			}
-			VehicleLights component = this.owner.GetComponent<VehicleLights>();
-			if (component.containerTurnLightsRight != null)
+			VehicleLights vehicleLights = this.owner.GetComponent<VehicleLights>();
+			if (vehicleLights.containerTurnLightsRight != null)
 			{
 				this.wheelDataVehicle[1].SetData("signal_right", "cw_lights_signal_right", "cw_lights_signal_right_title", "cw_lights_signal_right_description", this.IsRightSignalOn, new Action<Action>(this.OnToggleRightSignal));
 			}
-			if (component.containerWorkLights != null)
+			if (vehicleLights.containerWorkLights != null)
 			{
 				this.wheelDataVehicle[2].SetData("light_work", "cw_lights_working", "cw_lights_working_title", "cw_lights_working_description", this.IsWorkLightOn, new Action<Action>(this.OnToggleWorkLight));
 			}
-			if (component.containerMainLights != null)
+			if (vehicleLights.containerMainLights != null)
 			{
 				this.wheelDataVehicle[3].SetData("light_main", "cw_lights_normal", "cw_lights_normal_title", "cw_lights_normal_description", this.IsMainLightOn, new Action<Action>(this.OnToggleMainLight));
 			}
-			if (component.containerTurnLightsRight != null || component.containerTurnLightsLeft != null)
+			if (vehicleLights.containerTurnLightsRight != null || vehicleLights.containerTurnLightsLeft != null)
 			{
 				this.wheelDataVehicle[4].SetData("light_warning", "cw_lights_warning", "cw_lights_warning_title", "cw_lights_warning_description", this.IsHazardLightOn, new Action<Action>(this.OnToggleHazardLight));
 			}
-			if (component.containerRoofBeaconLights != null)
+			if (vehicleLights.containerRoofBeaconLights != null)
 			{
 				this.wheelDataVehicle[8].SetData("light_roof", "cw_lights_roof_beacon", "cw_lights_roof_beacon_title", "cw_lights_roof_beacon_description", this.IsRoofLightOn, new Action<Action>(this.OnToggleRoofLight));
 			}
 			this.wheelDataVehicle[10].SetData("engine_state", "cw_engine_on_off", "cw_engine_on_off_title", "cw_engine_on_off_description", this.IsEngineOn, new Action<Action>(this.OnToggleEngine));
-			if (component.containerTurnLightsLeft != null)
+			if (vehicleLights.containerTurnLightsLeft != null)
 			{
 				this.wheelDataVehicle[11].SetData("signal_left", "cw_lights_signal_left", "cw_lights_signal_left_title", "cw_lights_signal_left_description", this.IsLeftSignalOn, new Action<Action>(this.OnToggleLeftSignal));
 			}
@@ -932,29 +932,29 @@ public class PlayerVehicleMovement : MonoBehaviour
 			availableBackActions.AddRange(this.owner.GetAvailableActions());
 			for (int j = 0; j < PlayerVehicleMovement.AttachmentActionHandler.backActionIndexes.Length; j++)
 			{
-				int num = PlayerVehicleMovement.AttachmentActionHandler.backActionIndexes[j];
+				int backSlotIndex = PlayerVehicleMovement.AttachmentActionHandler.backActionIndexes[j];
 				if (j < availableBackActions.Count)
 				{
-					AttachmentAction attachmentAction = availableBackActions[j];
-					string iconKeyFromActionIdentifier = this.GetIconKeyFromActionIdentifier(attachmentAction.actionIdentifier);
-					string titleKeyFromActionIdentifier = this.GetTitleKeyFromActionIdentifier(attachmentAction.actionIdentifier);
-					string descriptionKeyFromActionIdentifier = this.GetDescriptionKeyFromActionIdentifier(attachmentAction.actionIdentifier);
+					AttachmentAction backAction = availableBackActions[j];
+					string backIconKey = this.GetIconKeyFromActionIdentifier(backAction.actionIdentifier);
+					string backTitleKey = this.GetTitleKeyFromActionIdentifier(backAction.actionIdentifier);
+					string backDescriptionKey = this.GetDescriptionKeyFromActionIdentifier(backAction.actionIdentifier);
 					// The slot index is added to the identifier so the same action in two slots
 					// gets distinct IDs. An empty identifier stays empty.
-					string itemIdentifier = (attachmentAction.actionIdentifier != string.Empty) ? (attachmentAction.actionIdentifier + num.ToString()) : string.Empty;
-					this.wheelDataAttachment[num].SetData(itemIdentifier, iconKeyFromActionIdentifier, titleKeyFromActionIdentifier, descriptionKeyFromActionIdentifier, attachmentAction.ControlWheelActiveState, new Action<Action>(attachmentAction.Execute));
+					string itemIdentifier = (backAction.actionIdentifier != string.Empty) ? (backAction.actionIdentifier + backSlotIndex.ToString()) : string.Empty;
+					this.wheelDataAttachment[backSlotIndex].SetData(itemIdentifier, backIconKey, backTitleKey, backDescriptionKey, backAction.ControlWheelActiveState, new Action<Action>(backAction.Execute));
 				}
 			}
 			for (int k = 0; k < PlayerVehicleMovement.AttachmentActionHandler.frontActionIndexes.Length; k++)
 			{
-				int num2 = PlayerVehicleMovement.AttachmentActionHandler.frontActionIndexes[k];
+				int frontSlotIndex = PlayerVehicleMovement.AttachmentActionHandler.frontActionIndexes[k];
 				if (k < availableFrontActions.Count)
 				{
-					AttachmentAction attachmentAction2 = availableFrontActions[k];
-					string iconKeyFromActionIdentifier2 = this.GetIconKeyFromActionIdentifier(attachmentAction2.actionIdentifier);
-					string titleKeyFromActionIdentifier2 = this.GetTitleKeyFromActionIdentifier(attachmentAction2.actionIdentifier);
-					string descriptionKeyFromActionIdentifier2 = this.GetDescriptionKeyFromActionIdentifier(attachmentAction2.actionIdentifier);
-					this.wheelDataAttachment[num2].SetData(attachmentAction2.actionIdentifier + num2.ToString(), iconKeyFromActionIdentifier2, titleKeyFromActionIdentifier2, descriptionKeyFromActionIdentifier2, attachmentAction2.ControlWheelActiveState, new Action<Action>(attachmentAction2.Execute));
+					AttachmentAction frontAction = availableFrontActions[k];
+					string frontIconKey = this.GetIconKeyFromActionIdentifier(frontAction.actionIdentifier);
+					string frontTitleKey = this.GetTitleKeyFromActionIdentifier(frontAction.actionIdentifier);
+					string frontDescriptionKey = this.GetDescriptionKeyFromActionIdentifier(frontAction.actionIdentifier);
+					this.wheelDataAttachment[frontSlotIndex].SetData(frontAction.actionIdentifier + frontSlotIndex.ToString(), frontIconKey, frontTitleKey, frontDescriptionKey, frontAction.ControlWheelActiveState, new Action<Action>(frontAction.Execute));
 				}
 			}
 		}
