@@ -63,10 +63,9 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
     FENRIREX.TSEffectGroupsTrigger effectGroupsTrigger;
 
     /// <summary>
-    /// Despite the name, this holds seconds since the last option change, built up from
-    /// unscaledDeltaTime.
+    /// Seconds since the last option change, built up from unscaledDeltaTime.
     /// </summary>
-    private float lastThrottleMilliseconds = float.MinValue;
+    private float secondsSinceChange = float.MinValue;
     private float inputDelayRemaining;
     /// <summary>
     /// Count of sorted throttled listeners already run since the last change; each fires at most
@@ -152,13 +151,13 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
     {
         // Unscaled time is used so the picker keeps working while the game is paused.
         inputDelayRemaining -= Time.unscaledDeltaTime;
-        float currentMilliseconds = Time.unscaledDeltaTime + lastThrottleMilliseconds;
+        float currentSeconds = Time.unscaledDeltaTime + secondsSinceChange;
         // Throttled actions are sorted, so the loop stops at the first one whose throttle time has
         // not been reached yet.
         while (throttledActions.Count > indexActions)
         {
             var timedAction = throttledActions[indexActions];
-            if (timedAction.throttleSeconds < currentMilliseconds)
+            if (timedAction.throttleSeconds < currentSeconds)
             {
                 timedAction.action(GetShownOption(), ShownIndex);
                 indexActions++;
@@ -168,7 +167,7 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
                 break;
             }
         }
-        lastThrottleMilliseconds = currentMilliseconds;
+        secondsSinceChange = currentSeconds;
         if (primaryPlayer == null)
         {
             return;
@@ -226,7 +225,7 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
             throttledActions.Sort();
             // A listener whose time has already passed since the last change counts as fired, so
             // it waits for the next change.
-            if (timedAction.throttleSeconds < lastThrottleMilliseconds)
+            if (timedAction.throttleSeconds < secondsSinceChange)
             {
                 indexActions++;
             }
@@ -238,10 +237,10 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
     public void RemoveListeners_OnShownOptionChanged(ShownOptionChanged action)
     {
         List<ThrottledAction> toRemove = throttledActions.FindAll(i => i.action == action);
-        foreach (ThrottledAction action2 in toRemove)
+        foreach (ThrottledAction listenerToRemove in toRemove)
         {
-            throttledActions.Remove(action2);
-            if (action2.throttleSeconds < lastThrottleMilliseconds)
+            throttledActions.Remove(listenerToRemove);
+            if (listenerToRemove.throttleSeconds < secondsSinceChange)
             {
                 indexActions--;
             }
@@ -305,7 +304,7 @@ public abstract class OptionsPicker<T> : MonoBehaviour, ISelectHandler, IDeselec
         FixShownIndex();
         // A change restarts the throttle clock, so every throttled listener waits its full delay
         // again.
-        lastThrottleMilliseconds = 0;
+        secondsSinceChange = 0;
         indexActions = 0;
         // Does nothing with an empty list, where the index was set to -1.
         if (shownIndex >= 0)

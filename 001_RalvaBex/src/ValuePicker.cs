@@ -68,10 +68,9 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
 
     private int currentValue;
     /// <summary>
-    /// Time accumulated since the last reset. Despite the name, it is compared against throttle
-    /// values in seconds.
+    /// Seconds accumulated since the last reset, compared against the throttle values.
     /// </summary>
-    private float lastThrottleMilliseconds = float.MinValue;
+    private float secondsSinceChange = float.MinValue;
 
     private float currentScaleValue;
     private bool selected = false;
@@ -148,7 +147,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
     {
         // Each throttled listener fires once, with the current value, once the accumulated time
         // passes its delay. indexActions marks the first listener that has not fired yet.
-        float thisFrameThrottle = Time.unscaledDeltaTime + lastThrottleMilliseconds;
+        float thisFrameThrottle = Time.unscaledDeltaTime + secondsSinceChange;
         while (throttledActions.Count > indexActions)
         {
             ThrottledAction throttledAction = throttledActions[indexActions];
@@ -164,7 +163,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
             }
         }
 
-        lastThrottleMilliseconds = thisFrameThrottle;
+        secondsSinceChange = thisFrameThrottle;
 
         // Rewired input.
         if (primaryPlayer == null)
@@ -224,7 +223,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
 
             // A listener whose delay has already elapsed is counted as fired, so it does not fire
             // late for the current change.
-            if (throttledAction.throttleSeconds < lastThrottleMilliseconds)
+            if (throttledAction.throttleSeconds < secondsSinceChange)
             {
                 indexActions++;
             }
@@ -244,7 +243,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
             throttledActions.Remove(listenerToRemove);
             // The index is decremented only for listeners that are already counted as fired, so it
             // stays aligned with the shrinking list.
-            if (listenerToRemove.throttleSeconds < lastThrottleMilliseconds)
+            if (listenerToRemove.throttleSeconds < secondsSinceChange)
             {
                 indexActions--;
             }
@@ -297,7 +296,7 @@ public abstract class ValuePicker : MonoBehaviour, ISelectHandler, IDeselectHand
     // refreshes actions
     private void OnValueChanged()
     {
-        lastThrottleMilliseconds = 0;
+        secondsSinceChange = 0;
         indexActions = 0;
         TriggerOnValueChanged(currentValue);
     }
