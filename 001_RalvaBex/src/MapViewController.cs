@@ -219,13 +219,10 @@ public class MapViewController : BaseIngameOptionsViewController
 				currentSelectedMarker = closestMarker;
 				if (closestMarker.MarkerType == "map_farm_field" || closestMarker.MarkerType == "map_player_fields")
 				{
-					// Stats are shown only when the panel is not already active, so moving between
-					// two field markers keeps the first field's stats.
-					if (!mapFieldStatsViewController.isActive)
-					{
-						var farmFieldReference = currentSelectedMarker.GetComponent<MapMarkerFarmFieldReference>();
-						mapFieldStatsViewController.DisplayStats(farmFieldReference.farmField);
-					}
+					// Stats are shown again for each new field marker, also when the panel is
+					// already active.
+					var farmFieldReference = currentSelectedMarker.GetComponent<MapMarkerFarmFieldReference>();
+					mapFieldStatsViewController.DisplayStats(farmFieldReference.farmField);
 				}
 				else
 				{
