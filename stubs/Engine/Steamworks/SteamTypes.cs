@@ -83,7 +83,7 @@ namespace Steamworks
 
 	public enum EResult { k_EResultOK }
 
-	public enum ELobbyType { k_ELobbyTypePublic }
+	public enum ELobbyType { k_ELobbyTypePrivate, k_ELobbyTypeFriendsOnly, k_ELobbyTypePublic }
 
 	public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodDescending }
 

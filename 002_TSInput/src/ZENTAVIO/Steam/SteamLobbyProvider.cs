@@ -17,9 +17,9 @@ namespace ZENTAVIO.Steam
         public override bool TryCreateLobby(LobbyType lobbyType, int maxNumberOfPlayers, BaseLobbyProvider.LobbyAction callback)
         {
             this.lobbyCreationCallback = callback;
-            // Always creates a public lobby for 4 players; the lobbyType and maxNumberOfPlayers
-            // arguments are not used.
-            Steamworks.SteamAPICall_t handle = Steamworks.SteamMatchmaking.CreateLobby(Steamworks.ELobbyType.k_ELobbyTypePublic, 4);
+            // LobbyType lists Private, FriendsOnly and Public in Steam's order, so it casts to
+            // ELobbyType.
+            Steamworks.SteamAPICall_t handle = Steamworks.SteamMatchmaking.CreateLobby((Steamworks.ELobbyType)lobbyType, maxNumberOfPlayers);
             // Only one creation can be tracked at a time. A new call replaces the call result and
             // the callback of any pending one.
             this.OnLobbyCreatedCallResult = Steamworks.CallResult<Steamworks.LobbyCreated_t>.Create(OnLobbyCreated);
