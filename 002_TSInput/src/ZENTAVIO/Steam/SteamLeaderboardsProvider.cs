@@ -55,9 +55,9 @@ namespace ZENTAVIO.Steam
             }
             // Merge in-game scores with steam scores, refresh the local scores
             string mainPlayerId = PSI.InternalInstance.PlayerProfile.GetMainPlayerIdentifier();
-            // Global request for the main player; only the local player's entry from the result is
-            // used for the merge.
-            BaseLeaderboardFilter filter = new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0u, 1u);
+            // A request around the main player, so that the page holds the player's entry wherever
+            // it ranks; only that entry from the result is used for the merge.
+            BaseLeaderboardFilter filter = new BaseLeaderboardFilter(LeaderboardFilterType.GlobalAroundUser, 0u, 1u);
             foreach (var leaderboard in this.Leaderboards)
             {
                 // The counter is incremented after the request is issued. Steam results arrive
@@ -339,6 +339,7 @@ namespace ZENTAVIO.Steam
                         // The queue is never cleared, so a second find result would upload these
                         // scores again.
                         this.scoreUploadQueue.ForEach((ScoreUploads x) => { this.UploadScore(x.score, x.uploadMethod); });
+                        this.downloadQueue.ForEach((Action x) => { x(); });
                     }
                     DownloadLeaderboardEntries(null);
                 }
@@ -346,6 +347,12 @@ namespace ZENTAVIO.Steam
 
             public void DownloadLeaderboardEntries(BaseLeaderboardsProvider.ScoresResult OnLeaderboardsDownloaded, Steamworks.ELeaderboardDataRequest dataRequest = Steamworks.ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser)
             {
+                // Until the find result gives the handle, downloads wait in a queue, as uploads do.
+                if (this.Leaderboard.m_SteamLeaderboard == 0)
+                {
+                    this.downloadQueue.Add(() => { this.DownloadLeaderboardEntries(OnLeaderboardsDownloaded, dataRequest); });
+                    return;
+                }
                 // Each request gets its own downloader, so concurrent downloads keep separate
                 // callbacks. The downloader list holds a reference to each one until its result
                 // arrives.
@@ -372,6 +379,8 @@ namespace ZENTAVIO.Steam
             private List<LeaderboardDataDownloader> downloaders = new List<LeaderboardDataDownloader>();
 
             private List<ScoreUploads> scoreUploadQueue = new List<ScoreUploads>();
+
+            private List<Action> downloadQueue = new List<Action>();
 
             private class ScoreUploads
             {
