@@ -18,9 +18,18 @@ public class FaultTests
         first.SavePlayerData(ok => saved = ok);
         Object.Destroy(first.gameObject);
         Boot.Frames(1);
-        new GameObject("DataManager").AddComponent<DataManager>();
+        DataManager second = new GameObject("DataManager").AddComponent<DataManager>();
         Assert.True(saved);
         Assert.Equal(0.25f, DataManager.PlayerData.musicVolume);
+
+        // A corrupt file starts fresh, as a missing one does.
+        Object.Destroy(second.gameObject);
+        Boot.Frames(1);
+        File.WriteAllText(Application.persistentDataPath + "/playerdata.dat", "{not json");
+        new GameObject("DataManager").AddComponent<DataManager>();
+        Assert.Equal(new PlayerDataOld().musicVolume, DataManager.PlayerData.musicVolume);
+        Assert.Contains("Error while loading data", Boot.Log().ToString());
+        Boot.Log(true);
     }
 
     [Fact]

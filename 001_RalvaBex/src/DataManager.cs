@@ -28,8 +28,12 @@ public class DataManager : Singleton<DataManager>
                 playerData = new PlayerDataOld();
             }
         }
-        catch
+        catch (Exception ex)
         {
+            // An unreadable or corrupt file starts fresh, as a missing one does, so PlayerData is
+            // never left null.
+            Debug.LogError("Error while loading data: " + ex);
+            playerData = new PlayerDataOld();
         }
     }
 
