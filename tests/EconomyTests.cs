@@ -128,6 +128,7 @@ public class EconomyTests
         Assert.Equal(FarmStorageType.Straw, conversion.toStorageType);
         Assert.Equal(0.3, conversion.ratio);
         Assert.Empty(DataSheet.StorageConversionModel.GetVehicleStorageConversions("VEH_Tractor_S"));
+        Assert.Null(DataSheet.StorageConversionModel.GetById("VEH_Tractor_S"));
     }
 
     /// <summary>

@@ -11,8 +11,7 @@ using UnityEngine;
 public class DataStorageConversionModel : BaseDataSheetModel<DataStorageConversion>
 {
     /// <summary>
-    /// This cache fills lazily through GetById. It stays in step with the base rows only while
-    /// every lookup uses an identifier that exists.
+    /// This cache fills lazily through GetById.
     /// </summary>
     private List<StorageConversionInfo_Equipment> _data = new List<StorageConversionInfo_Equipment>();
 
@@ -46,10 +45,13 @@ public class DataStorageConversionModel : BaseDataSheetModel<DataStorageConversi
         // to the number already cached.
         var result = _data.Find(i => i.identifier == id);
 
-        // A miss wraps the base row and caches it, so later calls return the same instance.
+        // A miss wraps the base row and caches it, so later calls return the same instance. An
+        // identifier without a row returns null.
         if (result == null)
         {
             var dataStorageConversion = base.GetById(id);
+            if (dataStorageConversion == null)
+                return null;
             result = new StorageConversionInfo_Equipment(dataStorageConversion);
 
             _data.Add(result);
