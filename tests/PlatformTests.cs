@@ -95,9 +95,17 @@ public class PlatformTests
         Boot.Frames(2);
         LeaderboardScoreResult result = LeaderboardScoreResult.LeaderboardNotFound;
         List<Leaderboard.Entry> scores = null;
-        PSI.Instance.Leaderboards.TryGetScores(MainPlayer, "farm_money", new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0, 1), (id, filter, r, s) => { result = r; scores = s; });
+        BaseLeaderboardsProvider.ScoresResult got = (id, filter, r, s) => { result = r; scores = s; };
+        PSI.Instance.Leaderboards.TryGetScores(MainPlayer, "farm_money", new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0, 1), got);
         Assert.True(Boot.Frames(10, () => scores != null));
         Assert.Equal(LeaderboardScoreResult.Success, result);
+        Assert.Equal(42, Assert.Single(scores).score);
+
+        // On the next start, asked before Steam has found the leaderboard again.
+        Restart();
+        scores = null;
+        PSI.Instance.Leaderboards.TryGetScores(MainPlayer, "farm_money", new BaseLeaderboardFilter(LeaderboardFilterType.Global, 0, 1), got);
+        Assert.True(Boot.Frames(10, () => scores != null));
         Assert.Equal(42, Assert.Single(scores).score);
     }
 
