@@ -91,9 +91,8 @@ namespace ZENTAVIO.Steam
             {
                 callback(lobbyIdentifier, ret);
             }
-            // Always returns false, even when SetLobbyData succeeds. Use the callback's flag to
-            // learn the actual result.
-            return false;
+            // TrySetLobbyGameServer reads this result, as the callback's flag.
+            return ret;
         }
 
         public override string TryGetLobbyData(ulong lobbyIdentifier, string key, BaseLobbyProvider.OnLobbyDataRetrieved callback)
