@@ -155,6 +155,40 @@ public class EquipmentJobTests
         Assert.True(waypoint.menuMapIcon == null);
     }
 
+    /// <summary>
+    /// Moving the map cursor from one field's marker straight onto another field's marker shows
+    /// the crops of the field now under the cursor.
+    /// </summary>
+    [Fact]
+    public void MapFieldStatsFollowTheCursorFromFieldToField()
+    {
+        FarmField first = null, second = null;
+        Level.Game(farm =>
+        {
+            first = Level.Scene<FarmField>();
+            first.mapMarker.transform.position = new Vector3(300f, 0f, 300f);
+            second = Object.Instantiate(first, farm.transform);
+            second.gameObject.SetActive(true);
+            second.fieldIdentifier = "Field_2";
+            second.mapMarker.transform.position = new Vector3(300f, 0f, 400f);
+            Level.Scene<FarmlandManager>().FarmFields.Add(second);
+        });
+        first.TallySow(FieldCropType.Maize);
+        second.TallySow(FieldCropType.Barley);
+        MapViewController map = ViewTests.OptionsTab<MapViewController>("menu_button_map");
+        Transform stats = map.GetComponentInChildren<MapFieldStatsViewController>().transform;
+
+        map.markerParent.localPosition = new Vector3(-300f, -300f, 0f);
+        map.IsPOIInCursor();
+        Assert.True(stats.Find("imageMaize").gameObject.activeSelf);
+        Assert.False(stats.Find("imageBarley").gameObject.activeSelf);
+
+        map.markerParent.localPosition = new Vector3(-300f, -400f, 0f);
+        map.IsPOIInCursor();
+        Assert.True(stats.Find("imageBarley").gameObject.activeSelf);
+        Assert.False(stats.Find("imageMaize").gameObject.activeSelf);
+    }
+
     private static void Run(string line)
     {
         Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line));
