@@ -83,7 +83,8 @@ namespace Steamworks
 
 	public enum EResult { k_EResultOK }
 
-	public enum ELobbyType { k_ELobbyTypePrivate, k_ELobbyTypeFriendsOnly, k_ELobbyTypePublic }
+	// Steam's value, which LobbyType.Public casts to.
+	public enum ELobbyType { k_ELobbyTypePublic = 2 }
 
 	public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodDescending }
 

@@ -336,8 +336,8 @@ namespace ZENTAVIO.Steam
                     this.Leaderboard = pCallback.m_hSteamLeaderboard;
                     if(this.Leaderboard.m_SteamLeaderboard != 0)
                     {
-                        // The queue is never cleared, so a second find result would upload these
-                        // scores again.
+                        // The queues are never cleared, so a second find result would upload these
+                        // scores and start these downloads again.
                         this.scoreUploadQueue.ForEach((ScoreUploads x) => { this.UploadScore(x.score, x.uploadMethod); });
                         this.downloadQueue.ForEach((Action x) => { x(); });
                     }

@@ -91,7 +91,7 @@ namespace ZENTAVIO.Steam
             {
                 callback(lobbyIdentifier, ret);
             }
-            // TrySetLobbyGameServer reads this result, as the callback's flag.
+            // Returns the callback's flag; TrySetLobbyGameServer reads it.
             return ret;
         }
 
